@@ -1,0 +1,9 @@
+using System.Collections.ObjectModel;
+
+namespace Telerik.JustCode.Settings
+{
+    interface IUserSettingsCollectionProvider
+    {
+        ReadOnlyCollection<IUserSettingsObject> UserSettingsObjects { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.JustCode.Formatter.Razor.RazorCodeSegmentFormatters.AspectFormatters {
+    internal enum TrimOptions {
+        TrimLeft,
+        TrimRight,
+        TrimAll
+    }
+}

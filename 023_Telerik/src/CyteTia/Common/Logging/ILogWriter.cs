@@ -1,0 +1,7 @@
+namespace Telerik.CyteTia.Common.Logging
+{
+    public interface ILogWriter
+    {
+        void WriteLine(string message);
+    }
+}

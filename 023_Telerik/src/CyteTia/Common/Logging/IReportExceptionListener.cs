@@ -1,0 +1,7 @@
+namespace Telerik.CyteTia.Common.Logging
+{
+    public interface IReportExceptionListener
+    {
+        void ReportException(ExceptionInfo exceptionInfo);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Telerik.CyteTia.Common.Logging
+{
+    public enum LogLevel
+    {
+        Info,
+        Verbose,
+        Error,
+        Silent
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+
+namespace Telerik.CyteTia.Common.Logging
+{
+    public class VSOutputLogHandler : StringWritingLogHandlerBase
+    {
+        private ILogWriter vsOutputTraceListener;
+
+        public VSOutputLogHandler(ILogWriter vsOutputTraceListener)
+        {
+            if (vsOutputTraceListener == null)
+            {
+                throw new ArgumentNullException("vsOutputTraceListener");
+            }
+
+            this.vsOutputTraceListener = vsOutputTraceListener;
+        }
+
+        protected override void WriteMessage(LogLevel logLevel, string message)
+        {
+            switch (logLevel)
+            {
+                case LogLevel.Verbose:
+                case LogLevel.Silent:
+                    break;
+                default:
+                    vsOutputTraceListener.WriteLine(message);
+                    break;
+            }
+        }
+    }
+}

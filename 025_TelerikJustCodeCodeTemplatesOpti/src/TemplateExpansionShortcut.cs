@@ -1,0 +1,9 @@
+namespace Telerik.JustCode.CodeTemplates.Options
+{
+    public enum TemplateExpansionShortcut
+    {
+        Space,
+        ShiftSpace,
+        Tab
+    }
+}

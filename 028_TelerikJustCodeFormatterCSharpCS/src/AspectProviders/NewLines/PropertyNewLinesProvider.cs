@@ -1,0 +1,46 @@
+using Telerik.JustCode.CodeStyleSettings.CSharp;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.NewLines;
+using Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters;
+using Telerik.JustCode.CommonLanguageModel.Core;
+
+namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.NewLines
+{
+    internal class PropertyNewLinesProvider : NewLinesProvider<CSharpCodeStyleSettings>
+    {
+        public override bool AreSimilarElements(Node node, Node otherNode, FormatOperationContext<CSharpCodeStyleSettings> operationContext)
+        {
+            if (node == Node.None || otherNode == Node.None)
+            {
+                return false;
+            }
+
+            return operationContext.Ast.GetSyntaxTag(node) == operationContext.Ast.GetSyntaxTag(otherNode) && !PropertyFormatter.IsAutoImplementedProperty(otherNode, operationContext.Ast);
+        }
+
+        public override int? GetMinimumRequiredLinesAfter(Node node, FormatOperationContext<CSharpCodeStyleSettings> operationContext, bool isNextConstructSimilar)
+        {
+            if (isNextConstructSimilar)
+            {
+                return operationContext.Settings.BlankLines.BlankLinesAfterProperty.Value.BlankLinesAfterIfNextConstructIsSimilar.MinBlankLinesAfter;
+            }
+
+            return operationContext.Settings.BlankLines.BlankLinesAfterProperty.Value.BlankLinesAfterIfNextConstructIsDifferent.MinBlankLinesAfter;
+        }
+
+        public override int? GetMaximumRequiredLinesAfter(Node node, FormatOperationContext<CSharpCodeStyleSettings> operationContext, bool isNextConstructSimilar)
+        {
+            if (isNextConstructSimilar)
+            {
+                return operationContext.Settings.BlankLines.BlankLinesAfterProperty.Value.BlankLinesAfterIfNextConstructIsSimilar.MaxBlankLinesAfter;
+            }
+
+            return operationContext.Settings.BlankLines.BlankLinesAfterProperty.Value.BlankLinesAfterIfNextConstructIsDifferent.MaxBlankLinesAfter;
+        }
+
+        public override bool ShouldSpaceNodeOnSameLine(Node node, FormatOperationContext<CSharpCodeStyleSettings> operationContext)
+        {
+            return false;
+        }
+    }
+}

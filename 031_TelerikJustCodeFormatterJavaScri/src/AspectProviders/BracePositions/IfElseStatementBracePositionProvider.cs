@@ -1,0 +1,28 @@
+using Telerik.JustCode.CodeStyleSettings.Common;
+using Telerik.JustCode.CodeStyleSettings.General;
+using Telerik.JustCode.CodeStyleSettings.JavaScript;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.BracePositions;
+using Telerik.JustCode.Formatter.Common.WhiteSpace;
+
+namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.AspectProviders.BracePositions
+{
+    internal class IfElseStatementBracePositionProvider : BlockBracePositionProvider
+    {
+        public override BracePosition GetOpenBracePosition(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+            return operationContext.Settings.BracePositionSettings.IfElseBracePosition;
+        }
+
+        public override BracePosition GetCloseBracePosition(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+			if (operationContext.Settings.BracePositionSettings.IfElseBracePosition == BracePosition.SameLine)
+			{
+				return BracePosition.NextLine;
+			}
+
+            return operationContext.Settings.BracePositionSettings.IfElseBracePosition;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using Telerik.JustCode.CodeStyleSettings.Common;
+using Telerik.JustCode.CodeStyleSettings.JavaScript;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.BracePositions;
+
+namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.AspectProviders.BracePositions
+{
+    internal class SwitchStatementBracePositionProvider : BlockBracePositionProvider
+    {
+        public override BracePosition GetOpenBracePosition(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+            return operationContext.Settings.BracePositionSettings.SwitchStatementBracePosition;
+        }
+
+        public override BracePosition GetCloseBracePosition(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+            if (operationContext.Settings.BracePositionSettings.SwitchStatementBracePosition == BracePosition.SameLine)
+            {
+                return BracePosition.NextLine;
+            }
+
+            return operationContext.Settings.BracePositionSettings.SwitchStatementBracePosition;
+        }
+
+        public override bool ShouldIndentBody(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel.Composition;
+using Telerik.JustCode.CodeStyleSettings.JavaScript;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.Spacing;
+using Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.AspectProviders.Spacing;
+
+namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.AspectProviders.Spacing
+{
+    internal class CatchClauseFormatterSpacesProvider : ISpacingProvider<JavaScriptCodeStyleSettings>
+    {
+        public uint? GetRequiredSpacesBefore(Node node, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+            return null;
+        }
+        public uint? GetRequiredSpacesAfter(Node node, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+            int tag = operationContext.Ast.GetSyntaxTag(node);
+            switch (tag)
+            {
+                case JavaScriptSyntaxTag.CatchKeyword:
+                    return this.GetSpacesAfterOpenCatch(node, operationContext);
+                default:
+                    return null;
+            }
+        }
+        private uint? GetSpacesAfterOpenCatch(Node node, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
+        {
+            return (uint)(operationContext.Settings.Spacing.KeywordSpace ? 1 : 0);
+        }
+    }
+}

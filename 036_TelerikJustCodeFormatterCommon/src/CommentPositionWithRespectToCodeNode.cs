@@ -1,0 +1,11 @@
+namespace Telerik.JustCode.Formatter.Common
+{
+    public enum CommentPositionWithRespectToCodeNode
+    {
+        AllSides,
+        Left,
+        Right,
+        Top,
+        Bottom
+    }
+}

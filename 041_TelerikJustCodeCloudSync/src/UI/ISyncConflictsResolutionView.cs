@@ -1,0 +1,7 @@
+namespace Telerik.JustCode.CloudSync.UI
+{
+    public interface ISyncConflictsResolutionView
+    {
+        SyncConflictsResolutionViewModel ViewModel { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Telerik.JustCode.Settings;
+
+namespace Telerik.JustCode.CodeStyleSettings.General
+{
+    public class CodeStyleSettingsOptionsUISpecific : ISharedSettingObject
+    {
+        public bool? KeepTabs = null;
+    }
+}

@@ -1,0 +1,43 @@
+namespace Telerik.JustCode.VS10Integration.Editor.Tagging.TagProviders
+{
+    using System;
+    using System.ComponentModel.Composition;
+
+    using Telerik.JustCode.CommonLanguageModel;
+    using Telerik.JustCode.Services;
+
+    [PartMetadata("JustCodeCreationTimeMetadata", 2)]
+    [Export(typeof(IJustCodeTagProvider))]
+    public class MethodIdentifierTagProvider : IJustCodeClassificationTagProvider
+    {
+        public IJustCodeTag GetTag(EditorUnderlining underlining, FilePath file)
+        {
+            return this.GetClassificationTag(underlining, file);
+        }
+
+        public IJustCodeClassificationTag GetClassificationTag(EditorUnderlining underlining, FilePath file)
+        {
+            if (underlining.Kind == EditorUnderliningKind.MethodIdentifier)
+            {
+                var classification = JustCodeClassificationTagger.ClassificationTypeRegistryService.GetClassificationType("JustCode Method Identifier");
+                var tag = new JustCodeClassificationTag(classification);
+                return tag;
+            }
+
+            return null;
+        }
+
+        public Func<FilePath, EditorUnderlining, bool> UnderliningFilter
+        {
+            get
+            {
+                return (f, u) => u.Kind == EditorUnderliningKind.MethodIdentifier;
+            }
+        }
+
+        public Type TagType
+        {
+            get { return typeof(IJustCodeClassificationTag); }
+        }
+    }
+}
