@@ -1,4 +1,4 @@
-namespace Telerik.JustCode.UnitTesting.TestExecutor
+namespace Telerik.JustCode.Common
 {
     using System;
     using System.Collections.Generic;

@@ -19,6 +19,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Telerik.JustCode.BaseClassLibraryExtensions;
 using Telerik.JustCode.Common;
+using Telerik.JustCode.Utils;
 
 namespace Telerik.JustCode.ModuleFactory.CompositionCache
 {

@@ -1,5 +1,5 @@
 using System;
-namespace Telerik.CyteTia.Common.Logging
+namespace Telerik.JustCode.Common.Logging
 {
     public interface ILogHandler
     {

@@ -1,4 +1,4 @@
-namespace Telerik.CyteTia.Common.Logging
+namespace Telerik.JustCode.Common.Logging
 {
     public interface IReportExceptionListener
     {

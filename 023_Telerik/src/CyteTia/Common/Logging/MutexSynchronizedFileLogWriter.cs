@@ -1,7 +1,7 @@
 using System.IO;
 using System.Threading;
 
-namespace Telerik.CyteTia.Common.Logging
+namespace Telerik.JustCode.Common.Logging
 {
     public class MutexSynchronizedFileLogWriter : SynchronizedFileLogWriterBase
     {

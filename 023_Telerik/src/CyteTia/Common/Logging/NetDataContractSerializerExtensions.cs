@@ -1,7 +1,7 @@
 using System.IO;
 using System.Runtime.Serialization;
 
-namespace Telerik.CyteTia.Common.Logging
+namespace Telerik.JustCode.Common.Logging
 {
     public static class NetDataContractSerializerExtensions
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace Telerik.CyteTia.Common.Logging
+namespace Telerik.JustCode.Common.Logging
 {
     public class ReportExceptionListener : IReportExceptionListener
     {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using Directory = System.IO.Directory;
 
-namespace Telerik.CyteTia.Common.Logging
+namespace Telerik.JustCode.Common.Logging
 {
     public abstract class SynchronizedFileLogWriterBase : IDisposable, ILogWriter
     {

@@ -1,0 +1,34 @@
+namespace Telerik.JustCode.CommonLanguageModel
+{
+    public enum Operator
+    {
+        None,
+        Plus,
+        Minus,
+        Star,
+        Div,
+        Remainder,
+        And,
+        Or,
+        Xor,
+        LShift,
+        RSignedShift,
+        RUnsignedShift,
+        PlusAssign,
+        MinusAssign,
+        StarAssign,
+        DivAssign,
+        RemainderAssign,
+        AndAssign,
+        OrAssign,
+        XorAssign,
+        LShiftAssign,
+        RSignedShiftAssign,
+        RUnsignedShiftAssign,
+        Incr,
+        Decr,
+        PostIncr,
+        PostDecr,
+        Comma,
+    }
+}
