@@ -28,8 +28,16 @@ namespace Telerik.JustCode.CodeTemplates.Options
       this.FileDescriptions = fileDescriptions != null ? fileDescriptions.ToList() : new List<FileTemplateDescription>();
     }
 
+    public FileTemplateDefinition(IEnumerable<FileTemplateDescription> fileDescriptions, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, CodeTemplates.VisualStudio.VSTemplate.TemplateSubType subType)
+      : this(fileDescriptions, acronym, id, description, type, 0)
+    {
+      this.SubType = subType;
+    }
+
     [DataMember]
     public List<FileTemplateDescription> FileDescriptions { get; set; }
+
+    public CodeTemplates.VisualStudio.VSTemplate.TemplateSubType SubType { get; set; }
 
     public override bool EqualsAllMembers(TemplateDefinitionBase value, int templateDefinitionVersion)
     {

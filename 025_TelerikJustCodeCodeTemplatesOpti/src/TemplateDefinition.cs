@@ -38,9 +38,15 @@ namespace Telerik.JustCode.CodeTemplates.Options
     {
     }
 
-    public TemplateDefinition(string text, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, IEnumerable<TemplateScope> availability)
+    public TemplateDefinition(string text, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, params TemplateScope[] availability)
       : this(text, acronym, id, description, type, 0, availability)
     {
+    }
+
+    public TemplateDefinition(string text, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, TemplatePriorities priority, TemplateScope availability)
+      : this(text, acronym, id, description, type, 0, new[] { availability })
+    {
+      this.Priority = priority;
     }
 
     public TemplateDefinition(string text, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, int version, IEnumerable<TemplateScope> availability)
@@ -55,6 +61,8 @@ namespace Telerik.JustCode.CodeTemplates.Options
 
     [DataMember]
     public List<TemplateScope> Availability { get; set; }
+
+    public TemplatePriorities Priority { get; set; }
 
     public override bool EqualsAllMembers(TemplateDefinitionBase value, int templateDefinitionVersion)
     {

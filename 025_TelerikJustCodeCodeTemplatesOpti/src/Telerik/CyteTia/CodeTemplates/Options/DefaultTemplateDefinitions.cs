@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Telerik.CyteTia.CodeTemplates.Options
+namespace Telerik.JustCode.CodeTemplates.Options
 {
     internal static class DefaultTemplateDefinitions
     {

@@ -1,0 +1,6 @@
+namespace Telerik.JustCode.Settings.Options
+{
+    public interface ISubOption<T> : ISubOption, ISettingsOption<T>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace Telerik.JustCode.Settings
+{
+    /// <summary>
+    /// Which settings have changed.
+    /// </summary>
+    public enum SettingsChangedArgs
+    {
+        GlobalSettings,
+        SolutionSharedSettings,
+        SolutionUserSettings,
+        ProjectSettings
+    }
+}
