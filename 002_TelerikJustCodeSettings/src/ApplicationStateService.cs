@@ -228,7 +228,7 @@ namespace Telerik.JustCode.Settings
 
         private Implementation.ApplicationState LoadApplicationStateSettings()
         {
-            string tmpFile = Implementation.TempFileHelper.GetTempFile();
+            string tmpFile = TempFileHelper.GetTempFile();
             MutexHelper.ExecuteActionInMutex(applicationStateMutex, () =>
             {
                 File.Copy(GetApplicationStatePath(), tmpFile, true);

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Telerik.JustCode.Settings.Options.Serialization;
 using System.Reflection;
 
 namespace Telerik.JustCode.Settings

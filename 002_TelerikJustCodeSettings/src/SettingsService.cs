@@ -912,7 +912,7 @@ namespace Telerik.JustCode.Settings
                 }
                 catch(ArgumentException)
                 {
-                    firstDeserializedType = supportedDataContracts[type.Name];
+                    firstDeserializedType = supportedDataContracts[DataContractNameHelper.GetDataContractName(type)];
                     Logger.LogError("This type has already been deserialized. Currently trying to deserialize {0} from assembly {1} located in {2}. Already deserialized type is from assembly {3} located in {4}", type.Name, type.AssemblyQualifiedName, type.Assembly.Location, firstDeserializedType.AssemblyQualifiedName, firstDeserializedType.Assembly.Location);
                     throw;
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Telerik.JustCode.Configuration;
 using Telerik.JustCode.Settings.Collections;
 using System.Linq;
 using System.Collections.ObjectModel;

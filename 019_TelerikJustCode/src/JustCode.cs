@@ -59,7 +59,7 @@ namespace Telerik.JustCode
         public MemberIdentifier Dummy { get { throw new Exception("Do NOT use this property!!! It's a hack to make the clr load JustDecompile.DebugInfoGenerator.dll really early. Otherwise JustTrace load another version of this dll and break us!"); } }
 
         //Used to force early assembly load
-        public EventTrigger Dummy1 { get { throw new Exception("Do NOT use this property! It's a hack to make the clr load our System.Windows.Interactivity early"); } }
+        public System.Windows.Interactivity.EventTrigger Dummy1 { get { throw new Exception("Do NOT use this property! It's a hack to make the clr load our System.Windows.Interactivity early"); } }
 
         // Set by AdviseShellPropertyChanges in Initialize and needed to unsubscribe in
         // OnShellPropertyChange, after which it is reset to 0.
@@ -122,7 +122,7 @@ namespace Telerik.JustCode
             {
                 // The IDE's main window handle becomes the owner, so the notice opens over the
                 // IDE.
-                WpfHostWindow<ProductExpiredWindow> productWindow = new WpfHostWindow<ProductExpiredWindow>(new IntPtr(applicationObject.MainWindow.HWnd));
+                WpfHostWindow<ProductExpiredWindow> productWindow = new WpfHostWindow<ProductExpiredWindow>(applicationObject.MainWindow.HWnd);
                 productWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
                 productWindow.WindowStyle = System.Windows.WindowStyle.None;
                 // This later assignment replaces the CenterScreen set above, so the window is
@@ -199,7 +199,7 @@ namespace Telerik.JustCode
                     // OLECMDERR_E_NOTSUPPORTED, but the loop still fills in the remaining entries.
                     if (commandStatus == vsCommandStatus.vsCommandStatusUnsupported)
                     {
-                        returnCode = (int)Constants.OLECMDERR_E_NOTSUPPORTED;
+                        returnCode = (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
                     }
                 }
 

@@ -33,7 +33,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
         {
             var operationContext = formatter.FormatOperationContext;
 
-            this.wrappingFormatter.Wrap(node, operationContext, true, wrapFunction, formatter.IndentNode);
+            this.wrappingFormatter.Wrap(node, operationContext, true, wrapFunction, ((CSCodeFormatter)formatter).IndentNode);
 
             IEnumerable<Node> allChildNodes = operationContext.Ast.GetChildNodes(node);
             IEnumerable<Node> childNodesThatShouldBeWrapped = this.wrappingFormatter.WrappingProvider.GetWrapElements(node, operationContext);

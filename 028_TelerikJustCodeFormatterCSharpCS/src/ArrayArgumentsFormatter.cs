@@ -151,7 +151,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
         {
             var opContext = this.formatter.FormatOperationContext;
 
-            this.wrappingFormatter.Wrap(node, opContext, true, wrapFunction, this.formatter.IndentNode);
+            this.wrappingFormatter.Wrap(node, opContext, true, wrapFunction, ((CSCodeFormatter)this.formatter).IndentNode);
 
             // ensure all elements that do not need wrapping but are on new line are indented
             var segmentNodes = opContext.Ast.GetChildNodes(node);

@@ -95,7 +95,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
         public override void Wrap(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node, IndentationMaintainer indentations, Action<Node, IndentationMaintainer> wrapFunction)
         {
             var opContext = this.formatter.FormatOperationContext;
-            if (this.wrappingFormatter.WrappingProvider.GetWrapElements(node, opContext).Count() > this.MaxWrapElements)
+            if (this.wrappingFormatter.WrappingProvider.GetWrapElements(node, opContext).Count() > MaxWrapElements)
             {
                 return;
             }
@@ -103,7 +103,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
             if (this.wrappingFormatter.WrappingProvider.DoesSegmentNodeNeedWrapping(node, opContext, this.aspectFormatterInteropHelper.IndentationSize))
             {
                 // apply wrapping and braces in one new line
-                var provider = new ArrayInitializerBracePositionProvider(perElement: true, newLine: true);
+                var provider = new ArrayInitializerBracePositionProvider(useCurrentState: true, forceFormat: true);
                 var formatter = new BracePositionAspectFormatter<CSharpCodeStyleSettings>(provider, this.aspectFormatterInteropHelper);
                 formatter.Format(node, opContext);
                 formatter.Indent(node, opContext, opContext.IndentationsMaintainer.UpdateIndentation);
@@ -125,7 +125,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
         public override void UnWrap(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node, IndentationMaintainer indentations, Action<Node, IndentationMaintainer> wrapFunction)
         {
             var opContext = this.formatter.FormatOperationContext;
-            if (this.wrappingFormatter.WrappingProvider.GetWrapElements(node, opContext).Count() > this.MaxWrapElements)
+            if (this.wrappingFormatter.WrappingProvider.GetWrapElements(node, opContext).Count() > MaxWrapElements)
             {
                 return;
             }

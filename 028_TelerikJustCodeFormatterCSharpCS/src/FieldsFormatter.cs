@@ -18,7 +18,7 @@ using System.Linq;
 using Telerik.JustCode.CodeStyleSettings.General;
 
 namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters {
-    [Export(CSCodeSegmentFormattersExportings.FormattersExportTypes[(int)GlobalConstants.CodeSegment.Field], typeof(CSCodeSegmentFormatter))]
+    [Export("Field", typeof(CSCodeSegmentFormatter))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     internal class FieldsFormatter : CSCodeSegmentFormatter {
         private readonly NewLineAspectFormatter<CSharpCodeStyleSettings> fieldNewLineFormatter;

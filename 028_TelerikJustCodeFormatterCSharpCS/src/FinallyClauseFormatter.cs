@@ -2,7 +2,7 @@ using Telerik.JustCode.CommonLanguageModel.Core;
 using System.ComponentModel.Composition;
 
 namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters {
-    [Export(CSCodeSegmentFormattersExportings.FormattersExportTypes[(int)GlobalConstants.CodeSegment.FinallyClause], typeof(CSCodeSegmentFormatter))]
+    [Export("FinallyClause", typeof(CSCodeSegmentFormatter))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     internal class FinallyClauseFormatter : CSCodeSegmentFormatter {
         public FinallyClauseFormatter(Model model, CSCodeFormatter formatter) : base(model, formatter) {            

@@ -11,7 +11,7 @@ using Telerik.JustCode.CodeStyleSettings.General;
 using Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders;
 
 namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters {
-    [Export(CSCodeSegmentFormattersExportings.FormattersExportTypes[(int)GlobalConstants.CodeSegment.ForHeaderStatement], typeof(CSCodeSegmentFormatter))]
+    [Export("ForHeaderStatement", typeof(CSCodeSegmentFormatter))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     internal class ForHeaderStatementFormatter : CSCodeSegmentFormatter {
         private readonly SpacingAspectFormatter<CSharpCodeStyleSettings> spacingFormatter;

@@ -16,7 +16,7 @@ using Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.
 using Telerik.JustCode.Settings;
 
 namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters {
-    [Export(CSCodeSegmentFormattersExportings.FormattersExportTypes[(int)GlobalConstants.CodeSegment.ForStatement], typeof(CSCodeSegmentFormatter))]
+    [Export("ForStatement", typeof(CSCodeSegmentFormatter))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     internal class ForStatementFormatter : CSCodeSegmentFormatter {
         private readonly SpacingAspectFormatter<CSharpCodeStyleSettings> spacingFormatter;

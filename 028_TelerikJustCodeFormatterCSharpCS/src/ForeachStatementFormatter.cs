@@ -14,7 +14,7 @@ using Telerik.JustCode.CodeStyleSettings.General;
 using Telerik.JustCode.CommonLanguageModel.Data.Core.SyntaxTags;
 
 namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters {
-    [Export(CSCodeSegmentFormattersExportings.FormattersExportTypes[(int)GlobalConstants.CodeSegment.ForEachStatement], typeof(CSCodeSegmentFormatter))]
+    [Export("ForEachStatement", typeof(CSCodeSegmentFormatter))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     class ForeachStatementFormatter : CSCodeSegmentFormatter {
         private readonly SpacingAspectFormatter<CSharpCodeStyleSettings> spacingFormatter;

@@ -104,7 +104,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
 
             if (IsAssignment(context.Ast, node) && wrappingAssignmentProvider.IsTopAssignment(node, context))
             {
-                this.wrappingFormatterAssignment.Wrap(node, context, true, wrapFunction, this.formatter.IndentNode);
+                this.wrappingFormatterAssignment.Wrap(node, context, true, wrapFunction, ((CSCodeFormatter)this.formatter).IndentNode);
 
                 IEnumerable<Node> childNodes = context.Ast.GetChildNodes(node);
                 IEnumerable<Node> wrappedNodes = this.wrappingFormatterAssignment.WrappingProvider.GetWrapElements(node, context);

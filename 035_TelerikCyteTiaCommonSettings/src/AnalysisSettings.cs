@@ -1,11 +1,10 @@
 using System.Runtime.Serialization;
 using System.ComponentModel.Composition;
-using Telerik.CyteTia.Settings;
-using Telerik.CyteTia.Settings.Options;
-using Telerik.CyteTia.Settings.PropertyFlags;
-using Telerik.CyteTia.Settings.UI;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.Settings.Options;
+using Telerik.JustCode.Settings.UI;
 
-namespace Telerik.CyteTia.CommonSettings
+namespace Telerik.JustCode.CommonSettings
 {
     [DataContract (Namespace = "")]
     [Export(typeof(IUserSettingsObject))]

@@ -1224,10 +1224,14 @@ namespace Telerik.JustCode.CloudSync
         }
         #endregion Cloud service methods
 
+        /// <summary>
+        /// Goes on only when the user has accepted the terms of service. Asking for them needs a dialog
+        /// (ThreadSyncronizedCloudSyncPolicyManager, on the IDE side); this side reads the stored answer.
+        /// </summary>
         protected virtual bool EnsurePrivacyPolicyConfirmed()
         {
-            bool result = ThreadSyncronizedCloudSyncPolicyManager.EnsurePrivacyPolicyConfirmed(this.ApplicationService, this.ApplicationStateService);
-            return result;
+            var result = this.ApplicationStateService.Get<CommonSettings.ApplicationState>().CloudSyncPrivacyPolicyConfirmed;
+            return result != null && result.Value;
         }
     }
 }

@@ -21,7 +21,8 @@ namespace Telerik.JustCode.CloudSync
         BackupSettingsWithSameNameExist,
         Deleted,
         Canceled,
-        NotNeeded
+        NotNeeded,
+        AccountNotFound
     }
 
     public enum ConflictResolution
@@ -88,6 +89,7 @@ namespace Telerik.JustCode.CloudSync
     {
         Automatic,
         Download,
-        Upload
+        Upload,
+        Auto = Automatic
     }
 }

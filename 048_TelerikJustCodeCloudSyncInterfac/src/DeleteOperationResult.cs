@@ -23,5 +23,8 @@ namespace Telerik.JustCode.CloudSync.Interface.Data
 
         [EnumMember]
         Success,
+
+        // The name the client reads; it is not sent.
+        AuthenticationFailed = InvalidUserCredentials,
     }
 }

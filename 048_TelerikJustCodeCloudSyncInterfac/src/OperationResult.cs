@@ -23,5 +23,14 @@ namespace Telerik.JustCode.CloudSync.Interface.Data
 
         [EnumMember]
         Success,
+
+        // The names the client and its logon pages read; they are not sent.
+        AuthenticationFailed = InvalidUserCredentials,
+        InvalidUsernameOrPassword = InvalidUserCredentials,
+        InvalidCredentials = InvalidUserCredentials,
+        NoCloudSettings = NotFound,
+        Successful = Success,
+        UnknownError = Failed,
+        Canceled = Failed,
     }
 }

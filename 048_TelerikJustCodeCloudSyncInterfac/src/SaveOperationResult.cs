@@ -29,5 +29,9 @@ namespace Telerik.JustCode.CloudSync.Interface.Data
 
         [EnumMember]
         BackupSettingsWithSameNameExist,
+
+        // The names the client reads; they are not sent.
+        AuthenticationFailed = InvalidUserCredentials,
+        SettingsWithSameSettingsNameExists = BackupSettingsWithSameNameExist,
     }
 }

@@ -7,3 +7,7 @@ namespace Telerik.JustCode.Logging
 namespace Telerik.JustCode.CommonLanguageModel.Extensions
 {
 }
+
+namespace Telerik.JustCode.Utility
+{
+}

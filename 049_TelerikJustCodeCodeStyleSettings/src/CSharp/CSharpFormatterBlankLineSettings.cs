@@ -179,13 +179,13 @@ namespace Telerik.JustCode.CodeStyleSettings.CSharp
 
 			if (value.Value < MinBlankLinesAllowed)
 			{
-				value = MinBlankLinesAllowed;
+				value.Value = MinBlankLinesAllowed;
 				return;
 			}
 
 			if (value.Value > MaxBlankLinesAllowed)
 			{
-				value = MaxBlankLinesAllowed;
+				value.Value = MaxBlankLinesAllowed;
 				return;
 			}
 		}
@@ -197,8 +197,10 @@ namespace Telerik.JustCode.CodeStyleSettings.CSharp
 				return;
 			}
 
-			this.ValidateAndCoerce(value.Value.MinBlankLinesAfter);
-			this.ValidateAndCoerce(value.Value.MaxBlankLinesAfter);
+			IntSettingsOption min = value.Value.MinBlankLinesAfter, max = value.Value.MaxBlankLinesAfter;
+			this.ValidateAndCoerce(min);
+			this.ValidateAndCoerce(max);
+			value.Value.Update(min, max);
 
 			if (value.Value.MinBlankLinesAfter > value.Value.MaxBlankLinesAfter)
 			{

@@ -5,7 +5,7 @@ using Telerik.JustCode.Settings;
 namespace Telerik.JustCode.CodeStyleSettings.Common
 {
     [DataContract(Namespace = "")]
-    public abstract class XmlBasedLanguagesCodeStyleSettings : CodeStyleSettingsBase
+    public abstract class XmlBasedLanguagesCodeStyleSettings : CodeStyleSettingsBase, ISharedSettingObject
     {
     }
 }

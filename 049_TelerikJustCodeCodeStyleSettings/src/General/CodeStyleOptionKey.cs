@@ -10,7 +10,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
         /// <param name="key">The key.</param>
         public CodeStyleOptionKey(string key)
         {
-            Telerik.JustCode.Utils.Argument.MustNotBeNullOrEmpty(key, "key");
+            Telerik.JustCode.Argument.MustNotBeNullOrEmpty(key, "key");
 
             this.Key = key;
         }

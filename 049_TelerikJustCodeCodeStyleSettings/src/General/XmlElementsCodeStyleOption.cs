@@ -8,7 +8,7 @@ using Telerik.JustCode.Settings.Options;
 
 namespace Telerik.JustCode.CodeStyleSettings.General
 {
-    public abstract class XmlElementsCodeStyleOption : ISettingsOption<List<StringSettingsOption>>
+    public abstract class XmlElementsCodeStyleOption : ISettingsOption<List<StringSettingsOption>>, IXmlSerializable
     {
         #region ISettingsOption<T> Members
 

@@ -9,6 +9,8 @@ namespace Telerik.JustCode.CodeStyleSettings.JavaScript
 	[Export(typeof(ISharedSettingObject)), Export(typeof(IUserSettingsObject))]
 	public class JavaScriptCodeStyleSettings : CodeStyleSettingsBase, ISharedSettingObject, IUserSettingsObject
 	{
+		public const string Namespace = "";
+
 		[DataMember(EmitDefaultValue = false, Order = 1)]
 		public JavaScriptFormatterGeneralSettings General = new JavaScriptFormatterGeneralSettings();
 		[DataMember(EmitDefaultValue = false, Order = 2)]

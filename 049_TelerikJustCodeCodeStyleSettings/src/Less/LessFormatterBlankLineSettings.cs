@@ -90,21 +90,23 @@ namespace Telerik.JustCode.CodeStyleSettings.Less
 
             if (value.Value < MinBlankLinesAllowed)
             {
-                value = MinBlankLinesAllowed;
+                value.Value = MinBlankLinesAllowed;
                 return;
             }
 
             if (value.Value > MaxBlankLinesAllowed)
             {
-                value = MaxBlankLinesAllowed;
+                value.Value = MaxBlankLinesAllowed;
             }
         }
 
         private void ValidateAndCoerce(SimpleBlankLinesCodeStyleOption value)
         {
             if (value == null) return;
-            ValidateAndCoerce(value.MinBlankLinesAfter);
-            ValidateAndCoerce(value.MaxBlankLinesAfter);
+            IntSettingsOption min = value.MinBlankLinesAfter, max = value.MaxBlankLinesAfter;
+            ValidateAndCoerce(min);
+            ValidateAndCoerce(max);
+            value.Update(min, max);
             if (value.MinBlankLinesAfter > value.MaxBlankLinesAfter)
                 value.MinBlankLinesAfter = value.MaxBlankLinesAfter;
         }

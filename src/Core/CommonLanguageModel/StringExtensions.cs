@@ -23,6 +23,14 @@ namespace Telerik.JustCode.CommonLanguageModel
         }
 
         /// <summary>
+        /// The lines of the text, without their line breaks; a text of n line breaks has n + 1 lines.
+        /// </summary>
+        public static string[] SplitInLines(this string text)
+        {
+            return text.Split(new[] { "\r\n", "\n", "\r" }, System.StringSplitOptions.None);
+        }
+
+        /// <summary>
         /// The number of characters after the last line break (the whole length when there is none).
         /// </summary>
         public static int GetInsertedColumns(this string text)

@@ -6,10 +6,8 @@ namespace Telerik.JustCode.Settings
     /// Gives the settings object in force for a file: project settings first, then the solution's shared
     /// settings, the solution's user settings and the user settings.
     /// </summary>
-    public interface ISettingsProvider
+    public interface ISettingsProvider : IUserSettingsObjectProvider
     {
-        T Get<T>() where T : IUserSettingsObject;
-
         T Get<T>(FilePath filePath) where T : IUserSettingsObject;
     }
 }

@@ -31,7 +31,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
 
         private static bool IsSameLineBracePosition(Node braceNode, Node compareNode, LearnOperationContext<CSharpCodeStyleSettings> context)
         {
-            CSharpAst cSharpAst = context.Ast;
+            SyntaxTree cSharpAst = context.Ast;
             int endLine = context.Maintainer.GetEndLine(cSharpAst, compareNode);
             int num = context.Maintainer.GetEndLine(cSharpAst, braceNode);
 
@@ -72,7 +72,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
 
     private static int CalculateIndetationInSpaces(Node node, LearnOperationContext<CSharpCodeStyleSettings> context)
     {
-      CSharpAst csharpAst = context.Ast;
+      SyntaxTree csharpAst = context.Ast;
       Location startLocation = context.Maintainer.GetStartLocation(csharpAst, node);
       int startColumn = context.Maintainer.GetStartColumn(csharpAst, node);
       string content = context.Maintainer.GetContent(startLocation.Line, 1, startLocation.Line, startLocation.Column);

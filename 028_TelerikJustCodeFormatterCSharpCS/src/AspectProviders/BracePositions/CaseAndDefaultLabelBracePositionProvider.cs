@@ -23,7 +23,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
 
     private int GetBaseIndentation(Node segmentNode, FormatOperationContext<CSharpCodeStyleSettings> operationContext)
     {
-      CSharpAst ast = operationContext.Ast;
+      SyntaxTree ast = operationContext.Ast;
       for (Node node = ast.GetLeftSisterNode(segmentNode); node != Node.None; node = ast.GetLeftSisterNode(node))
       {
         int syntaxTag = ast.GetSyntaxTag(node);

@@ -162,7 +162,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
 
         private bool IsThereAnOpenBraceBeforeNode(Node node, FormatOperationContext<CSharpCodeStyleSettings> operationContext)
         {
-            CodeSpan emptyCodeSpaceBefore = NewLinesHelper<CSharpCodeStyleSettings>.InferEmptySpaceBeforeAfterNode(node, operationContext, beforeNode: true);
+            CodeSpan emptyCodeSpaceBefore = NewLinesHelper<CSharpCodeStyleSettings>.InferEmptySpaceBeforeAfterNode(node, operationContext, searchBefore: true);
             if (emptyCodeSpaceBefore != CodeSpan.None && emptyCodeSpaceBefore.StartColumn != 1)
             {
                 string textBeforeEmptySpace = operationContext.ModificationsMaintainer.GetContent(emptyCodeSpaceBefore.StartLine, emptyCodeSpaceBefore.StartColumn - 1, emptyCodeSpaceBefore.StartLine, emptyCodeSpaceBefore.StartColumn);
@@ -175,7 +175,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
 
         private bool IsThereACloseBraceAfterNode(Node node, FormatOperationContext<CSharpCodeStyleSettings> operationContext)
         {
-            CodeSpan emptyCodeSpaceAfter = NewLinesHelper<CSharpCodeStyleSettings>.InferEmptySpaceBeforeAfterNode(node, operationContext, beforeNode: false);
+            CodeSpan emptyCodeSpaceAfter = NewLinesHelper<CSharpCodeStyleSettings>.InferEmptySpaceBeforeAfterNode(node, operationContext, searchBefore: false);
             if (emptyCodeSpaceAfter != CodeSpan.None)
             {
                 string textAfterEmptySpace = operationContext.ModificationsMaintainer.GetContent(emptyCodeSpaceAfter.EndLine, emptyCodeSpaceAfter.EndColumn, emptyCodeSpaceAfter.EndLine, emptyCodeSpaceAfter.EndColumn + 1);

@@ -2,8 +2,6 @@ using Telerik.JustCode.CodeStyleSettings.CSharp;
 using Telerik.JustCode.CommonLanguageModel.Core;
 using Telerik.JustCode.Formatter.Common;
 using Telerik.JustCode.Formatter.Common.Spacing;
-using Telerik.JustCode.Formatter.CommonLanguageModel;
-using Telerik.JustCode.Formatter.CommonLanguageModel.Syntax;
 
 namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.Spacing
 {

@@ -108,7 +108,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
             
             WrapStyle wrapStyle = this.GetWrapStyle(node, operationContext);
             return WrappingProviderHelper<CSharpCodeStyleSettings>.ShouldWrapElement(
-                                        wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this, wrapInitiallyWrappedElementsOnly: true);
+                                        wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this, preWrap: true);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
 
             WrapStyle wrapStyle = this.GetWrapStyle(node, operationContext);
             return WrappingProviderHelper<CSharpCodeStyleSettings>.ShouldWrapElement(
-                                        wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this, wrapInitiallyWrappedElementsOnly: false);
+                                        wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this, preWrap: false);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
             }
 
             var wrapStyle = GetWrapStyle(node, operationContext);
-            return WrappingProviderHelper<CSharpCodeStyleSettings>.ShouldWrapElement(wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this, ignoreMaxLineLength: true);
+            return WrappingProviderHelper<CSharpCodeStyleSettings>.ShouldWrapElement(wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this, preWrap: true);
         }
 
         public bool ShouldWrapElement(Node wrapElement, Node node, FormatOperationContext<CSharpCodeStyleSettings> operationContext, ushort indentationSize, Func<int, int> getLineIndentation, bool wrapInitiallyWrappedElementsOnly)
@@ -50,7 +50,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
             }  
 
             var wrapStyle = GetWrapStyle(node, operationContext);
-            return WrappingProviderHelper<CSharpCodeStyleSettings>.ShouldWrapElement(wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this);
+            return WrappingProviderHelper<CSharpCodeStyleSettings>.ShouldWrapElement(wrapElement, node, wrapStyle, operationContext, indentationSize, getLineIndentation, this, wrapInitiallyWrappedElementsOnly);
         }
 
 	    public Node GetLastElementToBeUnwrapped(Node segmentNode, FormatOperationContext<CSharpCodeStyleSettings> operationContext)

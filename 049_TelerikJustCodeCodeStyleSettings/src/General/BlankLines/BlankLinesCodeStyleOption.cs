@@ -7,7 +7,7 @@ using Telerik.JustCode.Settings.Options;
 namespace Telerik.JustCode.CodeStyleSettings.General.BlankLines
 {
     [XmlRoot(Namespace = "")]
-    public class BlankLinesCodeStyleOption<T> : ISettingsOption<T>
+    public class BlankLinesCodeStyleOption<T> : ISettingsOption<T>, IXmlSerializable
         where T : IEquatable<T>, IXmlSerializable, new()
     {
         public BlankLinesCodeStyleOption(T value)

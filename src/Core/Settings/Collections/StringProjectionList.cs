@@ -63,7 +63,8 @@ namespace Telerik.JustCode.Settings.Collections
         public override bool Equals(object obj)
         {
             var other = obj as StringProjectionList<T>;
-            return other != null && other.GetType() == this.GetType() && this.SequenceEqual(other);
+            return other != null && other.GetType() == this.GetType()
+                && this.Select(this.GetStringForValue).SequenceEqual(other.Select(other.GetStringForValue));
         }
 
         public override int GetHashCode()
@@ -73,7 +74,8 @@ namespace Telerik.JustCode.Settings.Collections
                 int hash = 17;
                 foreach (var item in this)
                 {
-                    hash = hash * 23 + (item == null ? 0 : item.GetHashCode());
+                    var text = this.GetStringForValue(item);
+                    hash = hash * 23 + (text == null ? 0 : text.GetHashCode());
                 }
 
                 return hash;

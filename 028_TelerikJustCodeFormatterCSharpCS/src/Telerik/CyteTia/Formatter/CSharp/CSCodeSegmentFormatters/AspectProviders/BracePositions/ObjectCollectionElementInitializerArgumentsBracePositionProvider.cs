@@ -1,10 +1,10 @@
-using Telerik.CyteTia.CodeStyleSettings.Common;
-using Telerik.CyteTia.CodeStyleSettings.CSharp;
-using Telerik.CyteTia.CommonLanguageModel.Core;
-using Telerik.CyteTia.Formatter.Common;
-using Telerik.CyteTia.Formatter.Common.BracePositions;
+using Telerik.JustCode.CodeStyleSettings.Common;
+using Telerik.JustCode.CodeStyleSettings.CSharp;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.BracePositions;
 
-namespace Telerik.CyteTia.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.BracePositions
+namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.BracePositions
 {
     internal class ObjectCollectionElementInitializerArgumentsBracePositionProvider : IBracePositionProvider<CSharpCodeStyleSettings>
     {

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using Telerik.CyteTia.CodeStyleSettings.CSharp;
-using Telerik.CyteTia.CodeStyleSettings.General;
-using Telerik.CyteTia.CommonLanguageModel.Core;
-using Telerik.CyteTia.Formatter.Common;
-using Telerik.CyteTia.Formatter.CSharp.CSCodeSegmentFormatters.AspectFormatters;
+using Telerik.JustCode.CodeStyleSettings.CSharp;
+using Telerik.JustCode.CodeStyleSettings.General;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectFormatters;
 
-namespace Telerik.CyteTia.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.BracePositions
+namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.BracePositions
 {
     internal class PropertyBracePositionProvider : BlockBracePositionProvider
     {

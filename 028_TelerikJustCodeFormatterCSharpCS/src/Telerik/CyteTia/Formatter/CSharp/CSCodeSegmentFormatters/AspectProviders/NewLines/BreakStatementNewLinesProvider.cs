@@ -1,10 +1,10 @@
-using Telerik.CyteTia.CodeStyleSettings.CSharp;
+using Telerik.JustCode.CodeStyleSettings.CSharp;
 
-using Telerik.CyteTia.CommonLanguageModel.Core;
-using Telerik.CyteTia.Formatter.Common;
-using Telerik.CyteTia.Formatter.Common.NewLines;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.NewLines;
 
-namespace Telerik.CyteTia.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.NewLines
+namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.NewLines
 {
     internal class BreakStatementNewLinesProvider : NewLinesProvider<CSharpCodeStyleSettings>
     {

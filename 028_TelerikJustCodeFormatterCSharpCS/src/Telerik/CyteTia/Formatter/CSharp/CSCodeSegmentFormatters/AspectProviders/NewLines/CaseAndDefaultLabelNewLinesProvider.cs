@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 
-using Telerik.CyteTia.CodeStyleSettings.CSharp;
-using Telerik.CyteTia.CodeStyleSettings.General;
+using Telerik.JustCode.CodeStyleSettings.CSharp;
+using Telerik.JustCode.CodeStyleSettings.General;
 
-using Telerik.CyteTia.CommonLanguageModel.Core;
-using Telerik.CyteTia.Formatter.Common;
-using Telerik.CyteTia.Formatter.Common.NewLines;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.NewLines;
 
-namespace Telerik.CyteTia.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.NewLines
+namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProviders.NewLines
 {
     internal class CaseAndDefaultLabelNewLinesProvider : NewLinesProvider<CSharpCodeStyleSettings>
     {

@@ -1,0 +1,7 @@
+namespace Telerik.JustCode.CommonSettings
+{
+    public enum CustomerExperienceImprovementProgramState
+    {
+        Undefined
+    }
+}

@@ -1,0 +1,10 @@
+namespace Telerik.JustCode.Formatter.CSharp
+{
+    /// <summary>
+    /// Syntax tags of the tokens of the C# code tree.
+    /// </summary>
+    internal enum RealSyntaxTags
+    {
+        COMMA = 157,
+    }
+}

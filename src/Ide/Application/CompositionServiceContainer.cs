@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+
+namespace Telerik.JustCode.Application
+{
+    /// <summary>
+    /// Answers service requests from the application's composition. The application points it at
+    /// the container of the open solution while one is open, which also reaches the parts of the
+    /// startup container, and back at the startup container when the solution closes.
+    /// </summary>
+    internal class CompositionServiceContainer : IJustCodeServiceContainer
+    {
+        readonly ISettingsService settingsService;
+        volatile ExportProvider exportProvider;
+
+        public CompositionServiceContainer(ExportProvider exportProvider, ISettingsService settingsService)
+        {
+            this.exportProvider = exportProvider;
+            this.settingsService = settingsService;
+        }
+
+        public ISettingsService SettingsService
+        {
+            get { return settingsService; }
+        }
+
+        public ExportProvider ExportProvider
+        {
+            get { return exportProvider; }
+            set { exportProvider = value; }
+        }
+
+        public T GetService<T>() where T : class
+        {
+            return exportProvider.GetExportedValueOrDefault<T>();
+        }
+
+        public IEnumerable<T> GetServices<T>()
+        {
+            return exportProvider.GetExportedValues<T>();
+        }
+    }
+}

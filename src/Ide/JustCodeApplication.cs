@@ -1,0 +1,399 @@
+/*
+ * The application core on the IDE side. The package hands itself and the IDE's automation object
+ * over through OnPackageLoaded (only when the trial check lets it) and records its startup steps in
+ * the state manager; TryStartApplication starts the application once both have happened, and never
+ * before. Starting composes the IDE-side parts (this assembly and the engine-side library) through
+ * a catalog filtered by IDE version: the startup container holds every part not created at
+ * solution open, and while a solution is open a child container holds the solution-open parts. It
+ * gives the UI thread helper the exported adapter, takes the settings and application-state
+ * services from the composition, creates the engine in this process, and maps the command ids of
+ * the package's command group to the exported engine commands. The package routes every IDE
+ * command to PerformCommand and QueryCommandStatus. OnVSClosing stops the application: it shuts the
+ * engine down, saves the application state and releases the parts.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
+using System.Diagnostics;
+using System.Text;
+using System.Windows.Threading;
+using EnvDTE;
+using Microsoft.VisualStudio.Shell;
+using Telerik.JustCode.Application;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
+
+namespace Telerik.JustCode
+{
+    public class JustCodeApplication
+    {
+        /// <summary>
+        /// The command group of the package's commands, as the command table (Menus.vsct)
+        /// declares it; the command ids within it are the commands' VSCommandId.
+        /// </summary>
+        static readonly Guid CommandSet = new Guid("a21c6e6c-f9ac-40e1-bb5b-0042c1041f67");
+
+        const string EngineName = "Engine";
+
+        static readonly JustCodeApplication instance = new JustCodeApplication();
+
+        readonly JustCodeStateManager stateManager = new JustCodeStateManager();
+        readonly Dictionary<VSUniqueGuidId, ICommandDefinition> engineCommands = new Dictionary<VSUniqueGuidId, ICommandDefinition>();
+
+        Package package;
+        DTE applicationObject;
+
+        // Kept in a field: the automation object raises events only while its event object lives.
+        SolutionEvents solutionEvents;
+
+        ComposablePartCatalog solutionOpenCatalog;
+        CompositionContainer startupContainer;
+        CompositionContainer solutionContainer;
+        CompositionServiceContainer serviceContainer;
+        IApplicationStateService applicationStateService;
+        IToolEngine engine;
+
+        JustCodeApplication()
+        {
+        }
+
+        public static JustCodeApplication Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>
+        /// Null until the application has started and again after it has stopped.
+        /// </summary>
+        public IJustCodeServiceContainer ServiceContainer
+        {
+            get { return this.IsApplicationStarted ? this.serviceContainer : null; }
+        }
+
+        public bool IsApplicationStarted { get; private set; }
+
+        public event EventHandler ApplicationStarted;
+
+        public event EventHandler ApplicationStoped;
+
+        public JustCodeStateManager JustCodeStateManager
+        {
+            get { return stateManager; }
+        }
+
+        /// <summary>
+        /// Takes the package and the IDE's automation object, and records the IDE's version and
+        /// edition in JCEnvironment.
+        /// </summary>
+        public void OnPackageLoaded(Package package, DTE applicationObject)
+        {
+            this.package = package;
+            this.applicationObject = applicationObject;
+
+            JCEnvironment.VisualStudioVersion = VisualStudioVersion.Parse(applicationObject.Version);
+            JCEnvironment.VisualStudioEdition = applicationObject.Edition;
+        }
+
+        /// <summary>
+        /// Starts the application when the package has been handed over and has reported that it
+        /// is loaded; otherwise, or when it is already running, does nothing. A failure is logged
+        /// and leaves the application stopped.
+        /// </summary>
+        public void TryStartApplication()
+        {
+            if (this.IsApplicationStarted || this.package == null || !stateManager.HasState(JustCodeStartupState.PackageLoaded))
+            {
+                return;
+            }
+
+            try
+            {
+                this.Start();
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+                this.ReleaseParts();
+            }
+        }
+
+        /// <summary>
+        /// Has the engine perform the command mapped to the id on the current editor selection.
+        /// Ids of other groups, and every id while the application is not running, do nothing.
+        /// </summary>
+        public void PerformCommand(VSUniqueGuidId commandId)
+        {
+            ICommandDefinition definition;
+            if (this.IsApplicationStarted && this.engineCommands.TryGetValue(commandId, out definition))
+            {
+                this.engine.PerformCommand(definition.CommandIdentifier, this.GetSelectionContext());
+            }
+        }
+
+        /// <summary>
+        /// A mapped command is supported and enabled, and gives its text as the label; whether it
+        /// applies to the selection is the engine's to decide when it performs it. Other ids, and
+        /// every id while the application is not running, are unsupported.
+        /// </summary>
+        public vsCommandStatus QueryCommandStatus(VSUniqueGuidId commandId, ref string commandText)
+        {
+            ICommandDefinition definition;
+            if (this.IsApplicationStarted && this.engineCommands.TryGetValue(commandId, out definition))
+            {
+                commandText = definition.Text;
+                return vsCommandStatus.vsCommandStatusSupported | vsCommandStatus.vsCommandStatusEnabled;
+            }
+
+            return vsCommandStatus.vsCommandStatusUnsupported;
+        }
+
+        /// <summary>
+        /// Stops a running application: listeners hear ApplicationStoped first, then the
+        /// application state is saved, the engine shut down and the parts released. Every step
+        /// runs even if an earlier one fails.
+        /// </summary>
+        public void OnVSClosing()
+        {
+            if (!this.IsApplicationStarted)
+            {
+                return;
+            }
+
+            this.IsApplicationStarted = false;
+            Try(() => Raise(this.ApplicationStoped));
+            Try(this.applicationStateService.Save);
+
+            this.ReleaseParts();
+        }
+
+        /// <summary>
+        /// Splits a command line into arguments at spaces and tabs. Double quotes group text with
+        /// spaces into one argument and are dropped: a "b c" d gives a, b c and d.
+        /// </summary>
+        public static string[] SplitArguments(string commandLine)
+        {
+            var arguments = new List<string>();
+            if (string.IsNullOrEmpty(commandLine))
+            {
+                return arguments.ToArray();
+            }
+
+            var current = new StringBuilder();
+            bool inQuotes = false;
+            bool hasArgument = false;
+            foreach (char c in commandLine)
+            {
+                if (c == '"')
+                {
+                    inQuotes = !inQuotes;
+                    hasArgument = true;
+                }
+                else if (!inQuotes && (c == ' ' || c == '\t'))
+                {
+                    if (hasArgument)
+                    {
+                        arguments.Add(current.ToString());
+                        current.Length = 0;
+                        hasArgument = false;
+                    }
+                }
+                else
+                {
+                    current.Append(c);
+                    hasArgument = true;
+                }
+            }
+
+            if (hasArgument)
+            {
+                arguments.Add(current.ToString());
+            }
+
+            return arguments.ToArray();
+        }
+
+        void Start()
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+
+            ComposablePartCatalog catalog = new VisualStudioVersionFilteringCatalog(new AggregateCatalog(
+                new AssemblyCatalog(typeof(JustCodeApplication).Assembly),
+                new AssemblyCatalog(typeof(JustCodeConfig).Assembly)));
+            this.solutionOpenCatalog = new FilteredCatalog(catalog, FilteredCatalog.SolutionOpenFilter);
+            this.startupContainer = new CompositionContainer(new FilteredCatalog(catalog, FilteredCatalog.AllExceptSolutionOpenFilter));
+
+            // The adapter comes first: the services below already marshal to the UI thread.
+            this.SetThreadHelperAdapter();
+
+            ISettingsService settingsService = this.startupContainer.GetExportedValue<ISettingsService>();
+            this.applicationStateService = this.startupContainer.GetExportedValue<IApplicationStateService>();
+
+            IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
+            this.engine = engineServicesFactory.CreateEngine(EngineName, settingsService);
+
+            var batch = new CompositionBatch();
+            batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
+            batch.AddExportedValue<IEngine>(this.engine);
+            this.startupContainer.Compose(batch);
+
+            this.MapCommands();
+
+            this.serviceContainer = new CompositionServiceContainer(this.startupContainer, settingsService);
+
+            this.solutionEvents = this.applicationObject.Events.SolutionEvents;
+            this.solutionEvents.Opened += this.OnSolutionOpened;
+            this.solutionEvents.AfterClosing += this.OnSolutionClosed;
+            if (this.applicationObject.Solution != null && this.applicationObject.Solution.IsOpen)
+            {
+                this.OnSolutionOpened();
+            }
+
+            this.IsApplicationStarted = true;
+            Logger.LogSilently("Application started in {0}ms", stopwatch.ElapsedMilliseconds);
+            Raise(this.ApplicationStarted);
+        }
+
+        void SetThreadHelperAdapter()
+        {
+            ThreadHelperAdapter adapter = this.startupContainer.GetExportedValueOrDefault<ThreadHelperAdapter>();
+            if (adapter == null)
+            {
+                Logger.LogError("No UI thread adapter is exported for IDE version {0}.", this.applicationObject.Version);
+                return;
+            }
+
+            adapter.SetDispatcher(Dispatcher.CurrentDispatcher);
+            UIThreadHelper.SetAdapter(adapter);
+        }
+
+        /// <summary>
+        /// Maps (command group, VSCommandId) to each exported engine command that has an IDE
+        /// command id. A command that cannot be created is logged and left out; of two with the
+        /// same id the later one is kept.
+        /// </summary>
+        void MapCommands()
+        {
+            this.engineCommands.Clear();
+            foreach (Lazy<ICommandDefinition> export in this.startupContainer.GetExports<ICommandDefinition>())
+            {
+                try
+                {
+                    ICommandDefinition definition = export.Value;
+                    if (definition.VSCommandId >= 0)
+                    {
+                        this.engineCommands[new VSUniqueGuidId(CommandSet, definition.VSCommandId)] = definition;
+                    }
+                }
+                catch (CompositionException ex)
+                {
+                    Logger.LogException(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The selection in the active text document, or no selection when there is none. Lines
+        /// and columns are 1-based and the end is exclusive, as the IDE reports them.
+        /// </summary>
+        SelectionContext GetSelectionContext()
+        {
+            Document document = this.applicationObject.ActiveDocument;
+            TextSelection selection = document != null ? document.Selection as TextSelection : null;
+            if (selection == null)
+            {
+                return new SelectionContext();
+            }
+
+            ProjectItem projectItem = document.ProjectItem;
+            string projectFullName = projectItem != null && projectItem.ContainingProject != null ? projectItem.ContainingProject.FullName : null;
+            var span = new CodeSpan(selection.TopPoint.Line, selection.TopPoint.LineCharOffset, selection.BottomPoint.Line, selection.BottomPoint.LineCharOffset);
+
+            return new SelectionContext(new FilePath(document.FullName, projectFullName), span);
+        }
+
+        /// <summary>
+        /// Creates the container of the solution-open parts over the startup container, and points
+        /// the service container at it.
+        /// </summary>
+        void OnSolutionOpened()
+        {
+            if (this.solutionContainer != null)
+            {
+                return;
+            }
+
+            this.solutionContainer = new CompositionContainer(this.solutionOpenCatalog, this.startupContainer);
+            this.serviceContainer.ExportProvider = this.solutionContainer;
+        }
+
+        void OnSolutionClosed()
+        {
+            if (this.solutionContainer == null)
+            {
+                return;
+            }
+
+            this.serviceContainer.ExportProvider = this.startupContainer;
+            this.solutionContainer.Dispose();
+            this.solutionContainer = null;
+        }
+
+        void ReleaseParts()
+        {
+            Try(() =>
+            {
+                if (this.engine != null)
+                {
+                    this.engine.Shutdown(false, true);
+                    this.engine = null;
+                }
+            });
+            Try(() =>
+            {
+                if (this.solutionEvents != null)
+                {
+                    this.solutionEvents.Opened -= this.OnSolutionOpened;
+                    this.solutionEvents.AfterClosing -= this.OnSolutionClosed;
+                    this.solutionEvents = null;
+                }
+            });
+            Try(this.OnSolutionClosed);
+            Try(() =>
+            {
+                this.engineCommands.Clear();
+                if (this.startupContainer != null)
+                {
+                    this.startupContainer.Dispose();
+                    this.startupContainer = null;
+                }
+            });
+        }
+
+        static void Try(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
+        }
+
+        void Raise(EventHandler handler)
+        {
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+    }
+}
