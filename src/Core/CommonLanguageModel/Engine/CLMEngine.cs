@@ -384,16 +384,17 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
 
         public void PerformCommand(string commandIdentifier, SelectionContext context, IEngineData data)
         {
-            this.Post("PerformCommand " + commandIdentifier, () => this.Perform(commandIdentifier, context));
+            this.Post("PerformCommand " + commandIdentifier, () => this.Perform(commandIdentifier, context, data));
         }
 
         /// <summary>
-        /// Performs the command and returns when it is done. Commands give no result, so it returns null.
+        /// Performs the command with the data and returns its result when it is done.
         /// </summary>
         public object PerformCommandAndWait(string commandIdentifier, SelectionContext context, IEngineData data)
         {
-            this.Post("PerformCommand " + commandIdentifier, () => this.Perform(commandIdentifier, context)).Wait();
-            return null;
+            object result = null;
+            this.Post("PerformCommand " + commandIdentifier, () => result = this.Perform(commandIdentifier, context, data)).Wait();
+            return result;
         }
 
         /// <summary>
@@ -402,12 +403,13 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// </summary>
         public object PerformCommandWithTimeout(string commandIdentifier, SelectionContext context, IEngineData data, TimeSpan timeout)
         {
-            if (!this.Post("PerformCommand " + commandIdentifier, () => this.Perform(commandIdentifier, context)).Wait(timeout))
+            object result = null;
+            if (!this.Post("PerformCommand " + commandIdentifier, () => result = this.Perform(commandIdentifier, context, data)).Wait(timeout))
             {
                 this.StopCommand();
             }
 
-            return null;
+            return result;
         }
 
         public void ContinueWithUserData(IContinuableEngineData data)
@@ -420,25 +422,31 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             this.model.stopcallback.RequestStop();
         }
 
-        void Perform(string commandIdentifier, SelectionContext context)
+        /// <summary>
+        /// Performs the command with the data it was asked with; the result is what the command left
+        /// in its solution model.
+        /// </summary>
+        object Perform(string commandIdentifier, SelectionContext context, IEngineData data)
         {
             this.EnsureModules();
             var command = this.modules.OfType<ICommandDefinition>().FirstOrDefault(c => c.CommandIdentifier == commandIdentifier);
             if (command == null)
             {
                 Logger.LogSilently("No engine command '" + commandIdentifier + "'");
-                return;
+                return null;
             }
 
             this.model.stopcallback.Reset();
             try
             {
-                var solutionModel = new SolutionModel(this.model);
+                var solutionModel = new SolutionModel(this.model, this.modules) { CommandData = data };
                 if (command.CanExecute(solutionModel, context))
                 {
                     command.Execute(solutionModel, context);
                     this.Count("CommandsPerformed");
                 }
+
+                return solutionModel.CommandResult;
             }
             finally
             {
@@ -531,7 +539,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
                 {
                     var command = this.queuedCommands.Dequeue();
                     this.currentWork = "PerformCommand " + command.CommandIdentifier;
-                    this.Perform(command.CommandIdentifier, new SelectionContext());
+                    this.Perform(command.CommandIdentifier, new SelectionContext(), command.Data);
                 }
             }
             catch (Exception ex)
