@@ -48,10 +48,6 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
             if (CurrentSettings.Indentation.CaseLabelIndent.Value)
             {
                 var caseLabelIndentSize = this.IndentationSize;
-                if (CurrentSettings.BracePositionSettings.SwitchStatementBracePosition.Value == BracePosition.NextLine)
-                {
-                    caseLabelIndentSize *= 2;
-                }
 
                 caseIndentationAdjustment = this.formatter.FormatOperationContext.IndentationsMaintainer.GetIndentationForLineFixed(startOfSwitchLine + 1);
                 var indentAmount = parentIndent + caseLabelIndentSize - caseIndentationAdjustment;

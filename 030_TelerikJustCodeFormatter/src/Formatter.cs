@@ -174,7 +174,7 @@ namespace Telerik.JustCode.Formatter
             {
                 int i = indentationMap.DEFAULT_ITERATOR.NextKey();
                 LineIndentation lineIndentation = indentationMap.DEFAULT_ITERATOR.NextValue();
-                if (!(lineIndentation.IndentNot || lineIndentation.IndentRelative))
+                if (!(lineIndentation.IndentNot || lineIndentation.IndentRelative) && !fileModificationsMaintainer.IsEmptyLine(i, true))
                 {
                     int indent = fileModificationsMaintainer.IndentLine(i, lineIndentation.Indentation, lineIndentation.TabSize, lineIndentation.KeepTabs);
                     if (caretLineIsEmpty && (i == movedCaretLocation.Line) && (movedCaretLocation.Column != indent))

@@ -32,7 +32,7 @@ using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
 
 namespace Telerik.JustCode
 {
-    public class JustCodeApplication
+    public class JustCodeApplication : IApplicationService
     {
         /// <summary>
         /// The command group of the package's commands, as the command table (Menus.vsct)
@@ -92,6 +92,14 @@ namespace Telerik.JustCode
         /// Takes the package and the IDE's automation object, and records the IDE's version and
         /// edition in JCEnvironment.
         /// </summary>
+        /// <summary>
+        /// The IDE's main window, the owner of the dialogs the parts show.
+        /// </summary>
+        public IntPtr GetMainWindowHandle()
+        {
+            return this.applicationObject.MainWindow.HWnd;
+        }
+
         public void OnPackageLoaded(Package package, DTE applicationObject)
         {
             this.package = package;
@@ -241,6 +249,8 @@ namespace Telerik.JustCode
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
             batch.AddExportedValue<IEngine>(this.engine);
+            batch.AddExportedValue<IApplicationService>(this);
+            batch.AddExportedValue<IFormattingService>(new FormattingService(this.engine));
             this.startupContainer.Compose(batch);
 
             this.MapCommands();

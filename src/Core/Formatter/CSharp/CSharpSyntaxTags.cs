@@ -3,33 +3,41 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// <summary>
     /// Syntax tags of the C# code tree read by the block formatter and the spacing providers. The block
     /// formatter picks the brace position and spacing of a block by the tag of the block's parent, so the
-    /// body names (ENUM_BODY, INTERFACE_BODY) stand for the tags of the declarations that own the bodies.
+    /// body names stand for the tags of the declarations that own the bodies. INTERFACE_BODY and ENUM_MEMBER
+    /// name no node: interface bodies are formatted as other type bodies, and enum members are fields whose
+    /// commas are their sisters.
     /// </summary>
     internal static class CSharpSyntaxTags
     {
+        public const int ENUM_MEMBER = -1;
+
+        public const int INTERFACE_BODY = -1;
+
         public const int MBO_AssignmentOperator = 7;
 
-        public const int MBO_MultiplicativeOperator = 19;
+        public const int MBO_AdditionOperator = 8;
 
-        public const int MBO_AdditionOperator = 21;
+        public const int MBO_AdditiveOperator = 9;
+
+        public const int MBO_MultiplicativeOperator = 10;
+
+        public const int MBO_AndOperator = 11;
+
+        public const int MBO_ExclusiveOrOperator = 12;
+
+        public const int MBO_OrOperator = 13;
+
+        public const int MBO_LeftShiftOperator = 14;
+
+        public const int MBO_RightShiftOperator = 15;
+
+        public const int MBO_DotnetShiftOperator = 16;
+
+        public const int MBO_NullCoalescingOperator = 17;
 
         public const int MYP_QuestionMarkInTernaryOperator = 26;
 
-        public const int MBO_AdditiveOperator = 27;
-
         public const int MYP_ColonInTernaryOperator = 31;
-
-        public const int MBO_AndOperator = 36;
-
-        public const int MBO_OrOperator = 38;
-
-        public const int MBO_ExclusiveOrOperator = 41;
-
-        public const int MBO_LeftShiftOperator = 46;
-
-        public const int MBO_DotnetShiftOperator = 43;
-
-        public const int MBO_RightShiftOperator = 50;
 
         public const int MYO_OpenBrace = 150;
 
@@ -41,19 +49,15 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int MBO_Comma = 157;
 
-        public const int MBO_NullCoalescingOperator = 160;
-
         public const int NAMESPACE_DECL = 201;
 
-        public const int INTERFACE_BODY = 206;
+        public const int MYP_NamespaceAliasDeclaration = 204;
 
         public const int ENUM_BODY = 207;
 
         public const int TYPE_BODY = 211;
 
         public const int CONSTRUCTOR_DECL = 212;
-
-        public const int ENUM_MEMBER = 214;
 
         public const int DESTRUCTOR_DECL = 215;
 
@@ -67,13 +71,11 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int MYO_Invocation = 241;
 
+        public const int MYP_AttributeDeclaration = 282;
+
         public const int ACCESSOR_LIST = 290;
 
         public const int ACCESSOR_DECL = 291;
-
-        public const int MYP_AttributeDeclaration = 282;
-
-        public const int MYP_NamespaceAliasDeclaration = 204;
 
         public const int MYO_Attribute = 310;
 

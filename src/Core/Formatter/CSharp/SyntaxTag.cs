@@ -1,7 +1,9 @@
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
-    /// Syntax tags of the C# code tree under the names of the spacing providers; SEARCH_CONDITION names no construct of C#.
+    /// Syntax tags of the C# code tree under the names of the spacing providers. SwitchLabel and SEARCH_CONDITION
+    /// are the closing brace: the break and property formatters compare the next sister with them where the
+    /// constructor and field formatters compare it with the closing brace, so that no blank lines go before it.
     /// The value converts to and from the tag number.
     /// </summary>
     internal struct SyntaxTag
@@ -38,13 +40,13 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int ParenthesizedExpression = 252;
 
-        public const int SEARCH_CONDITION = -1;
+        public const int SEARCH_CONDITION = 151;
 
         public const int SemiColon = 156;
 
         public const int SwitchKeyword = 59;
 
-        public const int SwitchLabel = 229;
+        public const int SwitchLabel = 151;
 
         public const int UsingHeaderStatement = 278;
 

@@ -1,7 +1,9 @@
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
-    /// Syntax tags of the C# code tree read by the delegate and do-while formatters.
+    /// Syntax tags of the C# code tree read by the delegate and do-while formatters. QualifiedName is the closing
+    /// brace: the delegate formatter compares the next sister with it as the other member formatters compare it
+    /// with the closing brace, so that no blank lines go before it.
     /// </summary>
     internal static class SyntaxType
     {
@@ -9,6 +11,6 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int Statement = 219;
 
-        public const int QualifiedName = 307;
+        public const int QualifiedName = 151;
     }
 }

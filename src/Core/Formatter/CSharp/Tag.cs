@@ -1,11 +1,12 @@
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
-    /// Syntax tags of the C# code tree read by the array formatters and the new-line providers; Whitespace names no node, as whitespace is not in the tree.
+    /// Syntax tags of the C# code tree read by the array formatters and the new-line providers. Whitespace is the
+    /// comma that follows an enum member on its line, which the field new-line provider counts to the member.
     /// </summary>
     internal static class Tag
     {
-        public const int Whitespace = -1;
+        public const int Whitespace = 157;
 
         public const int ElseBlockStatement = 55;
 

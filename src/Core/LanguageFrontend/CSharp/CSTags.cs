@@ -13,7 +13,16 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         public const int StringLiteral = 4;
         public const int CharLiteral = 5;
         public const int Assign = 7;
-        public const int CompoundAssign = 8;
+        public const int AddAssign = 8;
+        public const int SubtractAssign = 9;
+        public const int MultiplyAssign = 10;
+        public const int AndAssign = 11;
+        public const int ExclusiveOrAssign = 12;
+        public const int OrAssign = 13;
+        public const int LeftShiftAssign = 14;
+        public const int RightShiftAssign = 15;
+        public const int UnsignedRightShiftAssign = 16;
+        public const int CoalesceAssign = 17;
         public const int Equal = 18;
         public const int Asterisk = 19;
         public const int Plus = 21;
@@ -138,7 +147,6 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         public const int LocalDeclaration = 237;
         public const int ForEachStatement = 239;
         public const int SimpleInvocation = 241;
-        public const int MemberInvocation = 242;
         public const int MemberAccess = 244;
         public const int PointerMemberAccess = 245;
         public const int ConstructorInitializer = 247;

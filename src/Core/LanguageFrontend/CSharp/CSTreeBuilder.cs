@@ -7,15 +7,14 @@ using Microsoft.CodeAnalysis.Text;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Core;
-using Location = Telerik.JustCode.CommonLanguageModel.Location;
 using SyntaxTree = Telerik.JustCode.CommonLanguageModel.Core.SyntaxTree;
 
 namespace Telerik.JustCode.LanguageFrontend.CSharp
 {
     /// <summary>
     /// Builds the trees of a C# file from the syntax tree of the C# compiler package: the code tree,
-    /// whose constructs keep their parts at fixed child positions (an absent part is a synthetic node),
-    /// the tree of the comments and the tree of the preprocessor lines.
+    /// whose constructs keep their parts at fixed child positions (an absent part is a synthetic node
+    /// placed, empty, where it would be), the tree of the comments and the tree of the preprocessor lines.
     /// </summary>
     internal class CSTreeBuilder
     {
@@ -34,7 +33,9 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         }
 
         /// <summary>
-        /// The code, comments and preprocessor trees of the content, in this order.
+        /// The code, comments and preprocessor trees of the content, in the order in which they are
+        /// formatted: the lines of a comment are aligned to the indentation of the code around them, and
+        /// the blank lines around the regions follow the rules of the code's braces.
         /// </summary>
         public static List<SyntaxTree> Parse(Model model, FileEntry file, string content)
         {
@@ -53,6 +54,8 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
                     builder.Any(rootNode, child);
                 }
             }
+
+            builder.PlaceSyntheticNodes();
 
             var comments = new SyntaxTree(model, file, CommentsLanguage, CSTags.CommentsRoot, whole);
             var preprocessor = new SyntaxTree(model, file, PreprocessorLanguage, CSTags.PreprocessorRoot, whole);
@@ -86,6 +89,30 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         #endregion
 
+        /// <summary>
+        /// Gives every synthetic node without a position an empty one where its part would be: after
+        /// the sister before it, or at the start of its parent, so that it is on the line of its sisters.
+        /// </summary>
+        void PlaceSyntheticNodes()
+        {
+            foreach (var node in this.tree)
+            {
+                if (!this.tree.IsSyntheticNode(node) || this.tree.GetStartLocation(node).Exists)
+                {
+                    continue;
+                }
+
+                var sister = this.tree.GetLeftSisterNode(node);
+                while (sister != Node.None && !this.tree.GetStartLocation(sister).Exists)
+                {
+                    sister = this.tree.GetLeftSisterNode(sister);
+                }
+
+                var location = sister != Node.None ? this.tree.GetEndLocation(sister) : this.tree.GetStartLocation(this.tree.GetParentNode(node));
+                this.tree.SetCodeSpan(node, new CodeSpan(location, location));
+            }
+        }
+
         #region Building blocks
 
         Node Open(Node parent, int tag, SyntaxNode node, NodeKinds kinds = NodeKinds.None)
@@ -101,9 +128,15 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         Node Tok(Node parent, SyntaxToken token)
         {
             int tag = TokenTag(token);
-            if (token.RawKind == 0 || token.IsMissing)
+            if (token.RawKind == 0)
             {
                 return this.Syn(parent, tag);
+            }
+
+            if (token.IsMissing)
+            {
+                // a token the text lacks stands where the parser expected it
+                return this.tree.AddNode(parent, tag, this.Span(token.Span), NodeKinds.Synthetic);
             }
 
             var kinds = NodeKinds.None;
@@ -513,8 +546,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
                     this.Generic(parent, CSTags.Cast, node);
                     return;
                 case SyntaxKind.InvocationExpression:
-                    var invocation = (InvocationExpressionSyntax)node;
-                    this.Generic(parent, invocation.Expression.IsKind(SyntaxKind.SimpleMemberAccessExpression) ? CSTags.MemberInvocation : CSTags.SimpleInvocation, node);
+                    this.Generic(parent, CSTags.SimpleInvocation, node);
                     return;
                 case SyntaxKind.SimpleMemberAccessExpression:
                     this.Generic(parent, CSTags.MemberAccess, node);
@@ -674,6 +706,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(result, node.NamespaceKeyword);
             this.Any(result, node.Name);
             this.Tok(result, node.SemicolonToken);
+            this.Syn(result, CSTags.NamespaceBody);
             this.All(parent, Items(node.Externs));
             this.All(parent, Items(node.Usings));
             this.All(parent, Items(node.Members));
@@ -774,7 +807,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(result, node.Identifier);
             this.Syn(result, CSTags.TypeParameterList);
             this.Opt(result, node.BaseList, CSTags.BaseList);
-            this.Syn(result, CSTags.ConstraintClauses);
+            this.EmptyBefore(result, CSTags.ConstraintClauses);
             this.Braced(result, CSTags.TypeBody, node, node.OpenBraceToken, Separated(node.Members), node.CloseBraceToken);
             if (node.SemicolonToken.RawKind != 0)
             {
@@ -801,11 +834,41 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Constraints(Node parent, SyntaxList<TypeParameterConstraintClauseSyntax> clauses)
+        /// <summary>
+        /// An absent part right before a body: not synthetic but empty, at the end of the part before it,
+        /// so that the brace of the body is placed with respect to the text before it.
+        /// </summary>
+        void EmptyBefore(Node parent, int tag)
+        {
+            Node previous = this.tree.GetLastChildNode(parent);
+            while (previous != Node.None && !this.tree.DoesTextuallyExist(previous, true))
+            {
+                previous = this.tree.GetLeftSisterNode(previous);
+            }
+
+            if (previous == Node.None)
+            {
+                this.Syn(parent, tag);
+                return;
+            }
+
+            var end = this.tree.GetEndLocation(previous);
+            this.tree.AddNode(parent, tag, new CodeSpan(end, end));
+        }
+
+        /// <summary>
+        /// The constraint clauses; when there are none, an empty part if placeholder is set (the part before
+        /// a type's body), else nothing (a method's body then follows its parameters).
+        /// </summary>
+        void Constraints(Node parent, SyntaxList<TypeParameterConstraintClauseSyntax> clauses, bool placeholder = true)
         {
             if (clauses.Count == 0)
             {
-                this.Syn(parent, CSTags.ConstraintClauses);
+                if (placeholder)
+                {
+                    this.EmptyBefore(parent, CSTags.ConstraintClauses);
+                }
+
                 return;
             }
 
@@ -875,7 +938,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.MemberName(result, node.ExplicitInterfaceSpecifier, node.Identifier);
             this.Opt(result, node.TypeParameterList, CSTags.TypeParameterList);
             this.Any(result, node.ParameterList);
-            this.Constraints(result, node.ConstraintClauses);
+            this.Constraints(result, node.ConstraintClauses, false);
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
@@ -887,7 +950,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(result, node.Identifier);
             this.Opt(result, node.TypeParameterList, CSTags.TypeParameterList);
             this.Any(result, node.ParameterList);
-            this.Constraints(result, node.ConstraintClauses);
+            this.Constraints(result, node.ConstraintClauses, false);
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
@@ -899,7 +962,15 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(result, node.Identifier);
             this.Syn(result, CSTags.TypeParameterList);
             this.Any(result, node.ParameterList);
-            this.Opt(result, node.Initializer, CSTags.ConstructorInitializer);
+            if (node.Initializer != null)
+            {
+                this.Any(result, node.Initializer);
+            }
+            else if (!isStatic)
+            {
+                this.Syn(result, CSTags.ConstructorInitializer);
+            }
+
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
@@ -986,7 +1057,8 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         void Declaration(Node parent, VariableDeclarationSyntax declaration, SyntaxToken semicolon, LocalDeclarationStatementSyntax statement)
         {
             SyntaxNode whole = (SyntaxNode)statement ?? declaration;
-            var result = this.Open(parent, CSTags.LocalDeclaration, whole);
+            int end = semicolon.RawKind != 0 && !semicolon.IsMissing ? System.Math.Max(whole.Span.End, semicolon.Span.End) : whole.Span.End;
+            var result = this.tree.AddNode(parent, CSTags.LocalDeclaration, this.Span(TextSpan.FromBounds(whole.SpanStart, end)));
             if (statement != null)
             {
                 this.Modifiers(result, statement.AttributeLists, statement.Modifiers, statement.AwaitKeyword, statement.UsingKeyword);
@@ -1106,14 +1178,16 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(result, node.ForKeyword);
             this.Tok(result, node.OpenParenToken);
 
-            var initializers = new List<SyntaxNodeOrToken>();
             if (node.Declaration != null)
             {
-                initializers.Add(node.Declaration);
+                var span = TextSpan.FromBounds(node.Declaration.SpanStart, node.FirstSemicolonToken.IsMissing ? node.Declaration.Span.End : node.FirstSemicolonToken.Span.End);
+                var initializer = this.tree.AddNode(result, CSTags.ForInitializer, this.Span(span));
+                this.Declaration(initializer, node.Declaration, node.FirstSemicolonToken, null);
             }
-
-            initializers.AddRange(Separated(node.Initializers));
-            this.ForPart(result, CSTags.ForInitializer, initializers, node.FirstSemicolonToken);
+            else
+            {
+                this.ForPart(result, CSTags.ForInitializer, Separated(node.Initializers).ToList(), node.FirstSemicolonToken);
+            }
 
             var condition = new List<SyntaxNodeOrToken>();
             if (node.Condition != null)
@@ -1270,19 +1344,19 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
                     return CSTags.StringLiteral;
                 case SyntaxKind.CharacterLiteralToken: return CSTags.CharLiteral;
                 case SyntaxKind.EqualsToken: return CSTags.Assign;
-                case SyntaxKind.PlusEqualsToken:
-                case SyntaxKind.MinusEqualsToken:
+                case SyntaxKind.PlusEqualsToken: return CSTags.AddAssign;
+                case SyntaxKind.MinusEqualsToken: return CSTags.SubtractAssign;
                 case SyntaxKind.AsteriskEqualsToken:
                 case SyntaxKind.SlashEqualsToken:
                 case SyntaxKind.PercentEqualsToken:
-                case SyntaxKind.AmpersandEqualsToken:
-                case SyntaxKind.BarEqualsToken:
-                case SyntaxKind.CaretEqualsToken:
-                case SyntaxKind.LessThanLessThanEqualsToken:
-                case SyntaxKind.GreaterThanGreaterThanEqualsToken:
-                case SyntaxKind.GreaterThanGreaterThanGreaterThanEqualsToken:
-                case SyntaxKind.QuestionQuestionEqualsToken:
-                    return CSTags.CompoundAssign;
+                    return CSTags.MultiplyAssign;
+                case SyntaxKind.AmpersandEqualsToken: return CSTags.AndAssign;
+                case SyntaxKind.BarEqualsToken: return CSTags.OrAssign;
+                case SyntaxKind.CaretEqualsToken: return CSTags.ExclusiveOrAssign;
+                case SyntaxKind.LessThanLessThanEqualsToken: return CSTags.LeftShiftAssign;
+                case SyntaxKind.GreaterThanGreaterThanEqualsToken: return CSTags.RightShiftAssign;
+                case SyntaxKind.GreaterThanGreaterThanGreaterThanEqualsToken: return CSTags.UnsignedRightShiftAssign;
+                case SyntaxKind.QuestionQuestionEqualsToken: return CSTags.CoalesceAssign;
                 case SyntaxKind.EqualsEqualsToken: return CSTags.Equal;
                 case SyntaxKind.AsteriskToken: return CSTags.Asterisk;
                 case SyntaxKind.PlusToken: return CSTags.Plus;

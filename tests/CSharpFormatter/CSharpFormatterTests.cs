@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Telerik.JustCode.CodeStyleSettings.Common;
+using Telerik.JustCode.CodeStyleSettings.CSharp;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonLanguageModel.Engine;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Xunit;
+
+namespace Tests.CSharpFormatter
+{
+    /// <summary>
+    /// C# text formatted through the formatting service of an in-process engine, as the option pages do.
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class CSharpFormatterTests : IDisposable
+    {
+        readonly IToolEngine engine;
+        readonly IFormattingService formatting;
+
+        static CSharpFormatterTests()
+        {
+            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(CSharpFormatterTests).Assembly.CodeBase).LocalPath);
+            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "CSharpFormatterTests-MefCache-" + Guid.NewGuid());
+        }
+
+        public CSharpFormatterTests()
+        {
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("CSharpFormatterTests", null);
+            this.formatting = new FormattingService(this.engine);
+        }
+
+        public void Dispose()
+        {
+            this.engine.Shutdown(false, true);
+        }
+
+        string Format(string text, CSharpCodeStyleSettings settings = null)
+        {
+            var data = settings == null ? null : new FormatterSettingsData(new List<IUserSettingsObject> { settings });
+            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), LanguageNames.CSharp, data);
+            Assert.NotNull(result);
+            return result.Replace("\r\n", "\n");
+        }
+
+        [Fact]
+        public void DefaultSettingsFixIndentationBracesAndSpacing()
+        {
+            string text =
+@"namespace Demo {
+public class Sample {
+      private int count;
+public void Run(int a,int b){
+if(a>b){
+count=a;
+}
+  else count=b;
+for(int i=0;i<a;i++){count+=i;}
+}
+}
+}";
+            string expected =
+@"namespace Demo
+{
+    public class Sample
+    {
+        private int count;
+
+        public void Run(int a, int b)
+        {
+            if (a > b)
+            {
+                count = a;
+            }
+            else
+                count = b;
+            for (int i = 0; i < a; i++)
+            {
+                count += i;
+            }
+        }
+    }
+}";
+            Assert.Equal(expected.Replace("\r\n", "\n"), this.Format(text));
+        }
+
+        [Fact]
+        public void BracesOfBlocksOnTheSameLineWhenTheSettingSaysSo()
+        {
+            string text =
+@"class Sample
+{
+    void Run(bool a)
+    {
+        if (a)
+        {
+            Run(false);
+        }
+    }
+}";
+            var settings = new CSharpCodeStyleSettings();
+            settings.BracePositionSettings.BlocksBracePosition = BracePosition.SameLine;
+
+            Assert.Contains("    void Run(bool a) {\n        if (a) {\n            Run(false);\n        }\n    }", this.Format(text, settings));
+            Assert.Contains("        if (a)\n        {\n", this.Format(text));
+        }
+
+        [Fact]
+        public void MembersAreReorderedOnlyWhenOrderingIsOn()
+        {
+            string text =
+@"class Sample
+{
+    public void Run()
+    {
+    }
+
+    private int count;
+}";
+            var settings = new CSharpCodeStyleSettings();
+            settings.Ordering.ReorderCodeElements = true;
+
+            string reordered = this.Format(text, settings);
+            Assert.True(reordered.IndexOf("private int count;", StringComparison.Ordinal) < reordered.IndexOf("public void Run()", StringComparison.Ordinal), reordered);
+            string kept = this.Format(text);
+            Assert.True(kept.IndexOf("private int count;", StringComparison.Ordinal) > kept.IndexOf("public void Run()", StringComparison.Ordinal), kept);
+        }
+
+        [Fact]
+        public void BlockCommentAndRegionKeepTheirLayout()
+        {
+            string text =
+@"class Sample
+{
+#region Fields
+      /*
+    * The count.
+          */
+  private int count;
+#endregion
+}";
+            string expected =
+@"class Sample
+{
+    #region Fields
+
+    /*
+     * The count.
+     */
+    private int count;
+
+    #endregion
+}";
+            Assert.Equal(expected.Replace("\r\n", "\n"), this.Format(text));
+        }
+    
+        [Fact]
+        public void RefactoringTextIsAutoFormattedExceptInsideDoWithoutAutoFormat()
+        {
+            var factory = InProcessEngineServicesFactory.Instance.ModuleFactory;
+            var model = new Model();
+            model.filespace.LanguageSupport = new CLMEngineLanguageSupport(factory.CreateFileLanguages(model));
+            var solutionModel = new SolutionModel(model, factory.CreateModules(model));
+            var file = model.filespace.AddEntry(new FilePath(Path.Combine(Path.GetTempPath(), "Changed.cs")));
+            file.SetContent("class Changed{int a=1;}", 1);
+
+            string content = null;
+            solutionModel.DoWithoutAutoFormat(() => Assert.False(solutionModel.AutoFormat(file, new[] { CodeSpan.Full }, ref content, null, null)));
+            Assert.Null(content);
+
+            Assert.True(solutionModel.AutoFormat(file, new[] { CodeSpan.Full }, ref content, null, null));
+            Assert.Equal("class Changed\n{\n    int a = 1;\n}", content.Replace("\r\n", "\n"));
+        }
+    }
+}
