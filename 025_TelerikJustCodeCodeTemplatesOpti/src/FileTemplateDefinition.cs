@@ -28,16 +28,14 @@ namespace Telerik.JustCode.CodeTemplates.Options
       this.FileDescriptions = fileDescriptions != null ? fileDescriptions.ToList() : new List<FileTemplateDescription>();
     }
 
+    // The sub type is not kept: nothing reads it.
     public FileTemplateDefinition(IEnumerable<FileTemplateDescription> fileDescriptions, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, CodeTemplates.VisualStudio.VSTemplate.TemplateSubType subType)
       : this(fileDescriptions, acronym, id, description, type, 0)
     {
-      this.SubType = subType;
     }
 
     [DataMember]
     public List<FileTemplateDescription> FileDescriptions { get; set; }
-
-    public CodeTemplates.VisualStudio.VSTemplate.TemplateSubType SubType { get; set; }
 
     public override bool EqualsAllMembers(TemplateDefinitionBase value, int templateDefinitionVersion)
     {

@@ -43,10 +43,10 @@ namespace Telerik.JustCode.CodeTemplates.Options
     {
     }
 
+    // The priority is not kept: nothing reads it.
     public TemplateDefinition(string text, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, TemplatePriorities priority, TemplateScope availability)
       : this(text, acronym, id, description, type, 0, new[] { availability })
     {
-      this.Priority = priority;
     }
 
     public TemplateDefinition(string text, TemplateAcronym acronym, Guid id, string description, TemplateTypes type, int version, IEnumerable<TemplateScope> availability)
@@ -61,8 +61,6 @@ namespace Telerik.JustCode.CodeTemplates.Options
 
     [DataMember]
     public List<TemplateScope> Availability { get; set; }
-
-    public TemplatePriorities Priority { get; set; }
 
     public override bool EqualsAllMembers(TemplateDefinitionBase value, int templateDefinitionVersion)
     {

@@ -89,10 +89,6 @@ namespace Telerik.JustCode
         }
 
         /// <summary>
-        /// Takes the package and the IDE's automation object, and records the IDE's version and
-        /// edition in JCEnvironment.
-        /// </summary>
-        /// <summary>
         /// The IDE's main window, the owner of the dialogs the parts show.
         /// </summary>
         public IntPtr GetMainWindowHandle()
@@ -100,6 +96,10 @@ namespace Telerik.JustCode
             return this.applicationObject.MainWindow.HWnd;
         }
 
+        /// <summary>
+        /// Takes the package and the IDE's automation object, and records the IDE's version and
+        /// edition in JCEnvironment.
+        /// </summary>
         public void OnPackageLoaded(Package package, DTE applicationObject)
         {
             this.package = package;

@@ -50,9 +50,9 @@ namespace Tests.Settings
             return container;
         }
 
-        static ISettingsService CreateSettingsService(params CodeMarkerGroup[] codeMarkerGroups)
+        static SettingsService CreateSettingsService(params CodeMarkerGroup[] codeMarkerGroups)
         {
-            return Compose(codeMarkerGroups).GetExportedValue<ISettingsService>();
+            return (SettingsService)Compose(codeMarkerGroups).GetExportedValue<ISettingsService>();
         }
 
         [Fact]

@@ -1,5 +1,3 @@
-using System;
-
 namespace Telerik.JustCode.CloudSync
 {
     /// <summary>
@@ -7,12 +5,5 @@ namespace Telerik.JustCode.CloudSync
     /// </summary>
     public interface IAutomaticSettingsSyncService
     {
-        bool IsSyncInProgress { get; }
-
-        event EventHandler SyncCompleted;
-
-        void SyncJustCodeSettings();
-
-        void SyncVisualStudioSettings();
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Telerik.JustCode.Settings
 {
     /// <summary>
@@ -8,8 +5,6 @@ namespace Telerik.JustCode.Settings
     /// </summary>
     public interface IApplicationStateService
     {
-        event EventHandler ApplicationStateSettingsChanged;
-
         void Save();
 
         void Save(IApplicationState applicationState);
@@ -17,9 +12,5 @@ namespace Telerik.JustCode.Settings
         T Get<T>() where T : IApplicationStateObject;
 
         IApplicationState GetApplicationState();
-
-        void RegisterApplicationStateObjectTypes(IEnumerable<Type> types);
-
-        void ClearCache();
     }
 }

@@ -17,14 +17,6 @@ namespace Telerik.JustCode.Settings
 
         Version SettingsVersion { get; }
 
-        bool AreSolutionSettingsReadOnly { get; }
-
-        bool HasSolutionSharedSettings { get; }
-
-        void OnSolutionRenamed(string oldName, string newName);
-
-        void OnProjectRenamed(string oldName, string newName);
-
         void WriteRawUserSettings(Stream stream);
 
         IUserSettings GetSettingsFromStream(Stream stream);
@@ -35,15 +27,9 @@ namespace Telerik.JustCode.Settings
 
         IUserSettings GetUserSettings();
 
-        IUserSettings GetDefaultUserSettings();
-
-        IUserSettings GetDefaultSolutionSharedSettings();
-
         IEnumerable<OptionUIInfo> GetModifiedSettingsUIInfo(IUserSettings modified);
 
         void SaveUserSettings(IUserSettings userSettings);
-
-        void SaveProjectSettings(string projectPath, IUserSettings settings, bool forceIfReadonly);
 
         void SaveSettings();
 
@@ -58,13 +44,5 @@ namespace Telerik.JustCode.Settings
         void RegisterDefaultValueProvider(FieldInfo member, IDefaultValueProvider defaultValueProvider);
 
         void ClearCache();
-
-        void SaveSolutionSharedSettings(IUserSettings sharedSettings, bool forceIfReadonly);
-
-        bool AreProjectSettingsReadonly(string projectPath);
-
-        IUserSettings GetSolutionSharedSettings();
-
-        IUserSettings GetProjectSettings(string projectPath);
     }
 }

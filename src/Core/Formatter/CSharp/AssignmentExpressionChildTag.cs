@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,8 +7,8 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal enum AssignmentExpressionChildTag
     {
-        OpenSquare = 33,
-        CloseSquare = 34,
-        Infix = 256,
+        OpenSquare = CSTags.OpenBracket,
+        CloseSquare = CSTags.CloseBracket,
+        Infix = CSTags.Binary,
     }
 }

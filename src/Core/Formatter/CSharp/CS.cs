@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -10,15 +12,15 @@ namespace Telerik.JustCode.Formatter.CSharp
         /// </summary>
         internal enum NodeType
         {
-            PublicKeyword = 72,
-            PrivateKeyword = 73,
-            ProtectedKeyword = 74,
-            InternalKeyword = 75,
-            StaticKeyword = 76,
-            ReadonlyKeyword = 77,
-            ConstKeyword = 78,
-            UsingDirective = 203,
-            AttributeList = 282,
+            PublicKeyword = CSTags.PublicKeyword,
+            PrivateKeyword = CSTags.PrivateKeyword,
+            ProtectedKeyword = CSTags.ProtectedKeyword,
+            InternalKeyword = CSTags.InternalKeyword,
+            StaticKeyword = CSTags.StaticKeyword,
+            ReadonlyKeyword = CSTags.ReadonlyKeyword,
+            ConstKeyword = CSTags.ConstKeyword,
+            UsingDirective = CSTags.UsingDirective,
+            AttributeList = CSTags.AttributeList,
         }
     }
 }

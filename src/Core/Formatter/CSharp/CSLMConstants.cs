@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -10,21 +12,21 @@ namespace Telerik.JustCode.Formatter.CSharp
         /// </summary>
         internal static class SyntaxTags
         {
-            public const int Region = 2;
+            public const int Region = CSTags.Region;
 
-            public const int RegionDirective = 3;
+            public const int RegionDirective = CSTags.RegionDirective;
 
-            public const int EndRegionDirective = 4;
+            public const int EndRegionDirective = CSTags.EndRegionDirective;
 
-            public const int AccessorSourceSymbol = 150;
+            public const int AccessorSourceSymbol = CSTags.OpenBrace;
 
-            public const int AccessorSourceSymbolClose = 151;
+            public const int AccessorSourceSymbolClose = CSTags.CloseBrace;
 
-            public const int OpenParenthesis = 154;
+            public const int OpenParenthesis = CSTags.OpenParenthesis;
 
-            public const int CloseParenthesis = 155;
+            public const int CloseParenthesis = CSTags.CloseParenthesis;
 
-            public const int Semicolon = 156;
+            public const int Semicolon = CSTags.Semicolon;
         }
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,14 +7,14 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal static class CSNode
     {
-        public const int If = 222;
+        public const int If = CSTags.IfStatement;
 
-        public const int AssignmentExpression = 265;
+        public const int AssignmentExpression = CSTags.Assignment;
 
-        public const int ConditionalExpression = 256;
+        public const int ConditionalExpression = CSTags.Binary;
 
-        public const int CQMarkTok = 281;
+        public const int CQMarkTok = CSTags.ConditionalPart;
 
-        public const int UsingStatement = 278;
+        public const int UsingStatement = CSTags.UsingStatement;
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -6,23 +8,23 @@ namespace Telerik.JustCode.Formatter.CSharp
     internal enum CSSyntaxTag
     {
         ViewStateMemberDeclaration = -1,
-        TypeClosingBrace = 151,
-        UsingDirective = 203,
-        AliasedUsingDirective = 204,
-        UsingAliasDirective = 204,
-        NamespaceDeclaration = 201,
-        ClassDeclaration = 205,
-        InterfaceDeclaration = 206,
-        EnumDeclaration = 207,
-        InvocationExpression = 241,
-        MemberAccess = 244,
-        ConstructorInitializer = 247,
-        GlobalAttribute = 282,
-        Checked = 296,
-        UnChecked = 297,
-        DelegateDeclaration = 320,
-        StructDeclaration = 321,
-        ExternAliasDirective = 338,
-        ObjectCreationExpression = 340,
+        TypeClosingBrace = CSTags.CloseBrace,
+        UsingDirective = CSTags.UsingDirective,
+        AliasedUsingDirective = CSTags.UsingAliasDirective,
+        UsingAliasDirective = CSTags.UsingAliasDirective,
+        NamespaceDeclaration = CSTags.Namespace,
+        ClassDeclaration = CSTags.Class,
+        InterfaceDeclaration = CSTags.Interface,
+        EnumDeclaration = CSTags.Enum,
+        InvocationExpression = CSTags.SimpleInvocation,
+        MemberAccess = CSTags.MemberAccess,
+        ConstructorInitializer = CSTags.ConstructorInitializer,
+        GlobalAttribute = CSTags.AttributeList,
+        Checked = CSTags.CheckedStatement,
+        UnChecked = CSTags.UncheckedStatement,
+        DelegateDeclaration = CSTags.Delegate,
+        StructDeclaration = CSTags.Struct,
+        ExternAliasDirective = CSTags.ExternAlias,
+        ObjectCreationExpression = CSTags.ObjectCreation,
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,22 +7,22 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal static class CSSyntaxTags
     {
-        public const int Colon = 31;
+        public const int Colon = CSTags.Colon;
 
-        public const int ForStatement_OpenParenthesis = 154;
+        public const int ForStatement_OpenParenthesis = CSTags.OpenParenthesis;
 
-        public const int ForStatement_CloseParenthesis = 155;
+        public const int ForStatement_CloseParenthesis = CSTags.CloseParenthesis;
 
-        public const int ForStatement_Semicolon = 156;
+        public const int ForStatement_Semicolon = CSTags.Semicolon;
 
-        public const int Comma = 157;
+        public const int Comma = CSTags.Comma;
 
-        public const int SimpleBaseType = 266;
+        public const int SimpleBaseType = CSTags.SimpleBaseType;
 
-        public const int ForStatement_Initializer = 272;
+        public const int ForStatement_Initializer = CSTags.ForInitializer;
 
-        public const int ForStatement_Condition = 274;
+        public const int ForStatement_Condition = CSTags.ForCondition;
 
-        public const int ForStatement_Incrementors = 274;
+        public const int ForStatement_Incrementors = CSTags.ForCondition;
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -10,7 +12,7 @@ namespace Telerik.JustCode.Formatter.CSharp
         /// </summary>
         internal enum NodeType
         {
-            StringLiteralToken = 4,
+            StringLiteralToken = CSTags.StringLiteral,
         }
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,14 +7,14 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal enum CSharpGrammarTags
     {
-        COLON = 31,
-        CATCH = 66,
-        OPEN_BRACE = 150,
-        CLOSE_BRACE = 151,
-        LEFT_PARENTHESIS = 154,
-        RIGHT_PARENTHESIS = 155,
-        SEMICOLON = 156,
-        COMMA = 157,
-        CLASS_DECL = 205,
+        COLON = CSTags.Colon,
+        CATCH = CSTags.CatchKeyword,
+        OPEN_BRACE = CSTags.OpenBrace,
+        CLOSE_BRACE = CSTags.CloseBrace,
+        LEFT_PARENTHESIS = CSTags.OpenParenthesis,
+        RIGHT_PARENTHESIS = CSTags.CloseParenthesis,
+        SEMICOLON = CSTags.Semicolon,
+        COMMA = CSTags.Comma,
+        CLASS_DECL = CSTags.Class,
     }
 }

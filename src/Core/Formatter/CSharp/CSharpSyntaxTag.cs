@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -6,43 +8,43 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal struct CSharpSyntaxTag
     {
-        public const int BreakStatement = 224;
+        public const int BreakStatement = CSTags.BreakStatement;
 
-        public const int CaseLabel = 229;
+        public const int CaseLabel = CSTags.CaseLabel;
 
-        public const int CloseBrace = 151;
+        public const int CloseBrace = CSTags.CloseBrace;
 
-        public const int CloseBraceToken = 151;
+        public const int CloseBraceToken = CSTags.CloseBrace;
 
-        public const int CloseParen = 155;
+        public const int CloseParen = CSTags.CloseParenthesis;
 
-        public const int CloseParenToken = 155;
+        public const int CloseParenToken = CSTags.CloseParenthesis;
 
-        public const int CommaToken = 157;
+        public const int CommaToken = CSTags.Comma;
 
-        public const int DefaultLabel = 230;
+        public const int DefaultLabel = CSTags.DefaultLabel;
 
-        public const int GreaterThanToken = 48;
+        public const int GreaterThanToken = CSTags.GreaterThan;
 
-        public const int LessThanToken = 44;
+        public const int LessThanToken = CSTags.LessThan;
 
-        public const int OpenBraceToken = 150;
+        public const int OpenBraceToken = CSTags.OpenBrace;
 
-        public const int OpenParen = 154;
+        public const int OpenParen = CSTags.OpenParenthesis;
 
-        public const int OpenParenToken = 154;
+        public const int OpenParenToken = CSTags.OpenParenthesis;
 
-        public const int ReturnStatement = 227;
+        public const int ReturnStatement = CSTags.ReturnStatement;
 
-        public const int SwitchBlock = 219;
+        public const int SwitchBlock = CSTags.Block;
 
-        public const int SwitchStatement = 233;
+        public const int SwitchStatement = CSTags.SwitchStatement;
 
-        public const int TAG_ARGUMENTS = 268;
+        public const int TAG_ARGUMENTS = CSTags.ArgumentList;
 
-        public const int TAG_INFIXEXPR = 256;
+        public const int TAG_INFIXEXPR = CSTags.Binary;
 
-        public const int TAG_INITIALCOLON = 31;
+        public const int TAG_INITIALCOLON = CSTags.Colon;
 
         readonly int value;
 

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -13,84 +15,84 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int INTERFACE_BODY = -1;
 
-        public const int MBO_AssignmentOperator = 7;
+        public const int MBO_AssignmentOperator = CSTags.Assign;
 
-        public const int MBO_AdditionOperator = 8;
+        public const int MBO_AdditionOperator = CSTags.AddAssign;
 
-        public const int MBO_AdditiveOperator = 9;
+        public const int MBO_AdditiveOperator = CSTags.SubtractAssign;
 
-        public const int MBO_MultiplicativeOperator = 10;
+        public const int MBO_MultiplicativeOperator = CSTags.MultiplyAssign;
 
-        public const int MBO_AndOperator = 11;
+        public const int MBO_AndOperator = CSTags.AndAssign;
 
-        public const int MBO_ExclusiveOrOperator = 12;
+        public const int MBO_ExclusiveOrOperator = CSTags.ExclusiveOrAssign;
 
-        public const int MBO_OrOperator = 13;
+        public const int MBO_OrOperator = CSTags.OrAssign;
 
-        public const int MBO_LeftShiftOperator = 14;
+        public const int MBO_LeftShiftOperator = CSTags.LeftShiftAssign;
 
-        public const int MBO_RightShiftOperator = 15;
+        public const int MBO_RightShiftOperator = CSTags.RightShiftAssign;
 
-        public const int MBO_DotnetShiftOperator = 16;
+        public const int MBO_DotnetShiftOperator = CSTags.UnsignedRightShiftAssign;
 
-        public const int MBO_NullCoalescingOperator = 17;
+        public const int MBO_NullCoalescingOperator = CSTags.CoalesceAssign;
 
-        public const int MYP_QuestionMarkInTernaryOperator = 26;
+        public const int MYP_QuestionMarkInTernaryOperator = CSTags.Question;
 
-        public const int MYP_ColonInTernaryOperator = 31;
+        public const int MYP_ColonInTernaryOperator = CSTags.Colon;
 
-        public const int MYO_OpenBrace = 150;
+        public const int MYO_OpenBrace = CSTags.OpenBrace;
 
-        public const int MYO_CloseBrace = 151;
+        public const int MYO_CloseBrace = CSTags.CloseBrace;
 
-        public const int MYO_OpenParenthesis = 154;
+        public const int MYO_OpenParenthesis = CSTags.OpenParenthesis;
 
-        public const int MYO_CloseParenthesis = 155;
+        public const int MYO_CloseParenthesis = CSTags.CloseParenthesis;
 
-        public const int MBO_Comma = 157;
+        public const int MBO_Comma = CSTags.Comma;
 
-        public const int NAMESPACE_DECL = 201;
+        public const int NAMESPACE_DECL = CSTags.Namespace;
 
-        public const int MYP_NamespaceAliasDeclaration = 204;
+        public const int MYP_NamespaceAliasDeclaration = CSTags.UsingAliasDirective;
 
-        public const int ENUM_BODY = 207;
+        public const int ENUM_BODY = CSTags.Enum;
 
-        public const int TYPE_BODY = 211;
+        public const int TYPE_BODY = CSTags.TypeBody;
 
-        public const int CONSTRUCTOR_DECL = 212;
+        public const int CONSTRUCTOR_DECL = CSTags.Constructor;
 
-        public const int DESTRUCTOR_DECL = 215;
+        public const int DESTRUCTOR_DECL = CSTags.Destructor;
 
-        public const int BLOCK = 219;
+        public const int BLOCK = CSTags.Block;
 
-        public const int CASE_LABEL = 229;
+        public const int CASE_LABEL = CSTags.CaseLabel;
 
-        public const int DEFAULT_LABEL = 230;
+        public const int DEFAULT_LABEL = CSTags.DefaultLabel;
 
-        public const int SWITCH_STATEMENT = 233;
+        public const int SWITCH_STATEMENT = CSTags.SwitchStatement;
 
-        public const int MYO_Invocation = 241;
+        public const int MYO_Invocation = CSTags.SimpleInvocation;
 
-        public const int MYP_AttributeDeclaration = 282;
+        public const int MYP_AttributeDeclaration = CSTags.AttributeList;
 
-        public const int ACCESSOR_LIST = 290;
+        public const int ACCESSOR_LIST = CSTags.AccessorList;
 
-        public const int ACCESSOR_DECL = 291;
+        public const int ACCESSOR_DECL = CSTags.Accessor;
 
-        public const int MYO_Attribute = 310;
+        public const int MYO_Attribute = CSTags.Attribute;
 
-        public const int INDEXER_DECL = 313;
+        public const int INDEXER_DECL = CSTags.Indexer;
 
-        public const int ANONYMOUS_METHOD_EXPR = 319;
+        public const int ANONYMOUS_METHOD_EXPR = CSTags.AnonymousMethod;
 
-        public const int IMPLICIT_LAMBDA_EXPR = 324;
+        public const int IMPLICIT_LAMBDA_EXPR = CSTags.ImplicitLambda;
 
-        public const int EXPLICIT_LAMBDA_EXPR = 325;
+        public const int EXPLICIT_LAMBDA_EXPR = CSTags.ExplicitLambda;
 
-        public const int MYO_ElementAccessExpression = 330;
+        public const int MYO_ElementAccessExpression = CSTags.ElementAccess;
 
-        public const int PROPERTY_DECL = 339;
+        public const int PROPERTY_DECL = CSTags.Property;
 
-        public const int MYO_ObjectCreationExpression = 340;
+        public const int MYO_ObjectCreationExpression = CSTags.ObjectCreation;
     }
 }

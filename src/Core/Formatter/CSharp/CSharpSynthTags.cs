@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,9 +7,9 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal enum CSharpSynthTags
     {
-        OPEN_BRACE = 150,
-        CLOSE_BRACE = 151,
-        COMMA = 157,
-        FIELD_INITIALIZER = 265,
+        OPEN_BRACE = CSTags.OpenBrace,
+        CLOSE_BRACE = CSTags.CloseBrace,
+        COMMA = CSTags.Comma,
+        FIELD_INITIALIZER = CSTags.Assignment,
     }
 }

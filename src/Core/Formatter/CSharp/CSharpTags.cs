@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,49 +7,49 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal static class CSharpTags
     {
-        public const int OpenAngle = 44;
+        public const int OpenAngle = CSTags.LessThan;
 
-        public const int Comma = 157;
+        public const int Comma = CSTags.Comma;
 
-        public const int UsingDirective = 204;
+        public const int UsingDirective = CSTags.UsingAliasDirective;
 
-        public const int ClassDeclaration = 205;
+        public const int ClassDeclaration = CSTags.Class;
 
-        public const int InterfaceDeclaration = 206;
+        public const int InterfaceDeclaration = CSTags.Interface;
 
-        public const int EnumDeclaration = 207;
+        public const int EnumDeclaration = CSTags.Enum;
 
-        public const int MethodDeclaration = 213;
+        public const int MethodDeclaration = CSTags.Method;
 
-        public const int SimpleAssignmentExpression = 265;
+        public const int SimpleAssignmentExpression = CSTags.Assignment;
 
-        public const int AddAssignmentExpression = 265;
+        public const int AddAssignmentExpression = CSTags.Assignment;
 
-        public const int SubtractAssignmentExpression = 265;
+        public const int SubtractAssignmentExpression = CSTags.Assignment;
 
-        public const int MultiplyAssignmentExpression = 265;
+        public const int MultiplyAssignmentExpression = CSTags.Assignment;
 
-        public const int DivideAssignmentExpression = 265;
+        public const int DivideAssignmentExpression = CSTags.Assignment;
 
-        public const int ModuloAssignmentExpression = 265;
+        public const int ModuloAssignmentExpression = CSTags.Assignment;
 
-        public const int ExpandedAndAssignmentExpression = 265;
+        public const int ExpandedAndAssignmentExpression = CSTags.Assignment;
 
-        public const int ExpandedOrAssignmentExpression = 265;
+        public const int ExpandedOrAssignmentExpression = CSTags.Assignment;
 
-        public const int ExpandedXorAssignmentExpression = 265;
+        public const int ExpandedXorAssignmentExpression = CSTags.Assignment;
 
-        public const int LeftShiftAssignmentExpression = 265;
+        public const int LeftShiftAssignmentExpression = CSTags.Assignment;
 
-        public const int RightShiftAssignmentExpression = 265;
+        public const int RightShiftAssignmentExpression = CSTags.Assignment;
 
-        public const int TypeParameter = 280;
+        public const int TypeParameter = CSTags.TypeParameter;
 
-        public const int TypeName = 302;
+        public const int TypeName = CSTags.GenericName;
 
-        public const int DelegateDeclaration = 320;
+        public const int DelegateDeclaration = CSTags.Delegate;
 
-        public const int StructDeclaration = 321;
+        public const int StructDeclaration = CSTags.Struct;
 
         public const int ProcedureDeclaration = -2;
 

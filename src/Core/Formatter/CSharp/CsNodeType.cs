@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,16 +7,16 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal enum CsNodeType
     {
-        CommaToken = 157,
-        CloseBracketToken = 34,
-        OpenParenthesisToken = 154,
-        CloseParenthesisToken = 155,
-        MethodDeclarationSegment = 213,
-        DestructorDeclarationSegment = 215,
-        ConstructorInitializerSegment = 247,
-        ParameterDeclarationSegment = 263,
-        OperatorDeclarationSegment = 315,
-        AnonymousMethodExpressionSegment = 319,
-        AnonymousObjectMemberExpressionSegment = 361,
+        CommaToken = CSTags.Comma,
+        CloseBracketToken = CSTags.CloseBracket,
+        OpenParenthesisToken = CSTags.OpenParenthesis,
+        CloseParenthesisToken = CSTags.CloseParenthesis,
+        MethodDeclarationSegment = CSTags.Method,
+        DestructorDeclarationSegment = CSTags.Destructor,
+        ConstructorInitializerSegment = CSTags.ConstructorInitializer,
+        ParameterDeclarationSegment = CSTags.Parameter,
+        OperatorDeclarationSegment = CSTags.Operator,
+        AnonymousMethodExpressionSegment = CSTags.AnonymousMethod,
+        AnonymousObjectMemberExpressionSegment = CSTags.AnonymousObjectMember,
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,22 +7,22 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal static class NodeTags
     {
-        public const int ColonToken = 31;
+        public const int ColonToken = CSTags.Colon;
 
-        public const int CommaToken = 157;
+        public const int CommaToken = CSTags.Comma;
 
-        public const int ClassDeclarationStatement = 205;
+        public const int ClassDeclarationStatement = CSTags.Class;
 
-        public const int InterfaceDeclarationStatement = 206;
+        public const int InterfaceDeclarationStatement = CSTags.Interface;
 
-        public const int EnumDeclarationStatement = 207;
+        public const int EnumDeclarationStatement = CSTags.Enum;
 
-        public const int MethodDeclarationStatement = 213;
+        public const int MethodDeclarationStatement = CSTags.Method;
 
-        public const int DestructorDeclarationStatement = 215;
+        public const int DestructorDeclarationStatement = CSTags.Destructor;
 
-        public const int OperatorDeclaration = 315;
+        public const int OperatorDeclaration = CSTags.Operator;
 
-        public const int StructDeclarationStatement = 321;
+        public const int StructDeclarationStatement = CSTags.Struct;
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -10,16 +12,16 @@ namespace Telerik.JustCode.Formatter.CSharp
         /// </summary>
         internal enum CSharp
         {
-            LessThanToken = 44,
-            GreaterThanToken = 48,
-            CommaToken = 157,
-            InvocationExpression = 241,
-            SimpleMemberAccessExpression = 244,
-            PointerMemberAccessExpression = 245,
-            TypeName = 302,
-            GenericName = 302,
-            QualifiedName = 307,
-            AliasQualifiedName = 306,
+            LessThanToken = CSTags.LessThan,
+            GreaterThanToken = CSTags.GreaterThan,
+            CommaToken = CSTags.Comma,
+            InvocationExpression = CSTags.SimpleInvocation,
+            SimpleMemberAccessExpression = CSTags.MemberAccess,
+            PointerMemberAccessExpression = CSTags.PointerMemberAccess,
+            TypeName = CSTags.GenericName,
+            GenericName = CSTags.GenericName,
+            QualifiedName = CSTags.QualifiedName,
+            AliasQualifiedName = CSTags.AliasQualifiedName,
         }
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -5,6 +7,6 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal enum RealSyntaxTags
     {
-        COMMA = 157,
+        COMMA = CSTags.Comma,
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -8,51 +10,51 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal struct SyntaxTag
     {
-        public const int CloseBrace = 151;
+        public const int CloseBrace = CSTags.CloseBrace;
 
-        public const int CloseParenthesis = 155;
+        public const int CloseParenthesis = CSTags.CloseParenthesis;
 
-        public const int Colon = 31;
+        public const int Colon = CSTags.Colon;
 
-        public const int DotToken = 158;
+        public const int DotToken = CSTags.Dot;
 
-        public const int FORMAL_PARAMETER = 263;
+        public const int FORMAL_PARAMETER = CSTags.Parameter;
 
-        public const int FixedHeaderStatement = 226;
+        public const int FixedHeaderStatement = CSTags.FixedStatement;
 
-        public const int ForEachKeyword = 65;
+        public const int ForEachKeyword = CSTags.ForEachKeyword;
 
-        public const int ForKeyword = 56;
+        public const int ForKeyword = CSTags.ForKeyword;
 
-        public const int IfHeaderStatement = 222;
+        public const int IfHeaderStatement = CSTags.IfStatement;
 
-        public const int IfKeyword = 71;
+        public const int IfKeyword = CSTags.IfKeyword;
 
-        public const int LockHeaderStatement = 223;
+        public const int LockHeaderStatement = CSTags.LockStatement;
 
-        public const int LockKeyword = 64;
+        public const int LockKeyword = CSTags.LockKeyword;
 
-        public const int OpenBrace = 150;
+        public const int OpenBrace = CSTags.OpenBrace;
 
-        public const int OpenParenthesis = 154;
+        public const int OpenParenthesis = CSTags.OpenParenthesis;
 
-        public const int PROPERTY_ACCESSOR = 291;
+        public const int PROPERTY_ACCESSOR = CSTags.Accessor;
 
-        public const int ParenthesizedExpression = 252;
+        public const int ParenthesizedExpression = CSTags.Parenthesized;
 
-        public const int SEARCH_CONDITION = 151;
+        public const int SEARCH_CONDITION = CSTags.CloseBrace;
 
-        public const int SemiColon = 156;
+        public const int SemiColon = CSTags.Semicolon;
 
-        public const int SwitchKeyword = 59;
+        public const int SwitchKeyword = CSTags.SwitchKeyword;
 
-        public const int SwitchLabel = 151;
+        public const int SwitchLabel = CSTags.CloseBrace;
 
-        public const int UsingHeaderStatement = 278;
+        public const int UsingHeaderStatement = CSTags.UsingStatement;
 
-        public const int WhileHeaderStatement = 221;
+        public const int WhileHeaderStatement = CSTags.WhileStatement;
 
-        public const int WhileKeyword = 57;
+        public const int WhileKeyword = CSTags.WhileKeyword;
 
         readonly int value;
 

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -7,50 +9,50 @@ namespace Telerik.JustCode.Formatter.CSharp
     {
         public const int STAG_COMMENT = -1;
 
-        public const int COLON = 31;
+        public const int COLON = CSTags.Colon;
 
-        public const int OpenBracket = 33;
+        public const int OpenBracket = CSTags.OpenBracket;
 
-        public const int CloseBracket = 34;
+        public const int CloseBracket = CSTags.CloseBracket;
 
-        public const int ANGLE_R = 48;
+        public const int ANGLE_R = CSTags.GreaterThan;
 
-        public const int OpenBrace = 150;
+        public const int OpenBrace = CSTags.OpenBrace;
 
-        public const int CloseBrace = 151;
+        public const int CloseBrace = CSTags.CloseBrace;
 
-        public const int Comma = 157;
+        public const int Comma = CSTags.Comma;
 
-        public const int CS_OP_DOT = 158;
+        public const int CS_OP_DOT = CSTags.Dot;
 
-        public const int CLASS_DECLARATION = 205;
+        public const int CLASS_DECLARATION = CSTags.Class;
 
-        public const int GENERIC_BASE_CLASS_DECLARATION = 208;
+        public const int GENERIC_BASE_CLASS_DECLARATION = CSTags.NestedClass;
 
-        public const int METHOD_DECLARATION = 213;
+        public const int METHOD_DECLARATION = CSTags.Method;
 
-        public const int PARAMETERS_CLAUSE = 262;
+        public const int PARAMETERS_CLAUSE = CSTags.ParameterList;
 
-        public const int PARAMETERS_DECLARATION = 263;
+        public const int PARAMETERS_DECLARATION = CSTags.Parameter;
 
-        public const int EXTENDS_CLAUSE = 264;
+        public const int EXTENDS_CLAUSE = CSTags.BaseList;
 
-        public const int TYPE_PARAMETERS = 279;
+        public const int TYPE_PARAMETERS = CSTags.TypeParameterList;
 
-        public const int TYPE_NAME_WITH_TYPE_CONSTRAINT = 280;
+        public const int TYPE_NAME_WITH_TYPE_CONSTRAINT = CSTags.TypeParameter;
 
-        public const int TYPE_ARGUMENTS = 301;
+        public const int TYPE_ARGUMENTS = CSTags.TypeArgumentList;
 
-        public const int TYPE_NAME_WITH_TYPE_ARGUMENTS = 302;
+        public const int TYPE_NAME_WITH_TYPE_ARGUMENTS = CSTags.GenericName;
 
-        public const int NON_METHOD_DECLARATION = 317;
+        public const int NON_METHOD_DECLARATION = CSTags.NestedDelegate;
 
-        public const int CLASS_DECLARATION_USING_PRIMARYCTORINITIALIZER = 318;
+        public const int CLASS_DECLARATION_USING_PRIMARYCTORINITIALIZER = CSTags.NestedStruct;
 
-        public const int DELEGATE_TYPE_DECLARATION = 320;
+        public const int DELEGATE_TYPE_DECLARATION = CSTags.Delegate;
 
-        public const int STRUCT_DECLARATION = 321;
+        public const int STRUCT_DECLARATION = CSTags.Struct;
 
-        public const int BOUNDS_CLAUSE_CONSTRAINT = 322;
+        public const int BOUNDS_CLAUSE_CONSTRAINT = CSTags.ConstraintClause;
     }
 }

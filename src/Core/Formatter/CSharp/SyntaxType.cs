@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -7,10 +9,10 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal static class SyntaxType
     {
-        public const int WhileKeyword = 57;
+        public const int WhileKeyword = CSTags.WhileKeyword;
 
-        public const int Statement = 219;
+        public const int Statement = CSTags.Block;
 
-        public const int QualifiedName = 151;
+        public const int QualifiedName = CSTags.CloseBrace;
     }
 }

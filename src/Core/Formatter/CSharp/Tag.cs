@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.CSharp
 {
     /// <summary>
@@ -6,32 +8,32 @@ namespace Telerik.JustCode.Formatter.CSharp
     /// </summary>
     internal static class Tag
     {
-        public const int Whitespace = 157;
+        public const int Whitespace = CSTags.Comma;
 
-        public const int ElseBlockStatement = 55;
+        public const int ElseBlockStatement = CSTags.ElseKeyword;
 
-        public const int WhileHeadStatement = 57;
+        public const int WhileHeadStatement = CSTags.WhileKeyword;
 
-        public const int IfHeadStatement = 155;
+        public const int IfHeadStatement = CSTags.CloseParenthesis;
 
-        public const int Comma = 157;
+        public const int Comma = CSTags.Comma;
 
-        public const int FieldDeclaration = 214;
+        public const int FieldDeclaration = CSTags.Field;
 
-        public const int IfStatement = 222;
+        public const int IfStatement = CSTags.IfStatement;
 
-        public const int IfElseStatement = 222;
+        public const int IfElseStatement = CSTags.IfStatement;
 
-        public const int DoStatement = 231;
+        public const int DoStatement = CSTags.DoStatement;
 
-        public const int ArrayInitializerExpr = 267;
+        public const int ArrayInitializerExpr = CSTags.ArrayInitializer;
 
-        public const int ArrayTypeExpr = 303;
+        public const int ArrayTypeExpr = CSTags.ArrayType;
 
-        public const int ArrayInitRank = 305;
+        public const int ArrayInitRank = CSTags.ArrayRank;
 
-        public const int EventDeclaration = 339;
+        public const int EventDeclaration = CSTags.Property;
 
-        public const int ArrayInitializerImpicitCreationExpr = 362;
+        public const int ArrayInitializerImpicitCreationExpr = CSTags.ImplicitArrayCreation;
     }
 }

@@ -1,3 +1,5 @@
+using Telerik.JustCode.LanguageFrontend.CSharp;
+
 namespace Telerik.JustCode.Formatter.Common.LanguageElements
 {
     /// <summary>
@@ -5,8 +7,8 @@ namespace Telerik.JustCode.Formatter.Common.LanguageElements
     /// </summary>
     internal static class SyntaxTags
     {
-        public const int INSTANCE_ARRAY_INITIALIZER = 305;
+        public const int INSTANCE_ARRAY_INITIALIZER = CSTags.ArrayRank;
 
-        public const int INSTANCE_IMPLICIT_ARRAY_INITIALIZER = 362;
+        public const int INSTANCE_IMPLICIT_ARRAY_INITIALIZER = CSTags.ImplicitArrayCreation;
     }
 }
