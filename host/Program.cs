@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
@@ -39,7 +40,15 @@ namespace Host
         {
             if (args.Length != 2 || !Directory.Exists(args[0]) || !File.Exists(args[1]))
             {
-                Console.Error.WriteLine("Usage: Host.exe <folder> <C# file>");
+                Console.Error.WriteLine("Usage: Host.exe <folder> <file>");
+                return 2;
+            }
+
+            // The file's language, as the engine decides it: the file language that owns the file's name.
+            IFileLanguage language = new EngineLanguageSupport().GetFileLanguage(new FilePath(Path.GetFullPath(args[1])));
+            if (language == null)
+            {
+                Console.Error.WriteLine("No file language of the engine owns " + args[1] + ".");
                 return 2;
             }
 
@@ -53,7 +62,7 @@ namespace Host
                 engine.RegisterOpenFile(editor.Path);
 
                 IFormattingService formatting = new FormattingService(engine);
-                string formatted = formatting.PreviewFormat(editor.Text, FileLanguageNames.CSharp, null);
+                string formatted = formatting.PreviewFormat(editor.Text, language.GetNameString(), null);
                 if (formatted == null)
                 {
                     Console.Error.WriteLine("The engine did not format the file.");
