@@ -144,8 +144,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
 								lastContentLine = i;
 							}
 						}
-						int lastContentEndColumn = maintainer.GetLineContent(lastContentLine).Length + 1;
-						maintainer.RemoveText(new Location(lastContentLine, lastContentEndColumn), new Location(lineCount, lastLineEndColumn));
+						maintainer.RemoveText(new Location(lastContentLine + 1, 1), new Location(lineCount, lastLineEndColumn));
 					}
 				}
 			}

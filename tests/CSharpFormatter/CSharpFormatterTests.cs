@@ -162,6 +162,13 @@ for(int i=0;i<a;i++){count+=i;}
         }
     
         [Fact]
+        public void CommentAfterCloseBraceKeepsItsSpaceAndTheFinalLineBreakStays()
+        {
+            string text = "class A\n{\n    void M()\n    {\n        if (true)\n        {\n        } // done\n        int x = 1; // one\n    }\n}\n";
+            Assert.Equal(text, this.Format(text));
+        }
+
+        [Fact]
         public void RefactoringTextIsAutoFormattedExceptInsideDoWithoutAutoFormat()
         {
             var factory = InProcessEngineServicesFactory.Instance.ModuleFactory;

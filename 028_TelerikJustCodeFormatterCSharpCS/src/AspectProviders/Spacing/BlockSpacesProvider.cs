@@ -62,6 +62,13 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
 				return 0;
 			}
 
+			while (nextNode != Node.None && operationContext.Ast.IsSyntheticNode (nextNode)) {
+				nextNode = operationContext.Ast.GetNextNode (nextNode);
+			}
+			if (nextNode == Node.None || operationContext.ModificationsMaintainer.GetStartLine (operationContext.Ast, nextNode) != operationContext.ModificationsMaintainer.GetEndLine (operationContext.Ast, closeBraceNode)) {
+				return null;
+			}
+
 			return (bool)operationContext.Settings.SpacesSettings.BlockSpaceAfterCloseBrace ? 1u : 0u;
 		}
 
