@@ -326,7 +326,7 @@ namespace Telerik.JustCode.Formatter.Xml.SegmentFormatters.AspectFormatters
                 startTagNode = operationContext.Ast.GetFirstChildNode(elementNode);
             }
 
-            var elementNameNode = operationContext.Ast.GetChildNode(startTagNode, (int)XmlSyntaxTagConstants.ElementNameNode);
+            var elementNameNode = operationContext.Ast.GetChildNodes(startTagNode).FirstOrDefault(child => operationContext.Ast.GetSyntaxTag(child) == (int)XmlSyntaxTagConstants.ElementNameNode);
 
             return operationContext.ModificationsMaintainer.GetContent(operationContext.Ast, elementNameNode);
         }

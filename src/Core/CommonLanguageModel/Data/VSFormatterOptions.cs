@@ -16,6 +16,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
             this.JavaScriptTabSize = 4;
             this.CssIndentSize = this.CssTabSize = 4;
             this.XamlIndentSize = this.XamlTabSize = 4;
+            this.HtmlIndentSize = this.HtmlTabSize = 4;
+            this.XmlIndentSize = this.XmlTabSize = 4;
         }
 
         [DataMember]
@@ -59,5 +61,23 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
 
         [DataMember]
         public bool XamlKeepTabs { get; set; }
+   
+        [DataMember]
+        public int HtmlIndentSize { get; set; }
+
+        [DataMember]
+        public int HtmlTabSize { get; set; }
+
+        [DataMember]
+        public bool HtmlKeepTabs { get; set; }
+
+        [DataMember]
+        public int XmlIndentSize { get; set; }
+
+        [DataMember]
+        public int XmlTabSize { get; set; }
+
+        [DataMember]
+        public bool XmlKeepTabs { get; set; }
     }
 }

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.LanguageFrontend.Xml;
 
 namespace Telerik.JustCode.LanguageFrontend.WebConfig
 {
@@ -9,9 +11,16 @@ namespace Telerik.JustCode.LanguageFrontend.WebConfig
     /// </summary>
     public class WebConfigFileLanguage : FileLanguage
     {
+        static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.WebConfig, false, false);
+
         public WebConfigFileLanguage(Model model)
             : base(model, FileLanguageNames.WebConfig, "web.config")
         {
+        }
+
+        public override List<SyntaxTree> Parse(FileEntry file, string content)
+        {
+            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, TreeLanguage);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Core;
@@ -9,9 +10,16 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// </summary>
     public class XmlFileLanguage : FileLanguage
     {
+        static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Xml, false, false);
+
         public XmlFileLanguage(Model model)
             : base(model, LanguageNames.Xml, ".xml", ".config", ".xsd", ".xslt")
         {
+        }
+
+        public override List<SyntaxTree> Parse(FileEntry file, string content)
+        {
+            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, TreeLanguage);
         }
     }
 }

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Telerik.JustCode.CodeStyleSettings.Common;
+using Telerik.JustCode.CodeStyleSettings.Html;
+using Telerik.JustCode.CodeStyleSettings.Xaml;
+using Telerik.JustCode.CodeStyleSettings.Xml;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonLanguageModel.Engine;
+using Telerik.JustCode.CommonLanguageModel.Util;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Xml;
+using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Xunit;
+
+namespace Tests.XmlFormatter
+{
+    /// <summary>
+    /// XML, HTML and XAML text formatted through the formatting service of an in-process engine, as the option pages do.
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class XmlFormatterTests : IDisposable
+    {
+        readonly IToolEngine engine;
+        readonly IFormattingService formatting;
+
+        static XmlFormatterTests()
+        {
+            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(XmlFormatterTests).Assembly.CodeBase).LocalPath);
+            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "XmlFormatterTests-MefCache-" + Guid.NewGuid());
+        }
+
+        public XmlFormatterTests()
+        {
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("XmlFormatterTests", null);
+            this.formatting = new FormattingService(this.engine);
+        }
+
+        public void Dispose()
+        {
+            this.engine.Shutdown(false, true);
+        }
+
+        string Format(string text, string language, params IUserSettingsObject[] settings)
+        {
+            var data = settings.Length == 0 ? null : new FormatterSettingsData(settings.ToList());
+            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), language, data);
+            Assert.NotNull(result);
+            return result.Replace("\r\n", "\n");
+        }
+
+        static string Lines(params string[] lines)
+        {
+            return string.Join("\n", lines);
+        }
+
+        const string Catalog = "<catalog><book id=\"b1\" lang=\"en\" year=\"2001\"><title>First</title><author>Ann</author></book></catalog>";
+
+        [Fact]
+        public void DefaultSettingsPutElementsOnTheirOwnLinesAndIndentThem()
+        {
+            string expected = Lines(
+                "<catalog>",
+                "    <book id=\"b1\" lang=\"en\" year=\"2001\">",
+                "        <title>First</title>",
+                "        <author>Ann</author>",
+                "    </book>",
+                "</catalog>");
+            Assert.Equal(expected, this.Format(Catalog, LanguageNames.Xml));
+        }
+
+        [Fact]
+        public void AttributesGoOnePerLineAlignedByTheFirstWhenTheSettingSaysSo()
+        {
+            var settings = new XmlCodeStyleSettings();
+            settings.General.AttributesFormattingOption = XmlAttributeFormatting.PutEachAttributeOnSeparateLine;
+
+            Assert.Contains(Lines(
+                "    <book id=\"b1\"",
+                "          lang=\"en\"",
+                "          year=\"2001\">"), this.Format(Catalog, LanguageNames.Xml, settings));
+
+            settings.Indentation.AlignByFirstAttribute = false;
+            Assert.Contains(Lines(
+                "    <book id=\"b1\"",
+                "        lang=\"en\""), this.Format(Catalog, LanguageNames.Xml, settings));
+        }
+
+        [Fact]
+        public void ContentOfAnElementThatPreservesSpaceKeepsItsIndentation()
+        {
+            string text = Lines(
+                "<root>",
+                "<code xml:space=\"preserve\">",
+                "  keep   this",
+                "      as it is",
+                "</code>",
+                "<other>",
+                "  moved",
+                "</other>",
+                "</root>");
+            string expected = Lines(
+                "<root>",
+                "    <code xml:space=\"preserve\">",
+                "  keep   this",
+                "      as it is",
+                "    </code>",
+                "    <other>",
+                "        moved",
+                "    </other>",
+                "</root>");
+            Assert.Equal(expected, this.Format(text, LanguageNames.Xml));
+        }
+
+        [Fact]
+        public void HtmlIsFormattedByItsOwnSettingsWithVoidElementsAndUnquotedValues()
+        {
+            var xml = new XmlCodeStyleSettings();
+            xml.General.AttributesFormattingOption = XmlAttributeFormatting.PutEachAttributeOnSeparateLine;
+            string text = "<html><body><div class=main id=\"d1\"><br><span>inline</span><input type=text disabled></div></body></html>";
+            string expected = Lines(
+                "<html>",
+                "    <body>",
+                "        <div class=main id=\"d1\">",
+                "            <br><span>inline</span>",
+                "            <input type=text disabled>",
+                "        </div>",
+                "    </body>",
+                "</html>");
+            Assert.Equal(expected, this.Format(text, LanguageNames.Html, xml, new HtmlCodeStyleSettings()));
+        }
+
+        [Fact]
+        public void XamlIsFormattedByItsOwnSettings()
+        {
+            var xml = new XmlCodeStyleSettings();
+            xml.General.AttributesFormattingOption = XmlAttributeFormatting.PutEachAttributeOnSeparateLine;
+            var xaml = new XamlCodeStyleSettings();
+            xaml.General.AttributesFormattingOption = XmlAttributeFormatting.PutAllAttributesOnSingleLine;
+            string text = Lines(
+                "<Window x:Class=\"Demo.Main\"",
+                "  Title=\"Main\"><Grid><Button Content=\"OK\"",
+                "  Width=\"80\"/><TextBlock><Run Text=\"a\"/><Bold>b</Bold></TextBlock></Grid></Window>");
+            string expected = Lines(
+                "<Window x:Class=\"Demo.Main\" Title=\"Main\">",
+                "    <Grid>",
+                "        <Button Content=\"OK\" Width=\"80\"/>",
+                "        <TextBlock>",
+                "            <Run Text=\"a\"/><Bold>b</Bold>",
+                "        </TextBlock>",
+                "    </Grid>",
+                "</Window>");
+            Assert.Equal(expected, this.Format(text, FileLanguageNames.Xaml, xml, xaml));
+        }
+
+        [Fact]
+        public void LearningGivesBackTheAttributeLayoutOfTheFile()
+        {
+            var factory = InProcessEngineServicesFactory.Instance.ModuleFactory;
+            var model = new Model();
+            model.filespace.LanguageSupport = new CLMEngineLanguageSupport(factory.CreateFileLanguages(model));
+            var formatter = factory.CreateModules(model).OfType<Telerik.JustCode.Formatter.Formatter>().Single().Formatters.OfType<XmlCodeFormatter>().Single();
+            var file = model.filespace.AddEntry(new FilePath(Path.Combine(Path.GetTempPath(), "Learned.xml")));
+            file.SetContent(Lines(
+                "<root>",
+                "    <a first=\"1\"",
+                "        second=\"2\"",
+                "        third=\"3\"/>",
+                "    <b one=\"1\"",
+                "        two=\"2\">",
+                "    </b>",
+                "</root>"), 1);
+
+            var trees = model.trees.GetSyntaxTrees(file);
+            var maintainer = new FormatModificationsMaintainer(file.GetFilePath(), file.GetLineContents(), trees, new MarkMaintainer());
+            var learned = (XmlCodeStyleSettings)formatter.Learn(trees[0], maintainer, new IndentationMaintainer(file.GetLineCount()));
+
+            Assert.Equal(XmlAttributeFormatting.PutEachAttributeOnSeparateLine, learned.General.AttributesFormattingOption.Value);
+            Assert.False(learned.Indentation.AlignByFirstAttribute.Value);
+        }
+    }
+}
