@@ -161,6 +161,21 @@ namespace Tests.XmlFormatter
         }
 
         [Fact]
+        public void AnElementLeftOpenEndsWithItsParentAndAnEndTagThatClosesNothingStaysText()
+        {
+            string expected = Lines(
+                "<root>",
+                "    <list>",
+                "        <item>",
+                "        one",
+                "        <item>two",
+                "    </list></extra>",
+                "    <last/>",
+                "</root>");
+            Assert.Equal(expected, this.Format("<root><list><item>one<item>two</list></extra><last/></root>", LanguageNames.Xml));
+        }
+
+        [Fact]
         public void LearningGivesBackTheAttributeLayoutOfTheFile()
         {
             var factory = InProcessEngineServicesFactory.Instance.ModuleFactory;
