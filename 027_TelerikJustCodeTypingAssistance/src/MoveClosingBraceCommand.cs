@@ -40,10 +40,10 @@ namespace Telerik.JustCode.TypingAssistance {
 			var parentNode = statementNode;
 			var codeSpan = parentCodeSpan;
 			while (parentNode != tree.GetRootNode() && codeSpan.EndLocation == parentCodeSpan.EndLocation) {
+				statementNode = parentNode;
 				parentNode = tree.GetParentNode(parentNode);
 				parentCodeSpan = codeSpan;
 				codeSpan = tree.GetCodeSpan(parentNode);
-				statementNode = parentNode;
 			}
 
 			if (!tree.HasRightSisterNode(statementNode)) { return; }

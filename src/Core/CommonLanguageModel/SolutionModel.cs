@@ -4,17 +4,20 @@ using System.Linq;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Core;
 using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
 using Telerik.JustCode.CommonLanguageModel.Util;
 
 namespace Telerik.JustCode.CommonLanguageModel
 {
     /// <summary>
     /// What a command sees of the solution the engine analyzes: the model, the data the command was
-    /// asked with, the result it hands back, and the auto-format of the text it changes.
+    /// asked with, the file of the editor selection, the result it hands back, the changes it makes to
+    /// files, and the auto-format of the text it changes.
     /// </summary>
     public class SolutionModel
     {
         readonly IEnumerable<IEngineModule> modules;
+        readonly List<IModification> modifications = new List<IModification>();
         int withoutAutoFormat;
 
         public SolutionModel(Model model)
@@ -39,6 +42,70 @@ namespace Telerik.JustCode.CommonLanguageModel
         /// What the command answers to the one who waits for it.
         /// </summary>
         public object CommandResult { get; set; }
+
+        /// <summary>
+        /// The files of the solution (the others are open in an editor only); none when not set.
+        /// </summary>
+        public ICollection<FilePath> ProjectFiles { get; set; }
+
+        /// <summary>
+        /// True when the context is a selection in an editor of a file that the engine knows and a
+        /// file language owns; the span comes with its start before its end.
+        /// </summary>
+        public bool IsEditorSelection(SelectionContext context, out FileModel file, out CodeSpan span)
+        {
+            FilePath filePath;
+            file = null;
+            if (context == null || !context.IsEditorSelection(out filePath, out span))
+            {
+                span = CodeSpan.None;
+                return false;
+            }
+
+            var entry = this.Model.filespace.GetEntry(filePath);
+            if (entry == null || entry.Language == null)
+            {
+                return false;
+            }
+
+            file = new FileModel(this, entry);
+            return true;
+        }
+
+        /// <summary>
+        /// IsEditorSelection, of a file of the solution.
+        /// </summary>
+        public bool IsProjectFileEditorSelection(SelectionContext context, out FileModel file, out CodeSpan span)
+        {
+            if (this.IsEditorSelection(context, out file, out span) && this.ProjectFiles != null && this.ProjectFiles.Contains(file.File().GetFilePath()))
+            {
+                return true;
+            }
+
+            file = null;
+            return false;
+        }
+
+        /// <summary>
+        /// Keeps a change the command makes to a file, after the ones it made before.
+        /// </summary>
+        public void AddModification(IModification modification)
+        {
+            this.modifications.Add(modification);
+        }
+
+        /// <summary>
+        /// Sends the changes the command made to the user interface, in the order it made them; nothing
+        /// when it made none.
+        /// </summary>
+        public void SendModifications()
+        {
+            if (this.modifications.Count > 0)
+            {
+                this.Model.userinterface.SendUserData(new ModificationsData(new List<IModification>(this.modifications), new List<string>()));
+                this.modifications.Clear();
+            }
+        }
 
         /// <summary>
         /// Runs the action with the auto-format of changed text turned off.

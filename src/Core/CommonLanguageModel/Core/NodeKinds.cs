@@ -25,5 +25,10 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         DocComment = 8,
 
         Keyword = 16,
+
+        /// <summary>
+        /// A statement, a block among them.
+        /// </summary>
+        Statement = 32,
     }
 }

@@ -94,6 +94,16 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         }
 
         /// <summary>
+        /// Gives the node the kinds besides those it has.
+        /// </summary>
+        public void AddKinds(Node node, NodeKinds kinds)
+        {
+            var data = this.Data(node);
+            data.Kinds |= kinds;
+            this.nodes[node.Handle] = data;
+        }
+
+        /// <summary>
         /// Sets the identifier (an id of the model's identifier table) that the node names.
         /// </summary>
         public void SetIdentifier(Node node, int identifier)
@@ -195,6 +205,40 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return this.GetChildNode(new Node(data.Parent), data.IndexInParent + 1);
         }
 
+        public bool HasRightSisterNode(Node node)
+        {
+            return this.GetRightSisterNode(node) != Node.None;
+        }
+
+        /// <summary>
+        /// The innermost statement that holds the span; None when no statement does.
+        /// </summary>
+        public Node GetStatementNodeAt(CodeSpan span)
+        {
+            Node statement = Node.None;
+            for (Node node = this.GetRootNode(); node != Node.None; )
+            {
+                if (this.IsStatementNode(node))
+                {
+                    statement = node;
+                }
+
+                Node inner = Node.None;
+                foreach (var child in this.GetChildNodes(node))
+                {
+                    if (!this.IsSyntheticNode(child) && this.GetCodeSpan(child).Contains(span))
+                    {
+                        inner = child;
+                        break;
+                    }
+                }
+
+                node = inner;
+            }
+
+            return statement;
+        }
+
         /// <summary>
         /// The node that follows in pre-order (children before right sisters), or None after the last.
         /// </summary>
@@ -263,6 +307,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         public bool IsBlockNode(Node node)
         {
             return (this.Data(node).Kinds & NodeKinds.Block) != 0;
+        }
+
+        public bool IsStatementNode(Node node)
+        {
+            return (this.Data(node).Kinds & NodeKinds.Statement) != 0;
         }
 
         public bool IsLiteralNode(Node node)

@@ -83,6 +83,28 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return trees;
         }
 
+        /// <summary>
+        /// The tree of the file's current content that holds the code at the location: the first of
+        /// its trees that covers it, a file language giving its code trees before the trees of its
+        /// comments and preprocessor lines. It stays the file's tree until the file changes and is not
+        /// released by the caller. Null when no tree covers the location.
+        /// </summary>
+        public SyntaxTree GetAnalyzableSyntaxTreeAt(FileEntry file, Location location)
+        {
+            SyntaxTree found = null;
+            foreach (var tree in this.GetSyntaxTrees(file))
+            {
+                if (found == null && tree.GetCodeSpan(tree.GetRootNode()).Contains(location))
+                {
+                    found = tree;
+                }
+
+                this.ReleaseSyntaxTree(tree);
+            }
+
+            return found;
+        }
+
         public void ReleaseSyntaxTree(SyntaxTree tree)
         {
             lock (this.cache)

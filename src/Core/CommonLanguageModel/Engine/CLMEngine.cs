@@ -238,19 +238,21 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// </summary>
         public void RequestContext(SelectionContext context)
         {
-            this.Post("RequestContext", () =>
+            this.Post("RequestContext", () => this.UpdateContext(context));
+        }
+
+        void UpdateContext(SelectionContext context)
+        {
+            FilePath filePath;
+            CodeSpan selection;
+            if (context != null && context.IsEditorSelection(out filePath, out selection))
             {
-                FilePath filePath;
-                CodeSpan selection;
-                if (context != null && context.IsEditorSelection(out filePath, out selection))
+                var entry = this.model.filespace.GetEntry(filePath);
+                if (entry != null)
                 {
-                    var entry = this.model.filespace.GetEntry(filePath);
-                    if (entry != null)
-                    {
-                        this.Analyze(new[] { entry });
-                    }
+                    this.Analyze(new[] { entry });
                 }
-            });
+            }
         }
 
         public void Recheck()
@@ -423,12 +425,13 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         }
 
         /// <summary>
-        /// Performs the command with the data it was asked with; the result is what the command left
-        /// in its solution model.
+        /// Performs the command with the data it was asked with on the current text of the selection's
+        /// file, and sends the changes it made; the result is what the command left in its solution model.
         /// </summary>
         object Perform(string commandIdentifier, SelectionContext context, IEngineData data)
         {
             this.EnsureModules();
+            this.UpdateContext(context);
             var command = this.modules.OfType<ICommandDefinition>().FirstOrDefault(c => c.CommandIdentifier == commandIdentifier);
             if (command == null)
             {
@@ -439,10 +442,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             this.model.stopcallback.Reset();
             try
             {
-                var solutionModel = new SolutionModel(this.model, this.modules) { CommandData = data };
+                var solutionModel = new SolutionModel(this.model, this.modules) { CommandData = data, ProjectFiles = this.solutionFiles };
                 if (command.CanExecute(solutionModel, context))
                 {
                     command.Execute(solutionModel, context);
+                    solutionModel.SendModifications();
                     this.Count("CommandsPerformed");
                 }
 

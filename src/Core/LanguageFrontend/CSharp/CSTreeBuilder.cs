@@ -273,7 +273,20 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         #region Constructs
 
+        /// <summary>
+        /// The node of the construct; a statement is marked as one.
+        /// </summary>
         void Any(Node parent, SyntaxNode node)
+        {
+            int count = this.tree.GetChildCount(parent);
+            this.Construct(parent, node);
+            if (node is StatementSyntax && this.tree.GetChildCount(parent) > count)
+            {
+                this.tree.AddKinds(this.tree.GetChildNode(parent, count), NodeKinds.Statement);
+            }
+        }
+
+        void Construct(Node parent, SyntaxNode node)
         {
             if (node == null)
             {
