@@ -82,13 +82,14 @@ namespace Tests.Commands
         }
 
         /// <summary>
-        /// Opens the file in the editor with the text; it is a file of the solution when it is in the folder.
+        /// Opens the file in the editor with the text; it is a file of the solution when it is in the folder,
+        /// and of a project when the project is given.
         /// </summary>
-        FilePath Open(string name, string text, bool inSolution = true)
+        FilePath Open(string name, string text, bool inSolution = true, string project = null)
         {
             string path = inSolution ? Path.Combine(this.folder, name) : Path.Combine(Path.GetTempPath(), Guid.NewGuid() + name);
             File.WriteAllText(path, text);
-            var filePath = new FilePath(path);
+            var filePath = new FilePath(path, project);
             this.editor.Texts[filePath] = text;
             this.engine.OpenSolution(new EngineSolution(this.folder), false, false);
             this.engine.RegisterOpenFile(filePath);
@@ -144,6 +145,9 @@ namespace Tests.Commands
             Assert.Equal(Sample.Replace("{}Log(count);", "{Log(count);}"), Apply(Sample, modifications));
             // the caret at the statement's end before the changes, which move it before the brace
             Assert.Equal(new CodeSpan(5, 37, 5, 37), Assert.IsType<SelectModification>(modifications[0]).CodeSpan);
+
+            var inProject = this.Open("InProject.cs", Sample, false, "/src/App/App.csproj");
+            Assert.Equal(3, this.Perform("MoveClosingBrace", new SelectionContext(inProject, new CodeSpan(5, 25, 5, 25))).Count);
         }
 
         [Fact]

@@ -73,11 +73,12 @@ namespace Telerik.JustCode.CommonLanguageModel
         }
 
         /// <summary>
-        /// IsEditorSelection, of a file of the solution.
+        /// IsEditorSelection, of a file of a project (its path names the project) or of the solution.
         /// </summary>
         public bool IsProjectFileEditorSelection(SelectionContext context, out FileModel file, out CodeSpan span)
         {
-            if (this.IsEditorSelection(context, out file, out span) && this.ProjectFiles != null && this.ProjectFiles.Contains(file.File().GetFilePath()))
+            if (this.IsEditorSelection(context, out file, out span) &&
+                (!string.IsNullOrEmpty(file.File().GetFilePath().ProjectFullName) || this.ProjectFiles != null && this.ProjectFiles.Contains(file.File().GetFilePath())))
             {
                 return true;
             }
