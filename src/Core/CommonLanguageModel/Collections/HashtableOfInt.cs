@@ -39,6 +39,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Collections
             this.items.Remove(key);
         }
 
+        public void Clear()
+        {
+            this.items.Clear();
+        }
+
         internal int[] GetKeys()
         {
             var keys = new int[this.items.Count];

@@ -45,7 +45,7 @@ namespace Telerik.JustCode.Settings.Core
             return FormatterServices.GetUninitializedObject(type);
         }
 
-        public static T DeepClone<T>(T value)
+        public static T DeepClone<T>(this T value)
         {
             return (T)DeepCloneObject(value);
         }
