@@ -163,7 +163,15 @@ namespace Telerik.JustCode.Formatter
                 IFormatter formatter = GetFormatter(ast.GetLanguage());
                 if (formatter != null)
                 {
-                    formatter.FormatAndIndent(ast, fileModificationsMaintainer, linesIndentations, indentationMap, codeSpans, overriddenSettings);
+                    HashtableOfInt<LineIndentation> returned = formatter.FormatAndIndent(ast, fileModificationsMaintainer, linesIndentations, indentationMap, codeSpans, overriddenSettings);
+                    if (returned != null && returned != indentationMap)
+                    {
+                        returned.DEFAULT_ITERATOR.Init();
+                        while (returned.DEFAULT_ITERATOR.HasMoreElements())
+                        {
+                            indentationMap.Put(returned.DEFAULT_ITERATOR.NextKey(), returned.DEFAULT_ITERATOR.NextValue());
+                        }
+                    }
                 }
             }
 
