@@ -136,6 +136,17 @@ End Class";
         }
 
         [Fact]
+        public void BlankLinesAfterSubsFollowTheSetting()
+        {
+            var settings = new VBCodeStyleSettings();
+            settings.BlankLineSettings.MinBlankLinesAfterSubDeclaration = 1;
+
+            string text = "Class Sample\nSub A()\nEnd Sub\nSub B()\nEnd Sub\nEnd Class";
+            Assert.Equal("Class Sample\n    Sub A()\n    End Sub\n\n    Sub B()\n    End Sub\n\nEnd Class", this.Format(text, settings));
+            Assert.Equal("Class Sample\n    Sub A()\n    End Sub\n    Sub B()\n    End Sub\nEnd Class", this.Format(text));
+        }
+
+        [Fact]
         public void CommentAndDirectiveLinesKeepTheColumnsTheirFormattersGive()
         {
             string text =

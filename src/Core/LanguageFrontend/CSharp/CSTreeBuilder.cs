@@ -16,20 +16,15 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// whose constructs keep their parts at fixed child positions (an absent part is a synthetic node
     /// placed, empty, where it would be), the tree of the comments and the tree of the preprocessor lines.
     /// </summary>
-    internal class CSTreeBuilder
+    internal class CSTreeBuilder : RoslynTreeBuilder
     {
         static readonly ILanguage CodeLanguage = new CSLanguage();
         static readonly ILanguage CommentsLanguage = new CSCommentsLanguage();
         static readonly ILanguage PreprocessorLanguage = new CSPreprocessorLanguage();
 
-        readonly Model model;
-        readonly SourceText text;
-        SyntaxTree tree;
-
         CSTreeBuilder(Model model, SourceText text)
+            : base(model, text)
         {
-            this.model = model;
-            this.text = text;
         }
 
         /// <summary>
@@ -66,13 +61,6 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         #region Positions
 
-        CodeSpan Span(TextSpan span)
-        {
-            var start = this.text.Lines.GetLinePosition(span.Start);
-            var end = this.text.Lines.GetLinePosition(span.End);
-            return new CodeSpan(start.Line + 1, start.Character + 1, end.Line + 1, end.Character + 1);
-        }
-
         /// <summary>
         /// The span without the line breaks it ends with.
         /// </summary>
@@ -89,56 +77,11 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         #endregion
 
-        /// <summary>
-        /// Gives every synthetic node without a position an empty one where its part would be: after
-        /// the sister before it, or at the start of its parent, so that it is on the line of its sisters.
-        /// </summary>
-        void PlaceSyntheticNodes()
-        {
-            foreach (var node in this.tree)
-            {
-                if (!this.tree.IsSyntheticNode(node) || this.tree.GetStartLocation(node).Exists)
-                {
-                    continue;
-                }
-
-                var sister = this.tree.GetLeftSisterNode(node);
-                while (sister != Node.None && !this.tree.GetStartLocation(sister).Exists)
-                {
-                    sister = this.tree.GetLeftSisterNode(sister);
-                }
-
-                var location = sister != Node.None ? this.tree.GetEndLocation(sister) : this.tree.GetStartLocation(this.tree.GetParentNode(node));
-                this.tree.SetCodeSpan(node, new CodeSpan(location, location));
-            }
-        }
-
         #region Building blocks
 
-        Node Open(Node parent, int tag, SyntaxNode node, NodeKinds kinds = NodeKinds.None)
-        {
-            return this.tree.AddNode(parent, tag, this.Span(node.Span), kinds);
-        }
-
-        Node Syn(Node parent, int tag)
-        {
-            return this.tree.AddSyntheticNode(parent, tag);
-        }
-
-        Node Tok(Node parent, SyntaxToken token)
+        protected override Node Tok(Node parent, SyntaxToken token)
         {
             int tag = TokenTag(token);
-            if (token.RawKind == 0)
-            {
-                return this.Syn(parent, tag);
-            }
-
-            if (token.IsMissing)
-            {
-                // a token the text lacks stands where the parser expected it
-                return this.tree.AddNode(parent, tag, this.Span(token.Span), NodeKinds.Synthetic);
-            }
-
             var kinds = NodeKinds.None;
             if (SyntaxFacts.IsKeywordKind(token.Kind()))
             {
@@ -151,28 +94,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
                 kinds |= NodeKinds.Literal;
             }
 
-            var node = this.tree.AddNode(parent, tag, this.Span(token.Span), kinds);
-            if (token.IsKind(SyntaxKind.IdentifierToken) && this.model != null)
-            {
-                this.tree.SetIdentifier(node, this.model.identifiers.Get(token.ValueText));
-            }
-
-            return node;
-        }
-
-        /// <summary>
-        /// The node, or a synthetic node with the tag when it is absent.
-        /// </summary>
-        void Opt(Node parent, SyntaxNode node, int tag)
-        {
-            if (node == null || node.Span.IsEmpty)
-            {
-                this.Syn(parent, tag);
-            }
-            else
-            {
-                this.Any(parent, node);
-            }
+            return this.Token(parent, token, tag, kinds, token.IsKind(SyntaxKind.IdentifierToken));
         }
 
         void Opt(Node parent, SyntaxToken token, int tag)
@@ -185,41 +107,6 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             {
                 this.Tok(parent, token);
             }
-        }
-
-        void Any(Node parent, SyntaxNodeOrToken item)
-        {
-            if (item.IsToken)
-            {
-                this.Tok(parent, item.AsToken());
-            }
-            else
-            {
-                this.Any(parent, item.AsNode());
-            }
-        }
-
-        void All(Node parent, IEnumerable<SyntaxNodeOrToken> items)
-        {
-            foreach (var item in items)
-            {
-                this.Any(parent, item);
-            }
-        }
-
-        void Children(Node parent, SyntaxNode node)
-        {
-            this.All(parent, node.ChildNodesAndTokens());
-        }
-
-        /// <summary>
-        /// A construct whose children are its parts as they come.
-        /// </summary>
-        Node Generic(Node parent, int tag, SyntaxNode node, NodeKinds kinds = NodeKinds.None)
-        {
-            var result = this.Open(parent, tag, node, kinds);
-            this.Children(result, node);
-            return result;
         }
 
         void Modifiers(Node parent, SyntaxList<AttributeListSyntax> attributes, SyntaxTokenList modifiers, params SyntaxToken[] more)
@@ -273,7 +160,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         #region Constructs
 
-        void Any(Node parent, SyntaxNode node)
+        protected override void Any(Node parent, SyntaxNode node)
         {
             if (node == null)
             {

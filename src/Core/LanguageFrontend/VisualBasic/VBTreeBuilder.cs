@@ -18,20 +18,15 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
     /// the opening and the closing lines; an absent part is a synthetic node placed, empty, where it would be.
     /// Comments, directives and lines of disabled text are line nodes of the comments and preprocessor trees.
     /// </summary>
-    internal class VBTreeBuilder
+    internal class VBTreeBuilder : RoslynTreeBuilder
     {
         static readonly ILanguage CodeLanguage = new VBLanguage();
         static readonly ILanguage CommentsLanguage = new VBCommentsLanguage();
         static readonly ILanguage PreprocessorLanguage = new VBPreprocessorLanguage();
 
-        readonly Model model;
-        readonly SourceText text;
-        SyntaxTree tree;
-
         VBTreeBuilder(Model model, SourceText text)
+            : base(model, text)
         {
-            this.model = model;
-            this.text = text;
         }
 
         /// <summary>
@@ -64,52 +59,11 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             return new List<SyntaxTree> { code, comments, preprocessor };
         }
 
-        CodeSpan Span(TextSpan span)
-        {
-            var start = this.text.Lines.GetLinePosition(span.Start);
-            var end = this.text.Lines.GetLinePosition(span.End);
-            return new CodeSpan(start.Line + 1, start.Character + 1, end.Line + 1, end.Character + 1);
-        }
-
-        /// <summary>
-        /// Gives every synthetic node without a position an empty one where its part would be: after the sister
-        /// before it, or at the start of its parent.
-        /// </summary>
-        void PlaceSyntheticNodes()
-        {
-            foreach (var node in this.tree)
-            {
-                if (!this.tree.IsSyntheticNode(node) || this.tree.GetStartLocation(node).Exists)
-                {
-                    continue;
-                }
-
-                var sister = this.tree.GetLeftSisterNode(node);
-                while (sister != Node.None && !this.tree.GetStartLocation(sister).Exists)
-                {
-                    sister = this.tree.GetLeftSisterNode(sister);
-                }
-
-                var location = sister != Node.None ? this.tree.GetEndLocation(sister) : this.tree.GetStartLocation(this.tree.GetParentNode(node));
-                this.tree.SetCodeSpan(node, new CodeSpan(location, location));
-            }
-        }
-
         #region Building blocks
 
-        Node Open(Node parent, int tag, SyntaxNode node)
-        {
-            return this.tree.AddNode(parent, tag, this.Span(node.Span));
-        }
-
-        Node Tok(Node parent, SyntaxToken token)
+        protected override Node Tok(Node parent, SyntaxToken token)
         {
             int tag = TokenTag(token);
-            if (token.IsMissing || token.Span.IsEmpty)
-            {
-                return this.tree.AddNode(parent, tag, this.Span(token.Span), NodeKinds.Synthetic);
-            }
-
             var kinds = NodeKinds.None;
             if (SyntaxFacts.IsKeywordKind(token.Kind()))
             {
@@ -121,58 +75,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
                 kinds |= NodeKinds.Literal;
             }
 
-            var node = this.tree.AddNode(parent, tag, this.Span(token.Span), kinds);
-            if (token.IsKind(SyntaxKind.IdentifierToken) && this.model != null)
-            {
-                this.tree.SetIdentifier(node, this.model.identifiers.Get(token.ValueText));
-            }
-
-            return node;
-        }
-
-        /// <summary>
-        /// The node, or a synthetic node with the tag when it is absent.
-        /// </summary>
-        void Opt(Node parent, SyntaxNode node, int tag)
-        {
-            if (node == null || node.Span.IsEmpty)
-            {
-                this.tree.AddSyntheticNode(parent, tag);
-            }
-            else
-            {
-                this.Any(parent, node);
-            }
-        }
-
-        void Any(Node parent, SyntaxNodeOrToken item)
-        {
-            if (item.IsToken)
-            {
-                this.Tok(parent, item.AsToken());
-            }
-            else
-            {
-                this.Any(parent, item.AsNode());
-            }
-        }
-
-        /// <summary>
-        /// The parts of the node as children of the parent, without a node of its own.
-        /// </summary>
-        void Children(Node parent, SyntaxNode node)
-        {
-            foreach (var item in node.ChildNodesAndTokens())
-            {
-                this.Any(parent, item);
-            }
-        }
-
-        Node Generic(Node parent, int tag, SyntaxNode node)
-        {
-            var result = this.Open(parent, tag, node);
-            this.Children(result, node);
-            return result;
+            return this.Token(parent, token, tag, kinds, token.IsKind(SyntaxKind.IdentifierToken));
         }
 
         /// <summary>
@@ -183,7 +86,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             var list = items.Where(item => !item.Span.IsEmpty).ToList();
             if (list.Count == 0)
             {
-                return this.tree.AddSyntheticNode(parent, tag);
+                return this.Syn(parent, tag);
             }
 
             var span = TextSpan.FromBounds(list[0].SpanStart, list[list.Count - 1].Span.End);
@@ -216,7 +119,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
 
         #region Constructs
 
-        void Any(Node parent, SyntaxNode node)
+        protected override void Any(Node parent, SyntaxNode node)
         {
             switch (node.Kind())
             {
@@ -471,7 +374,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             var cases = node.CaseBlocks.Where(block => !block.Span.IsEmpty).ToList();
             if (cases.Count == 0)
             {
-                this.tree.AddSyntheticNode(result, VBTags.CaseList);
+                this.Syn(result, VBTags.CaseList);
             }
             else
             {
