@@ -140,6 +140,10 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
                     this.Tok(parent, node.GetFirstToken());
                     return;
                 case SyntaxKind.InterpolatedStringExpression:
+                case SyntaxKind.XmlDocument:
+                case SyntaxKind.XmlElement:
+                case SyntaxKind.XmlEmptyElement:
+                    // a literal whose lines after the first keep their layout
                     this.tree.AddNode(parent, VBTags.StringLiteral, this.Span(node.Span), NodeKinds.Literal);
                     return;
 
