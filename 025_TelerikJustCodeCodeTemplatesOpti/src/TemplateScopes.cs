@@ -54,6 +54,11 @@ namespace Telerik.JustCode.CodeTemplates.Options
         /// <summary>
         /// For templates that can be applied inside CSS rules "{ ... }".
         /// </summary>
-        Rule = 1 << 9
+        Rule = 1 << 9,
+
+        /// <summary>
+        /// For templates that can be applied in every scope.
+        /// </summary>
+        All = CompilationUnit | Type | TypeMember | VBModule | JSFunction | JSObjectInitializer | HtmlElementContent | HtmlTag | Rule
     }
 }

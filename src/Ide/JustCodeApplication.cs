@@ -17,6 +17,7 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Diagnostics;
+using System.Linq;
 using System.Text;
 using System.Windows.Threading;
 using EnvDTE;
@@ -242,6 +243,13 @@ namespace Telerik.JustCode
 
             ISettingsService settingsService = this.startupContainer.GetExportedValue<ISettingsService>();
             this.applicationStateService = this.startupContainer.GetExportedValue<IApplicationStateService>();
+
+            // The settings of an older version are converted once, before the engine reads the settings.
+            var legacySettingsConverter = new LegacySettingsConverter.LegacySettingsConverter();
+            if (legacySettingsConverter.ShouldConvert())
+            {
+                legacySettingsConverter.ConvertSettings(settingsService, this.applicationStateService, this.startupContainer.GetExportedValues<ICodeMarkerGroupDefinition>().ToList(), Enumerable.Empty<CodeMarkerGroup>());
+            }
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
             this.engine = engineServicesFactory.CreateEngine(EngineName, settingsService);

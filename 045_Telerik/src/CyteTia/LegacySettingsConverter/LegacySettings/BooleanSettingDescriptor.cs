@@ -1,4 +1,4 @@
-namespace Telerik.CyteTia.LegacySettingsConverter.LegacySettings
+namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
 {
     internal class BooleanSettingDescriptor : SettingDescriptor<bool>
     {

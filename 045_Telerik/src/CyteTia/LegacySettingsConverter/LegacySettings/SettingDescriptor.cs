@@ -1,4 +1,4 @@
-namespace Telerik.CyteTia.LegacySettingsConverter.LegacySettings
+namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
 {
     using System;
     using System.ComponentModel;

@@ -14,7 +14,6 @@ using System.IO;
 using System.Reflection;
 using Telerik.JustCode.TestRunner.UserInterface;
 using Telerik.JustCode.TestRunner.UserInterface.Settings.ViewModel.SettingTypes;
-using Telerik.JustCode.AnalysisSettings.Data.ExtendedData;
 using Telerik.JustCode.CodeNavigation.Data;
 using Telerik.JustCode.CommonSettings.Data;
 using Telerik.JustCode.ModuleSettings.Data.Settings;

@@ -1,0 +1,53 @@
+// Namespaces that IDE-side part files import with a using directive while none of the types they use is
+// declared in them. Declaring them lets those directives compile.
+namespace Telerik.JustCode.TestRunner.UserInterface.Settings.ViewModel.SettingTypes
+{
+}
+
+namespace Telerik.JustCode.CommonSettings.Data
+{
+}
+
+namespace Telerik.JustCode.ModuleSettings.Data.Settings
+{
+}
+
+namespace Telerik.JustCode.Settings.Data.ExtendedData
+{
+}
+
+namespace Telerik.JustCode.StructuralHighlighting.Data.TagNames
+{
+}
+
+namespace Telerik.JustCode.CommonLanguageModel.Data.Expressions.InstanceExpressions
+{
+}
+
+namespace Telerik.JustCode.TemplatesSettings.Data.EF
+{
+}
+
+namespace Telerik.JustCode.TemplatesSettings.Data.EF.Article
+{
+}
+
+namespace Telerik.JustCode.TemplatesSettings.Data.EF.Markdown
+{
+}
+
+namespace Telerik.JustCode.TemplatesSettings.Data.EF.VirtualMembers
+{
+}
+
+namespace Telerik.JustCode.TemplatesSettings.Data.Infrastructure.Settings
+{
+}
+
+namespace Telerik.JustCode.CodeTemplates.Model
+{
+}
+
+namespace Telerik.JustCode.Logging
+{
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Telerik.JustCode.Settings.Options;
+
+namespace Telerik.JustCode.StructuralHighlighting.Options
+{
+    /// <summary>
+    /// The settings of all highlighting items, stored one item a line.
+    /// </summary>
+    public class HighlitingItemsList : StringBasedSettingsOption<List<HighlightingItemSubOption>>
+    {
+        public HighlitingItemsList()
+            : base(new List<HighlightingItemSubOption>())
+        {
+        }
+
+        public HighlitingItemsList(IEnumerable<HighlightingItemSubOption> items)
+            : base(items.ToList())
+        {
+        }
+
+        protected override string GetStringForValue(List<HighlightingItemSubOption> value)
+        {
+            return string.Join(Environment.NewLine, value.Select(item => item.ToString()));
+        }
+
+        protected override List<HighlightingItemSubOption> GetValueForString(string stringRep)
+        {
+            return stringRep.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(line => HighlightingItem.FromString(line.Trim()))
+                .Where(item => item != null)
+                .Select(item => new HighlightingItemSubOption(item))
+                .ToList();
+        }
+    }
+}
