@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Telerik.JustCode.CodeStyleSettings.General;
 using Telerik.JustCode.CodeStyleSettings.JavaScript;
-using Telerik.JustCode.CodeStyleSettings.Settings;
 using Telerik.JustCode.CommonLanguageModel.Core;
 using Telerik.JustCode.Formatter.Common;
 using Telerik.JustCode.Formatter.Common.BracePositions;

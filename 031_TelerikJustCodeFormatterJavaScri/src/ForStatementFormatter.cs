@@ -13,7 +13,7 @@ using Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.Aspe
 
 namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
 {
-    internal class ForStatementFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.JavaScriptCodeSegmentFormatter
+    internal class ForStatementFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatter
     {
         private readonly NewLineAspectFormatter<CodeStyleSettings.JavaScript.JavaScriptCodeStyleSettings>
             newLineFormatter;

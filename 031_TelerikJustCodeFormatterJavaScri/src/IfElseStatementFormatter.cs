@@ -10,7 +10,7 @@ using Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.Aspe
 
 namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
 {
-    internal class IfElseStatementFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.JavaScriptCodeSegmentFormatter
+    internal class IfElseStatementFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatter
     {
         private readonly NewLineAspectFormatter<CodeStyleSettings.JavaScript.JavaScriptCodeStyleSettings>
             newLineFormatter;

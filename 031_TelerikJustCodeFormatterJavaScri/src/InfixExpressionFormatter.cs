@@ -12,7 +12,7 @@ using Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.Aspe
 
 namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
 {
-    internal class InfixExpressionFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.JavaScriptCodeSegmentFormatter
+    internal class InfixExpressionFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatter
     {
         private readonly AssignmentFormatter assignmentFormatter;
 

@@ -6,7 +6,7 @@ using Telerik.JustCode.Formatter.Common;
 
 namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
 {
-    internal class LabeledStatementFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.JavaScriptCodeSegmentFormatter
+    internal class LabeledStatementFormatter : Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatter
     {
         public LabeledStatementFormatter(CommonLanguageModel.Core.Model model, JavaScriptCodeFormatter formatter)
             : base(model, formatter)

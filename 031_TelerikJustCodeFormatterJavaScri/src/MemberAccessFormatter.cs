@@ -16,7 +16,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
             this.wrappingFormatter = new Common.Wrapping.WrappingAspectFormatter<JavaScriptCodeStyleSettings>(new MemberAccessFormatterWrappingProvider(), new JavaScriptAspectFormatterInteropHelper(this));
         }
 
-        public override void Wrap(SyntaxTree ast, Formatter.Common.FormatModificationsMaintainer maintainer, Node node, Formatter.Common.IndentationMaintainer indentations, System.Action<Node, Formatter.Common.IndentationMaintainer> wrapFunction)
+        public override void Wrap(SyntaxTree ast, Common.FormatModificationsMaintainer maintainer, Node node, Common.IndentationMaintainer indentations, System.Action<Node, Common.IndentationMaintainer> wrapFunction)
         {
             if (this.wrappingFormatter.Wrap(node, this.formatter.FormatOperationContext))
             {
@@ -26,7 +26,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
             base.Wrap(ast, maintainer, node, indentations, wrapFunction);
         }
 
-        public override void Indent(SyntaxTree ast, Formatter.Common.FormatModificationsMaintainer maintainer, Node node, System.Action<int, int, int> updateIndentation)
+        public override void Indent(SyntaxTree ast, Common.FormatModificationsMaintainer maintainer, Node node, System.Action<int, int, int> updateIndentation)
         {
             this.wrappingFormatter.Indent(node, this.formatter.FormatOperationContext);
 

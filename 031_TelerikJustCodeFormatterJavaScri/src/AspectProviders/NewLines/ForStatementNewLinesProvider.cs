@@ -48,7 +48,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
                     {
                         Node nodeBeforeLast = childNodes.ElementAt(nodesCount - 2);
                         Node lastNode = childNodes.Last();
-                        if (operationContext.Ast.GetSyntaxTag(nodeBeforeLast) == SyntaxTags.EMPTY_STATEMENT &&
+                        if (operationContext.Ast.GetSyntaxTag(nodeBeforeLast) == JavaScriptTags.CloseParenthesis &&
                             !operationContext.Ast.IsBlockNode(lastNode))
                         {
                             yield return lastNode;

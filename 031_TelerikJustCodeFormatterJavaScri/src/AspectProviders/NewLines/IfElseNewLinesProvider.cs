@@ -67,7 +67,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
             {
                 var childNodes = operationContext.Ast.GetChildNodes(segmentNode);
 
-                var ifNodes = childNodes.Where(child => operationContext.Ast.GetSyntaxTag(child) == SyntaxTags.EMPTY_STATEMENT);
+                var ifNodes = childNodes.Where(child => operationContext.Ast.GetSyntaxTag(child) == JavaScriptTags.CloseParenthesis);
                 if (ifNodes.Any())
                 {
                     Node rightSister = operationContext.Ast.GetRightSisterNode(ifNodes.First());

@@ -6,8 +6,6 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
     using CommonLanguageModel.Core;
     using Common;
     using Common.Wrapping;
-    using JavaScript.CommonLanguageModel.Core;
-    using JavaScript.Formatter.CommonLanguageModel.Core;
 
     internal class ForStatementFormatterWrappingProvider : IWrappingProvider<JavaScriptCodeStyleSettings>
     {

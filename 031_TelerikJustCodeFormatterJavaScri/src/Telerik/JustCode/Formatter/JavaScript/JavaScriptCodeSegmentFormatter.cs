@@ -67,6 +67,14 @@ namespace Telerik.JustCode.Formatter.JavaScript
             this.Operate(ast, maintainer, node, cfa);
         }
 
+        /// <summary>
+        /// Indents the lines of the node; the base indents the children that exist, each by its own formatter.
+        /// </summary>
+        public virtual void Indent(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node, Action<int, int, int> updateIndentation)
+        {
+            ast.ApplyActionToChildrenIfNotSynthetic(node, this.formatter.IndentNode);
+        }
+
         public virtual void Learn(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node, Action<LearnableBoolCodeStyleOption, bool> learnAction, Dictionary<int, int> lineIndentations)
         {
             Action<Node, Node, LearnableBoolCodeStyleOption> wrap = (node1, node2, option) => { LearnWrap(ast, maintainer, node1, node2, option, learnAction); };

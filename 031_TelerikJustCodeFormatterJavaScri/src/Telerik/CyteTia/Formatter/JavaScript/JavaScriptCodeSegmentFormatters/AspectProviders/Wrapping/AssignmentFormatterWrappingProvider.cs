@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Telerik.CyteTia.CodeStyleSettings.Common;
-using Telerik.CyteTia.CodeStyleSettings.JavaScript;
-using Telerik.CyteTia.CommonLanguageModel.Core;
-using Telerik.CyteTia.Formatter.Common;
-using Telerik.CyteTia.Formatter.Common.Wrapping;
-using Telerik.CyteTia.Formatter.JavaScript.JavaScript;
+using Telerik.JustCode.CodeStyleSettings.Common;
+using Telerik.JustCode.CodeStyleSettings.JavaScript;
+using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common;
+using Telerik.JustCode.Formatter.Common.Wrapping;
+using Telerik.JustCode.Formatter.JavaScript;
 
-namespace Telerik.CyteTia.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.AspectProviders.Wrapping
+namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.AspectProviders.Wrapping
 {
     internal class AssignmentFormatterWrappingProvider : IWrappingProvider<JavaScriptCodeStyleSettings>
     {
