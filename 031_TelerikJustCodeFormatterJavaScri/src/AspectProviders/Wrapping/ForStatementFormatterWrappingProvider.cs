@@ -256,7 +256,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
 
         private Node GetOpenParenthesisNode(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
         {
-            Node firstChildNode = operationContext.Ast.GetFirstChildNode(segmentNode);
+            Node firstChildNode = operationContext.Ast.GetChildNode(segmentNode, 1);
             if (firstChildNode != Node.None && operationContext.Ast.GetSyntaxTag(firstChildNode) == JavaScriptSyntaxTags.OpenParen)
             {
                 return firstChildNode;

@@ -254,7 +254,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
 
         private Node GetOpenParenthesisNode(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
         {
-            Node firstChild = operationContext.Ast.GetFirstChildNode(segmentNode);
+            Node firstChild = operationContext.Ast.GetChildNode(segmentNode, 1);
             if (firstChild != Node.None && operationContext.Ast.GetSyntaxTag(firstChild) == Tag.ROBRACET)
             {
                 return firstChild;

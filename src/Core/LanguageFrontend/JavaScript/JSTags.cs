@@ -94,7 +94,8 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         public const int Assignment = 113;
 
         /// <summary>
-        /// A declarator of a variable statement (<c>name = value</c>) is formatted as an assignment.
+        /// A declarator of a variable statement (<c>name = value</c>) is an assignment. An assignment
+        /// holds one infix expression whose operator is the assignment's.
         /// </summary>
         public const int VariableDeclarator = Assignment;
         public const int MemberAccess = 114;

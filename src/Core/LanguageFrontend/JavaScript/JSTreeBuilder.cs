@@ -408,6 +408,13 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
                     var creation = (Acornima.Ast.NewExpression)es;
                     this.Call(parent, es, creation.Callee, creation.Arguments);
                     return;
+                case NodeType.AssignmentExpression:
+                case NodeType.VariableDeclarator:
+                    // an assignment holds the infix expression of its operator
+                    var assignment = this.Open(parent, JSTags.Assignment, es.Start, es.End);
+                    bool operation = es.Type == NodeType.AssignmentExpression || ((Acornima.Ast.VariableDeclarator)es).Init != null;
+                    this.Construct(assignment, operation ? JSTags.InfixExpression : JSTags.OtherExpression, es);
+                    return;
                 case NodeType.MemberExpression:
                     this.Construct(parent, ((Acornima.Ast.MemberExpression)es).Computed ? JSTags.ArrayArguments : JSTags.MemberAccess, es);
                     return;
@@ -459,10 +466,6 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
                     return JSTags.ExpressionStatement;
                 case NodeType.VariableDeclaration:
                     return JSTags.VariableStatement;
-                case NodeType.VariableDeclarator:
-                    return JSTags.VariableDeclarator;
-                case NodeType.AssignmentExpression:
-                    return JSTags.Assignment;
                 case NodeType.BinaryExpression:
                 case NodeType.LogicalExpression:
                     return JSTags.InfixExpression;
