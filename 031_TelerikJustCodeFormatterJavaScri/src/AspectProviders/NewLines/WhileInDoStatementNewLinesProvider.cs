@@ -19,7 +19,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
         {
             if (operationContext.Ast.GetSyntaxTag(node) == JavaScriptSyntaxTag.WhileKeyword)
             {
-                Node whileParentDoWhileStatement = operationContext.Ast.GetLeftSisterNode(node);
+                Node whileParentDoWhileStatement = operationContext.Ast.GetParentNode(node);
                 if (operationContext.Ast.GetSyntaxTag(whileParentDoWhileStatement) == JavaScriptSyntaxTag.DoStatement)
                 {
                     return operationContext.Settings.NewLines.WhileInDoStatementNewline;
