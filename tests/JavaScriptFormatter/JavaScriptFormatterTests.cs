@@ -149,6 +149,13 @@ total(list, config.size);";
         }
 
         [Fact]
+        public void TextThatDoesNotParseIsLeftAsItIs()
+        {
+            string text = "function run( {\n      return 1;\n}";
+            Assert.Equal(text, this.Format(text));
+        }
+
+        [Fact]
         public void LearningAFileGivesBackTheIndentationOfItsCaseLabels()
         {
             var flat = this.Learn(

@@ -16,7 +16,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
     /// Builds the trees of a JavaScript file from the syntax tree of the Acornima parser package: the code
     /// tree, whose constructs hold their tokens as children between their parts (an absent part that the
     /// formatter reads by its position is a synthetic node placed, empty, where it would be), and the tree
-    /// of the comments. A file that does not parse gives a code tree with the root alone.
+    /// of the comments. A file that does not parse has no trees, so it is left as it is.
     /// </summary>
     internal class JSTreeBuilder
     {
@@ -67,14 +67,15 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         {
             var builder = new JSTreeBuilder(model, content ?? string.Empty);
             var program = builder.ParseProgram();
-            var whole = builder.Span(0, builder.content.Length);
+            if (program == null)
+            {
+                return new List<SyntaxTree>();
+            }
 
+            var whole = builder.Span(0, builder.content.Length);
             builder.tree = new SyntaxTree(model, file, CodeLanguage, JSTags.CompilationUnit, whole);
             var code = builder.tree;
-            if (program != null)
-            {
-                builder.Fill(code.GetRootNode(), program.Start, program.End, program.ChildNodes);
-            }
+            builder.Fill(code.GetRootNode(), program.Start, program.End, program.ChildNodes);
 
             var commentsTree = new SyntaxTree(model, file, CommentsLanguage, JSTags.CommentsRoot, whole);
             foreach (var comment in builder.comments)
@@ -110,7 +111,6 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
                 }
             }
 
-            this.tokens.Clear();
             return null;
         }
 
