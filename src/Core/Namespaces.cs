@@ -152,6 +152,14 @@ namespace Telerik.JustCode.Formatter.Common.SegmentProviders
 {
 }
 
+namespace Telerik.JustCode.Formatter.Css.CssCodeSegmentFormatters.Constructs.NewLines
+{
+}
+
+namespace Telerik.JustCode.Formatter.General
+{
+}
+
 namespace Telerik.JustCode.FormatterSettings
 {
 }

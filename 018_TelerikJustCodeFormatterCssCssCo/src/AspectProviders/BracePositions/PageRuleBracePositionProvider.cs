@@ -105,8 +105,9 @@ namespace Telerik.JustCode.Formatter.Css.CssCodeSegmentFormatters.AspectProvider
 
         public virtual Node GetNodeForOpenBracePosition(Node segmentNode, FormatOperationContext<CssBasedLanguagesCodeStyleSettings> operationContext)
         {
-            var firstNode = operationContext.Ast.GetFirstChildNode(segmentNode);
-            return firstNode;
+            // the brace follows the page selector when there is one
+            var selectorNode = operationContext.Ast.GetChildNode(segmentNode, 1);
+            return operationContext.Ast.DoesTextuallyExist(selectorNode, true) ? selectorNode : operationContext.Ast.GetFirstChildNode(segmentNode);
         }
 
 

@@ -35,6 +35,14 @@ namespace Telerik.JustCode.Formatter.Css
         public virtual void NewLine(Node node, SyntaxTree ast, FormatModificationsMaintainer maintainer)
         {
         }
+
+        /// <summary>
+        /// Indents the lines of the node; the base indents the children that exist, each by its own formatter.
+        /// </summary>
+        public virtual void Indent(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node, Action<int, int, int> updateIndentation)
+        {
+            ast.ApplyActionToChildrenIfNotSynthetic(node, this.formatter.IndentNode);
+        }
         
         protected internal bool EnsureWrapIfNot(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node1, Node node2)
         {
