@@ -826,11 +826,6 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         {
             this.Leaf(parent);
             this.EmitValue(parent, this.List(StopParen));
-            while (this.pos < this.tokens.Count && this.TagAt(this.pos) != CssTags.RightParen && this.TagAt(this.pos) != CssTags.OpenBrace)
-            {
-                this.Leaf(parent);
-            }
-
             if (this.TagAt(this.pos) == CssTags.RightParen)
             {
                 this.Leaf(parent);
@@ -890,7 +885,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         }
 
         /// <summary>
-        /// Sequences separated by commas.
+        /// Sequences separated by commas; the value ends at a stop token (a list always does).
         /// </summary>
         CssValuePart List(int stops)
         {
@@ -992,11 +987,6 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             if (inner != null)
             {
                 parts.Add(inner);
-            }
-
-            while (!this.IsStop(this.TagAt(this.pos), StopParen))
-            {
-                parts.Add(CssValuePart.Token(this.pos, this.TagAt(this.pos++)));
             }
 
             if (this.TagAt(this.pos) == CssTags.RightParen)
