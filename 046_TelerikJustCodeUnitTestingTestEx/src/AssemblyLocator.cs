@@ -35,7 +35,7 @@ namespace Telerik.JustCode.Common
 
                 foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    assemblies.Add(assembly.FullName, assembly);
+                    assemblies[assembly.FullName] = assembly;
                 }
 
                 initialized = true;

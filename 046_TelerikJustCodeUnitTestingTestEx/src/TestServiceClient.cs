@@ -71,7 +71,7 @@ namespace Telerik.JustCode.UnitTesting.TestExecutor
 
         internal void TestExecutionFailedAsync(TestResultData data)
         {
-            QueueDispatcher.BeginInvoke(new Action(() =>
+            QueueDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 service.TestExecutionFailed(data);
             }));
@@ -79,7 +79,7 @@ namespace Telerik.JustCode.UnitTesting.TestExecutor
 
         internal void TestStartedAsync(TestStartData data)
         {
-            QueueDispatcher.BeginInvoke(new Action(() =>
+            QueueDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 service.TestStarted(data);
             }));
@@ -87,7 +87,7 @@ namespace Telerik.JustCode.UnitTesting.TestExecutor
 
         internal void TestFinishedAsync(TestResultData data)
         {
-            QueueDispatcher.BeginInvoke(new Action(() =>
+            QueueDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 service.TestFinished(data);
             }));
@@ -95,7 +95,7 @@ namespace Telerik.JustCode.UnitTesting.TestExecutor
 
         internal void TestAssemblyFinishedAsync(TestAssemblyResult result)
         {
-            QueueDispatcher.BeginInvoke(new Action(() =>
+            QueueDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 service.TestAssemblyFinished(result);
             }));
