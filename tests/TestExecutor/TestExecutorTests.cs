@@ -46,7 +46,7 @@ namespace Tests.TestExecutor
         [Fact]
         public void FewerThanThreeArgumentsAreRefused()
         {
-            var exe = FileOf(typeof(Executor).Assembly);
+            var exe = typeof(Executor).Assembly.Location;
             bool onMono = Type.GetType("Mono.Runtime") != null;
             var start = new ProcessStartInfo(onMono ? "mono" : exe, (onMono ? "\"" + exe + "\" " : "") + "net.pipe://localhost/TestService " + Guid.NewGuid())
             {
@@ -61,14 +61,6 @@ namespace Tests.TestExecutor
                 Assert.NotEqual(0, process.ExitCode);
                 Assert.Contains("The number of arguments is 2. It must be at least 3.", error);
             }
-        }
-
-        /// <summary>
-        /// The assembly's file in the build folder (the test host may run a shadow copy).
-        /// </summary>
-        static string FileOf(Assembly assembly)
-        {
-            return new Uri(assembly.CodeBase).LocalPath;
         }
 
         /// <summary>
@@ -92,9 +84,9 @@ namespace Tests.TestExecutor
             var host = new ServiceHost(service);
             host.AddServiceEndpoint(typeof(ITestService), binding, address);
             host.Open();
+            var logFile = Path.Combine(Path.GetTempPath(), "executor-" + Guid.NewGuid().ToString("N") + ".log");
             try
             {
-                var logFile = Path.Combine(Path.GetTempPath(), "executor-" + Guid.NewGuid().ToString("N") + ".log");
                 var identifier = new TestRunControllerIdentifier(Guid.NewGuid());
                 using (var client = new TestServiceClient(address, identifier, new TestServiceCallback(new ManualResetEvent(false)), binding, false))
                 {
@@ -108,6 +100,7 @@ namespace Tests.TestExecutor
             finally
             {
                 host.Close();
+                File.Delete(logFile);
             }
         }
 

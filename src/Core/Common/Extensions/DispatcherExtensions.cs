@@ -7,9 +7,9 @@ namespace Telerik.JustCode.Common.Extensions
     public static class DispatcherExtensions
     {
         /// <summary>
-        /// Returns once the dispatcher has run everything queued before the call at a higher priority
-        /// than Background. On the dispatcher's own thread it runs them in a nested frame; from another
-        /// thread it waits for them.
+        /// Returns once the dispatcher has run what was queued before the call at Background priority
+        /// or above. On the dispatcher's own thread it runs them in a nested frame; from another thread
+        /// it waits for them.
         /// </summary>
         public static void DoEvents(this Dispatcher dispatcher)
         {
