@@ -171,7 +171,7 @@ namespace Telerik.JustCode.QuickFixesUI
     private EditorUnderlining FindErrorOrWarningNear(CodeSpan selection)
     {
 
-      return JustCode.UserInterface.UnderliningSearcher.FindNearestVisibleUnderlining(this.UnderliningsManager, this.EditorService, (filepath, u) =>
+      return UserInterface.UnderliningSearcher.FindNearestVisibleUnderlining(this.UnderliningsManager, this.EditorService, (filepath, u) =>
         {
           if (u.CodeSpan.StartLine <= selection.StartLine && u.CodeSpan.EndLine >= selection.EndLine)
           {

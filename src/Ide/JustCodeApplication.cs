@@ -7,8 +7,8 @@
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
  * services from the composition, creates the engine in this process, and maps the command ids of
- * the package's command group to the exported engine commands. The package routes every IDE
- * command to PerformCommand and QueryCommandStatus. OnVSClosing stops the application: it shuts the
+ * the package's command group to the exported commands of the IDE side and of the engine. The
+ * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the application: it shuts the
  * engine down, saves the application state and releases the parts.
  */
 using System;
@@ -46,6 +46,7 @@ namespace Telerik.JustCode
 
         readonly JustCodeStateManager stateManager = new JustCodeStateManager();
         readonly Dictionary<VSUniqueGuidId, ICommandDefinition> engineCommands = new Dictionary<VSUniqueGuidId, ICommandDefinition>();
+        readonly JustCodeCommandMap commands = new JustCodeCommandMap(CommandSet);
 
         Package package;
         DTE applicationObject;
@@ -133,12 +134,18 @@ namespace Telerik.JustCode
         }
 
         /// <summary>
-        /// Has the engine perform the command mapped to the id on the current editor selection.
-        /// Ids of other groups, and every id while the application is not running, do nothing.
+        /// Runs the IDE-side command mapped to the id, or has the engine perform the engine command
+        /// mapped to it on the current editor selection. Ids of other groups, and every id while the
+        /// application is not running, do nothing.
         /// </summary>
         public void PerformCommand(VSUniqueGuidId commandId)
         {
             ICommandDefinition definition;
+            if (this.IsApplicationStarted && this.commands.Perform(commandId, this.serviceContainer))
+            {
+                return;
+            }
+
             if (this.IsApplicationStarted && this.engineCommands.TryGetValue(commandId, out definition))
             {
                 this.engine.PerformCommand(definition.CommandIdentifier, this.GetSelectionContext());
@@ -146,13 +153,20 @@ namespace Telerik.JustCode
         }
 
         /// <summary>
-        /// A mapped command is supported and enabled, and gives its text as the label; whether it
-        /// applies to the selection is the engine's to decide when it performs it. Other ids, and
-        /// every id while the application is not running, are unsupported.
+        /// A mapped IDE-side command gives its text as the label, and is enabled when it can execute
+        /// now, else hidden. A mapped engine command is supported and enabled, and gives its text as
+        /// the label; whether it applies to the selection is the engine's to decide when it performs
+        /// it. Other ids, and every id while the application is not running, are unsupported.
         /// </summary>
         public vsCommandStatus QueryCommandStatus(VSUniqueGuidId commandId, ref string commandText)
         {
             ICommandDefinition definition;
+            bool canExecute;
+            if (this.IsApplicationStarted && this.commands.TryQueryStatus(commandId, this.serviceContainer, out canExecute, ref commandText))
+            {
+                return vsCommandStatus.vsCommandStatusSupported | (canExecute ? vsCommandStatus.vsCommandStatusEnabled : vsCommandStatus.vsCommandStatusInvisible);
+            }
+
             if (this.IsApplicationStarted && this.engineCommands.TryGetValue(commandId, out definition))
             {
                 commandText = definition.Text;
@@ -251,11 +265,14 @@ namespace Telerik.JustCode
             batch.AddExportedValue<IEngine>(this.engine);
             batch.AddExportedValue<IApplicationService>(this);
             batch.AddExportedValue<IFormattingService>(new FormattingService(this.engine));
+            batch.AddExportedValue<DTE>(this.applicationObject);
+            batch.AddExportedValue<Package>(this.package);
             this.startupContainer.Compose(batch);
 
             this.MapCommands();
 
             this.serviceContainer = new CompositionServiceContainer(this.startupContainer, settingsService);
+            this.commands.Map(this.startupContainer);
 
             this.solutionEvents = this.applicationObject.Events.SolutionEvents;
             this.solutionEvents.Opened += this.OnSolutionOpened;
@@ -378,6 +395,7 @@ namespace Telerik.JustCode
             Try(() =>
             {
                 this.engineCommands.Clear();
+                this.commands.Clear();
                 if (this.startupContainer != null)
                 {
                     this.startupContainer.Dispose();

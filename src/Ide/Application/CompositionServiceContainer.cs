@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
+using Telerik.JustCode.CloudSync;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
 
@@ -24,6 +25,26 @@ namespace Telerik.JustCode.Application
         public ISettingsService SettingsService
         {
             get { return settingsService; }
+        }
+
+        public IApplicationService ApplicationService
+        {
+            get { return this.GetService<IApplicationService>(); }
+        }
+
+        public ICodeMarkerService ErrorService
+        {
+            get { return this.GetService<ICodeMarkerService>(); }
+        }
+
+        public ISolutionExplorerService SolutionExplorerService
+        {
+            get { return this.GetService<ISolutionExplorerService>(); }
+        }
+
+        public IAutomaticSettingsSyncService AutomaticSettingsSyncService
+        {
+            get { return this.GetService<IAutomaticSettingsSyncService>(); }
         }
 
         public ExportProvider ExportProvider

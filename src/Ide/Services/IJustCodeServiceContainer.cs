@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Telerik.JustCode.CloudSync;
 using Telerik.JustCode.Settings;
 
 namespace Telerik.JustCode.Services
@@ -9,6 +10,14 @@ namespace Telerik.JustCode.Services
     public interface IJustCodeServiceContainer
     {
         ISettingsService SettingsService { get; }
+
+        IApplicationService ApplicationService { get; }
+
+        ICodeMarkerService ErrorService { get; }
+
+        ISolutionExplorerService SolutionExplorerService { get; }
+
+        IAutomaticSettingsSyncService AutomaticSettingsSyncService { get; }
 
         /// <summary>
         /// The single part that exports T, or null when none does.

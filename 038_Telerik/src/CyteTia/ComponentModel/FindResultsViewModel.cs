@@ -16,13 +16,13 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Telerik.CyteTia.ComponentModel.Collections;
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.CommonLanguageModel.Data;
-using Telerik.CyteTia.BaseClassLibraryExtensions;
-using Telerik.CyteTia.Logging;
+using Telerik.JustCode.ComponentModel.Collections;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.BaseClassLibraryExtensions;
+using Telerik.JustCode.Logging;
 
-namespace Telerik.CyteTia.ComponentModel
+namespace Telerik.JustCode.ComponentModel
 {
 	public class FindResultsViewModel : INotifyPropertyChanged
 	{
@@ -78,7 +78,7 @@ namespace Telerik.CyteTia.ComponentModel
 				// protected setter, which raises the notification.
 				if (this.expandAllImageSource == null)
 				{
-					this.expandAllImageSource = new BitmapImage(new Uri("pack://application:,,,/Telerik.CyteTia.UserInterface;component/Icons/expand.png"));
+					this.expandAllImageSource = new BitmapImage(new Uri("pack://application:,,,/Telerik.JustCode.UserInterface;component/Icons/expand.png"));
 				}
 				return this.expandAllImageSource;
 			}
@@ -95,7 +95,7 @@ namespace Telerik.CyteTia.ComponentModel
 			{
 				if (this.collapseAllImageSource == null)
 				{
-					this.collapseAllImageSource = new BitmapImage(new Uri("pack://application:,,,/Telerik.CyteTia.UserInterface;component/Icons/collapse.png"));
+					this.collapseAllImageSource = new BitmapImage(new Uri("pack://application:,,,/Telerik.JustCode.UserInterface;component/Icons/collapse.png"));
 				}
 				return this.collapseAllImageSource;
 			}

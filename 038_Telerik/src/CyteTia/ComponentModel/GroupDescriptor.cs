@@ -3,9 +3,9 @@
  * node view model for that group.
  */
 using System;
-using Telerik.CyteTia.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonLanguageModel.Data;
 
-namespace Telerik.CyteTia.ComponentModel
+namespace Telerik.JustCode.ComponentModel
 {
 	public class GroupDescriptor
 	{

@@ -10,10 +10,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Documents;
-using Telerik.CyteTia.ComponentModel.Collections;
-using Telerik.CyteTia.CommonLanguageModel.Data;
+using Telerik.JustCode.ComponentModel.Collections;
+using Telerik.JustCode.CommonLanguageModel.Data;
 
-namespace Telerik.CyteTia.ComponentModel
+namespace Telerik.JustCode.ComponentModel
 {
     public static class GroupDescriptorsNames
     {

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO;
+using System.Linq;
+using EnvDTE;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonSettings;
+using Telerik.JustCode.Settings;
+
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// The code markers' groups from the modules' definitions, their appearance from the code
+    /// analysis settings, and the ignored problems in the solution's user settings: per file
+    /// (relative to the solution's folder) the ignored markers, or all errors or all warnings.
+    /// </summary>
+    [Export(typeof(ICodeMarkerService))]
+    public class CodeMarkerService : ICodeMarkerService
+    {
+        const string AllErrors = "*Errors";
+        const string AllWarnings = "*Warnings";
+
+        readonly ISettingsService settingsService;
+        readonly DTE applicationObject;
+
+        [ImportingConstructor]
+        public CodeMarkerService(ISettingsService settingsService, DTE applicationObject)
+        {
+            this.settingsService = settingsService;
+            this.applicationObject = applicationObject;
+        }
+
+        [ImportMany]
+        public List<ICodeMarkerGroupDefinition> CodeMarkerGroupDefinitions { get; set; }
+
+        public CodeMarkerGroup GetGroupForMarker(CodeMarker marker)
+        {
+            return this.CodeMarkerGroupDefinitions.SelectMany(definition => definition.CodeMarkerGroups).FirstOrDefault(group => group.GroupID == marker.GroupID);
+        }
+
+        public bool ShowAsError(CodeMarker marker)
+        {
+            CodeMarkerGroup group = this.GetGroupForMarker(marker);
+            DisplayOption display;
+            if (group != null && this.settingsService.GetUserSettings().GetSettingObject<CodeAnalysisProblemsSettings>().CodeMarkersAppearance.Value.TryGetValue(group.DisplaySettingKey, out display))
+            {
+                return display.Value == WarningDisplayOption.Error;
+            }
+
+            return marker.Appearance.IsError();
+        }
+
+        public bool IsIgnoredMarker(CodeMarker marker)
+        {
+            IgnoredProblemsSet ignored;
+            if (!this.GetIgnoredProblems().TryGetValue(this.GetRelativePath(marker.FilePath), out ignored))
+            {
+                return false;
+            }
+
+            return ignored.Contains(GetKey(marker))
+                || (marker.Appearance.IsErrorOrWarning() && ignored.Contains(this.ShowAsError(marker) ? AllErrors : AllWarnings));
+        }
+
+        public void Ignore(IEnumerable<CodeMarker> markers)
+        {
+            this.ChangeIgnoredProblems(ignored =>
+            {
+                foreach (CodeMarker marker in markers)
+                {
+                    this.GetOrAdd(ignored, marker.FilePath).Add(GetKey(marker));
+                }
+            });
+        }
+
+        public void IgnoreAllErrorsInFile(FilePath filePath)
+        {
+            this.ChangeIgnoredProblems(ignored => this.GetOrAdd(ignored, filePath).Add(AllErrors));
+        }
+
+        public void IgnoreAllWarningsInFile(FilePath filePath)
+        {
+            this.ChangeIgnoredProblems(ignored => this.GetOrAdd(ignored, filePath).Add(AllWarnings));
+        }
+
+        public void UnignoreAllProblemsInFile(FilePath filePath)
+        {
+            this.ChangeIgnoredProblems(ignored => ignored.Remove(this.GetRelativePath(filePath)));
+        }
+
+        static string GetKey(CodeMarker marker)
+        {
+            return marker.GroupID + " " + marker.CodeSpan;
+        }
+
+        Dictionary<RelativeFilePath, IgnoredProblemsSet> GetIgnoredProblems()
+        {
+            return this.settingsService.GetUserSettings().GetSettingObject<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings.Value;
+        }
+
+        void ChangeIgnoredProblems(Action<Dictionary<RelativeFilePath, IgnoredProblemsSet>> change)
+        {
+            IUserSettings userSettings = this.settingsService.GetUserSettings();
+            IgnoredErrorsOption option = userSettings.GetSettingObject<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings;
+            change(option.Value);
+            option.IsModified = true;
+            this.settingsService.SaveUserSettings(userSettings);
+        }
+
+        IgnoredProblemsSet GetOrAdd(Dictionary<RelativeFilePath, IgnoredProblemsSet> ignored, FilePath filePath)
+        {
+            RelativeFilePath path = this.GetRelativePath(filePath);
+            IgnoredProblemsSet set;
+            if (!ignored.TryGetValue(path, out set))
+            {
+                set = new IgnoredProblemsSet();
+                ignored[path] = set;
+            }
+
+            return set;
+        }
+
+        RelativeFilePath GetRelativePath(FilePath filePath)
+        {
+            string solution = this.applicationObject.Solution != null ? this.applicationObject.Solution.FullName : null;
+            if (string.IsNullOrEmpty(solution))
+            {
+                return new RelativeFilePath(filePath.Path);
+            }
+
+            var folder = new Uri(Path.GetDirectoryName(solution) + Path.DirectorySeparatorChar);
+            return new RelativeFilePath(Uri.UnescapeDataString(folder.MakeRelativeUri(new Uri(filePath.Path)).ToString()).Replace('/', Path.DirectorySeparatorChar));
+        }
+    }
+}

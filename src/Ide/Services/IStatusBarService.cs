@@ -1,0 +1,9 @@
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// The IDE's status bar.
+    /// </summary>
+    public interface IStatusBarService
+    {
+    }
+}

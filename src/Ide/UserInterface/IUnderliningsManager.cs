@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using Telerik.JustCode.CommonLanguageModel;
+
+namespace Telerik.JustCode.UserInterface
+{
+    /// <summary>
+    /// The underlinings that the editor shows in each file.
+    /// </summary>
+    public interface IUnderliningsManager
+    {
+        /// <summary>
+        /// The file's underlinings that pass the filter; empty when the file has none.
+        /// </summary>
+        IEnumerable<EditorUnderlining> GetUnderlinings(FilePath filePath, Func<FilePath, EditorUnderlining, bool> filter);
+    }
+}
