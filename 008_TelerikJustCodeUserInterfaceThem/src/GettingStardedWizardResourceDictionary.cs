@@ -21,7 +21,7 @@ namespace Telerik.JustCode.UserInterface.Theme
 
         static GettingStardedWizardResourceDictionary()
         {
-            commonResourceDictionary = new ResourceDictionary { Source = new Uri("pack://application:,,,/Telerik.JustCode.UserInterface.Theme;component/Themes/Common.xaml", UriKind.RelativeOrAbsolute) };
+            commonResourceDictionary = new ResourceDictionary { Source = Global.MakePackUri("Themes/Common.xaml") };
             UpdateColors();
         }
 

@@ -461,39 +461,39 @@ namespace Telerik.JustCode.UserInterface.Theme
         {
             switch(kind)
             {
-                case JustCode.CommonLanguageModel.HighlightingKind.PlainText:
+                case HighlightingKind.PlainText:
                     return PlainTextForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Keyword:
+                case HighlightingKind.Keyword:
                     return KeywordForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Identifier:
+                case HighlightingKind.Identifier:
                     return IdentifierForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.NamespaceIdentifier:
+                case HighlightingKind.NamespaceIdentifier:
                     return NamespaceIdentifierForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.TypeIdentifier:
+                case HighlightingKind.TypeIdentifier:
                     return TypeIdentifierForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.DelegateIdentifier:
+                case HighlightingKind.DelegateIdentifier:
                     return DelegateIdentifierForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Operator:
+                case HighlightingKind.Operator:
                     return OperatorForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Separator:
+                case HighlightingKind.Separator:
                     return SeparatorForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Literal:
+                case HighlightingKind.Literal:
                     return LiteralForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Preprocessor:
+                case HighlightingKind.Preprocessor:
                     return PreprocessorForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Comment:
+                case HighlightingKind.Comment:
                     return CommentForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.DocComment:
+                case HighlightingKind.DocComment:
                     return DocCommentForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.Script:
+                case HighlightingKind.Script:
                     return ScriptForegroundResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.WriteUsage:
+                case HighlightingKind.WriteUsage:
                     return WriteUsageResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.ReadUsage:
+                case HighlightingKind.ReadUsage:
                     return ReadUsageResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.NonUsage:
+                case HighlightingKind.NonUsage:
                     return NonUsageResourceName;
-                case JustCode.CommonLanguageModel.HighlightingKind.ReadWriteUsage:
+                case HighlightingKind.ReadWriteUsage:
                     return ReadWriteUsageResourceName;
                 default:
                     return PlainTextForegroundResourceName;

@@ -21,7 +21,7 @@ namespace Telerik.JustCode.UserInterface.Theme
 
         static JustCodeCommonResourceDictionary()
         {
-            commonResourceDictionary = new ResourceDictionary { Source = new Uri("pack://application:,,,/Telerik.JustCode.UserInterface.Theme;component/Themes/Common.xaml", UriKind.RelativeOrAbsolute) };
+            commonResourceDictionary = new ResourceDictionary { Source = Global.MakePackUri("Themes/Common.xaml") };
             // Runs after Source is set, so the code-set brushes overwrite any keys of the same
             // name loaded from Common.xaml. Only UpdateColors runs here; the highlighting keys are
             // written only when UpdateHighlightingColors is called.
