@@ -13,8 +13,12 @@ namespace Telerik.JustCode.ComponentModel
 {
     public class DelegateCommand<T> : ICommand
     {
-        private readonly Action<T> executeMethod;
-        private readonly Func<T, bool> canExecuteMethod;
+        protected Action<T> executeMethod;
+        protected Func<T, bool> canExecuteMethod;
+
+        protected DelegateCommand()
+        {
+        }
 
         public DelegateCommand(Action<T> executeMethod)
             : this(executeMethod, null)

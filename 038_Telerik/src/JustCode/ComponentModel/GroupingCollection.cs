@@ -15,6 +15,7 @@ namespace Telerik.JustCode.ComponentModel
     using System.Linq;
 
     using Telerik.JustCode.BaseClassLibraryExtensions;
+    using Telerik.JustCode.ComponentModel.Collections;
     using Telerik.JustCode.CommonLanguageModel.Data;
 
     public class GroupingCollection : INotifyPropertyChanged
