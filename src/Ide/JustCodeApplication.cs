@@ -7,9 +7,10 @@
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
  * services from the composition, creates the engine in this process, and maps the command ids of
- * the package's command group to the exported commands of the IDE side and of the engine. The
- * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the application: it shuts the
- * engine down, saves the application state and releases the parts.
+ * the package's command group to the exported commands of the IDE side and of the engine. While a
+ * solution is open, the engine hands its data for the user interface to the UI modules. The
+ * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the
+ * application: it shuts the engine down, saves the application state and releases the parts.
  */
 using System;
 using System.Collections.Generic;
@@ -28,6 +29,7 @@ using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface;
 using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
 
 namespace Telerik.JustCode
@@ -358,6 +360,30 @@ namespace Telerik.JustCode
 
             this.solutionContainer = new CompositionContainer(this.solutionOpenCatalog, this.startupContainer);
             this.serviceContainer.ExportProvider = this.solutionContainer;
+            this.StartUIModules();
+        }
+
+        /// <summary>
+        /// Initializes the UI modules and has the engine hand its data to them by the data's type.
+        /// A module that cannot be created is logged and left out.
+        /// </summary>
+        void StartUIModules()
+        {
+            var dataHandler = new UIModuleDataHandler();
+            foreach (Lazy<IUIModule> export in this.solutionContainer.GetExports<IUIModule>())
+            {
+                try
+                {
+                    export.Value.Initialize();
+                    dataHandler.AddDataHandler(export.Value);
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogException(ex);
+                }
+            }
+
+            this.engine.SetDataHandler(dataHandler);
         }
 
         void OnSolutionClosed()
@@ -365,6 +391,11 @@ namespace Telerik.JustCode
             if (this.solutionContainer == null)
             {
                 return;
+            }
+
+            if (this.engine != null)
+            {
+                this.engine.SetDataHandler(null);
             }
 
             this.serviceContainer.ExportProvider = this.startupContainer;
