@@ -13,7 +13,7 @@ using Telerik.JustCode.Settings;
 using Telerik.JustCode.VSExtensions;
 using Xunit;
 
-namespace Tests.Commands
+namespace Tests.IdeCommands
 {
     public class CommandTests
     {

@@ -5,7 +5,7 @@ using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.ComponentModel;
 using Xunit;
 
-namespace Tests.Commands
+namespace Tests.IdeCommands
 {
     public class ResultGroupingTests
     {

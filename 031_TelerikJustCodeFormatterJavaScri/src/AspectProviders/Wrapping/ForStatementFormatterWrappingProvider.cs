@@ -6,8 +6,6 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
     using CommonLanguageModel.Core;
     using Common;
     using Common.Wrapping;
-    using JavaScript.CommonLanguageModel.Core;
-    using JavaScript.Formatter.CommonLanguageModel.Core;
 
     internal class ForStatementFormatterWrappingProvider : IWrappingProvider<JavaScriptCodeStyleSettings>
     {
@@ -258,7 +256,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
 
         private Node GetOpenParenthesisNode(Node segmentNode, FormatOperationContext<JavaScriptCodeStyleSettings> operationContext)
         {
-            Node firstChildNode = operationContext.Ast.GetFirstChildNode(segmentNode);
+            Node firstChildNode = operationContext.Ast.GetChildNode(segmentNode, 1);
             if (firstChildNode != Node.None && operationContext.Ast.GetSyntaxTag(firstChildNode) == JavaScriptSyntaxTags.OpenParen)
             {
                 return firstChildNode;
