@@ -115,7 +115,7 @@ namespace Telerik.JustCode.CodeAnalysisService.Server{
 					// change, which means before Open builds the dispatchers.
 					foreach (var endpoint in serviceHost.Description.Endpoints)
 					{
-						endpoint.Contract.Operations.ApplyNetDataContractSerializerOperationBehavior();						
+						NetDataContractOperationBehavior.ApplyNetDataContractSerializerOperationBehavior(endpoint.Contract.Operations);						
 					}
 					Logger.LogVerbose("ServiceHost configured.");
 

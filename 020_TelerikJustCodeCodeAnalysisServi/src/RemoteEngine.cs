@@ -167,8 +167,8 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 					currentChannel = newChannel;
 					service = newChannel;
 				}
-				newChannel.Faulted += RemoteEngine_Faulted;
-				newChannel.Closed += RemoteEngine_Closed;				
+				((ICommunicationObject)newChannel).Faulted += RemoteEngine_Faulted;
+				((ICommunicationObject)newChannel).Closed += RemoteEngine_Closed;				
 				
 				Logger.LogSilently("Connection to engine service elapsed: " + timer.ElapsedMilliseconds);
 				
@@ -654,8 +654,8 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 				
 				if (currentChannelCopy != null)
 				{
-					currentChannelCopy.Faulted -= RemoteEngine_Faulted;
-					currentChannelCopy.Closed -= RemoteEngine_Closed;
+					((ICommunicationObject)currentChannelCopy).Faulted -= RemoteEngine_Faulted;
+					((ICommunicationObject)currentChannelCopy).Closed -= RemoteEngine_Closed;
 				}
 				
 				if (currentProcessCopy != null)
@@ -670,15 +670,15 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 				{
 					try
 					{
-						currentChannelCopy.Close();
+						((ICommunicationObject)currentChannelCopy).Close();
 					}
 					catch (CommunicationException)
 					{
-						currentChannelCopy.Abort();
+						((ICommunicationObject)currentChannelCopy).Abort();
 					}
 					catch (TimeoutException)
 					{
-						currentChannelCopy.Abort();
+						((ICommunicationObject)currentChannelCopy).Abort();
 					}
 				}
 				
@@ -838,11 +838,11 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 			{
 				if (currentChannel != null)
 				{
-					currentChannel.Faulted -= RemoteEngine_Faulted;
-					currentChannel.Closed -= RemoteEngine_Closed;
+					((ICommunicationObject)currentChannel).Faulted -= RemoteEngine_Faulted;
+					((ICommunicationObject)currentChannel).Closed -= RemoteEngine_Closed;
 					try
 					{
-						currentChannel.Abort();
+						((ICommunicationObject)currentChannel).Abort();
 					}
 					catch (Exception ex)
 					{

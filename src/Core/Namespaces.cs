@@ -4,6 +4,10 @@ namespace System.Ext
 {
 }
 
+namespace NetDataContractSerializerContractBehavior
+{
+}
+
 namespace Telerik.JustCode.CSharp.Core
 {
 }
@@ -181,6 +185,10 @@ namespace Telerik.JustCode.Settings.Resources
 }
 
 namespace Telerik.JustCode.Utility
+{
+}
+
+namespace Telerik.JustCode.VSExportedTypes.Options
 {
 }
 

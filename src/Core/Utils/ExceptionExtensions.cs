@@ -14,6 +14,15 @@ namespace Telerik.JustCode.Utils
         }
 
         /// <summary>
+        /// True when the exception or any exception that caused it is a T.
+        /// </summary>
+        public static bool IsCausedBy<T>(this Exception exception) where T : Exception
+        {
+            T cause;
+            return exception.TryGetCausingExceptionOfType(out cause);
+        }
+
+        /// <summary>
         /// Walks the exception and its inner exceptions and returns the first one of type T.
         /// </summary>
         public static bool TryGetCausingExceptionOfType<T>(this Exception exception, out T cause) where T : Exception
