@@ -981,6 +981,8 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 								engine.CheckConnection();
 							}
 							Logger.LogException(ex, String.Format("Exception on engine operation {0}", exec.operationName));
+							if (exec.wh != null)
+								exec.wh.Set();
 						}
 					}
 					shortLock.Clear();

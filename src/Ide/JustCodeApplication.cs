@@ -6,7 +6,8 @@
  * a catalog filtered by IDE version: the startup container holds every part not created at
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
- * services from the composition, creates the engine in this process, and maps the command ids of
+ * services from the composition, creates the engine (in the analysis server program when the
+ * 64-bit analysis setting asks for it, else in this process), and maps the command ids of
  * the package's command group to the exported engine commands. The package routes every IDE
  * command to PerformCommand and QueryCommandStatus. OnVSClosing stops the application: it shuts the
  * engine down, saves the application state and releases the parts.
@@ -22,8 +23,10 @@ using System.Windows.Threading;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Telerik.JustCode.Application;
+using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
@@ -244,7 +247,7 @@ namespace Telerik.JustCode
             this.applicationStateService = this.startupContainer.GetExportedValue<IApplicationStateService>();
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
-            this.engine = engineServicesFactory.CreateEngine(EngineName, settingsService);
+            this.engine = CreateEngine(engineServicesFactory, settingsService);
 
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
@@ -268,6 +271,21 @@ namespace Telerik.JustCode
             this.IsApplicationStarted = true;
             Logger.LogSilently("Application started in {0}ms", stopwatch.ElapsedMilliseconds);
             Raise(this.ApplicationStarted);
+        }
+
+        /// <summary>
+        /// The engine in the analysis server program when the analysis settings ask for a 64-bit
+        /// process and the system can run one; otherwise the engine in this process.
+        /// </summary>
+        static IToolEngine CreateEngine(IEngineServicesFactory engineServicesFactory, ISettingsService settingsService)
+        {
+            if (settingsService.Get<AnalysisSettings>().Use64BitAnalysisProcess && Environment.Is64BitOperatingSystem)
+            {
+                return new AnalysisServerEngine(settingsService, JustCodeConfig.JustCodeHomeDirectory, ClientSideLogService.SynchronizedLoggingMutexPrefix,
+                    JustCodeConfig.JustCodeNotReportedExceptionsDirectory, ClientSideLogService.NotReportedExceptionFileExtension, new List<string>());
+            }
+
+            return engineServicesFactory.CreateEngine(EngineName, settingsService);
         }
 
         void SetThreadHelperAdapter()

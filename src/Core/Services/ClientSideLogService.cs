@@ -17,8 +17,8 @@ namespace Telerik.JustCode.Services
 {
     public class ClientSideLogService : LogService
     {
-        const string SynchronizedLoggingMutexPrefix = "IdeExtensionLog";
-        const string NotReportedExceptionFileExtension = ".txt";
+        public const string SynchronizedLoggingMutexPrefix = "IdeExtensionLog";
+        public const string NotReportedExceptionFileExtension = ".txt";
 
         static ClientSideLogService instance;
 
