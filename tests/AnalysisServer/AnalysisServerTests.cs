@@ -109,7 +109,11 @@ namespace Tests.AnalysisServer
             public string SessionId { get { return "in-process"; } }
             public IExtensionCollection<IContextChannel> Extensions { get { return null; } }
             public CommunicationState State { get { return CommunicationState.Opened; } }
-            public event EventHandler Closed, Closing, Faulted, Opened, Opening;
+            public event EventHandler Closed { add { } remove { } }
+            public event EventHandler Closing { add { } remove { } }
+            public event EventHandler Faulted { add { } remove { } }
+            public event EventHandler Opened { add { } remove { } }
+            public event EventHandler Opening { add { } remove { } }
             public void Abort() { }
             public void Close() { }
             public void Close(TimeSpan timeout) { }
