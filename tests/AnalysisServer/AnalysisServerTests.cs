@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Threading.Tasks;
 using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.CodeAnalysisService.Common;
 using Telerik.JustCode.CodeAnalysisService.Server;
@@ -31,23 +32,6 @@ namespace Tests.AnalysisServer
     [Collection("JustCodeConfig")]
     public class AnalysisServerTests : IDisposable
     {
-        class LogRecorder : ILogHandler
-        {
-            public readonly List<ExceptionInfo> Exceptions = new List<ExceptionInfo>();
-
-            public void LogInfo(DateTime timeStamp, string message) { }
-            public void LogVerbose(DateTime timeStamp, string message) { }
-            public void LogSilently(DateTime timeStamp, string message) { }
-
-            public void LogException(ExceptionInfo exceptionInfo)
-            {
-                lock (this.Exceptions)
-                {
-                    this.Exceptions.Add(exceptionInfo);
-                }
-            }
-        }
-
         /// <summary>
         /// The editor on the IDE side: the text of its open files and its formatter options.
         /// </summary>
@@ -130,9 +114,8 @@ namespace Tests.AnalysisServer
 
         readonly string folder = Path.Combine(Path.GetTempPath(), "AnalysisServerTests-" + Guid.NewGuid().ToString("N"));
         readonly Editor editor = new Editor();
-        readonly LogRecorder log = new LogRecorder();
-        readonly ILogService previousLogService = Logger.LogService;
         readonly IToolEngine serverEngine;
+        readonly IEngineService service;
         readonly RemoteEngine client;
 
         static AnalysisServerTests()
@@ -145,9 +128,6 @@ namespace Tests.AnalysisServer
         {
             Directory.CreateDirectory(this.folder);
             JustCodeConfig.JustCodeRoamingUserDirectory = this.folder;
-            var logService = new LogService();
-            logService.RegisterLogHandler(this.log);
-            Logger.LogService = logService;
 
             // The server side, as the server's Main builds it.
             IEngineModuleFactory resolver = InProcessEngineServicesFactory.Instance.ModuleFactory;
@@ -155,7 +135,7 @@ namespace Tests.AnalysisServer
             resolver.ConfigureSettingsService(settingsService);
             this.serverEngine = InProcessEngineServicesFactory.Instance.CreateEngine("AnalysisServerTests", null);
             Type serviceType = typeof(CodeAnalysisServer).Assembly.GetType("Telerik.JustCode.CodeAnalysisService.Server.EngineService");
-            var service = (IEngineService)Activator.CreateInstance(serviceType, this.serverEngine, InProcessEngineServicesFactory.Instance.MetadataReader, settingsService);
+            this.service = (IEngineService)Activator.CreateInstance(serviceType, this.serverEngine, InProcessEngineServicesFactory.Instance.MetadataReader, settingsService);
 
             // The IDE side: no server program in the folder, so the remote engine opens no channel.
             this.client = new AnalysisServerEngine(null, this.folder, "IdeExtensionLog", this.folder, ".txt", new List<string>());
@@ -165,10 +145,10 @@ namespace Tests.AnalysisServer
             // the callback channel; the remote engine's calls go to the service.
             using (new OperationContextScope(new CallbackChannel(callback)))
             {
-                service.RegisterCallback();
+                this.service.RegisterCallback();
             }
 
-            PrivateField("service").SetValue(this.client, service);
+            PrivateField("service").SetValue(this.client, this.service);
             this.client.SetDataHandler(this.editor);
             this.client.SetOptionsProvider(this.editor);
             this.client.SetOpenFileInterface(this.editor);
@@ -180,7 +160,6 @@ namespace Tests.AnalysisServer
             this.serverEngine.SetDataHandler(this.editor);
             this.serverEngine.Shutdown(false, true);
             Logger.VSOutputTraceListener = null;
-            Logger.LogService = this.previousLogService;
             try { Directory.Delete(this.folder, true); } catch (IOException) { }
         }
 
@@ -217,18 +196,14 @@ namespace Tests.AnalysisServer
         {
             string missing = Path.Combine(this.folder, "missing.dll");
 
-            Assert.Null(this.client.GetMetadataSignatureFileContent(missing, "Some.Type"));
-
-            ExceptionInfo logged;
-            lock (this.log.Exceptions)
-            {
-                logged = this.log.Exceptions.Find(e => e.Message.StartsWith("Exception on engine operation GetMetadataSignatureFileContent"));
-            }
-
-            // The queue invokes the call dynamically, which wraps what the call throws.
-            var fault = Assert.IsType<FaultException<ExceptionInfo>>(logged.Exception.InnerException);
+            var fault = Assert.Throws<FaultException<ExceptionInfo>>(() => this.service.GetMetadataSignatureFileContent(missing, "Some.Type"));
             Assert.Equal(typeof(FileNotFoundException).FullName, fault.Detail.ExceptionTypeName);
             Assert.Contains("missing.dll", fault.Detail.ExceptionMessage);
+
+            // The remote engine logs the fault and answers nothing, without keeping its caller waiting.
+            var call = Task.Run(() => this.client.GetMetadataSignatureFileContent(missing, "Some.Type"));
+            Assert.True(call.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Null(call.Result);
         }
 
         [Fact]
