@@ -6,8 +6,9 @@
  * a catalog filtered by IDE version: the startup container holds every part not created at
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
- * services from the composition, creates the engine in this process, and maps the command ids of
- * the package's command group to the exported commands of the IDE side and of the engine. While a
+ * services from the composition, creates the engine (in the analysis server program when the
+ * 64-bit analysis setting asks for it, else in this process), and maps the command ids of the
+ * package's command group to the exported commands of the IDE side and of the engine. While a
  * solution is open, the engine hands its data for the user interface to the UI modules. The
  * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the
  * application: it shuts the engine down, saves the application state and releases the parts.
@@ -24,8 +25,10 @@ using System.Windows.Threading;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Telerik.JustCode.Application;
+using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
@@ -268,7 +271,7 @@ namespace Telerik.JustCode
             }
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
-            this.engine = engineServicesFactory.CreateEngine(EngineName, settingsService);
+            this.engine = CreateEngine(engineServicesFactory, settingsService);
 
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
@@ -295,6 +298,21 @@ namespace Telerik.JustCode
             this.IsApplicationStarted = true;
             Logger.LogSilently("Application started in {0}ms", stopwatch.ElapsedMilliseconds);
             Raise(this.ApplicationStarted);
+        }
+
+        /// <summary>
+        /// The engine in the analysis server program when the analysis settings ask for a 64-bit
+        /// process and the system can run one; otherwise the engine in this process.
+        /// </summary>
+        static IToolEngine CreateEngine(IEngineServicesFactory engineServicesFactory, ISettingsService settingsService)
+        {
+            if (settingsService.Get<AnalysisSettings>().Use64BitAnalysisProcess && Environment.Is64BitOperatingSystem)
+            {
+                return new AnalysisServerEngine(settingsService, JustCodeConfig.JustCodeHomeDirectory, ClientSideLogService.SynchronizedLoggingMutexPrefix,
+                    JustCodeConfig.JustCodeNotReportedExceptionsDirectory, ClientSideLogService.NotReportedExceptionFileExtension, new List<string>());
+            }
+
+            return engineServicesFactory.CreateEngine(EngineName, settingsService);
         }
 
         void SetThreadHelperAdapter()
