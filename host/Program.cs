@@ -5,6 +5,7 @@ using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
 using Telerik.JustCode.Engine;
+using Telerik.JustCode.Integration.JustMock;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
 
@@ -43,6 +44,15 @@ namespace Host
 
             public void HandleData(IEngineData data, Action<IContinuableEngineData> continueInEngine)
             {
+                var arrange = data as ArrangeMockData;
+                if (arrange != null)
+                {
+                    // As the arrange mock dialog answers when the user checks every member and confirms.
+                    arrange.Members.ForEach(member => member.ShouldArrange = true);
+                    continueInEngine(arrange);
+                    return;
+                }
+
                 var modifications = data as ModificationsData;
                 if (modifications == null)
                 {

@@ -15,6 +15,10 @@ namespace Telerik.JustCode.CommonLanguageModel
         /// </summary>
         public const string CodeMainMenu = "CodeMainMenu";
 
+        public const string RefactorContextMenu = "RefactorContextMenu";
+
+        public const string RefactorMainMenu = "RefactorMainMenu";
+
         public CommandMenuLocation(string menu, int priority)
         {
             this.Menu = menu;

@@ -11,6 +11,13 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// </summary>
     public abstract class CommandModuleBase : ICommandDefinition, IEngineModule
     {
+        /// <summary>
+        /// Priorities in the code editor's context menu: the statement group and the refactor group.
+        /// </summary>
+        protected const int StatementContextMenu = 700;
+
+        protected const int RefactorContextMenu = 600;
+
         public abstract string CommandIdentifier { get; }
 
         public virtual int VSCommandId
@@ -48,6 +55,14 @@ namespace Telerik.JustCode.CommonLanguageModel
             return Enumerable.Empty<KeyBinding>();
         }
 
+        /// <summary>
+        /// Whether the editor shows the visual aid tag for the command where it can execute.
+        /// </summary>
+        public virtual bool ShouldShowVisualAidTag(SolutionModel solutionModel, SelectionContext context)
+        {
+            return false;
+        }
+
         public abstract bool CanExecute(SolutionModel solutionModel, SelectionContext context);
 
         public abstract void Execute(SolutionModel solutionModel, SelectionContext context);
@@ -61,6 +76,18 @@ namespace Telerik.JustCode.CommonLanguageModel
             {
                 new CommandMenuLocation(CommandMenuLocation.CodeContextMenu, contextMenuPriority),
                 new CommandMenuLocation(CommandMenuLocation.CodeMainMenu, mainMenuPriority),
+            };
+        }
+
+        /// <summary>
+        /// The command in the code editor's refactor context menu and in the main menu's refactor menu, at the priorities.
+        /// </summary>
+        protected IEnumerable<CommandMenuLocation> PlaceInRefactorMenus(int contextMenuPriority, int mainMenuPriority)
+        {
+            return new[]
+            {
+                new CommandMenuLocation(CommandMenuLocation.RefactorContextMenu, contextMenuPriority),
+                new CommandMenuLocation(CommandMenuLocation.RefactorMainMenu, mainMenuPriority),
             };
         }
     }

@@ -14,7 +14,7 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// asked with, the file of the editor selection, the result it hands back, the changes it makes to
     /// files, and the auto-format of the text it changes.
     /// </summary>
-    public class SolutionModel
+    public partial class SolutionModel
     {
         readonly IEnumerable<IEngineModule> modules;
         readonly List<IModification> modifications = new List<IModification>();

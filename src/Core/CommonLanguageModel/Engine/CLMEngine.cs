@@ -416,6 +416,13 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
 
         public void ContinueWithUserData(IContinuableEngineData data)
         {
+            if (Thread.CurrentThread == this.thread)
+            {
+                // answered while the command that asked still runs
+                this.model.userinterface.Continue(data);
+                return;
+            }
+
             this.Post("ContinueWithUserData", () => this.model.userinterface.Continue(data));
         }
 

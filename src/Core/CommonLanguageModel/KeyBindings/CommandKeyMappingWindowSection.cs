@@ -1,10 +1,17 @@
-namespace Telerik.JustCode.CommonLanguageModel.KeyBindings
+using System;
+
+namespace Telerik.JustCode.CommonLanguageModel
 {
     /// <summary>
-    /// The section of the key mapping window that lists a command; None keeps it out of the window.
+    /// The sections of the key mapping window that list a command; None keeps it out of the window.
     /// </summary>
+    [Flags]
     public enum CommandKeyMappingWindowSection
     {
-        None,
+        None = 0,
+        Editor = 1 << 0,
+        File = 1 << 1,
+        CodeRefactor = 1 << 2,
+        LocalRefactorings = 1 << 3,
     }
 }

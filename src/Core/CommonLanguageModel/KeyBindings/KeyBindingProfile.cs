@@ -8,6 +8,10 @@ namespace Telerik.JustCode.CommonLanguageModel.KeyBindings
         JustCode,
         CodeRush,
         VisualStudio,
+        Visual_Studio = VisualStudio,
         ResharperOrSimilar,
+        Resharper = ResharperOrSimilar,
+        Emacs,
+        Eclipse,
     }
 }

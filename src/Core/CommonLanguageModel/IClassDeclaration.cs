@@ -1,0 +1,8 @@
+namespace Telerik.JustCode.CommonLanguageModel
+{
+    /// <summary>
+    /// The declaration of a class, struct or interface.
+    /// </summary>
+    public interface IClassDeclaration : IConstruct
+    {    }
+}

@@ -1,0 +1,8 @@
+namespace Telerik.JustCode.CommonLanguageModel
+{
+    /// <summary>
+    /// The literal false.
+    /// </summary>
+    public interface IFalse : IExpression
+    {    }
+}

@@ -1,0 +1,31 @@
+namespace Telerik.JustCode.CommonLanguageModel
+{
+    /// <summary>
+    /// The declaration of a member of a type.
+    /// </summary>
+    public interface IMemberDeclaration : IConstruct
+    {
+        IIdentifier Identifier { get; }
+
+        bool IsStatic();
+
+        bool IsPublic();
+
+        bool IsProtected();
+
+        bool IsInternal();
+
+        bool IsPrivate();
+
+        bool IsVisibleTo(IConstruct location);
+
+        /// <summary>
+        /// The type of the member (a method's return type).
+        /// </summary>
+        IType MemberType();
+
+        IType BoolTypeAtThisLocation();
+
+        IType VoidTypeAtThisLocation();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Telerik.JustCode.CommonLanguageModel
+{
+    /// <summary>
+    /// The literal true.
+    /// </summary>
+    public interface ITrue : IExpression
+    {    }
+}

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using Telerik.JustCode.CommonLanguageModel;
+
+namespace Telerik.JustCode.LanguageFrontend.CSharp
+{
+    /// <summary>
+    /// The semantic model of the C# files the engine knows, for one command: one compilation of all of
+    /// them (each with its current text) against the framework's assemblies.
+    /// </summary>
+    internal class CSCodeModel
+    {
+        static MetadataReference[] references;
+
+        readonly SolutionModel solutionModel;
+        readonly Dictionary<SyntaxTree, CSFile> files = new Dictionary<SyntaxTree, CSFile>();
+        readonly Dictionary<FilePath, SyntaxTree> trees = new Dictionary<FilePath, SyntaxTree>();
+        readonly Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry> entries = new Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry>();
+
+        CSCodeModel(SolutionModel solutionModel)
+        {
+            this.solutionModel = solutionModel;
+            foreach (var entry in solutionModel.Model.filespace.Entries.Where(e => e.Language is CSFileLanguage))
+            {
+                string path = entry.GetFilePath().Path;
+                string text = entry.Version >= 0 ? entry.Content : (System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path) : string.Empty);
+                var tree = CSharpSyntaxTree.ParseText(text, path: path);
+                this.trees[entry.GetFilePath()] = tree;
+                this.entries[tree] = entry;
+            }
+
+            if (references == null)
+            {
+                references = new[] { typeof(object), typeof(System.Uri), typeof(Enumerable) }
+                    .Select(t => (MetadataReference)MetadataReference.CreateFromFile(t.Assembly.Location)).ToArray();
+            }
+
+            this.Compilation = CSharpCompilation.Create("Solution", this.trees.Values, references, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+        }
+
+        public CSharpCompilation Compilation { get; private set; }
+
+        public static CSCodeModel For(SolutionModel solutionModel)
+        {
+            return solutionModel.CSCodeModel ?? (solutionModel.CSCodeModel = new CSCodeModel(solutionModel));
+        }
+
+        /// <summary>
+        /// The constructs of the file; null when it is no C# file. The first file model asked for a
+        /// file is the one its constructs change.
+        /// </summary>
+        public CSFile File(FileModel fileModel)
+        {
+            SyntaxTree tree;
+            if (fileModel.File() == null || !this.trees.TryGetValue(fileModel.File().GetFilePath(), out tree))
+            {
+                return null;
+            }
+
+            CSFile file;
+            if (!this.files.TryGetValue(tree, out file))
+            {
+                file = new CSFile(this, fileModel, tree);
+                this.files.Add(tree, file);
+            }
+
+            return file;
+        }
+
+        /// <summary>
+        /// The constructs of the file of the tree; null when the tree is of none of the files.
+        /// </summary>
+        public CSFile FileOf(SyntaxTree tree)
+        {
+            CSFile file = null;
+            Telerik.JustCode.CommonLanguageModel.Core.FileEntry entry;
+            if (tree == null || this.files.TryGetValue(tree, out file) || !this.entries.TryGetValue(tree, out entry))
+            {
+                return file;
+            }
+
+            return this.File(new FileModel(this.solutionModel, entry));
+        }
+
+        /// <summary>
+        /// The file model of the assembly a compiled symbol comes from.
+        /// </summary>
+        public FileModel AssemblyFileModel(IAssemblySymbol assembly)
+        {
+            return new FileModel(this.solutionModel, assembly == null ? string.Empty : assembly.Name);
+        }
+    }
+}
