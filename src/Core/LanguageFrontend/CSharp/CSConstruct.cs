@@ -25,6 +25,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         readonly SyntaxNode node;
         readonly List<StatementSyntax> statements;
         readonly ISymbol symbol;
+        readonly bool local;
         readonly Func<CSConstruct, string> render;
         string text;
         IIdentifier identifier;
@@ -60,6 +61,21 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
 
             this.AddKinds(node);
+        }
+
+        /// <summary>
+        /// A local variable that the node declares besides its own construct (the variable of a foreach,
+        /// an out variable, the variable of a catch); its span is the variable's name.
+        /// </summary>
+        public CSConstruct(CSFile file, SyntaxNode node, ILocalSymbol local)
+        {
+            this.exists = true;
+            this.File = file;
+            this.codeModel = file.CodeModel;
+            this.node = node;
+            this.symbol = local;
+            this.local = true;
+            this.AddKinds(typeof(IVariableDeclaration));
         }
 
         /// <summary>
@@ -110,12 +126,12 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// </summary>
         public int Start
         {
-            get { return this.statements != null ? this.statements[0].SpanStart : this.EditNode == null ? -1 : this.EditNode.SpanStart; }
+            get { return this.statements != null ? this.statements[0].SpanStart : this.local ? this.symbol.Locations[0].SourceSpan.Start : this.EditNode == null ? -1 : this.EditNode.SpanStart; }
         }
 
         public int End
         {
-            get { return this.statements != null ? this.statements[this.statements.Count - 1].Span.End : this.EditNode == null ? -1 : this.EditNode.Span.End; }
+            get { return this.statements != null ? this.statements[this.statements.Count - 1].Span.End : this.local ? this.symbol.Locations[0].SourceSpan.End : this.EditNode == null ? -1 : this.EditNode.Span.End; }
         }
 
         /// <summary>
@@ -396,7 +412,13 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             symbol = symbol.OriginalDefinition;
             var reference = symbol.DeclaringSyntaxReferences.FirstOrDefault();
             var file = reference == null ? null : codeModel.FileOf(reference.SyntaxTree);
-            return file == null ? new CSConstruct(codeModel, symbol) : file.Of(reference.GetSyntax());
+            if (file == null)
+            {
+                return new CSConstruct(codeModel, symbol);
+            }
+
+            var syntax = reference.GetSyntax();
+            return symbol is ILocalSymbol && !(syntax is VariableDeclaratorSyntax) ? new CSConstruct(file, syntax, (ILocalSymbol)symbol) : file.Of(syntax);
         }
 
         CSType TypeOf(ITypeSymbol typeSymbol)

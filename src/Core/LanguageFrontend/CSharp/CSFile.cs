@@ -80,7 +80,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         public CSConstruct Of(SyntaxNode node)
         {
-            return new CSConstruct(this, node, null);
+            return new CSConstruct(this, node, (List<StatementSyntax>)null);
         }
 
         public T InnerMost<T>(CodeSpan span) where T : IConstruct
@@ -127,7 +127,20 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         public IEnumerable<T> All<T>() where T : IConstruct
         {
-            return this.Root.DescendantNodesAndSelf().Select(this.Of).Where(c => c.Is<T>()).Select(c => c.As<T>()).ToList();
+            return this.Root.DescendantNodesAndSelf().SelectMany(this.ConstructsOf).Where(c => c.Is<T>()).Select(c => c.As<T>()).ToList();
+        }
+
+        /// <summary>
+        /// The construct of the node, and the local variable it declares when that has no node of its own.
+        /// </summary>
+        IEnumerable<CSConstruct> ConstructsOf(SyntaxNode node)
+        {
+            yield return this.Of(node);
+            var local = node is ForEachStatementSyntax || node is SingleVariableDesignationSyntax || node is CatchDeclarationSyntax ? this.Semantic.GetDeclaredSymbol(node) as ILocalSymbol : null;
+            if (local != null)
+            {
+                yield return new CSConstruct(this, node, local);
+            }
         }
 
         public IVariableDeclaration VariableDeclarationIdentifierAt(CodeSpan span)

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.Integration.JustMock;
+using Telerik.JustCode.ModuleFactory;
+using Xunit;
+
+namespace Tests.Refactoring
+{
+    /// <summary>
+    /// Extract method and the mocking commands performed through the engine on an editor selection,
+    /// with their changes applied to the editor's text in the order the engine sends them.
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class RefactoringCommandTests : IDisposable
+    {
+        const string Calculator =
+@"using System;
+
+class Calculator
+{
+    public int Compute(int a, int b)
+    {
+        int c = a + b;
+        c = c * 2;
+        Console.WriteLine(c);
+        return a * b;
+    }
+}
+";
+
+        const string Service =
+@"using System;
+
+interface IRepository
+{
+    int Count(string filter);
+    string Name { get; set; }
+    void Save();
+}
+
+class ServiceTests
+{
+    void Test()
+    {
+        IRepository repository;
+        Console.WriteLine(repository);
+    }
+}
+";
+
+        /// <summary>
+        /// The editor, and the arrange mock dialog that checks the members of the given names.
+        /// </summary>
+        class Editor : IOpenFileInterface, IEngineDataHandler<IEngineData>
+        {
+            public FilePath Path;
+            public string Text;
+            public int Changes;
+            public long Version;
+            public string[] MembersToArrange = new string[0];
+
+            public void FillSnapshot(FilePath path, out string content, out long version)
+            {
+                content = this.Text;
+                version = this.Version;
+            }
+
+            public long GetVersion(FilePath path)
+            {
+                return this.Version;
+            }
+
+            public void HandleData(IEngineData data, Action<IContinuableEngineData> continueInEngine)
+            {
+                var arrange = data as ArrangeMockData;
+                if (arrange != null)
+                {
+                    arrange.Members.Where(m => this.MembersToArrange.Contains(m.FullName)).ToList().ForEach(m => m.ShouldArrange = true);
+                    continueInEngine(arrange);
+                }
+
+                var modifications = data as ModificationsData;
+                foreach (var replace in modifications == null ? new ReplaceTextRegionModification[0] : modifications.Modifications.OfType<ReplaceTextRegionModification>())
+                {
+                    int start = this.Offset(replace.CodeSpan.StartLocation);
+                    this.Text = this.Text.Substring(0, start) + replace.Text + this.Text.Substring(this.Offset(replace.CodeSpan.EndLocation));
+                    this.Changes++;
+                }
+            }
+
+            int Offset(Location location)
+            {
+                int offset = 0;
+                for (int line = 1; line < location.Line; line++)
+                {
+                    offset = this.Text.IndexOf('\n', offset) + 1;
+                }
+
+                return offset + location.Column - 1;
+            }
+        }
+
+        readonly string folder = Path.Combine(Path.GetTempPath(), "RefactoringCommandTests-" + Guid.NewGuid());
+        readonly Editor editor = new Editor();
+        readonly IToolEngine engine;
+
+        static RefactoringCommandTests()
+        {
+            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(RefactoringCommandTests).Assembly.CodeBase).LocalPath);
+            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "RefactoringCommandTests-MefCache-" + Guid.NewGuid());
+        }
+
+        public RefactoringCommandTests()
+        {
+            Directory.CreateDirectory(this.folder);
+            File.WriteAllText(Path.Combine(this.folder, "Mock.cs"), "namespace Telerik.JustMock { public static class Mock { } }");
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("RefactoringCommandTests", null);
+            this.engine.SetOpenFileInterface(this.editor);
+            this.engine.SetDataHandler(this.editor);
+        }
+
+        public void Dispose()
+        {
+            this.engine.Shutdown(false, true);
+        }
+
+        /// <summary>
+        /// Opens the solution file with the text, performs the command on the selection and gives the
+        /// editor's text afterwards.
+        /// </summary>
+        string Perform(string text, string command, CodeSpan selection)
+        {
+            string path = Path.Combine(this.folder, "Code.cs");
+            File.WriteAllText(path, text);
+            this.editor.Path = new FilePath(path);
+            this.editor.Text = text;
+            this.editor.Changes = 0;
+            this.editor.Version++;
+            this.engine.OpenSolution(new EngineSolution(this.folder), false, false);
+            this.engine.RegisterOpenFile(this.editor.Path);
+            this.engine.PerformCommandAndWait(command, new SelectionContext(this.editor.Path, selection), null);
+            return this.editor.Text;
+        }
+
+        [Fact]
+        public void ExtractingStatementsMakesAMethodOfTheLocalsTheyReadThatReturnsTheVariableUsedAfterThem()
+        {
+            string result = this.Perform(Calculator, "ExtractMethod", new CodeSpan(7, 9, 8, 19));
+
+            Assert.Equal(Calculator.Replace(
+@"        int c = a + b;
+        c = c * 2;
+        Console.WriteLine(c);
+        return a * b;
+    }
+", @"        int c = NewMethod(a, b);
+        Console.WriteLine(c);
+        return a * b;
+    }
+
+    private int NewMethod(int a, int b)
+    {
+        int c = a + b;
+        c = c * 2;
+        return c;
+    }
+"), result);
+        }
+
+        [Fact]
+        public void ExtractingAnExpressionMakesAStaticMethodThatReturnsItAndCallsItInItsPlace()
+        {
+            string result = this.Perform(Calculator, "ExtractMethod", new CodeSpan(10, 16, 10, 21));
+
+            Assert.Equal(Calculator.Replace(
+@"        return a * b;
+    }
+", @"        return NewMethod(a, b);
+    }
+
+    private static int NewMethod(int a, int b)
+    {
+        return a * b;
+    }
+"), result);
+        }
+
+        [Fact]
+        public void ExtractingStatementsWithAReturnMakesABoolMethodThatHandsTheValueOut()
+        {
+            const string Code =
+@"class Counter
+{
+    int Sum(int[] values)
+    {
+        int total = 0;
+        foreach (int value in values)
+        {
+            if (value < 0)
+            {
+                return -1;
+            }
+        }
+
+        return total;
+    }
+}
+";
+            string result = this.Perform(Code, "ExtractMethod", new CodeSpan(8, 13, 11, 14));
+
+            Assert.Contains("int returnValue;\n            if (NewMethod(value, out returnValue))\n            {\n                return returnValue;\n            }", result);
+            Assert.Contains("private bool NewMethod(int value, out int returnValue)\n    {\n        returnValue = 0;\n        if (value < 0)\n        {\n            returnValue = -1;\n            return true;\n        }\n\n        return false;\n    }", result);
+        }
+
+        [Fact]
+        public void ExtractMethodIsRefusedForASelectionThatCutsAStatement()
+        {
+            Assert.Equal(Calculator, this.Perform(Calculator, "ExtractMethod", new CodeSpan(7, 17, 8, 10)));
+            Assert.Equal(0, this.editor.Changes);
+        }
+
+        [Fact]
+        public void CreateMockInitializesTheDeclarationWithAMockOfItsTypeAndAddsTheUsingOnce()
+        {
+            string result = this.Perform(Service, "CreateMock", new CodeSpan(14, 22, 14, 22));
+
+            Assert.Equal(Service.Replace("using System;\n", "using System;\nusing Telerik.JustMock;\n").Replace("IRepository repository;", "IRepository repository = Mock.Create<IRepository>();"), result);
+            // once more where the using is in the file already
+            Assert.Equal(result, this.Perform(result.Replace("Mock.Create<IRepository>()", "null"), "CreateMock", new CodeSpan(15, 22, 15, 22)));
+        }
+
+        [Fact]
+        public void ArrangeMockWritesOneArrangeStatementForEachMemberTheDialogChecked()
+        {
+            this.editor.MembersToArrange = new[] { "int Count(string filter)", "void Save()" };
+
+            string result = this.Perform(Service, "ArrangeMock", new CodeSpan(14, 22, 14, 22));
+
+            Assert.Equal(Service.Replace("using System;\n", "using System;\nusing Telerik.JustMock;\n").Replace(
+                "        IRepository repository;\n",
+                "        IRepository repository = Mock.Create<IRepository>();\n" +
+                "        Mock.Arrange(() => repository.Count(Arg.AnyString)).Returns(0);\n" +
+                "        Mock.Arrange(() => repository.Save()).DoNothing();\n"), result);
+        }
+    }
+}
