@@ -598,7 +598,8 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
             else
             {
-                this.FileModel.Edit(0, 0, directive + this.File.NewLine + this.File.NewLine, false);
+                // the first one added with the blank line that separates the directives from the code
+                this.FileModel.Edit(0, 0, directive + this.File.NewLine + (this.File.AddedUsings.Count == 1 ? this.File.NewLine : string.Empty), true);
             }
         }
 
