@@ -220,6 +220,33 @@ class ServiceTests
         }
 
         [Fact]
+        public void ExtractingStatementsOfAnIteratorMakesAnIteratorWhoseItemsTheCallYields()
+        {
+            const string Code =
+@"using System.Collections.Generic;
+
+class Numbers
+{
+    IEnumerable<int> Evens(int max)
+    {
+        for (int i = 0; i < max; i++)
+        {
+            if (i % 2 == 0)
+            {
+                yield return i;
+            }
+        }
+        yield break;
+    }
+}
+";
+            string result = this.Perform(Code, "ExtractMethod", new CodeSpan(9, 13, 12, 14));
+
+            Assert.Contains("            foreach (int item in NewMethod(i))\n                yield return item;\n        }\n        yield break;", result);
+            Assert.Contains("    private IEnumerable<int> NewMethod(int i)\n    {\n        if (i % 2 == 0)", result);
+        }
+
+        [Fact]
         public void ExtractMethodIsRefusedForASelectionThatCutsAStatement()
         {
             Assert.Equal(Calculator, this.Perform(Calculator, "ExtractMethod", new CodeSpan(7, 17, 8, 10)));

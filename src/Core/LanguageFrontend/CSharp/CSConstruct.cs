@@ -418,7 +418,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
 
             var syntax = reference.GetSyntax();
-            return symbol is ILocalSymbol && !(syntax is VariableDeclaratorSyntax) ? new CSConstruct(file, syntax, (ILocalSymbol)symbol) : file.Of(syntax);
+            return symbol is ILocalSymbol && !(syntax.Parent.Parent is LocalDeclarationStatementSyntax) ? new CSConstruct(file, syntax, (ILocalSymbol)symbol) : file.Of(syntax);
         }
 
         CSType TypeOf(ITypeSymbol typeSymbol)

@@ -131,12 +131,14 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         }
 
         /// <summary>
-        /// The construct of the node, and the local variable it declares when that has no node of its own.
+        /// The construct of the node, and the local variable it declares when that has no construct of its
+        /// own (one of a for, foreach, using or catch, or an out variable).
         /// </summary>
         IEnumerable<CSConstruct> ConstructsOf(SyntaxNode node)
         {
             yield return this.Of(node);
-            var local = node is ForEachStatementSyntax || node is SingleVariableDesignationSyntax || node is CatchDeclarationSyntax ? this.Semantic.GetDeclaredSymbol(node) as ILocalSymbol : null;
+            var local = node is ForEachStatementSyntax || node is SingleVariableDesignationSyntax || node is CatchDeclarationSyntax ||
+                node is VariableDeclaratorSyntax && !(node.Parent.Parent is LocalDeclarationStatementSyntax) ? this.Semantic.GetDeclaredSymbol(node) as ILocalSymbol : null;
             if (local != null)
             {
                 yield return new CSConstruct(this, node, local);
