@@ -20,34 +20,11 @@ namespace Tests.CSharpFormatter
     /// C# text formatted through the formatting service of an in-process engine, as the option pages do.
     /// </summary>
     [Collection("JustCodeConfig")]
-    public class CSharpFormatterTests : IDisposable
+    public class CSharpFormatterTests : FormattingServiceTests
     {
-        readonly IToolEngine engine;
-        readonly IFormattingService formatting;
-
-        static CSharpFormatterTests()
-        {
-            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(CSharpFormatterTests).Assembly.CodeBase).LocalPath);
-            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "CSharpFormatterTests-MefCache-" + Guid.NewGuid());
-        }
-
-        public CSharpFormatterTests()
-        {
-            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("CSharpFormatterTests", null);
-            this.formatting = new FormattingService(this.engine);
-        }
-
-        public void Dispose()
-        {
-            this.engine.Shutdown(false, true);
-        }
-
         string Format(string text, CSharpCodeStyleSettings settings = null)
         {
-            var data = settings == null ? null : new FormatterSettingsData(new List<IUserSettingsObject> { settings });
-            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), LanguageNames.CSharp, data);
-            Assert.NotNull(result);
-            return result.Replace("\r\n", "\n");
+            return this.Format(text, LanguageNames.CSharp, settings);
         }
 
         [Fact]

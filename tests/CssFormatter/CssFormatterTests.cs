@@ -19,36 +19,8 @@ namespace Tests.CssFormatter
     /// CSS and LESS text formatted through the formatting service of an in-process engine, as the option pages do.
     /// </summary>
     [Collection("JustCodeConfig")]
-    public class CssFormatterTests : IDisposable
+    public class CssFormatterTests : FormattingServiceTests
     {
-        readonly IToolEngine engine;
-        readonly IFormattingService formatting;
-
-        static CssFormatterTests()
-        {
-            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(CssFormatterTests).Assembly.CodeBase).LocalPath);
-            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "CssFormatterTests-MefCache-" + Guid.NewGuid());
-        }
-
-        public CssFormatterTests()
-        {
-            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("CssFormatterTests", null);
-            this.formatting = new FormattingService(this.engine);
-        }
-
-        public void Dispose()
-        {
-            this.engine.Shutdown(false, true);
-        }
-
-        string Format(string text, string language, IUserSettingsObject settings = null)
-        {
-            var data = settings == null ? null : new FormatterSettingsData(new List<IUserSettingsObject> { settings });
-            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), language, data);
-            Assert.NotNull(result);
-            return result.Replace("\r\n", "\n");
-        }
-
         const string StyleSheet =
 @"h1,h2 , .title{color:red;
 margin:0 auto;font-family:Arial,sans-serif}

@@ -24,34 +24,11 @@ namespace Tests.JavaScriptFormatter
     /// and a file's style learned by the formatter that the engine's formatter module imports.
     /// </summary>
     [Collection("JustCodeConfig")]
-    public class JavaScriptFormatterTests : IDisposable
+    public class JavaScriptFormatterTests : FormattingServiceTests
     {
-        readonly IToolEngine engine;
-        readonly IFormattingService formatting;
-
-        static JavaScriptFormatterTests()
-        {
-            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(JavaScriptFormatterTests).Assembly.CodeBase).LocalPath);
-            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "JavaScriptFormatterTests-MefCache-" + Guid.NewGuid());
-        }
-
-        public JavaScriptFormatterTests()
-        {
-            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("JavaScriptFormatterTests", null);
-            this.formatting = new FormattingService(this.engine);
-        }
-
-        public void Dispose()
-        {
-            this.engine.Shutdown(false, true);
-        }
-
         string Format(string text, JavaScriptCodeStyleSettings settings = null)
         {
-            var data = settings == null ? null : new FormatterSettingsData(new List<IUserSettingsObject> { settings });
-            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), LanguageNames.JavaScript, data);
-            Assert.NotNull(result);
-            return result.Replace("\r\n", "\n");
+            return this.Format(text, LanguageNames.JavaScript, settings);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Tests.RazorFormatter
     /// Razor views formatted through the formatting service of an in-process engine, as the option pages do.
     /// </summary>
     [Collection("JustCodeConfig")]
-    public class RazorFormatterTests : IDisposable
+    public class RazorFormatterTests : FormattingServiceTests
     {
         const string View =
 @"<div>
@@ -39,32 +39,9 @@ public int Twice(int x) {
 }
 }";
 
-        readonly IToolEngine engine;
-        readonly IFormattingService formatting;
-
-        static RazorFormatterTests()
-        {
-            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(RazorFormatterTests).Assembly.CodeBase).LocalPath);
-            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "RazorFormatterTests-MefCache-" + Guid.NewGuid());
-        }
-
-        public RazorFormatterTests()
-        {
-            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("RazorFormatterTests", null);
-            this.formatting = new FormattingService(this.engine);
-        }
-
-        public void Dispose()
-        {
-            this.engine.Shutdown(false, true);
-        }
-
         string Format(string text, RazorCodeStyleSettings settings = null)
         {
-            var data = settings == null ? null : new FormatterSettingsData(new List<IUserSettingsObject> { settings });
-            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), LanguageNames.Razor, data);
-            Assert.NotNull(result);
-            return result.Replace("\r\n", "\n");
+            return this.Format(text, LanguageNames.Razor, settings);
         }
 
         [Fact]

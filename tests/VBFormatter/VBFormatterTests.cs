@@ -18,34 +18,11 @@ namespace Tests.VBFormatter
     /// the option pages do.
     /// </summary>
     [Collection("JustCodeConfig")]
-    public class VBFormatterTests : IDisposable
+    public class VBFormatterTests : FormattingServiceTests
     {
-        readonly IToolEngine engine;
-        readonly IFormattingService formatting;
-
-        static VBFormatterTests()
-        {
-            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(VBFormatterTests).Assembly.CodeBase).LocalPath);
-            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "VBFormatterTests-MefCache-" + Guid.NewGuid());
-        }
-
-        public VBFormatterTests()
-        {
-            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("VBFormatterTests", null);
-            this.formatting = new FormattingService(this.engine);
-        }
-
-        public void Dispose()
-        {
-            this.engine.Shutdown(false, true);
-        }
-
         string Format(string text, VBCodeStyleSettings settings = null)
         {
-            var data = settings == null ? null : new FormatterSettingsData(new List<IUserSettingsObject> { settings });
-            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), LanguageNames.VisualBasic, data);
-            Assert.NotNull(result);
-            return result.Replace("\r\n", "\n");
+            return this.Format(text, LanguageNames.VisualBasic, settings);
         }
 
         const string Broken =

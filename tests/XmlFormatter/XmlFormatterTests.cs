@@ -26,36 +26,8 @@ namespace Tests.XmlFormatter
     /// XML, HTML and XAML text formatted through the formatting service of an in-process engine, as the option pages do.
     /// </summary>
     [Collection("JustCodeConfig")]
-    public class XmlFormatterTests : IDisposable
+    public class XmlFormatterTests : FormattingServiceTests
     {
-        readonly IToolEngine engine;
-        readonly IFormattingService formatting;
-
-        static XmlFormatterTests()
-        {
-            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(XmlFormatterTests).Assembly.CodeBase).LocalPath);
-            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "XmlFormatterTests-MefCache-" + Guid.NewGuid());
-        }
-
-        public XmlFormatterTests()
-        {
-            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("XmlFormatterTests", null);
-            this.formatting = new FormattingService(this.engine);
-        }
-
-        public void Dispose()
-        {
-            this.engine.Shutdown(false, true);
-        }
-
-        string Format(string text, string language, params IUserSettingsObject[] settings)
-        {
-            var data = settings.Length == 0 ? null : new FormatterSettingsData(settings.ToList());
-            string result = this.formatting.PreviewFormat(text.Replace("\r\n", "\n"), language, data);
-            Assert.NotNull(result);
-            return result.Replace("\r\n", "\n");
-        }
-
         static string Lines(params string[] lines)
         {
             return string.Join("\n", lines);
