@@ -1,4 +1,4 @@
-namespace Telerik.JustCode.CommonLanguageModel.KeyBindings
+namespace Telerik.JustCode.CommonLanguageModel
 {
     /// <summary>
     /// The section of the key mapping window that lists a command; None keeps it out of the window.
@@ -6,5 +6,13 @@ namespace Telerik.JustCode.CommonLanguageModel.KeyBindings
     public enum CommandKeyMappingWindowSection
     {
         None,
+        TextEditor,
+        Editor,
+        CodeRefactor,
+        LocalRefactorings,
+        File,
+        Solution,
+        ThisWindow,
+        Other,
     }
 }

@@ -6,5 +6,6 @@ namespace Telerik.JustCode.CommonLanguageModel.KeyBindings
     public enum KeyBindingScope
     {
         TextEditor,
+        Global,
     }
 }
