@@ -51,3 +51,11 @@ namespace Telerik.JustCode.CodeTemplates.Model
 namespace Telerik.JustCode.Logging
 {
 }
+
+namespace Telerik.JustCode.CodeNavigation.ToDoNavigator
+{
+}
+
+namespace Telerik.JustCode.UserInterface.Events
+{
+}

@@ -199,6 +199,16 @@ namespace Tests.Ide
             {
             }
 
+            public bool IsFileIgnored(string filePath)
+            {
+                return false;
+            }
+
+            public bool IsProjectIgnored(string project)
+            {
+                return false;
+            }
+
             public void IgnoreAllWarningsInFile(FilePath filePath)
             {
                 this.WarningsIgnoredIn.Add(filePath);

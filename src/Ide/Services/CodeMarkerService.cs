@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using EnvDTE;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
@@ -88,6 +89,46 @@ namespace Telerik.JustCode.Services
         public void UnignoreAllProblemsInFile(FilePath filePath)
         {
             this.ChangeIgnoredProblems(ignored => ignored.Remove(this.GetRelativePath(filePath)));
+        }
+
+        public bool IsFileIgnored(string filePath)
+        {
+            return MatchesFilters(this.settingsService.Get<CodeAnalysisSettings>().FileFilters.Value, filePath);
+        }
+
+        public bool IsProjectIgnored(string project)
+        {
+            return MatchesFilters(this.settingsService.Get<CodeAnalysisSettings>().ProjectFilters.Value, project);
+        }
+
+        /// <summary>
+        /// Whether one of the ';'-separated filters matches: one with wildcards (* and ?) the file
+        /// name, any other the end of the path (such as "\Reference.cs").
+        /// </summary>
+        static bool MatchesFilters(string filters, string path)
+        {
+            if (string.IsNullOrEmpty(filters) || string.IsNullOrEmpty(path))
+            {
+                return false;
+            }
+
+            foreach (string filter in filters.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(f => f.Trim()).Where(f => f.Length > 0))
+            {
+                if (filter.IndexOfAny(new[] { '*', '?' }) >= 0)
+                {
+                    string pattern = "^" + Regex.Escape(filter).Replace("\\*", ".*").Replace("\\?", ".") + "$";
+                    if (Regex.IsMatch(Path.GetFileName(path), pattern, RegexOptions.IgnoreCase))
+                    {
+                        return true;
+                    }
+                }
+                else if (path.EndsWith(filter, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         static string GetKey(CodeMarker marker)

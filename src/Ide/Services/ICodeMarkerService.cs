@@ -28,5 +28,15 @@ namespace Telerik.JustCode.Services
         void IgnoreAllWarningsInFile(FilePath filePath);
 
         void UnignoreAllProblemsInFile(FilePath filePath);
+
+        /// <summary>
+        /// Whether the file is excluded from the analysis by the code analysis settings' file filters.
+        /// </summary>
+        bool IsFileIgnored(string filePath);
+
+        /// <summary>
+        /// Whether the project is excluded from the analysis by the code analysis settings' project filters.
+        /// </summary>
+        bool IsProjectIgnored(string project);
     }
 }

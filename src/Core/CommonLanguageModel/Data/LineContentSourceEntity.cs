@@ -10,6 +10,17 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
     [DataContract]
     public class LineContentSourceEntity : SourceEntity
     {
+        public LineContentSourceEntity()
+        {
+        }
+
+        public LineContentSourceEntity(string line, FilePath filePath, CodeSpan codeSpan)
+        {
+            this.Name = line;
+            this.Filepath = filePath;
+            this.IdentifierSpan = codeSpan;
+        }
+
         [DataMember]
         public List<HighlightingCodeSpan> Highlighting { get; set; }
 

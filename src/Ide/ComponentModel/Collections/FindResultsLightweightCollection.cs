@@ -23,6 +23,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
 
         readonly ObservableCollection<SourceEntityNode> source;
         LightweightCollectionViewGroup<SourceEntityNode> root;
+        Predicate<object> filter;
 
         public FindResultsLightweightCollection(ObservableCollection<SourceEntityNode> source)
         {
@@ -38,6 +39,23 @@ namespace Telerik.JustCode.ComponentModel.Collections
         public bool MergeLines { get; set; }
 
         public ObservableCollection<GroupDescription> GroupDescriptions { get; private set; }
+
+        /// <summary>
+        /// Which results show; all when null. Setting it groups the results anew.
+        /// </summary>
+        public Predicate<object> Filter
+        {
+            get
+            {
+                return this.filter;
+            }
+
+            set
+            {
+                this.filter = value;
+                this.Regroup();
+            }
+        }
 
         /// <summary>
         /// The top level: the outer groups, and the results that belong to none.
@@ -109,6 +127,11 @@ namespace Telerik.JustCode.ComponentModel.Collections
 
         void Add(SourceEntityNode node)
         {
+            if (this.filter != null && !this.filter(node))
+            {
+                return;
+            }
+
             var path = new List<LightweightCollectionViewGroup<SourceEntityNode>> { this.root };
             for (int level = 0; level < this.GroupDescriptions.Count; level++)
             {

@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.IO;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 namespace Telerik.JustCode.UserInterface.Icons
 {
@@ -15,6 +17,25 @@ namespace Telerik.JustCode.UserInterface.Icons
         {
             Stream stream = typeof(JustCodeIcons).Assembly.GetManifestResourceStream("Icons/" + fileName);
             return stream != null ? Image.FromStream(stream) : null;
+        }
+    
+        public static ImageSource ExpandAllImageSource
+        {
+            get { return LoadImageSource("expand.png"); }
+        }
+
+        public static ImageSource CollapseAllImageSource
+        {
+            get { return LoadImageSource("collapse.png"); }
+        }
+
+        /// <summary>
+        /// The image of that file name for WPF views, or null when the assembly holds none.
+        /// </summary>
+        static ImageSource LoadImageSource(string fileName)
+        {
+            Stream stream = typeof(JustCodeIcons).Assembly.GetManifestResourceStream("Icons/" + fileName);
+            return stream != null ? BitmapFrame.Create(stream) : null;
         }
     }
 }

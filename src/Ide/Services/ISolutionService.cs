@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using Telerik.JustCode.UserInterface.SolutionActions;
+
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// The changes of the solution open in the IDE: its closing, and the projects and items removed
+    /// or renamed in it.
+    /// </summary>
+    public interface ISolutionService
+    {
+        event Action SolutionClosed;
+
+        /// <summary>
+        /// The changes made, and whether the solution must be opened again for them.
+        /// </summary>
+        event Action<List<ISolutionAction>, bool> SolutionModified;
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO;
+using EnvDTE;
+using EnvDTE80;
+using Telerik.JustCode.UserInterface.SolutionActions;
+
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// The changes of the open solution from the IDE's automation events: closing, projects removed
+    /// or renamed, project items removed or renamed.
+    /// </summary>
+    [Export(typeof(ISolutionService))]
+    public class SolutionService : ISolutionService
+    {
+        // The automation object drops its event sinks unless they are referenced.
+        readonly SolutionEvents solutionEvents;
+        readonly ProjectItemsEvents projectItemsEvents;
+
+        [ImportingConstructor]
+        public SolutionService(DTE applicationObject)
+        {
+            this.solutionEvents = applicationObject.Events.SolutionEvents;
+            this.solutionEvents.AfterClosing += () => this.SolutionClosed?.Invoke();
+            this.solutionEvents.ProjectRemoved += project => this.Modified(new ProjectRemovedAction { FullName = project.FullName });
+            this.solutionEvents.ProjectRenamed += (project, oldName) => this.Modified(new ProjectRenamedAction
+            {
+                FullName = Path.Combine(Path.GetDirectoryName(project.FullName), oldName + Path.GetExtension(project.FullName))
+            });
+
+            this.projectItemsEvents = ((Events2)applicationObject.Events).ProjectItemsEvents;
+            this.projectItemsEvents.ItemRemoved += item => this.Modified(new ItemRemovedAction { Items = new List<string> { item.FileNames[1] } });
+            this.projectItemsEvents.ItemRenamed += (item, oldName) => this.Modified(new ItemRenamedAction
+            {
+                OldNames = new List<string> { Path.Combine(Path.GetDirectoryName(item.FileNames[1]), oldName) }
+            });
+        }
+
+        public event Action SolutionClosed;
+
+        public event Action<List<ISolutionAction>, bool> SolutionModified;
+
+        void Modified(ISolutionAction action)
+        {
+            this.SolutionModified?.Invoke(new List<ISolutionAction> { action }, false);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Telerik.JustCode.UserInterface.SolutionActions
+{
+    /// <summary>
+    /// A change made to the solution.
+    /// </summary>
+    public interface ISolutionAction
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Telerik.JustCode.UserInterface.SolutionActions
+{
+    /// <summary>
+    /// A project renamed; FullName is its project file under the old name.
+    /// </summary>
+    public class ProjectRenamedAction : ISolutionAction
+    {
+        public string FullName { get; set; }
+    }
+}
