@@ -24,13 +24,16 @@ using System.Windows.Threading;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Telerik.JustCode.Application;
+using Telerik.JustCode.CodeNavigation;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.Services.Theme;
 using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.UserInterface.Goto;
 using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
 
 namespace Telerik.JustCode
@@ -53,6 +56,7 @@ namespace Telerik.JustCode
 
         Package package;
         DTE applicationObject;
+        FindResultsToolWindowHelper findResults;
 
         // Kept in a field: the automation object raises events only while its event object lives.
         SolutionEvents solutionEvents;
@@ -98,6 +102,22 @@ namespace Telerik.JustCode
         public IntPtr GetMainWindowHandle()
         {
             return this.applicationObject.MainWindow.HWnd;
+        }
+
+        /// <summary>
+        /// The font of the IDE's text editor, from its fonts-and-colors settings.
+        /// </summary>
+        public dynamic TextEditorFontFamily
+        {
+            get { return new System.Windows.Media.FontFamily((string)this.applicationObject.get_Properties("FontsAndColors", "TextEditor").Item("FontFamily").Value); }
+        }
+
+        /// <summary>
+        /// The size of the IDE's text editor font, converted from points.
+        /// </summary>
+        public double TextEditorFontSize
+        {
+            get { return Convert.ToDouble(this.applicationObject.get_Properties("FontsAndColors", "TextEditor").Item("FontSize").Value) * 96 / 72; }
         }
 
         /// <summary>
@@ -277,12 +297,24 @@ namespace Telerik.JustCode
             batch.AddExportedValue<IFormattingService>(new FormattingService(this.engine));
             batch.AddExportedValue<DTE>(this.applicationObject);
             batch.AddExportedValue<Package>(this.package);
+            batch.AddExportedValue<ICommandRegistry>(this.commands);
             this.startupContainer.Compose(batch);
 
             this.MapCommands();
 
             this.serviceContainer = new CompositionServiceContainer(this.startupContainer, settingsService);
             this.commands.Map(this.startupContainer);
+            foreach (JustCodeCommand command in this.commands.VSCommands)
+            {
+                try
+                {
+                    command.CachedBindings = (object[])this.applicationObject.Commands.Item(CommandSet.ToString("B"), command.VSCommandId).Bindings;
+                }
+                catch (ArgumentException)
+                {
+                    // The IDE does not know the command (its command table was not installed).
+                }
+            }
 
             this.solutionEvents = this.applicationObject.Events.SolutionEvents;
             this.solutionEvents.Opened += this.OnSolutionOpened;
@@ -368,7 +400,30 @@ namespace Telerik.JustCode
 
             this.solutionContainer = new CompositionContainer(this.solutionOpenCatalog, this.startupContainer);
             this.serviceContainer.ExportProvider = this.solutionContainer;
+            this.CreateFindResults();
             this.StartUIModules();
+        }
+
+        /// <summary>
+        /// Creates the find results of the solution, shown in the package's find-results tool window,
+        /// and hands it to the solution's parts.
+        /// </summary>
+        void CreateFindResults()
+        {
+            try
+            {
+                ExportProvider exports = this.solutionContainer;
+                this.findResults = new FindResultsToolWindowHelper(this, exports.GetExportedValue<IApplicationStateService>(), exports.GetExportedValue<IToolWindowService>(),
+                    exports.GetExportedValue<IGotoManager>(), exports.GetExportedValue<IEditorService>(), exports.GetExportedValue<IUnderliningsManager>(),
+                    exports.GetExportedValue<ISettingsService>(), exports.GetExportedValue<IThemeManager>());
+                var batch = new CompositionBatch();
+                batch.AddExportedValue(this.findResults);
+                this.solutionContainer.Compose(batch);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
         }
 
         /// <summary>
@@ -404,6 +459,12 @@ namespace Telerik.JustCode
             if (this.engine != null)
             {
                 this.engine.SetDataHandler(null);
+            }
+
+            if (this.findResults != null)
+            {
+                this.findResults.Dispose();
+                this.findResults = null;
             }
 
             this.serviceContainer.ExportProvider = this.startupContainer;

@@ -59,3 +59,15 @@ namespace Telerik.JustCode.CodeNavigation.ToDoNavigator
 namespace Telerik.JustCode.UserInterface.Events
 {
 }
+
+namespace Telerik.JustCode.CodeNavigation.ViewModels
+{
+}
+
+namespace Telerik.JustCode.Serialization
+{
+}
+
+namespace Telerik.JustCode.UserInterface.FileNavigation
+{
+}

@@ -272,6 +272,8 @@ namespace Tests.CloudSync
         sealed class Application : IApplicationService
         {
             public IntPtr GetMainWindowHandle() { return IntPtr.Zero; }
+            public dynamic TextEditorFontFamily { get { return null; } }
+            public double TextEditorFontSize { get { return 0; } }
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using Telerik.JustCode.CodeNavigation;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Services.Theme;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface;
 using Telerik.JustCode.UserInterface.Goto;
 
 namespace Telerik.JustCode.CodeNavigation

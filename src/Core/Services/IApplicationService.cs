@@ -9,5 +9,16 @@ namespace Telerik.JustCode.Services
     public interface IApplicationService
     {
         IntPtr GetMainWindowHandle();
+
+        /// <summary>
+        /// The font family of the IDE's text editor, a WPF FontFamily. Typed dynamic because this
+        /// library cannot name WPF types; the find results pass it on to their view model.
+        /// </summary>
+        dynamic TextEditorFontFamily { get; }
+
+        /// <summary>
+        /// The font size of the IDE's text editor, in WPF units.
+        /// </summary>
+        double TextEditorFontSize { get; }
     }
 }

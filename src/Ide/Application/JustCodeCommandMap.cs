@@ -11,7 +11,7 @@ namespace Telerik.JustCode.Application
     /// The application core's table of the exported JustCodeCommands that are IDE commands, by
     /// their id in the package's command group, and the way the IDE's requests reach them.
     /// </summary>
-    public class JustCodeCommandMap
+    public class JustCodeCommandMap : ICommandRegistry
     {
         readonly Guid commandSet;
         readonly Dictionary<VSUniqueGuidId, JustCodeCommand> commands = new Dictionary<VSUniqueGuidId, JustCodeCommand>();
@@ -43,6 +43,11 @@ namespace Telerik.JustCode.Application
                     Logger.LogException(ex);
                 }
             }
+        }
+
+        public IEnumerable<JustCodeCommand> VSCommands
+        {
+            get { return this.commands.Values; }
         }
 
         public void Clear()

@@ -85,6 +85,12 @@ namespace Telerik.JustCode.Services
         }
 
         /// <summary>
+        /// The IDE's key bindings of the command (such as "Global::Ctrl+Shift+T"), as the
+        /// application core read them when it mapped the commands; null before.
+        /// </summary>
+        public object[] CachedBindings { get; set; }
+
+        /// <summary>
         /// Runs the command and then reports its use to the analytics tracker the container holds, if any.
         /// </summary>
         public void Execute(IJustCodeServiceContainer serviceContainer)

@@ -13,5 +13,15 @@ namespace Telerik.JustCode.UserInterface
         /// The file's underlinings that pass the filter; empty when the file has none.
         /// </summary>
         IEnumerable<EditorUnderlining> GetUnderlinings(FilePath filePath, Func<FilePath, EditorUnderlining, bool> filter);
+
+        /// <summary>
+        /// A new group of underlinings, empty.
+        /// </summary>
+        UnderliningGroup AddUnderliningGroup();
+
+        /// <summary>
+        /// Removes the group's underlinings in every file.
+        /// </summary>
+        void ClearAllUnderlininigs(UnderliningGroup group);
     }
 }

@@ -38,5 +38,18 @@ namespace Telerik.JustCode.UserInterface
                 return fileUnderlinings.Where(u => filter(filePath, u)).ToList();
             }
         }
+
+        public UnderliningGroup AddUnderliningGroup()
+        {
+            return new UnderliningGroup();
+        }
+
+        public void ClearAllUnderlininigs(UnderliningGroup group)
+        {
+            lock (this.underlinings)
+            {
+                group.Underlinings.Clear();
+            }
+        }
     }
 }

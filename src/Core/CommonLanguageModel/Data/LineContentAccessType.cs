@@ -9,5 +9,14 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         None,
         Read = 1,
         Write = 2,
+
+        /// <summary>
+        /// The engine knows how the line uses the entity; without it a result is only a reference.
+        /// </summary>
+        ExactAccess = 4,
+        ReferenceAccess = 8,
+        ReadAccess = Read | ExactAccess,
+        WriteAccess = Write | ExactAccess,
+        WriteAccessAndRead = Read | Write | ExactAccess,
     }
 }

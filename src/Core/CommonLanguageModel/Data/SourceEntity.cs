@@ -49,6 +49,18 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         [DataMember]
         public SourceEntity MemberEntity { get; set; }
 
+        [DataMember]
+        public bool IsPublic { get; set; }
+
+        [DataMember]
+        public bool IsProtected { get; set; }
+
+        [DataMember]
+        public bool IsPrivate { get; set; }
+
+        [DataMember]
+        public bool IsInternal { get; set; }
+
         public string FullFileName
         {
             get { return this.Filepath.Path; }

@@ -96,6 +96,22 @@ namespace Telerik.JustCode.ComponentModel.Collections
             }
         }
 
+        /// <summary>
+        /// The results, shown or not.
+        /// </summary>
+        public IEnumerable<SourceEntityNode> SourceCollection
+        {
+            get { return this.source; }
+        }
+
+        /// <summary>
+        /// Groups the results anew, as their filter says.
+        /// </summary>
+        public void Refresh()
+        {
+            this.Regroup();
+        }
+
         void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == NotifyCollectionChangedAction.Add)

@@ -19,6 +19,44 @@ namespace Telerik.JustCode.UserInterface.Icons
             return stream != null ? Image.FromStream(stream) : null;
         }
     
+        public static ImageSource ProjectImageSource
+        {
+            get { return LoadImageSource("project.png"); }
+        }
+
+        public static ImageSource FolderImageSource
+        {
+            get { return LoadImageSource("folder.png"); }
+        }
+
+        public static ImageSource RefreshImageSource
+        {
+            get { return LoadImageSource("refresh.png"); }
+        }
+
+        public static ImageSource FindUsagesAllImageSource
+        {
+            get { return LoadImageSource("findUsagesAll.png"); }
+        }
+
+        public static ImageSource FindUsagesInImageSource
+        {
+            get { return LoadImageSource("findUsagesIn.png"); }
+        }
+
+        public static ImageSource FindUsagesOutImageSource
+        {
+            get { return LoadImageSource("findUsagesOut.png"); }
+        }
+
+        /// <summary>
+        /// The icon of a code entity by its file name, such as "Entity-Method-Private.png".
+        /// </summary>
+        public static ImageSource GetEntityImageSource(string iconName)
+        {
+            return LoadImageSource(iconName);
+        }
+
         public static ImageSource ExpandAllImageSource
         {
             get { return LoadImageSource("expand.png"); }
