@@ -115,7 +115,7 @@ namespace Telerik.JustCode.CodeNavigation
             {
                 // A span that starts inside text already emitted is skipped, so one overlapping an
                 // earlier span, or listed after a span to its right, is dropped.
-                if (codeSpan.CodeSpan.StartColumn > previousEndColumn && codeSpan.CodeSpan.StartColumn < text.Length)
+                if (codeSpan.CodeSpan.StartColumn > previousEndColumn && codeSpan.CodeSpan.StartColumn <= text.Length)
                 {
                     var shouldColorRegion = this.ShouldColorRegion(codeSpan.CodeSpan, HighlightData.RegionsToColor);
                     // A span with no highlighting kind is still emitted when it lies in a usage
