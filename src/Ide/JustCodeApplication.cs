@@ -310,7 +310,7 @@ namespace Telerik.JustCode
                 {
                     command.CachedBindings = (object[])this.applicationObject.Commands.Item(CommandSet.ToString("B"), command.VSCommandId).Bindings;
                 }
-                catch (ArgumentException)
+                catch (Exception ex) when (ex is ArgumentException || ex is System.Runtime.InteropServices.COMException)
                 {
                     // The IDE does not know the command (its command table was not installed).
                 }
