@@ -51,3 +51,23 @@ namespace Telerik.JustCode.CodeTemplates.Model
 namespace Telerik.JustCode.Logging
 {
 }
+
+namespace Telerik.JustCode.CodeNavigation.ToDoNavigator
+{
+}
+
+namespace Telerik.JustCode.UserInterface.Events
+{
+}
+
+namespace Telerik.JustCode.CodeNavigation.ViewModels
+{
+}
+
+namespace Telerik.JustCode.Serialization
+{
+}
+
+namespace Telerik.JustCode.UserInterface.FileNavigation
+{
+}

@@ -1,212 +1,172 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition.Hosting;
+using System.IO;
 using System.Linq;
-using Telerik.JustCode.Application;
-using Telerik.JustCode.CloudSync;
+using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
-using Telerik.JustCode.CommonLanguageModel.KeyBindings;
-using Telerik.JustCode.QuickFixesUI;
-using Telerik.JustCode.Services;
-using Telerik.JustCode.Settings;
-using Telerik.JustCode.VSExtensions;
+using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.ModuleFactory;
 using Xunit;
 
 namespace Tests.IdeCommands
 {
-    public class CommandTests
+    /// <summary>
+    /// The engine's commands performed on an editor selection as the IDE asks for them, with the
+    /// changes and selections they send back.
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class CommandTests : IDisposable
     {
-        static readonly Guid CommandSet = new Guid("a21c6e6c-f9ac-40e1-bb5b-0042c1041f67");
+        const string Sample =
+@"class Sample
+{
+    int Compute(int count)
+    {
+        if (count > 0) {}Log(count);
+        return count + 1;
+    }
 
-        [Fact]
-        public void ACommandGivesTheKeyBindingsOfTheChosenProfile()
+    void Log(int value) { }
+}
+";
+
+        class Editor : IOpenFileInterface, IEngineDataHandler<IEngineData>
         {
-            var fix = new FixErrorCommand();
+            public readonly Dictionary<FilePath, string> Texts = new Dictionary<FilePath, string>();
+            public readonly List<IModification> Modifications = new List<IModification>();
 
-            Assert.Equal(new[] { "Ctrl+.", "Ctrl+Shift+." }, Keys(fix.GetKeyBindings(KeyBindingProfile.Default)));
-            Assert.Equal(new[] { "Ctrl+." }, Keys(fix.GetKeyBindings(KeyBindingProfile.CodeRush)));
-            Assert.Empty(fix.GetKeyBindings(KeyBindingProfile.VisualStudio));
-            Assert.All(fix.GetKeyBindings(KeyBindingProfile.Default), binding => Assert.Equal(KeyBindingScope.TextEditor, binding.Scope));
+            public void FillSnapshot(FilePath path, out string content, out long version)
+            {
+                content = this.Texts[path];
+                version = 1;
+            }
 
-            var locate = new LocateInSolutionExplorerCommand().GetKeyBindings(KeyBindingProfile.Visual_Studio).Single();
-            Assert.Equal(KeyBindingScope.Global, locate.Scope);
-            Assert.Equal(new KeyCombination(KeyboardModifierKeys.Shift | KeyboardModifierKeys.Alt, KeyboardKey.L), locate.First);
-            Assert.Null(locate.Second);
-            Assert.Empty(new LocateInSolutionExplorerCommand().GetKeyBindings(KeyBindingProfile.Emacs));
+            public long GetVersion(FilePath path)
+            {
+                return 1;
+            }
+
+            public void HandleData(IEngineData data, Action<IContinuableEngineData> continueInEngine)
+            {
+                var modifications = data as ModificationsData;
+                if (modifications != null)
+                {
+                    this.Modifications.AddRange(modifications.Modifications);
+                }
+            }
+        }
+
+        readonly string folder = Path.Combine(Path.GetTempPath(), "CommandTests-" + Guid.NewGuid());
+        readonly Editor editor = new Editor();
+        readonly IToolEngine engine;
+
+        static CommandTests()
+        {
+            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(CommandTests).Assembly.CodeBase).LocalPath);
+            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "CommandTests-MefCache-" + Guid.NewGuid());
+        }
+
+        public CommandTests()
+        {
+            Directory.CreateDirectory(this.folder);
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("CommandTests", null);
+            this.engine.SetOpenFileInterface(this.editor);
+            this.engine.SetDataHandler(this.editor);
+        }
+
+        public void Dispose()
+        {
+            this.engine.Shutdown(false, true);
+        }
+
+        /// <summary>
+        /// Opens the file in the editor with the text; it is a file of the solution when it is in the folder,
+        /// and of a project when the project is given.
+        /// </summary>
+        FilePath Open(string name, string text, bool inSolution = true, string project = null)
+        {
+            string path = inSolution ? Path.Combine(this.folder, name) : Path.Combine(Path.GetTempPath(), Guid.NewGuid() + name);
+            File.WriteAllText(path, text);
+            var filePath = new FilePath(path, project);
+            this.editor.Texts[filePath] = text;
+            this.engine.OpenSolution(new EngineSolution(this.folder), false, false);
+            this.engine.RegisterOpenFile(filePath);
+            return filePath;
+        }
+
+        List<IModification> Perform(string command, SelectionContext context)
+        {
+            this.editor.Modifications.Clear();
+            this.engine.PerformCommandAndWait(command, context, null);
+            return this.editor.Modifications.ToList();
+        }
+
+        static string Apply(string text, IEnumerable<IModification> modifications)
+        {
+            var lines = text.Split('\n').ToList();
+            foreach (var replace in modifications.OfType<ReplaceTextRegionModification>())
+            {
+                var span = replace.CodeSpan;
+                Assert.Equal(span.StartLine, span.EndLine);
+                string line = lines[span.StartLine - 1];
+                lines[span.StartLine - 1] = line.Substring(0, span.StartColumn - 1) + replace.Text + line.Substring(span.EndColumn - 1);
+            }
+
+            return string.Join("\n", lines);
         }
 
         [Fact]
-        public void TheApplicationCoreRoutesAnIdeCommandIdToItsExportedCommandAndRefusesOthers()
+        public void ExpandSelectionGrowsFromInsideAnIdentifierToTheExpressionTheStatementAndTheBlock()
         {
-            var map = new JustCodeCommandMap(CommandSet);
-            map.Map(new CompositionContainer(new TypeCatalog(typeof(CollapseAllSolutionItemsCommand), typeof(OpenContainingFolderCommand), typeof(FixErrorPlaceHolderCommand))));
-            var solutionExplorer = new SolutionExplorer();
-            var services = new Services { SolutionExplorerService = solutionExplorer };
+            var file = this.Open("Sample.cs", Sample);
+            var spans = new List<CodeSpan>();
+            var span = new CodeSpan(6, 17, 6, 19);
+            for (int i = 0; i < 4; i++)
+            {
+                var select = Assert.IsType<SelectModification>(Assert.Single(this.Perform("ExpandSelection", new SelectionContext(file, span))));
+                Assert.Equal(file, select.FilePath);
+                span = select.CodeSpan;
+                spans.Add(span);
+            }
 
-            Assert.True(map.Perform(new VSUniqueGuidId(CommandSet, 10), services));
-            Assert.Equal(1, solutionExplorer.Collapsed);
-
-            bool canExecute;
-            string text = null;
-            Assert.True(map.TryQueryStatus(new VSUniqueGuidId(CommandSet, 145), services, out canExecute, ref text));
-            Assert.Equal("Open Containing Folder", text);
-            Assert.False(canExecute);
-
-            Assert.True(map.TryQueryStatus(new VSUniqueGuidId(CommandSet, 10), new Services(), out canExecute, ref text));
-            Assert.False(canExecute);
-            Assert.True(map.Perform(new VSUniqueGuidId(CommandSet, 10), new Services()));
-
-            Assert.False(map.Perform(new VSUniqueGuidId(CommandSet, 999), services));
-            Assert.False(map.Perform(new VSUniqueGuidId(Guid.NewGuid(), 10), services));
-            text = null;
-            Assert.False(map.TryQueryStatus(new VSUniqueGuidId(CommandSet, 65), services, out canExecute, ref text));
-            Assert.Null(text);
-            Assert.Equal(1, solutionExplorer.Collapsed);
+            // count, count + 1, return count + 1;, the method's block
+            Assert.Equal(new[] { new CodeSpan(6, 16, 6, 21), new CodeSpan(6, 16, 6, 25), new CodeSpan(6, 9, 6, 26), new CodeSpan(4, 5, 7, 6) }, spans);
         }
 
         [Fact]
-        public void QuickFixesOfIgnoredMarkersAreHiddenAndTheChosenFixGoesBackToTheEngine()
+        public void MoveClosingBracePutsTheBraceAfterTheStatementThatFollowsItOnItsLine()
         {
-            var file = new FilePath(@"C:\sln\a.cs", @"C:\sln\a.csproj");
-            var shown = new CodeMarker(file, new CodeSpan(3, 1, 3, 9), "CS_Unused", CodeMarkerAppearance.Warning);
-            var ignored = new CodeMarker(file, new CodeSpan(5, 1, 5, 4), "CS_Unused", CodeMarkerAppearance.Warning);
-            var markers = new Markers(CodeMarkerGroup.Define("C#", "Unused", CodeMarkerAppearance.Warning, "Unused code", true, "unused"));
-            markers.Ignored.Add(new CodeMarker(file, ignored.CodeSpan, ignored.GroupID, ignored.Appearance));
-            var quickFixes = new QuickFixesUI { ErrorService = markers };
-            var services = new Services { QuickFixes = quickFixes, ErrorService = markers };
-            IContinuableEngineData answer = null;
+            var file = this.Open("Sample.cs", Sample);
 
-            quickFixes.HandleData(
-                new QuickFixesData(
-                    file,
-                    new CodeSpan(3, 2, 3, 2),
-                    new List<KeyValuePair<string, CodeMarker>>
-                    {
-                        new KeyValuePair<string, CodeMarker>("Remove </C>x<//C>", shown),
-                        new KeyValuePair<string, CodeMarker>("Remove y", ignored),
-                        new KeyValuePair<string, CodeMarker>("Rename", shown),
-                    },
-                    new List<CodeMarker> { ignored, shown }),
-                data => answer = data);
+            var modifications = this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 25, 5, 25)));
 
-            var placeholders = FixErrorPlaceHolderCommand.FixErrorPlaceHolderCommands;
-            Assert.True(placeholders[0].CanExecute(services));
-            Assert.Equal("Remove 'x'", placeholders[0].Text);
-            Assert.False(placeholders[1].CanExecute(services));
-            Assert.True(placeholders[2].CanExecute(services));
-            Assert.False(placeholders[3].CanExecute(services));
+            Assert.Equal(Sample.Replace("{}Log(count);", "{Log(count);}"), Apply(Sample, modifications));
+            // the caret at the statement's end before the changes, which move it before the brace
+            Assert.Equal(new CodeSpan(5, 37, 5, 37), Assert.IsType<SelectModification>(modifications[0]).CodeSpan);
 
-            var configure = ProblemConfigurationStubCommand.ConfigurationCommands;
-            Assert.True(configure[0].CanExecute(services));
-            Assert.Equal("Configure \"Unused code\"", configure[0].Text);
-            Assert.False(configure[1].CanExecute(services));
-
-            new IgnoreAllWarningsInFileCommand().Execute(services);
-            Assert.Equal(new[] { file }, markers.WarningsIgnoredIn);
-
-            Assert.Null(answer);
-            placeholders[2].Execute(services);
-            Assert.Equal(2, ((QuickFixesData)answer).SelectedFix);
+            var inProject = this.Open("InProject.cs", Sample, false, "/src/App/App.csproj");
+            Assert.Equal(3, this.Perform("MoveClosingBrace", new SelectionContext(inProject, new CodeSpan(5, 25, 5, 25))).Count);
         }
 
-        static string[] Keys(IEnumerable<KeyBinding> bindings)
+        [Fact]
+        public void CommandsAreRefusedWhereTheyDoNotApplyAndLeaveTheFileUnchanged()
         {
-            return bindings.Select(binding => binding.First.ToString()).ToArray();
-        }
+            var text = this.Open("plain.txt", "if (count > 0) {}Log(count);");
+            var outside = this.Open("Outside.cs", Sample, false);
+            var file = this.Open("Sample.cs", Sample.Replace("{}Log(count);", "{}\n        Log(count);"));
 
-        class Services : IJustCodeServiceContainer
-        {
-            public QuickFixesUI QuickFixes;
-
-            public ISettingsService SettingsService { get; set; }
-
-            public IApplicationService ApplicationService { get; set; }
-
-            public ICodeMarkerService ErrorService { get; set; }
-
-            public ISolutionExplorerService SolutionExplorerService { get; set; }
-
-            public IAutomaticSettingsSyncService AutomaticSettingsSyncService { get; set; }
-
-            public T GetService<T>() where T : class
-            {
-                return (this.QuickFixes as T) ?? (this.ErrorService as T);
-            }
-
-            public IEnumerable<T> GetServices<T>()
-            {
-                return Enumerable.Empty<T>();
-            }
-        }
-
-        class SolutionExplorer : ISolutionExplorerService
-        {
-            public int Collapsed;
-
-            public IEnumerable<ISelectedItem> GetCurrentlySelectedItems()
-            {
-                return Enumerable.Empty<ISelectedItem>();
-            }
-
-            public void CollapseSelected()
-            {
-                this.Collapsed++;
-            }
-
-            public bool CanLocateCurrentDocument()
-            {
-                return false;
-            }
-
-            public void LocateCurrentDocument()
-            {
-            }
-        }
-
-        class Markers : ICodeMarkerService
-        {
-            readonly CodeMarkerGroup group;
-            public readonly List<CodeMarker> Ignored = new List<CodeMarker>();
-            public readonly List<FilePath> WarningsIgnoredIn = new List<FilePath>();
-
-            public Markers(CodeMarkerGroup group)
-            {
-                this.group = group;
-            }
-
-            public CodeMarkerGroup GetGroupForMarker(CodeMarker marker)
-            {
-                return marker.GroupID == this.group.GroupID ? this.group : null;
-            }
-
-            public bool ShowAsError(CodeMarker marker)
-            {
-                return false;
-            }
-
-            public bool IsIgnoredMarker(CodeMarker marker)
-            {
-                return this.Ignored.Contains(marker);
-            }
-
-            public void Ignore(IEnumerable<CodeMarker> markers)
-            {
-                this.Ignored.AddRange(markers);
-            }
-
-            public void IgnoreAllErrorsInFile(FilePath filePath)
-            {
-            }
-
-            public void IgnoreAllWarningsInFile(FilePath filePath)
-            {
-                this.WarningsIgnoredIn.Add(filePath);
-            }
-
-            public void UnignoreAllProblemsInFile(FilePath filePath)
-            {
-            }
+            Assert.Empty(this.Perform("ExpandSelection", new SelectionContext(text, new CodeSpan(1, 6, 1, 6))));
+            Assert.Empty(this.Perform("ExpandSelection", new SelectionContext()));
+            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(text, new CodeSpan(1, 17, 1, 17))));
+            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext()));
+            // a file open in the editor that is not one of the solution's
+            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(outside, new CodeSpan(5, 25, 5, 25))));
+            // the statement after the brace is on the next line
+            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 25, 5, 25))));
+            // the selection is not at a block's brace
+            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(6, 12, 6, 12))));
         }
     }
 }

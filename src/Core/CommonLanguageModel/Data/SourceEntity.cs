@@ -49,6 +49,18 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         [DataMember]
         public SourceEntity MemberEntity { get; set; }
 
+        [DataMember]
+        public bool IsPublic { get; set; }
+
+        [DataMember]
+        public bool IsProtected { get; set; }
+
+        [DataMember]
+        public bool IsPrivate { get; set; }
+
+        [DataMember]
+        public bool IsInternal { get; set; }
+
         public string FullFileName
         {
             get { return this.Filepath.Path; }
@@ -70,17 +82,5 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         {
             return (((int)this.Kind * 397) ^ (this.Name != null ? this.Name.GetHashCode() : 0)) ^ this.Filepath.GetHashCode() ^ this.IdentifierSpan.GetHashCode();
         }
-
-        [DataMember]
-        public bool IsPublic { get; set; }
-
-        [DataMember]
-        public bool IsProtected { get; set; }
-
-        [DataMember]
-        public bool IsPrivate { get; set; }
-
-        [DataMember]
-        public bool IsInternal { get; set; }
     }
 }
