@@ -29,6 +29,7 @@ using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface.Configuration;
 using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
 
 namespace Telerik.JustCode
@@ -280,6 +281,9 @@ namespace Telerik.JustCode
             this.MapCommands();
 
             this.serviceContainer = new CompositionServiceContainer(this.startupContainer, settingsService);
+            var configurationService = new UserConfigurationService(this.serviceContainer);
+            this.startupContainer.ComposeExportedValue<IUserConfigurationService>(configurationService);
+            configurationService.RegisterProviders(this.startupContainer.GetExports<ISettingDescriptorsProvider>());
             this.commands.Map(this.startupContainer);
 
             this.solutionEvents = this.applicationObject.Events.SolutionEvents;

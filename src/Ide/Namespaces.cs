@@ -51,3 +51,7 @@ namespace Telerik.JustCode.CodeTemplates.Model
 namespace Telerik.JustCode.Logging
 {
 }
+
+namespace Telerik.JustCode.UserInterface.Common
+{
+}

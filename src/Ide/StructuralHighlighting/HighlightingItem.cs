@@ -5,7 +5,7 @@ namespace Telerik.JustCode.StructuralHighlighting
 {
     /// <summary>
     /// How one kind of code element is highlighted. Its text form, one line, is
-    /// "Name,#AARRGGBB,IsEnabled,HasCustomColor".
+    /// "Name,#AARRGGBB,IsEnabled,HasCustomColor"; two items are equal when their text forms are.
     /// </summary>
     public class HighlightingItem
     {
@@ -38,6 +38,17 @@ namespace Telerik.JustCode.StructuralHighlighting
             {
                 return null;
             }
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as HighlightingItem;
+            return other != null && this.ToString() == other.ToString();
+        }
+
+        public override int GetHashCode()
+        {
+            return this.ToString().GetHashCode();
         }
 
         public override string ToString()

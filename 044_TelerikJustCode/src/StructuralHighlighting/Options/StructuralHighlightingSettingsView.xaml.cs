@@ -57,7 +57,7 @@ namespace Telerik.JustCode.StructuralHighlighting.Options
 				var lineType = (LineType)radioButton.Tag;
 
 				var converter = new ImageSourceConverter();
-				this.LineTypePreview.Source = (ImageSource)converter.ConvertFromString(string.Format("pack://application:,,,/Telerik.JustCode.StructuralHighlightingUI;component/Options/Images/{0}.png", lineType.ToString()));
+				this.LineTypePreview.Source = (ImageSource)converter.ConvertFromString(string.Format("pack://application:,,,/Ide;component/Options/Images/{0}.png", lineType.ToString()));
 				Model.LineType = lineType;
 			}
 		}

@@ -16,6 +16,14 @@ namespace Telerik.JustCode.StructuralHighlighting.Options
         {
         }
 
+        /// <summary>
+        /// A copy with its own item: the options page changes the item in place.
+        /// </summary>
+        public override object DeepClone()
+        {
+            return new HighlightingItemSubOption(HighlightingItem.FromString(this.Value.ToString())) { IsModified = this.IsModified };
+        }
+
         protected override string GetStringForValue(HighlightingItem value)
         {
             return value.ToString();

@@ -20,6 +20,14 @@ namespace Telerik.JustCode.StructuralHighlighting.Options
         {
         }
 
+        /// <summary>
+        /// A copy with copies of the items, so that the options dialog edits its own.
+        /// </summary>
+        public override object DeepClone()
+        {
+            return new HighlitingItemsList(this.Value.Select(item => (HighlightingItemSubOption)item.DeepClone())) { IsModified = this.IsModified };
+        }
+
         protected override string GetStringForValue(List<HighlightingItemSubOption> value)
         {
             return string.Join(Environment.NewLine, value.Select(item => item.ToString()));

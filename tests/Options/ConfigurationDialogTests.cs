@@ -1,0 +1,89 @@
+using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using Telerik.JustCode.CloudSync;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonSettings;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface.Configuration;
+using Telerik.JustCode.UserInterface.Configuration.UI;
+using Xunit;
+
+namespace Tests.Options
+{
+    /// <summary>
+    /// The options dialog's state over the settings service composed from Core, as the application core
+    /// hands it to the dialog (the roaming folder is process-wide, hence the collection).
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class ConfigurationDialogTests : IDisposable
+    {
+        readonly string folder = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
+        readonly ISettingsService settingsService;
+
+        public ConfigurationDialogTests()
+        {
+            Directory.CreateDirectory(folder);
+            JustCodeConfig.JustCodeRoamingUserDirectory = folder;
+            var container = new CompositionContainer(new AssemblyCatalog(typeof(ISettingsService).Assembly));
+            container.ComposeExportedValue<ICodeMarkerGroupDefinition>(new NoCodeMarkerGroups());
+            settingsService = container.GetExportedValue<ISettingsService>();
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void AnOptionIsKeptModifiedOnceUntilSetBackAndTheDialogSavesItsEdits()
+        {
+            var dialog = new ConfigurationDialog(new Services(settingsService));
+            var option = dialog.UserSettings.GetSettingObject<NavigationSettings>().FindResultsTabsCount;
+
+            Assert.True(dialog.AddOrRemoveModifiedOption(option, 7, false, "NavigationSettings"));
+            Assert.True(dialog.AddOrRemoveModifiedOption(option, 9, true, "NavigationSettings"));
+            Assert.Equal(new[] { "NavigationSettings" }, dialog.ModifiedPageKeys);
+            Assert.Equal(5, settingsService.GetUserSettings().GetSettingObject<NavigationSettings>().FindResultsTabsCount.Value);
+
+            Assert.False(dialog.AddOrRemoveModifiedOption(option, 5, true, "NavigationSettings"));
+            Assert.False(dialog.HasModifiedSettings);
+
+            dialog.RegisterModifiedOption(option, "NavigationSettings");
+            option.Value = 8;
+            Assert.False(dialog.TryUnregisterModifiedOption(option, "NavigationSettings"));
+            dialog.SaveSettings(AfterSaveAction.None);
+
+            Assert.False(dialog.HasModifiedSettings);
+            Assert.Equal(8, settingsService.GetUserSettings().GetSettingObject<NavigationSettings>().FindResultsTabsCount.Value);
+        }
+
+        class Services : IJustCodeServiceContainer
+        {
+            public Services(ISettingsService settingsService)
+            {
+                SettingsService = settingsService;
+            }
+
+            public ISettingsService SettingsService { get; private set; }
+            public IApplicationService ApplicationService { get { return null; } }
+            public ICodeMarkerService ErrorService { get { return null; } }
+            public ISolutionExplorerService SolutionExplorerService { get { return null; } }
+            public IAutomaticSettingsSyncService AutomaticSettingsSyncService { get { return null; } }
+            public T GetService<T>() where T : class { return null; }
+            public System.Collections.Generic.IEnumerable<T> GetServices<T>() { return new T[0]; }
+        }
+
+        class NoCodeMarkerGroups : ICodeMarkerGroupDefinition
+        {
+            public System.Collections.Generic.IEnumerable<CodeMarkerGroup> CodeMarkerGroups
+            {
+                get { return new CodeMarkerGroup[0]; }
+            }
+        }
+    }
+}
