@@ -55,3 +55,27 @@ namespace Telerik.JustCode.Logging
 namespace Telerik.JustCode.UserInterface.Common
 {
 }
+
+namespace Telerik.JustCode.CodeStyleSettings.Csharp
+{
+}
+
+namespace Telerik.JustCode.CodeStyleSettings.Javascript
+{
+}
+
+namespace Telerik.JustCode.Common.Visual
+{
+}
+
+namespace Telerik.JustCode.Settings.Extensions
+{
+}
+
+namespace Telerik.JustCode.LanguageServices
+{
+}
+
+namespace Telerik.JustCode.UserInterface.DocumentWindow
+{
+}

@@ -62,11 +62,14 @@ namespace Tests.Options
             Assert.Equal(8, settingsService.GetUserSettings().GetSettingObject<NavigationSettings>().FindResultsTabsCount.Value);
         }
 
-        class Services : IJustCodeServiceContainer
+        internal class Services : IJustCodeServiceContainer
         {
-            public Services(ISettingsService settingsService)
+            readonly IFormattingService formattingService;
+
+            public Services(ISettingsService settingsService, IFormattingService formattingService = null)
             {
                 SettingsService = settingsService;
+                this.formattingService = formattingService;
             }
 
             public ISettingsService SettingsService { get; private set; }
@@ -74,11 +77,11 @@ namespace Tests.Options
             public ICodeMarkerService ErrorService { get { return null; } }
             public ISolutionExplorerService SolutionExplorerService { get { return null; } }
             public IAutomaticSettingsSyncService AutomaticSettingsSyncService { get { return null; } }
-            public T GetService<T>() where T : class { return null; }
+            public T GetService<T>() where T : class { return formattingService as T; }
             public System.Collections.Generic.IEnumerable<T> GetServices<T>() { return new T[0]; }
         }
 
-        class NoCodeMarkerGroups : ICodeMarkerGroupDefinition
+        internal class NoCodeMarkerGroups : ICodeMarkerGroupDefinition
         {
             public System.Collections.Generic.IEnumerable<CodeMarkerGroup> CodeMarkerGroups
             {

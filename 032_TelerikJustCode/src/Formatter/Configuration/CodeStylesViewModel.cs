@@ -14,7 +14,6 @@ using System.ComponentModel;
 using Telerik.JustCode.CodeSytleSettingsUI;
 using Telerik.JustCode.CodeStyleSettings.Csharp;
 using Telerik.JustCode.CodeSytleSettingsUI.BlankLines;
-using Telerik.JustCode.CodeSytleSettingsUI.Formatter.UserDefinedRules;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.Common.Visual;
 using Telerik.JustCode.ComponentModel;

@@ -65,6 +65,16 @@ namespace Telerik.JustCode.UserInterface.Configuration
             }
         }
 
+        public void RegisterModifiedOption<T>(ISettingsOption<T> option, string pageKey)
+        {
+            this.RegisterModifiedOption((ISettingsOption)option, pageKey);
+        }
+
+        public bool TryUnregisterModifiedOption<T>(ISettingsOption<T> option, string pageKey)
+        {
+            return this.TryUnregisterModifiedOption((ISettingsOption)option, pageKey);
+        }
+
         public bool TryUnregisterModifiedOption(ISettingsOption option, string pageKey)
         {
             ModifiedOption modified = this.Find(option);

@@ -35,11 +35,15 @@ namespace Telerik.JustCode.UserInterface.Configuration
         /// </summary>
         void RegisterModifiedOption(ISettingsOption option, string pageKey);
 
+        void RegisterModifiedOption<T>(ISettingsOption<T> option, string pageKey);
+
         /// <summary>
         /// Stops keeping the option as modified when it is back at the value it had when it was registered;
         /// true when it is no longer kept.
         /// </summary>
         bool TryUnregisterModifiedOption(ISettingsOption option, string pageKey);
+
+        bool TryUnregisterModifiedOption<T>(ISettingsOption<T> option, string pageKey);
 
         void SaveSettings(AfterSaveAction afterSaveAction);
 

@@ -1,0 +1,69 @@
+using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using Telerik.JustCode.CloudSync;
+using Telerik.JustCode.CodeStyleSettings.Common;
+using Telerik.JustCode.CodeStyleSettings.CSharp;
+using Telerik.JustCode.CodeStyleSettings.General;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.Formatter.Configuration;
+using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface.Configuration;
+using Xunit;
+
+namespace Tests.Options
+{
+    /// <summary>
+    /// A code style page's option over the options dialog's settings, its preview formatted by the in-process
+    /// engine's formatter of the page's language.
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class CodeStylePageTests : IDisposable
+    {
+        readonly string folder = Path.Combine(Path.GetTempPath(), "codestyle-page-" + Guid.NewGuid().ToString("N"));
+        readonly IToolEngine engine;
+        readonly ConfigurationDialog dialog;
+
+        public CodeStylePageTests()
+        {
+            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(CodeStylePageTests).Assembly.CodeBase).LocalPath);
+            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(folder, "MefCache");
+            JustCodeConfig.JustCodeRoamingUserDirectory = folder;
+            Directory.CreateDirectory(folder);
+            var container = new CompositionContainer(new AssemblyCatalog(typeof(ISettingsService).Assembly));
+            container.ComposeExportedValue<ICodeMarkerGroupDefinition>(new ConfigurationDialogTests.NoCodeMarkerGroups());
+            var settingsService = container.GetExportedValue<ISettingsService>();
+            engine = InProcessEngineServicesFactory.Instance.CreateEngine("CodeStylePageTests", null);
+            dialog = new ConfigurationDialog(new ConfigurationDialogTests.Services(settingsService, new FormattingService(engine)));
+        }
+
+        public void Dispose()
+        {
+            engine.Shutdown(false, true);
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void ThePreviewOfAnOptionIsFormattedByItsLanguagesFormatterWithTheValueSetOnThePage()
+        {
+            var blocks = new CSharpCodeStyleSettings().GetAllCodeStyleOptions().Single(o => o.GroupName == "Brace Positions" && o.Name == "Blocks");
+            string sample = "// TO_FORMAT_PREVIEW\nclass Sample\n{\nvoid Run(int a)\n{\n// PREVIEW_START\nif(a>0){a=1;}\n// PREVIEW_END\n}\n}";
+            var option = new CodeStyleOptionUIMetadata(blocks.Key, blocks.Name, blocks.GroupName, blocks.SubGroupName, sample, string.Empty, blocks.Type);
+
+            var viewModel = (BracePositionFormatterOptionViewModel)new CodeStyleSettingProvider().CreateOptionViewModels(dialog, option, Language.CSharp).Single();
+            Assert.Equal("if (a > 0)\n{\n    a = 1;\n}", viewModel.Preview.Replace("\r\n", "\n"));
+
+            viewModel.ToggleValue();
+            viewModel.ToggleValue();
+
+            Assert.Equal(BracePosition.EndOfLine, viewModel.Value);
+            Assert.Equal("if (a > 0) {\n    a = 1;\n}", viewModel.Preview.Replace("\r\n", "\n"));
+        }
+    }
+}
