@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
+using System.ComponentModel.Composition.ReflectionModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
@@ -251,7 +252,7 @@ namespace Telerik.JustCode
 
             ComposablePartCatalog catalog = new VisualStudioVersionFilteringCatalog(new AggregateCatalog(
                 new AssemblyCatalog(typeof(JustCodeApplication).Assembly),
-                new AssemblyCatalog(typeof(JustCodeConfig).Assembly)));
+                new FilteredCatalog(new AssemblyCatalog(typeof(JustCodeConfig).Assembly), IsNotReplacedOnIdeSide)));
             this.solutionOpenCatalog = new FilteredCatalog(catalog, FilteredCatalog.SolutionOpenFilter);
             this.startupContainer = new CompositionContainer(new FilteredCatalog(catalog, FilteredCatalog.AllExceptSolutionOpenFilter));
 
@@ -301,7 +302,16 @@ namespace Telerik.JustCode
             Raise(this.ApplicationStarted);
         }
 
-        void SetThreadHelperAdapter()
+        /// <summary>
+        /// The engine side's settings sync service gives way to the IDE side's, which asks for the terms
+        /// of service in a dialog.
+        /// </summary>
+        static bool IsNotReplacedOnIdeSide(ComposablePartDefinition part)
+        {
+            return ReflectionModelServices.GetPartType(part).Value != typeof(CloudSync.SettingsSyncService);
+        }
+
+                void SetThreadHelperAdapter()
         {
             ThreadHelperAdapter adapter = this.startupContainer.GetExportedValueOrDefault<ThreadHelperAdapter>();
             if (adapter == null)

@@ -79,3 +79,7 @@ namespace Telerik.JustCode.LanguageServices
 namespace Telerik.JustCode.UserInterface.DocumentWindow
 {
 }
+
+namespace Telerik.JustCode.CloudSync.Options.Commands
+{
+}

@@ -1,0 +1,17 @@
+namespace Telerik.JustCode.UserInterface.Dialogs
+{
+    /// <summary>
+    /// The window that hosts a view.
+    /// </summary>
+    public interface IWindow
+    {
+        string Title { get; set; }
+
+        /// <summary>
+        /// The answer the view leaves before it closes the window.
+        /// </summary>
+        bool? WindowResult { get; set; }
+
+        void Close();
+    }
+}
