@@ -7,8 +7,10 @@
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
  * services from the composition, creates the engine in this process, and maps the command ids of
- * the package's command group to the exported commands of the IDE side and of the engine. While a
- * solution is open, the engine hands its data for the user interface to the UI modules. The
+ * the package's command group to the exported commands of the IDE side and of the engine. It has
+ * every exported options-page provider register its pages with the user configuration service (the
+ * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
+ * service in a dialog). While a solution is open, the engine hands its data for the user interface to the UI modules. The
  * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the
  * application: it shuts the engine down, saves the application state and releases the parts.
  */

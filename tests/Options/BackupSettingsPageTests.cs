@@ -1,15 +1,10 @@
 using System;
 using System.ComponentModel;
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using Telerik.JustCode.CloudSync;
 using Telerik.JustCode.CloudSync.Interface.Data;
 using Telerik.JustCode.CloudSync.Options;
-using Telerik.JustCode.Common;
-using Telerik.JustCode.CommonLanguageModel;
-using Telerik.JustCode.Settings;
 using Telerik.JustCode.UserInterface.Configuration;
 using Xunit;
 
@@ -26,11 +21,7 @@ namespace Tests.Options
 
         public BackupSettingsPageTests()
         {
-            Directory.CreateDirectory(folder);
-            JustCodeConfig.JustCodeRoamingUserDirectory = folder;
-            var container = new CompositionContainer(new AssemblyCatalog(typeof(ISettingsService).Assembly));
-            container.ComposeExportedValue<ICodeMarkerGroupDefinition>(new ConfigurationDialogTests.NoCodeMarkerGroups());
-            dialog = new ConfigurationDialog(new ConfigurationDialogTests.Services(container.GetExportedValue<ISettingsService>()));
+            dialog = new ConfigurationDialog(new ConfigurationDialogTests.Services(ConfigurationDialogTests.CreateSettingsService(folder)));
         }
 
         public void Dispose()

@@ -1,6 +1,4 @@
 using System;
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using Telerik.JustCode.CloudSync;
@@ -34,11 +32,7 @@ namespace Tests.Options
         {
             JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(CodeStylePageTests).Assembly.CodeBase).LocalPath);
             JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(folder, "MefCache");
-            JustCodeConfig.JustCodeRoamingUserDirectory = folder;
-            Directory.CreateDirectory(folder);
-            var container = new CompositionContainer(new AssemblyCatalog(typeof(ISettingsService).Assembly));
-            container.ComposeExportedValue<ICodeMarkerGroupDefinition>(new ConfigurationDialogTests.NoCodeMarkerGroups());
-            var settingsService = container.GetExportedValue<ISettingsService>();
+            var settingsService = ConfigurationDialogTests.CreateSettingsService(folder);
             engine = InProcessEngineServicesFactory.Instance.CreateEngine("CodeStylePageTests", null);
             dialog = new ConfigurationDialog(new ConfigurationDialogTests.Services(settingsService, new FormattingService(engine)));
         }

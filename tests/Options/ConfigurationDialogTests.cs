@@ -27,11 +27,19 @@ namespace Tests.Options
 
         public ConfigurationDialogTests()
         {
+            settingsService = CreateSettingsService(folder);
+        }
+
+        /// <summary>
+        /// The settings service composed from Core, its user settings kept in the given (new) folder.
+        /// </summary>
+        internal static ISettingsService CreateSettingsService(string folder)
+        {
             Directory.CreateDirectory(folder);
             JustCodeConfig.JustCodeRoamingUserDirectory = folder;
             var container = new CompositionContainer(new AssemblyCatalog(typeof(ISettingsService).Assembly));
             container.ComposeExportedValue<ICodeMarkerGroupDefinition>(new NoCodeMarkerGroups());
-            settingsService = container.GetExportedValue<ISettingsService>();
+            return container.GetExportedValue<ISettingsService>();
         }
 
         public void Dispose()
