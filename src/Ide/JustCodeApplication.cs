@@ -6,13 +6,15 @@
  * a catalog filtered by IDE version: the startup container holds every part not created at
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
- * services from the composition, creates the engine in this process, and maps the command ids of
- * the package's command group to the exported commands of the IDE side and of the engine. It has
- * every exported options-page provider register its pages with the user configuration service (the
+ * services from the composition, creates the engine (in the analysis server program when the
+ * 64-bit analysis setting asks for it, else in this process), and maps the command ids of the
+ * package's command group to the exported commands of the IDE side and of the engine. It has every
+ * exported options-page provider register its pages with the user configuration service (the
  * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
- * service in a dialog). While a solution is open, the engine hands its data for the user interface to the UI modules. The
- * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the
- * application: it shuts the engine down, saves the application state and releases the parts.
+ * service in a dialog). While a solution is open, the engine hands its data for the user interface
+ * to the UI modules. The package routes every IDE command to PerformCommand and QueryCommandStatus.
+ * OnVSClosing stops the application: it shuts the engine down, saves the application state and
+ * releases the parts.
  */
 using System;
 using System.Collections.Generic;
@@ -27,8 +29,10 @@ using System.Windows.Threading;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Telerik.JustCode.Application;
+using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
@@ -272,7 +276,7 @@ namespace Telerik.JustCode
             }
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
-            this.engine = engineServicesFactory.CreateEngine(EngineName, settingsService);
+            this.engine = CreateEngine(engineServicesFactory, settingsService);
 
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
@@ -305,6 +309,21 @@ namespace Telerik.JustCode
         }
 
         /// <summary>
+        /// The engine in the analysis server program when the analysis settings ask for a 64-bit
+        /// process and the system can run one; otherwise the engine in this process.
+        /// </summary>
+        static IToolEngine CreateEngine(IEngineServicesFactory engineServicesFactory, ISettingsService settingsService)
+        {
+            if (settingsService.Get<AnalysisSettings>().Use64BitAnalysisProcess && Environment.Is64BitOperatingSystem)
+            {
+                return new AnalysisServerEngine(settingsService, JustCodeConfig.JustCodeHomeDirectory, ClientSideLogService.SynchronizedLoggingMutexPrefix,
+                    JustCodeConfig.JustCodeNotReportedExceptionsDirectory, ClientSideLogService.NotReportedExceptionFileExtension, new List<string>());
+            }
+
+            return engineServicesFactory.CreateEngine(EngineName, settingsService);
+        }
+
+        /// <summary>
         /// The engine side's settings sync service gives way to the IDE side's, which asks for the terms
         /// of service in a dialog.
         /// </summary>
@@ -313,7 +332,7 @@ namespace Telerik.JustCode
             return ReflectionModelServices.GetPartType(part).Value != typeof(CloudSync.SettingsSyncService);
         }
 
-                void SetThreadHelperAdapter()
+        void SetThreadHelperAdapter()
         {
             ThreadHelperAdapter adapter = this.startupContainer.GetExportedValueOrDefault<ThreadHelperAdapter>();
             if (adapter == null)

@@ -70,5 +70,17 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         {
             return (((int)this.Kind * 397) ^ (this.Name != null ? this.Name.GetHashCode() : 0)) ^ this.Filepath.GetHashCode() ^ this.IdentifierSpan.GetHashCode();
         }
+
+        [DataMember]
+        public bool IsPublic { get; set; }
+
+        [DataMember]
+        public bool IsProtected { get; set; }
+
+        [DataMember]
+        public bool IsPrivate { get; set; }
+
+        [DataMember]
+        public bool IsInternal { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
     {
         Namespace,
         Project,
+        Method,
+        Property,
     }
 }
