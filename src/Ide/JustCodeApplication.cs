@@ -8,16 +8,20 @@
  * gives the UI thread helper the exported adapter, takes the settings and application-state
  * services from the composition, creates the engine (in the analysis server program when the
  * 64-bit analysis setting asks for it, else in this process), and maps the command ids of the
- * package's command group to the exported commands of the IDE side and of the engine. While a
- * solution is open, the engine hands its data for the user interface to the UI modules. The
- * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the
- * application: it shuts the engine down, saves the application state and releases the parts.
+ * package's command group to the exported commands of the IDE side and of the engine. It has every
+ * exported options-page provider register its pages with the user configuration service (the
+ * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
+ * service in a dialog). While a solution is open, the engine hands its data for the user interface
+ * to the UI modules. The package routes every IDE command to PerformCommand and QueryCommandStatus.
+ * OnVSClosing stops the application: it shuts the engine down, saves the application state and
+ * releases the parts.
  */
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
+using System.ComponentModel.Composition.ReflectionModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
@@ -37,6 +41,7 @@ using Telerik.JustCode.Settings;
 using Telerik.JustCode.Services.Theme;
 using Telerik.JustCode.UserInterface;
 using Telerik.JustCode.UserInterface.Goto;
+using Telerik.JustCode.UserInterface.Configuration;
 using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
 
 namespace Telerik.JustCode
@@ -273,7 +278,7 @@ namespace Telerik.JustCode
 
             ComposablePartCatalog catalog = new VisualStudioVersionFilteringCatalog(new AggregateCatalog(
                 new AssemblyCatalog(typeof(JustCodeApplication).Assembly),
-                new AssemblyCatalog(typeof(JustCodeConfig).Assembly)));
+                new FilteredCatalog(new AssemblyCatalog(typeof(JustCodeConfig).Assembly), IsNotReplacedOnIdeSide)));
             this.solutionOpenCatalog = new FilteredCatalog(catalog, FilteredCatalog.SolutionOpenFilter);
             this.startupContainer = new CompositionContainer(new FilteredCatalog(catalog, FilteredCatalog.AllExceptSolutionOpenFilter));
 
@@ -306,6 +311,9 @@ namespace Telerik.JustCode
             this.MapCommands();
 
             this.serviceContainer = new CompositionServiceContainer(this.startupContainer, settingsService);
+            var configurationService = new UserConfigurationService(this.serviceContainer);
+            this.startupContainer.ComposeExportedValue<IUserConfigurationService>(configurationService);
+            configurationService.RegisterProviders(this.startupContainer.GetExports<ISettingDescriptorsProvider>());
             this.commands.Map(this.startupContainer);
             foreach (JustCodeCommand command in this.commands.VSCommands)
             {
@@ -345,6 +353,15 @@ namespace Telerik.JustCode
             }
 
             return engineServicesFactory.CreateEngine(EngineName, settingsService);
+        }
+
+        /// <summary>
+        /// The engine side's settings sync service gives way to the IDE side's, which asks for the terms
+        /// of service in a dialog.
+        /// </summary>
+        static bool IsNotReplacedOnIdeSide(ComposablePartDefinition part)
+        {
+            return ReflectionModelServices.GetPartType(part).Value != typeof(CloudSync.SettingsSyncService);
         }
 
         void SetThreadHelperAdapter()

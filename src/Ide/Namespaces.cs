@@ -71,3 +71,35 @@ namespace Telerik.JustCode.Serialization
 namespace Telerik.JustCode.UserInterface.FileNavigation
 {
 }
+
+namespace Telerik.JustCode.UserInterface.Common
+{
+}
+
+namespace Telerik.JustCode.CodeStyleSettings.Csharp
+{
+}
+
+namespace Telerik.JustCode.CodeStyleSettings.Javascript
+{
+}
+
+namespace Telerik.JustCode.Common.Visual
+{
+}
+
+namespace Telerik.JustCode.Settings.Extensions
+{
+}
+
+namespace Telerik.JustCode.LanguageServices
+{
+}
+
+namespace Telerik.JustCode.UserInterface.DocumentWindow
+{
+}
+
+namespace Telerik.JustCode.CloudSync.Options.Commands
+{
+}
