@@ -1,12 +1,18 @@
 using System;
 using System.IO;
+using System.Linq;
+using CodeAnalysers.CodeColorization.SyntaxColorization;
+using Telerik.JustCode.CodeNavigation.Data;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.TestRunner.Analyzers.Core;
 
 namespace Host
 {
@@ -15,7 +21,8 @@ namespace Host
     /// the folder as the solution and the file in its "editor". Without a command it has the file's
     /// text formatted by the formatting service and prints the result. With a command identifier and a
     /// selection it has the engine perform the command on that editor selection, applies the changes
-    /// the engine sends back to the editor, and prints the text and the selection afterwards.
+    /// the engine sends back to the editor, and prints the text and the selection afterwards. With
+    /// --analyze it prints what the engine's analyzers send to the IDE for the open file.
     /// </summary>
     public static class Program
     {
@@ -29,6 +36,7 @@ namespace Host
             public string Text;
             public CodeSpan Selection;
             public long Version = 1;
+            public bool PrintAnalysis;
 
             public void FillSnapshot(FilePath path, out string content, out long version)
             {
@@ -43,6 +51,11 @@ namespace Host
 
             public void HandleData(IEngineData data, Action<IContinuableEngineData> continueInEngine)
             {
+                if (this.PrintAnalysis)
+                {
+                    this.Print(data);
+                }
+
                 var modifications = data as ModificationsData;
                 if (modifications == null)
                 {
@@ -64,6 +77,31 @@ namespace Host
                         this.Selection = new CodeSpan(Move(this.Selection.StartLocation, replace), Move(this.Selection.EndLocation, replace));
                         this.Version++;
                     }
+                }
+            }
+
+            /// <summary>
+            /// Prints the analysis data as the IDE's tool windows and editor would show it.
+            /// </summary>
+            void Print(IEngineData data)
+            {
+                var toDo = data as ToDoAnalysisData;
+                var tests = data as TestAnalysisDataList;
+                var colours = data as SyntaxColorizationData;
+                if (toDo != null)
+                {
+                    toDo.ToDoEntities.ForEach(e => Console.WriteLine("ToDo " + Format(e.IdentifierSpan) + " " + e.LineContent.Trim()));
+                }
+                else if (tests != null)
+                {
+                    foreach (var entity in tests.DataList.SelectMany(list => list.Entities))
+                    {
+                        Console.WriteLine("Test " + Format(entity.IdentifierSpan) + " " + entity.ContainerName + "." + entity.Name + " (" + entity.TestData.UniqueRunnerIdentifier + (entity.Ignored ? ", ignored" : string.Empty) + ")");
+                    }
+                }
+                else if (colours != null)
+                {
+                    colours.ColorSpans.ForEach(span => Console.WriteLine("Colour " + Format(span.CodeSpan) + " " + this.Text.Substring(this.Offset(span.CodeSpan.StartLocation), this.Offset(span.CodeSpan.EndLocation) - this.Offset(span.CodeSpan.StartLocation)) + " " + span.Kind));
                 }
             }
 
@@ -99,9 +137,10 @@ namespace Host
         public static int Main(string[] args)
         {
             CodeSpan selection = CodeSpan.None;
-            if ((args.Length != 2 && (args.Length != 4 || !TryParseSelection(args[3], out selection))) || !Directory.Exists(args[0]) || !File.Exists(args[1]))
+            bool analyze = args.Length == 3 && args[2] == "--analyze";
+            if ((args.Length != 2 && !analyze && (args.Length != 4 || !TryParseSelection(args[3], out selection))) || !Directory.Exists(args[0]) || !File.Exists(args[1]))
             {
-                Console.Error.WriteLine("Usage: Host.exe <folder> <file> [<command> <line>:<col>[-<line>:<col>]]");
+                Console.Error.WriteLine("Usage: Host.exe <folder> <file> [--analyze | <command> <line>:<col>[-<line>:<col>]]");
                 return 2;
             }
 
@@ -113,15 +152,29 @@ namespace Host
                 return 2;
             }
 
-            var editor = new Editor { Path = new FilePath(Path.GetFullPath(args[1])), Text = File.ReadAllText(args[1]), Selection = selection };
+            var editor = new Editor { Path = new FilePath(Path.GetFullPath(args[1])), Text = File.ReadAllText(args[1]), Selection = selection, PrintAnalysis = analyze };
 
             IToolEngine engine = InProcessEngineServicesFactory.Instance.CreateEngine("Host", null);
             try
             {
                 engine.SetOpenFileInterface(editor);
                 engine.SetDataHandler(editor);
+                if (analyze)
+                {
+                    // The user's settings, with "Color identifiers" turned on.
+                    engine.SetSettingsProvider(new UserSettings());
+                }
+
                 engine.OpenSolution(new EngineSolution(Path.GetFullPath(args[0])), false, false);
                 engine.RegisterOpenFile(editor.Path);
+
+                if (analyze)
+                {
+                    // The editor's caret in the file has the engine analyze it now; shutting the engine
+                    // down waits for that.
+                    engine.RequestContext(new SelectionContext(editor.Path, new CodeSpan(1, 1, 1, 1)));
+                    return 0;
+                }
 
                 if (args.Length == 4)
                 {
@@ -146,6 +199,29 @@ namespace Host
             finally
             {
                 engine.Shutdown(false, true);
+            }
+        }
+
+        /// <summary>
+        /// The user's settings: the defaults, with identifier colouring turned on.
+        /// </summary>
+        class UserSettings : ISettingsProvider
+        {
+            public T Get<T>() where T : IUserSettingsObject
+            {
+                var settings = Activator.CreateInstance<T>();
+                var visual = (object)settings as VisualAnalyzerSettings;
+                if (visual != null)
+                {
+                    visual.ColorIdentifiers = true;
+                }
+
+                return settings;
+            }
+
+            public T Get<T>(FilePath filePath) where T : IUserSettingsObject
+            {
+                return this.Get<T>();
             }
         }
 

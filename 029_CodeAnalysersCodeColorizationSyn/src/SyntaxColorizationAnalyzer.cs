@@ -134,6 +134,14 @@ namespace CodeAnalysers.CodeColorization.SyntaxColorization
 						colorSpans.Add(new SyntaxColorSpan(ast.GetCodeSpan(node), SyntaxColorKind.GenericParameterReferenceColor));
 						break;
 
+					case ReferenceKind.LocalVariable:
+						colorSpans.Add(new SyntaxColorSpan(ast.GetCodeSpan(node), SyntaxColorKind.LocalVariableReferenceColor));
+						break;
+
+					case ReferenceKind.Parameter:
+						colorSpans.Add(new SyntaxColorSpan(ast.GetCodeSpan(node), SyntaxColorKind.ParameterReferenceColor));
+						break;
+
 					case ReferenceKind.GetAccessorInCall:
 					case ReferenceKind.GetAccessorInAssignment:
 					case ReferenceKind.GetAccessorInPreIncDec:

@@ -31,6 +31,10 @@ namespace Tests.Engine
             Events.Enqueue("analyze " + file.GetFilePath().Path + ": " + file.Content);
         }
 
+        public void Analyze(FileEntry file)
+        {
+        }
+
         public void Analyze(SyntaxTree ast)
         {
         }

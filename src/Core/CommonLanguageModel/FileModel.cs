@@ -8,7 +8,7 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// in the editor. Changes and selections are kept in order in the command's solution model, which
     /// hands them to the IDE when the command ends; the file's text here stays as the command found it.
     /// </summary>
-    public class FileModel
+    public partial class FileModel
     {
         readonly SolutionModel solutionModel;
         readonly FileEntry file;

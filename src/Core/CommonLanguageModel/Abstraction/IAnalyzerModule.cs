@@ -19,6 +19,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Abstraction
         void AnalysisStarted(FileEntry file);
 
         /// <summary>
+        /// Called with the file being analyzed, before its syntax trees.
+        /// </summary>
+        void Analyze(FileEntry file);
+
+        /// <summary>
         /// Called with each syntax tree of the file being analyzed.
         /// </summary>
         void Analyze(SyntaxTree ast);

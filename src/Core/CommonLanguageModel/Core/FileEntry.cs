@@ -8,7 +8,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// A file the engine knows: its path, the source id analyzers are told about, the language that
     /// owns it and the text of its current version. Lines are 1-based; line 0 is an empty dummy.
     /// </summary>
-    public class FileEntry
+    public partial class FileEntry
     {
         readonly FilePath filePath;
         List<string> lines = new List<string> { string.Empty };

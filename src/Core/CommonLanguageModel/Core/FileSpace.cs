@@ -8,7 +8,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// The files the engine knows, found by path or by the source id that analyzers are told about.
     /// Each new entry gets the file language that owns its path.
     /// </summary>
-    public class FileSpace
+    public partial class FileSpace
     {
         readonly Model model;
         readonly Dictionary<FilePath, FileEntry> entries = new Dictionary<FilePath, FileEntry>();

@@ -13,7 +13,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// of a file are separate trees with their own language. Enumerating a tree gives all its nodes
     /// in pre-order, the root first.
     /// </summary>
-    public class SyntaxTree : IEnumerable<Node>
+    public partial class SyntaxTree : IEnumerable<Node>
     {
         struct NodeData
         {

@@ -736,7 +736,9 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
 
             foreach (var entry in toAnalyze)
             {
+                entry.AnalyzeAsOpenFile = this.IsAnalyzed(entry);
                 this.ForEachModule(analyzers, analyzer => analyzer.AnalysisStarted(entry));
+                this.ForEachModule(analyzers, analyzer => analyzer.Analyze(entry));
 
                 if (analyzers.Count > 0 && entry.Language != null)
                 {

@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.CodeAnalysis;
+using Telerik.JustCode.CommonLanguageModel.Abstraction;
+
+namespace Telerik.JustCode.CommonLanguageModel.Core
+{
+    /// <summary>
+    /// A named element of the code (a type, member or namespace) as the compiled files declare it.
+    /// Two entities are equal when they stand for the same element.
+    /// </summary>
+    public class Entity
+    {
+        static readonly SymbolDisplayFormat QualifiedName = new SymbolDisplayFormat(
+            SymbolDisplayGlobalNamespaceStyle.Omitted, SymbolDisplayTypeQualificationStyle.NameAndContainingTypesAndNamespaces);
+
+        internal Entity(ISymbol symbol, SemanticContext context)
+        {
+            this.Symbol = symbol;
+            this.Context = context;
+        }
+
+        public ISymbol Symbol { get; private set; }
+
+        protected SemanticContext Context { get; private set; }
+
+        public ILanguage GetLanguage()
+        {
+            return this.Context.Language;
+        }
+
+        /// <summary>
+        /// The file of the (first) declaration; null for an element of a referenced assembly.
+        /// </summary>
+        public FileEntry GetFile()
+        {
+            var declaration = this.GetDeclaration();
+            return declaration == null ? null : this.Context.GetFile(declaration.SyntaxTree);
+        }
+
+        public CodeSpan GetCodeSpan()
+        {
+            var declaration = this.GetDeclaration();
+            return declaration == null ? CodeSpan.None : this.Context.GetCodeSpan(declaration.SyntaxTree, declaration.Span);
+        }
+
+        public CodeSpan GetIdentifierSpan()
+        {
+            var declaration = this.GetDeclaration();
+            if (declaration == null)
+            {
+                return CodeSpan.None;
+            }
+
+            var identifier = declaration.ChildTokens().FirstOrDefault(t => t.IsKind(Microsoft.CodeAnalysis.CSharp.SyntaxKind.IdentifierToken));
+            var span = identifier.RawKind == 0 ? declaration.Span : identifier.Span;
+            return this.Context.GetCodeSpan(declaration.SyntaxTree, span);
+        }
+
+        public Location GetEndLocation()
+        {
+            return this.GetCodeSpan().EndLocation;
+        }
+
+        public string GetIdentifierString()
+        {
+            return this.Symbol.Name;
+        }
+
+        public string GetIdentifierString(ILanguage language)
+        {
+            return this.Symbol.Name;
+        }
+
+        public string GetNameString()
+        {
+            return this.Symbol.Name;
+        }
+
+        public string GetNameString(ILanguage language)
+        {
+            return this.Symbol.Name;
+        }
+
+        public string GetFullyQualifiedNameString()
+        {
+            return this.Symbol.ToDisplayString(QualifiedName);
+        }
+
+        /// <summary>
+        /// The class or struct that declares the element; null for a top-level type or a namespace.
+        /// </summary>
+        public Classtype GetEnclosingClasstype()
+        {
+            return this.Symbol.ContainingType == null ? null : new Classtype(this.Symbol.ContainingType, this.Context);
+        }
+
+        public Namespace GetNamespace()
+        {
+            return this.Symbol.ContainingNamespace == null ? null : new Namespace(this.Symbol.ContainingNamespace, this.Context);
+        }
+
+        /// <summary>
+        /// True when a declaration of the element carries the attribute of that full name (and, when an
+        /// argument name is given, sets that argument). An attribute whose class is not among the
+        /// compiled files and references is known by its name as written and the namespaces the file uses.
+        /// </summary>
+        public bool HasAttribute(string fullName, string argumentName = null)
+        {
+            foreach (var reference in this.Symbol.DeclaringSyntaxReferences)
+            {
+                var declaration = reference.GetSyntax();
+                var owner = declaration is Microsoft.CodeAnalysis.CSharp.Syntax.VariableDeclaratorSyntax ? declaration.Parent.Parent : declaration;
+                foreach (var attribute in owner.ChildNodes().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.AttributeListSyntax>().SelectMany(list => list.Attributes))
+                {
+                    if (this.Names(attribute).Contains(fullName)
+                        && (argumentName == null || attribute.ArgumentList != null && attribute.ArgumentList.Arguments.Any(a => a.NameEquals != null && a.NameEquals.Name.Identifier.ValueText == argumentName)))
+                    {
+                        return true;
+                    }
+                }
+            }
+
+            return false;
+        }
+
+        IEnumerable<string> Names(Microsoft.CodeAnalysis.CSharp.Syntax.AttributeSyntax attribute)
+        {
+            var type = this.Context.GetModel(attribute.SyntaxTree).GetTypeInfo(attribute).Type;
+            if (type != null && type.TypeKind != TypeKind.Error)
+            {
+                return new[] { type.ToDisplayString(QualifiedName) };
+            }
+
+            string written = attribute.Name.ToString().Replace("global::", string.Empty);
+            var names = new List<string> { written, written + "Attribute" };
+            var root = attribute.SyntaxTree.GetRoot();
+            var namespaces = root.DescendantNodes().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.UsingDirectiveSyntax>().Where(u => u.Alias == null).Select(u => u.Name.ToString())
+                .Concat(attribute.Ancestors().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.BaseNamespaceDeclarationSyntax>().Select(n => n.Name.ToString()));
+            return names.Concat(namespaces.SelectMany(ns => names.Take(2).Select(name => ns + "." + name))).ToList();
+        }
+
+        protected SyntaxNode GetDeclaration()
+        {
+            var reference = this.Symbol.DeclaringSyntaxReferences.FirstOrDefault();
+            return reference == null ? null : reference.GetSyntax();
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as Entity;
+            return other != null && SymbolEqualityComparer.Default.Equals(this.Symbol, other.Symbol);
+        }
+
+        public override int GetHashCode()
+        {
+            return SymbolEqualityComparer.Default.GetHashCode(this.Symbol);
+        }
+
+        public static bool operator ==(Entity left, Entity right)
+        {
+            return ReferenceEquals(left, null) ? ReferenceEquals(right, null) : left.Equals(right);
+        }
+
+        public static bool operator !=(Entity left, Entity right)
+        {
+            return !(left == right);
+        }
+
+        public override string ToString()
+        {
+            return this.GetFullyQualifiedNameString();
+        }
+    }
+}

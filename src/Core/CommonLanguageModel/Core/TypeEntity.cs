@@ -1,0 +1,21 @@
+using Microsoft.CodeAnalysis;
+
+namespace Telerik.JustCode.CommonLanguageModel.Core
+{
+    /// <summary>
+    /// A type: a classtype, a parameterized type (a generic type with its arguments), an array type
+    /// or a type parameter.
+    /// </summary>
+    public class TypeEntity : Entity
+    {
+        internal TypeEntity(ITypeSymbol symbol, SemanticContext context)
+            : base(symbol, context)
+        {
+        }
+
+        public bool IsArraytype()
+        {
+            return this.Symbol is IArrayTypeSymbol;
+        }
+    }
+}
