@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CodeAnalysers.CodeColorization.SyntaxColorization;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonSettings;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.TestRunner.Analyzers.Core;
+using Xunit;
+
+namespace Tests.Analyzers
+{
+    /// <summary>
+    /// The engine's analyzers run over a file open in the editor, with what they send to the IDE.
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class AnalyzerTests : IDisposable
+    {
+        class Editor : IOpenFileInterface, IEngineDataHandler<IEngineData>, ISettingsProvider
+        {
+            public readonly Dictionary<FilePath, string> Texts = new Dictionary<FilePath, string>();
+            public readonly List<IEngineData> Received = new List<IEngineData>();
+
+            public void FillSnapshot(FilePath path, out string content, out long version)
+            {
+                content = this.Texts[path];
+                version = 1;
+            }
+
+            public long GetVersion(FilePath path)
+            {
+                return 1;
+            }
+
+            public void HandleData(IEngineData data, Action<IContinuableEngineData> continueInEngine)
+            {
+                lock (this.Received)
+                {
+                    this.Received.Add(data);
+                }
+            }
+
+            public T Get<T>() where T : IUserSettingsObject
+            {
+                var settings = Activator.CreateInstance<T>();
+                var visual = (object)settings as VisualAnalyzerSettings;
+                if (visual != null)
+                {
+                    visual.ColorIdentifiers = true;
+                }
+
+                return settings;
+            }
+
+            public T Get<T>(FilePath filePath) where T : IUserSettingsObject
+            {
+                return this.Get<T>();
+            }
+        }
+
+        readonly string folder = Path.Combine(Path.GetTempPath(), "AnalyzerTests-" + Guid.NewGuid());
+        readonly Editor editor = new Editor();
+        readonly IToolEngine engine;
+
+        static AnalyzerTests()
+        {
+            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(AnalyzerTests).Assembly.CodeBase).LocalPath);
+            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "AnalyzerTests-MefCache-" + Guid.NewGuid());
+        }
+
+        public AnalyzerTests()
+        {
+            Directory.CreateDirectory(this.folder);
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("AnalyzerTests", null);
+            this.engine.SetOpenFileInterface(this.editor);
+            this.engine.SetDataHandler(this.editor);
+            this.engine.SetSettingsProvider(this.editor);
+        }
+
+        public void Dispose()
+        {
+            this.engine.Shutdown(false, true);
+        }
+
+        /// <summary>
+        /// Opens the file in the editor, has the engine analyze it and returns the data of type T it sent.
+        /// </summary>
+        List<T> Analyze<T>(string name, string text)
+        {
+            string path = Path.Combine(this.folder, name);
+            File.WriteAllText(path, text);
+            var filePath = new FilePath(path);
+            this.editor.Texts[filePath] = text;
+            this.engine.OpenSolution(new EngineSolution(this.folder), false, false);
+            this.engine.RegisterOpenFile(filePath);
+            this.engine.RequestContext(new SelectionContext(filePath, new CodeSpan(1, 1, 1, 1)));
+            this.engine.Shutdown(false, true);
+            return this.editor.Received.OfType<T>().ToList();
+        }
+
+        [Fact]
+        public void TestClassesOfNUnitAndXUnitAreFoundWithTheirTestsAndIgnoredTestsAreFlagged()
+        {
+            var data = this.Analyze<TestAnalysisDataList>("Tests.cs",
+@"using NUnit.Framework;
+using Xunit;
+
+namespace Demo
+{
+    [TestFixture]
+    public class CalculatorTests
+    {
+        [Test]
+        public void Adds() { }
+
+        [Test, Ignore(""later"")]
+        public void Subtracts() { }
+
+        public void Helper() { }
+    }
+
+    public class ParserTests
+    {
+        [Fact]
+        public void Parses() { }
+
+        [Fact(Skip = ""slow"")]
+        public void ParsesLargeFiles() { }
+    }
+
+    public class Plain
+    {
+        public void Run() { }
+    }
+}
+");
+
+            var tests = data.SelectMany(list => list.DataList).SelectMany(file => file.Entities)
+                .Select(e => e.ContainerName + "." + e.Name + " " + e.TestData.UniqueRunnerIdentifier + (e.Ignored ? " ignored" : string.Empty)).OrderBy(t => t);
+            Assert.Equal(new[]
+            {
+                "Demo.CalculatorTests.Adds NUnit",
+                "Demo.CalculatorTests.Subtracts NUnit ignored",
+                "Demo.ParserTests.Parses xUnit",
+                "Demo.ParserTests.ParsesLargeFiles xUnit ignored",
+            }, tests);
+
+            var adds = data.SelectMany(list => list.DataList).SelectMany(file => file.Entities).First(e => e.Name == "Adds");
+            Assert.Equal(new CodeSpan(10, 21, 10, 25), adds.IdentifierSpan);
+            Assert.Equal("CalculatorTests", adds.ClassTypeEntity.Name);
+        }
+
+        [Fact]
+        public void IdentifierColoursTellFieldsLocalsParametersAndMethodCallsApart()
+        {
+            var data = this.Analyze<SyntaxColorizationData>("Colours.cs",
+@"class Counter
+{
+    int total;
+
+    int Add(int step)
+    {
+        int next = total + step;
+        total = next;
+        return Twice(next);
+    }
+
+    static int Twice(int value) { return value * 2; }
+}
+");
+
+            var text = File.ReadAllLines(Path.Combine(this.folder, "Colours.cs"));
+            var spans = Assert.Single(data).ColorSpans
+                .Select(s => text[s.CodeSpan.StartLine - 1].Substring(s.CodeSpan.StartColumn - 1, s.CodeSpan.EndColumn - s.CodeSpan.StartColumn) + " " + s.Kind);
+            Assert.Equal(new[]
+            {
+                "total PropertyOrField", "step ParameterReferenceColor",
+                "total PropertyOrField", "next LocalVariableReferenceColor",
+                "Twice MethodReferenceColor", "next LocalVariableReferenceColor",
+                "value ParameterReferenceColor",
+            }, spans);
+        }
+    }
+}
