@@ -9,9 +9,11 @@ using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.ModuleSettings;
 using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.StructuralHighlighting;
 using Telerik.JustCode.TestRunner.Analyzers.Core;
 
 namespace Host
@@ -88,6 +90,8 @@ namespace Host
                 var toDo = data as ToDoAnalysisData;
                 var tests = data as TestAnalysisDataList;
                 var colours = data as SyntaxColorizationData;
+                var structure = data as StructuralHighlightingData;
+                var markers = data as CodeMarkersData;
                 if (toDo != null)
                 {
                     toDo.ToDoEntities.ForEach(e => Console.WriteLine("ToDo " + Format(e.IdentifierSpan) + " " + e.LineContent.Trim()));
@@ -101,8 +105,21 @@ namespace Host
                 }
                 else if (colours != null)
                 {
-                    colours.ColorSpans.ForEach(span => Console.WriteLine("Colour " + Format(span.CodeSpan) + " " + this.Text.Substring(this.Offset(span.CodeSpan.StartLocation), this.Offset(span.CodeSpan.EndLocation) - this.Offset(span.CodeSpan.StartLocation)) + " " + span.Kind));
+                    colours.ColorSpans.ForEach(span => Console.WriteLine("Colour " + Format(span.CodeSpan) + " " + this.TextOf(span.CodeSpan) + " " + span.Kind));
                 }
+                else if (structure != null)
+                {
+                    structure.ColorSpans.ForEach(span => Console.WriteLine("Structure " + Format(span.CodeSpan) + " " + span.HighlightingKind));
+                }
+                else if (markers != null)
+                {
+                    markers.Markers.ForEach(marker => Console.WriteLine("Marker " + Format(marker.CodeSpan) + " " + this.TextOf(marker.CodeSpan) + " " + marker.Appearance.Name + " " + marker.AppearanceData));
+                }
+            }
+
+            string TextOf(CodeSpan span)
+            {
+                return this.Text.Substring(this.Offset(span.StartLocation), this.Offset(span.EndLocation) - this.Offset(span.StartLocation));
             }
 
             /// <summary>
@@ -161,7 +178,7 @@ namespace Host
                 engine.SetDataHandler(editor);
                 if (analyze)
                 {
-                    // The user's settings, with "Color identifiers" turned on.
+                    // The user's settings, with "Color identifiers" and "Enable Cyclomatic Complexity" turned on.
                     engine.SetSettingsProvider(new UserSettings());
                 }
 
@@ -203,7 +220,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The user's settings: the defaults, with identifier colouring turned on.
+        /// The user's settings: the defaults, with identifier colouring and cyclomatic complexity turned on.
         /// </summary>
         class UserSettings : ISettingsProvider
         {
@@ -211,9 +228,14 @@ namespace Host
             {
                 var settings = Activator.CreateInstance<T>();
                 var visual = (object)settings as VisualAnalyzerSettings;
+                var complexity = (object)settings as CyclomaticComplexitySettings;
                 if (visual != null)
                 {
                     visual.ColorIdentifiers = true;
+                }
+                else if (complexity != null)
+                {
+                    complexity.EnableCyclomaticComplexity = true;
                 }
 
                 return settings;

@@ -9,7 +9,9 @@ using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.ModuleSettings;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.StructuralHighlighting;
 using Telerik.JustCode.TestRunner.Analyzers.Core;
 using Xunit;
 
@@ -49,9 +51,14 @@ namespace Tests.Analyzers
             {
                 var settings = Activator.CreateInstance<T>();
                 var visual = (object)settings as VisualAnalyzerSettings;
+                var complexity = (object)settings as CyclomaticComplexitySettings;
                 if (visual != null)
                 {
                     visual.ColorIdentifiers = true;
+                }
+                else if (complexity != null)
+                {
+                    complexity.EnableCyclomaticComplexity = true;
                 }
 
                 return settings;
@@ -184,6 +191,46 @@ namespace Demo
                 "Twice MethodReferenceColor", "next LocalVariableReferenceColor",
                 "value ParameterReferenceColor",
             }, spans);
+        }
+
+        const string Branching =
+@"class Branching
+{
+    int Count(int[] values, int limit)
+    {
+        int count = 0;
+        foreach (var value in values)
+        {
+            if (value > limit)
+            {
+                count++;
+            }
+        }
+
+        if (count == 0) return -1;
+        return count;
+    }
+
+    int Plain() { return 1; }
+}
+";
+
+        [Fact]
+        public void CyclomaticComplexityCountsEachBranchOfAMember()
+        {
+            var markers = Assert.Single(this.Analyze<CodeMarkersData>("Branching.cs", Branching)).Markers;
+
+            Assert.Equal(new[] { "3:9-3:14 4", "18:9-18:14 1" }, markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn + " " + m.AppearanceData));
+            Assert.All(markers, m => Assert.Equal(CodeMarkerAppearance.CyclomaticComplexity.Name, m.Appearance.Name));
+        }
+
+        [Fact]
+        public void NestedBlocksGiveNestedStructuralLines()
+        {
+            var spans = Assert.Single(this.Analyze<StructuralHighlightingData>("Branching.cs", Branching)).ColorSpans.Select(s => s.CodeSpan).ToList();
+
+            // the class body, the method's body, the foreach's block and the if's block inside it
+            Assert.Equal(new[] { new CodeSpan(2, 1, 19, 2), new CodeSpan(4, 5, 16, 6), new CodeSpan(7, 9, 12, 10), new CodeSpan(9, 13, 11, 14) }, spans);
         }
     }
 }
