@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using CodeAnalysers.CodeColorization.SyntaxColorization;
+using Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization;
 using Telerik.JustCode.CodeNavigation.Data;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
@@ -92,6 +93,7 @@ namespace Host
                 var colours = data as SyntaxColorizationData;
                 var structure = data as StructuralHighlightingData;
                 var markers = data as CodeMarkersData;
+                var tokens = data as CodeColorizationData;
                 if (toDo != null)
                 {
                     toDo.ToDoEntities.ForEach(e => Console.WriteLine("ToDo " + Format(e.IdentifierSpan) + " " + e.LineContent.Trim()));
@@ -110,6 +112,10 @@ namespace Host
                 else if (structure != null)
                 {
                     structure.ColorSpans.ForEach(span => Console.WriteLine("Structure " + Format(span.CodeSpan) + " " + span.HighlightingKind));
+                }
+                else if (tokens != null)
+                {
+                    tokens.ColorSpans.ForEach(span => Console.WriteLine("Colour " + Format(span.CodeSpan) + " " + this.TextOf(span.CodeSpan) + " " + span.ColorizationTypeName));
                 }
                 else if (markers != null)
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CodeAnalysers.CodeColorization.SyntaxColorization;
+using Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
@@ -231,6 +232,25 @@ namespace Demo
 
             // the class body, the method's body, the foreach's block and the if's block inside it
             Assert.Equal(new[] { new CodeSpan(2, 1, 19, 2), new CodeSpan(4, 5, 16, 6), new CodeSpan(7, 9, 12, 10), new CodeSpan(9, 13, 11, 14) }, spans);
+        }
+
+        [Fact]
+        public void TheTokensOfALessFileGetTheNamesOfTheirColourKinds()
+        {
+            var spans = Assert.Single(this.Analyze<CodeColorizationData>("site.less",
+@"@base: #336699;
+@media screen {
+  a:hover { color: @base; width: 10px !important; }
+}
+")).ColorSpans.ToDictionary(s => s.CodeSpan, s => s.ColorizationTypeName);
+
+            Assert.Equal("LessVariable", spans[new CodeSpan(1, 1, 1, 6)]);
+            Assert.Equal("LessVariable", spans[new CodeSpan(3, 20, 3, 25)]);
+            Assert.Equal("CssKeyword", spans[new CodeSpan(2, 1, 2, 7)]);
+            Assert.Equal("CssColorHash", spans[new CodeSpan(1, 8, 1, 15)]);
+            Assert.Equal("CssPseudoSelector", spans[new CodeSpan(3, 5, 3, 10)]);
+            Assert.Equal("CssPropertyName", spans[new CodeSpan(3, 13, 3, 18)]);
+            Assert.Equal("CssDimension", spans[new CodeSpan(3, 34, 3, 38)]);
         }
     }
 }
