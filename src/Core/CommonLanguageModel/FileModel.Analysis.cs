@@ -9,8 +9,6 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// </summary>
     public partial class FileModel
     {
-        UIProcess uiProcess;
-
         public FilePath FilePath
         {
             get { return this.file.GetFilePath(); }
@@ -36,7 +34,7 @@ namespace Telerik.JustCode.CommonLanguageModel
 
         public UIProcess UIProcess
         {
-            get { return this.uiProcess ?? (this.uiProcess = new UIProcess(this.solutionModel)); }
+            get { return this.solutionModel.UIProcess; }
         }
     }
 }
