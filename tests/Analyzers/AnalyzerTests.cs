@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using CodeAnalysers.CodeColorization.SyntaxColorization;
 using Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization;
+using Telerik.JustCode.CodeNavigation.Data;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
@@ -109,6 +110,33 @@ namespace Tests.Analyzers
             this.engine.RequestContext(new SelectionContext(filePath, new CodeSpan(1, 1, 1, 1)));
             this.engine.Shutdown(false, true);
             return this.editor.Received.OfType<T>().ToList();
+        }
+
+        [Fact]
+        public void ToDoAndHackCommentsAreFoundAndOtherCommentsAreNot()
+        {
+            var data = this.Analyze<ToDoAnalysisData>("Todo.cs",
+@"class Worker
+{
+    void Run()
+    {
+        /* a plain comment
+           HACK: retry twice */
+        // nothing to see here
+        Log(""TODO is only a word here"");
+    }
+
+    void Log(string text) { }
+
+    // TODO: handle errors
+}
+");
+
+            var items = Assert.Single(data).ToDoEntities;
+            Assert.Equal(new[] { "// TODO: handle errors", "HACK: retry twice " }, items.Select(e => e.LineContent.TrimStart()));
+            Assert.Equal(new[] { new CodeSpan(13, 5, 13, 27), new CodeSpan(6, 11, 6, 30) }, items.Select(e => e.IdentifierSpan));
+            // the hack is in the method, the to-do in the class
+            Assert.Equal(new[] { "Worker", "Run" }, items.Select(e => e.ContainerName));
         }
 
         [Fact]

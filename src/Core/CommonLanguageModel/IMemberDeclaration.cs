@@ -3,7 +3,7 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// <summary>
     /// The declaration of a member of a type.
     /// </summary>
-    public interface IMemberDeclaration : IConstruct
+    public interface IMemberDeclaration : IDeclaration
     {
         IIdentifier Identifier { get; }
 

@@ -14,7 +14,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// its symbol alone; a new one, that a command builds, on its parts, and its code is made from
     /// them when it is read. It is every kind of construct; Is tells which it really is.
     /// </summary>
-    internal class CSConstruct : IBlock, IReturnStatement, IYieldReturnStatement, IYieldBreakStatement, IVariableDeclaration,
+    internal partial class CSConstruct : IBlock, IReturnStatement, IYieldReturnStatement, IYieldBreakStatement, IVariableDeclaration,
         ILambdaExpression, IMethodInvocation, IMemberUsage, IVariableAccess, ITrue, IFalse, IIdentifier, ITypeName,
         IParameter, IParameters, IArgument, IArguments, ITypeArguments, IMethodTypeParameter, ITypeParameters,
         IModifiers, IDocComment, IAttributes, IMethodDeclaration, IPropertyDeclaration, IAccessor, IClassDeclaration
@@ -126,12 +126,12 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// </summary>
         public int Start
         {
-            get { return this.statements != null ? this.statements[0].SpanStart : this.local ? this.symbol.Locations[0].SourceSpan.Start : this.EditNode == null ? -1 : this.EditNode.SpanStart; }
+            get { return this.comment.RawKind != 0 ? this.comment.SpanStart : this.statements != null ? this.statements[0].SpanStart : this.local ? this.symbol.Locations[0].SourceSpan.Start : this.EditNode == null ? -1 : this.EditNode.SpanStart; }
         }
 
         public int End
         {
-            get { return this.statements != null ? this.statements[this.statements.Count - 1].Span.End : this.local ? this.symbol.Locations[0].SourceSpan.End : this.EditNode == null ? -1 : this.EditNode.Span.End; }
+            get { return this.comment.RawKind != 0 ? this.comment.Span.End : this.statements != null ? this.statements[this.statements.Count - 1].Span.End : this.local ? this.symbol.Locations[0].SourceSpan.End : this.EditNode == null ? -1 : this.EditNode.Span.End; }
         }
 
         /// <summary>
@@ -362,6 +362,8 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             {
                 this.AddExpressionKinds((ExpressionSyntax)syntax);
             }
+
+            this.AddAnalyzedKinds(syntax);
         }
 
         void AddExpressionKinds(ExpressionSyntax syntax)

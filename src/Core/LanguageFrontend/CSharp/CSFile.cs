@@ -127,7 +127,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         public IEnumerable<T> All<T>() where T : IConstruct
         {
-            return this.Root.DescendantNodesAndSelf().SelectMany(this.ConstructsOf).Where(c => c.Is<T>()).Select(c => c.As<T>()).ToList();
+            return this.Root.DescendantNodesAndSelf().SelectMany(this.ConstructsOf).Concat(CSConstruct.CommentsOf(this)).Where(c => c.Is<T>()).Select(c => c.As<T>()).ToList();
         }
 
         /// <summary>

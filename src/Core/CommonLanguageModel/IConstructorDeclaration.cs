@@ -1,0 +1,9 @@
+namespace Telerik.JustCode.CommonLanguageModel
+{
+    /// <summary>
+    /// The declaration of a constructor.
+    /// </summary>
+    public interface IConstructorDeclaration : IMemberDeclaration
+    {
+    }
+}
