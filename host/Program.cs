@@ -129,7 +129,7 @@ namespace Host
                 }
                 else if (markers != null)
                 {
-                    markers.Markers.ForEach(marker => Console.WriteLine("Marker " + Format(marker.CodeSpan) + " " + this.TextOf(marker.CodeSpan) + " " + marker.Appearance.Name + " " + marker.AppearanceData));
+                    markers.Markers.ForEach(marker => Console.WriteLine("Marker " + Format(marker.CodeSpan) + " " + this.TextOf(marker.CodeSpan) + " " + marker.Appearance.Name + " " + (marker.AppearanceData ?? marker.Description)));
                 }
             }
 

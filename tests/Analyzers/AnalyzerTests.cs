@@ -8,6 +8,7 @@ using Telerik.JustCode.CodeNavigation.Data;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
 using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
@@ -29,6 +30,7 @@ namespace Tests.Analyzers
         {
             public readonly Dictionary<FilePath, string> Texts = new Dictionary<FilePath, string>();
             public readonly List<IEngineData> Received = new List<IEngineData>();
+            public int ChosenFix = -1;
 
             public void FillSnapshot(FilePath path, out string content, out long version)
             {
@@ -46,6 +48,14 @@ namespace Tests.Analyzers
                 lock (this.Received)
                 {
                     this.Received.Add(data);
+                }
+
+                var fixes = data as QuickFixesData;
+                if (fixes != null && this.ChosenFix >= 0)
+                {
+                    // as the quick-fix menu answers when the user picks a fix
+                    fixes.ChosenFix = this.ChosenFix;
+                    continueInEngine(fixes);
                 }
             }
 
@@ -99,7 +109,7 @@ namespace Tests.Analyzers
         /// <summary>
         /// Opens the file in the editor, has the engine analyze it and returns the data of type T it sent.
         /// </summary>
-        List<T> Analyze<T>(string name, string text)
+        List<T> Analyze<T>(string name, string text, Action<FilePath> then = null)
         {
             string path = Path.Combine(this.folder, name);
             File.WriteAllText(path, text);
@@ -108,6 +118,11 @@ namespace Tests.Analyzers
             this.engine.OpenSolution(new EngineSolution(this.folder), false, false);
             this.engine.RegisterOpenFile(filePath);
             this.engine.RequestContext(new SelectionContext(filePath, new CodeSpan(1, 1, 1, 1)));
+            if (then != null)
+            {
+                then(filePath);
+            }
+
             this.engine.Shutdown(false, true);
             return this.editor.Received.OfType<T>().ToList();
         }
@@ -247,7 +262,7 @@ namespace Demo
         [Fact]
         public void CyclomaticComplexityCountsEachBranchOfAMember()
         {
-            var markers = Assert.Single(this.Analyze<CodeMarkersData>("Branching.cs", Branching)).Markers;
+            var markers = this.Analyze<CodeMarkersData>("Branching.cs", Branching).Single(m => m.Appearance.Equals(CodeMarkerAppearance.CyclomaticComplexity)).Markers;
 
             Assert.Equal(new[] { "3:9-3:14 4", "18:9-18:14 1" }, markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn + " " + m.AppearanceData));
             Assert.All(markers, m => Assert.Equal(CodeMarkerAppearance.CyclomaticComplexity.Name, m.Appearance.Name));
@@ -279,6 +294,33 @@ namespace Demo
             Assert.Equal("CssPseudoSelector", spans[new CodeSpan(3, 5, 3, 10)]);
             Assert.Equal("CssPropertyName", spans[new CodeSpan(3, 13, 3, 18)]);
             Assert.Equal("CssDimension", spans[new CodeSpan(3, 34, 3, 38)]);
+        }
+
+        [Fact]
+        public void AFieldNamedAgainstItsPolicyGetsAMarkerWhoseFixRenamesIt()
+        {
+            this.editor.ChosenFix = 0;
+            var markers = this.Analyze<CodeMarkersData>("Account.cs",
+@"class Account
+{
+    private int Balance;
+    private int count;
+
+    public void Deposit(int amount)
+    {
+        Balance += amount;
+        count++;
+    }
+}
+", file => this.engine.PerformCommandAndWait("QuickFixes", new SelectionContext(file, new CodeSpan(3, 19, 3, 19)), null));
+
+            var marker = Assert.Single(markers.Single(m => m.Appearance.IsWarning()).Markers);
+            Assert.Equal(new CodeSpan(3, 17, 3, 24), marker.CodeSpan);
+
+            var fix = Assert.Single(Assert.Single(this.editor.Received.OfType<QuickFixesData>()).Fixes);
+            Assert.Equal("Rename to </C>balance<//C>", fix.Key);
+            var renames = this.editor.Received.OfType<ModificationsData>().SelectMany(m => m.Modifications).Cast<ReplaceTextRegionModification>();
+            Assert.Equal(new[] { "8:9-8:16 balance", "3:17-3:24 balance" }, renames.Select(r => r.CodeSpan.StartLine + ":" + r.CodeSpan.StartColumn + "-" + r.CodeSpan.EndLine + ":" + r.CodeSpan.EndColumn + " " + r.Text));
         }
     }
 }
