@@ -106,7 +106,7 @@ namespace Host
                 var tokens = data as CodeColorizationData;
                 if (toDo != null)
                 {
-                    toDo.ToDoEntities.ForEach(e => Console.WriteLine("ToDo " + Format(e.IdentifierSpan) + " " + e.LineContent.Trim()));
+                    toDo.ToDoEntities.ForEach(e => Console.WriteLine("ToDo " + Format(e.IdentifierSpan) + " " + e.Name.Trim()));
                 }
                 else if (tests != null)
                 {

@@ -4,6 +4,10 @@ namespace System.Ext
 {
 }
 
+namespace NetDataContractSerializerContractBehavior
+{
+}
+
 namespace Telerik.JustCode.CSharp.Core
 {
 }
@@ -189,6 +193,10 @@ namespace Telerik.JustCode.Settings.Resources
 }
 
 namespace Telerik.JustCode.Utility
+{
+}
+
+namespace Telerik.JustCode.VSExportedTypes.Options
 {
 }
 

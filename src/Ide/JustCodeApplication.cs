@@ -6,10 +6,12 @@
  * a catalog filtered by IDE version: the startup container holds every part not created at
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
- * services from the composition, creates the engine in this process, and maps the command ids of
- * the package's command group to the exported engine commands. The package routes every IDE
- * command to PerformCommand and QueryCommandStatus. OnVSClosing stops the application: it shuts the
- * engine down, saves the application state and releases the parts.
+ * services from the composition, creates the engine (in the analysis server program when the
+ * 64-bit analysis setting asks for it, else in this process), and maps the command ids of the
+ * package's command group to the exported commands of the IDE side and of the engine. While a
+ * solution is open, the engine hands its data for the user interface to the UI modules. The
+ * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the
+ * application: it shuts the engine down, saves the application state and releases the parts.
  */
 using System;
 using System.Collections.Generic;
@@ -23,12 +25,15 @@ using System.Windows.Threading;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Telerik.JustCode.Application;
+using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface;
 using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
 
 namespace Telerik.JustCode
@@ -47,6 +52,7 @@ namespace Telerik.JustCode
 
         readonly JustCodeStateManager stateManager = new JustCodeStateManager();
         readonly Dictionary<VSUniqueGuidId, ICommandDefinition> engineCommands = new Dictionary<VSUniqueGuidId, ICommandDefinition>();
+        readonly JustCodeCommandMap commands = new JustCodeCommandMap(CommandSet);
 
         Package package;
         DTE applicationObject;
@@ -134,12 +140,18 @@ namespace Telerik.JustCode
         }
 
         /// <summary>
-        /// Has the engine perform the command mapped to the id on the current editor selection.
-        /// Ids of other groups, and every id while the application is not running, do nothing.
+        /// Runs the IDE-side command mapped to the id, or has the engine perform the engine command
+        /// mapped to it on the current editor selection. Ids of other groups, and every id while the
+        /// application is not running, do nothing.
         /// </summary>
         public void PerformCommand(VSUniqueGuidId commandId)
         {
             ICommandDefinition definition;
+            if (this.IsApplicationStarted && this.commands.Perform(commandId, this.serviceContainer))
+            {
+                return;
+            }
+
             if (this.IsApplicationStarted && this.engineCommands.TryGetValue(commandId, out definition))
             {
                 this.engine.PerformCommand(definition.CommandIdentifier, this.GetSelectionContext());
@@ -147,13 +159,20 @@ namespace Telerik.JustCode
         }
 
         /// <summary>
-        /// A mapped command is supported and enabled, and gives its text as the label; whether it
-        /// applies to the selection is the engine's to decide when it performs it. Other ids, and
-        /// every id while the application is not running, are unsupported.
+        /// A mapped IDE-side command gives its text as the label, and is enabled when it can execute
+        /// now, else hidden. A mapped engine command is supported and enabled, and gives its text as
+        /// the label; whether it applies to the selection is the engine's to decide when it performs
+        /// it. Other ids, and every id while the application is not running, are unsupported.
         /// </summary>
         public vsCommandStatus QueryCommandStatus(VSUniqueGuidId commandId, ref string commandText)
         {
             ICommandDefinition definition;
+            bool canExecute;
+            if (this.IsApplicationStarted && this.commands.TryQueryStatus(commandId, this.serviceContainer, out canExecute, ref commandText))
+            {
+                return vsCommandStatus.vsCommandStatusSupported | (canExecute ? vsCommandStatus.vsCommandStatusEnabled : vsCommandStatus.vsCommandStatusInvisible);
+            }
+
             if (this.IsApplicationStarted && this.engineCommands.TryGetValue(commandId, out definition))
             {
                 commandText = definition.Text;
@@ -252,18 +271,21 @@ namespace Telerik.JustCode
             }
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
-            this.engine = engineServicesFactory.CreateEngine(EngineName, settingsService);
+            this.engine = CreateEngine(engineServicesFactory, settingsService);
 
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
             batch.AddExportedValue<IEngine>(this.engine);
             batch.AddExportedValue<IApplicationService>(this);
             batch.AddExportedValue<IFormattingService>(new FormattingService(this.engine));
+            batch.AddExportedValue<DTE>(this.applicationObject);
+            batch.AddExportedValue<Package>(this.package);
             this.startupContainer.Compose(batch);
 
             this.MapCommands();
 
             this.serviceContainer = new CompositionServiceContainer(this.startupContainer, settingsService);
+            this.commands.Map(this.startupContainer);
 
             this.solutionEvents = this.applicationObject.Events.SolutionEvents;
             this.solutionEvents.Opened += this.OnSolutionOpened;
@@ -276,6 +298,21 @@ namespace Telerik.JustCode
             this.IsApplicationStarted = true;
             Logger.LogSilently("Application started in {0}ms", stopwatch.ElapsedMilliseconds);
             Raise(this.ApplicationStarted);
+        }
+
+        /// <summary>
+        /// The engine in the analysis server program when the analysis settings ask for a 64-bit
+        /// process and the system can run one; otherwise the engine in this process.
+        /// </summary>
+        static IToolEngine CreateEngine(IEngineServicesFactory engineServicesFactory, ISettingsService settingsService)
+        {
+            if (settingsService.Get<AnalysisSettings>().Use64BitAnalysisProcess && Environment.Is64BitOperatingSystem)
+            {
+                return new AnalysisServerEngine(settingsService, JustCodeConfig.JustCodeHomeDirectory, ClientSideLogService.SynchronizedLoggingMutexPrefix,
+                    JustCodeConfig.JustCodeNotReportedExceptionsDirectory, ClientSideLogService.NotReportedExceptionFileExtension, new List<string>());
+            }
+
+            return engineServicesFactory.CreateEngine(EngineName, settingsService);
         }
 
         void SetThreadHelperAdapter()
@@ -349,6 +386,30 @@ namespace Telerik.JustCode
 
             this.solutionContainer = new CompositionContainer(this.solutionOpenCatalog, this.startupContainer);
             this.serviceContainer.ExportProvider = this.solutionContainer;
+            this.StartUIModules();
+        }
+
+        /// <summary>
+        /// Initializes the UI modules and has the engine hand its data to them by the data's type.
+        /// A module that cannot be created is logged and left out.
+        /// </summary>
+        void StartUIModules()
+        {
+            var dataHandler = new UIModuleDataHandler();
+            foreach (Lazy<IUIModule> export in this.solutionContainer.GetExports<IUIModule>())
+            {
+                try
+                {
+                    export.Value.Initialize();
+                    dataHandler.AddDataHandler(export.Value);
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogException(ex);
+                }
+            }
+
+            this.engine.SetDataHandler(dataHandler);
         }
 
         void OnSolutionClosed()
@@ -356,6 +417,11 @@ namespace Telerik.JustCode
             if (this.solutionContainer == null)
             {
                 return;
+            }
+
+            if (this.engine != null)
+            {
+                this.engine.SetDataHandler(null);
             }
 
             this.serviceContainer.ExportProvider = this.startupContainer;
@@ -386,6 +452,7 @@ namespace Telerik.JustCode
             Try(() =>
             {
                 this.engineCommands.Clear();
+                this.commands.Clear();
                 if (this.startupContainer != null)
                 {
                     this.startupContainer.Dispose();

@@ -30,7 +30,7 @@ namespace Tests.Analyzers
         {
             public readonly Dictionary<FilePath, string> Texts = new Dictionary<FilePath, string>();
             public readonly List<IEngineData> Received = new List<IEngineData>();
-            public int ChosenFix = -1;
+            public int SelectedFix = -1;
 
             public void FillSnapshot(FilePath path, out string content, out long version)
             {
@@ -51,10 +51,10 @@ namespace Tests.Analyzers
                 }
 
                 var fixes = data as QuickFixesData;
-                if (fixes != null && this.ChosenFix >= 0)
+                if (fixes != null && this.SelectedFix >= 0)
                 {
                     // as the quick-fix menu answers when the user picks a fix
-                    fixes.ChosenFix = this.ChosenFix;
+                    fixes.SelectedFix = this.SelectedFix;
                     continueInEngine(fixes);
                 }
             }
@@ -148,7 +148,7 @@ namespace Tests.Analyzers
 ");
 
             var items = Assert.Single(data).ToDoEntities;
-            Assert.Equal(new[] { "// TODO: handle errors", "HACK: retry twice " }, items.Select(e => e.LineContent.TrimStart()));
+            Assert.Equal(new[] { "// TODO: handle errors", "HACK: retry twice " }, items.Select(e => e.Name.TrimStart()));
             Assert.Equal(new[] { new CodeSpan(13, 5, 13, 27), new CodeSpan(6, 11, 6, 30) }, items.Select(e => e.IdentifierSpan));
             // the hack is in the method, the to-do in the class
             Assert.Equal(new[] { "Worker", "Run" }, items.Select(e => e.ContainerName));
@@ -299,7 +299,7 @@ namespace Demo
         [Fact]
         public void AFieldNamedAgainstItsPolicyGetsAMarkerWhoseFixRenamesIt()
         {
-            this.editor.ChosenFix = 0;
+            this.editor.SelectedFix = 0;
             var markers = this.Analyze<CodeMarkersData>("Account.cs",
 @"class Account
 {

@@ -58,7 +58,7 @@ namespace Telerik.JustCode.CodeMetrics
             foreach (var member in ast.Where(node => Members.Contains(ast.GetSyntaxTag(node))))
             {
                 var name = ast.GetChildNodes(member).LastOrDefault(child => ast.IsIdentifierNode(child));
-                var marker = new CodeMarker(file.GetFilePath(), ast.GetCodeSpan(name == Node.None ? member : name), CodeMarkerAppearance.CyclomaticComplexity, "Cyclomatic complexity");
+                var marker = new CodeMarker(file.GetFilePath(), ast.GetCodeSpan(name == Node.None ? member : name), "CyclomaticComplexity", CodeMarkerAppearance.CyclomaticComplexity);
                 marker.AppearanceData = Complexity(ast, member).ToString(CultureInfo.InvariantCulture);
                 this.markers.Add(marker);
             }

@@ -80,8 +80,10 @@ namespace Telerik.JustCode.NamingConventions
                 string correctName;
                 if (policies != null && !this.Matches(symbol.Name, policies, out correctName))
                 {
-                    var marker = new CodeMarker(file.GetFilePath(), context.GetCodeSpan(tree, location.SourceSpan), CodeMarkerAppearance.Warning,
-                        "'" + symbol.Name + "' does not follow the naming convention") { GroupID = GroupID };
+                    var marker = new CodeMarker(file.GetFilePath(), context.GetCodeSpan(tree, location.SourceSpan), GroupID, CodeMarkerAppearance.Warning)
+                    {
+                        Description = "'" + symbol.Name + "' does not follow the naming convention"
+                    };
                     found.Add(new KeyValuePair<CodeMarker, string>(marker, correctName));
                 }
             }
@@ -222,13 +224,13 @@ namespace Telerik.JustCode.NamingConventions
             }
 
             var onSelection = found.Where(pair => pair.Key.CodeSpan.Contains(selection) || selection.Contains(pair.Key.CodeSpan)).ToList();
-            var data = new QuickFixesData(file.FilePath, selection, onSelection.Select(pair => pair.Key).ToList(),
-                onSelection.Select(pair => new KeyValuePair<string, CodeMarker>("Rename to </C>" + pair.Value + "<//C>", pair.Key)).ToList());
+            var data = new QuickFixesData(file.FilePath, selection,
+                onSelection.Select(pair => new KeyValuePair<string, CodeMarker>("Rename to </C>" + pair.Value + "<//C>", pair.Key)).ToList(), onSelection.Select(pair => pair.Key).ToList());
             solutionModel.UIProcess.QueryUserData(data, (model, answer) =>
             {
-                if (answer.ChosenFix >= 0 && answer.ChosenFix < onSelection.Count)
+                if (answer.SelectedFix >= 0 && answer.SelectedFix < onSelection.Count)
                 {
-                    Rename(model, this.typeSystems[file.FilePath], file.File(), onSelection[answer.ChosenFix].Key.CodeSpan, onSelection[answer.ChosenFix].Value);
+                    Rename(model, this.typeSystems[file.FilePath], file.File(), onSelection[answer.SelectedFix].Key.CodeSpan, onSelection[answer.SelectedFix].Value);
                 }
             });
         }

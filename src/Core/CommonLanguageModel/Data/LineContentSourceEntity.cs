@@ -4,26 +4,36 @@ using System.Runtime.Serialization;
 namespace Telerik.JustCode.CommonLanguageModel.Data
 {
     /// <summary>
-    /// A place in the text that the IDE lists with the content of its line: the span found and the
-    /// highlighting of the parts of that content.
+    /// A result that stands for a line of code: its Name is the line's text, with the line's
+    /// highlighting and how the line uses the entity searched for.
     /// </summary>
     [DataContract]
     public class LineContentSourceEntity : SourceEntity
     {
+        public LineContentSourceEntity()
+        {
+        }
+
+        /// <summary>
+        /// A place in the text, named by the content of its line.
+        /// </summary>
         public LineContentSourceEntity(string line, FilePath filePath, CodeSpan codeSpan)
         {
-            this.LineContent = line;
+            this.Name = line;
             this.Filepath = filePath;
             this.IdentifierSpan = codeSpan;
         }
 
         [DataMember]
-        public string LineContent { get; set; }
+        public List<HighlightingCodeSpan> Highlighting { get; set; }
+
+        [DataMember]
+        public LineContentAccessType AccessType { get; set; }
 
         /// <summary>
-        /// Spans of the line content (line 1 is the content) with their highlighting kinds.
+        /// Whether the result starts checked where results have check boxes.
         /// </summary>
         [DataMember]
-        public List<HighlightingCodeSpan> Highlighting { get; set; }
+        public bool IsChecked { get; set; }
     }
 }

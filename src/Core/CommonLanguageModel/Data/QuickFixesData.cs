@@ -4,24 +4,20 @@ using System.Runtime.Serialization;
 namespace Telerik.JustCode.CommonLanguageModel.Data
 {
     /// <summary>
-    /// The code markers on a selection and the fixes offered for them (the text of each fix with its
-    /// marker), for the IDE's quick-fix menu. The IDE answers with the fix the user chose, and the
-    /// engine applies it.
+    /// The quick fixes that the engine offers for a selection of a file: each fix's text with the
+    /// marker it fixes, and the markers at the selection. The user interface answers with the same
+    /// data, the chosen fix's index set, to have the engine apply that fix.
     /// </summary>
     [DataContract]
-    public class QuickFixesData : ContinuableEngineDataBase
+    public class QuickFixesData : IEngineData, IContinuableEngineData
     {
-        /// <summary>
-        /// The answer may come after the command that sent the data has ended (when the user picks a fix).
-        /// </summary>
-        public QuickFixesData(FilePath filePath, CodeSpan selection, List<CodeMarker> markers, List<KeyValuePair<string, CodeMarker>> fixes)
-            : base(false, true)
+        public QuickFixesData(FilePath filePath, CodeSpan selection, List<KeyValuePair<string, CodeMarker>> fixes, List<CodeMarker> markers)
         {
             this.FilePath = filePath;
             this.Selection = selection;
-            this.Markers = markers;
             this.Fixes = fixes;
-            this.ChosenFix = -1;
+            this.Markers = markers;
+            this.SelectedFix = -1;
         }
 
         [DataMember]
@@ -31,15 +27,28 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         public CodeSpan Selection { get; private set; }
 
         [DataMember]
-        public List<CodeMarker> Markers { get; private set; }
-
-        [DataMember]
         public List<KeyValuePair<string, CodeMarker>> Fixes { get; private set; }
 
+        [DataMember]
+        public List<CodeMarker> Markers { get; private set; }
+
         /// <summary>
-        /// The index in Fixes of the fix the user chose; -1 for none.
+        /// The index in Fixes of the fix to apply; -1 until the user chooses one.
         /// </summary>
         [DataMember]
-        public int ChosenFix { get; set; }
+        public int SelectedFix { get; set; }
+
+        /// <summary>
+        /// The user chooses a fix after the command that found the fixes has ended.
+        /// </summary>
+        public bool CanBeSendAfterCommand
+        {
+            get { return true; }
+        }
+
+        public bool CanBeSendRepeatedly
+        {
+            get { return false; }
+        }
     }
 }

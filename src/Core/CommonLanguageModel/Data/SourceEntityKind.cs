@@ -1,19 +1,19 @@
 namespace Telerik.JustCode.CommonLanguageModel.Data
 {
     /// <summary>
-    /// What a source entity is: a code element, a declaration of one, or a place in the text.
+    /// What a source entity is.
     /// </summary>
     public enum SourceEntityKind
     {
-        None,
-        Project,
         Namespace,
+        Project,
+        Method,
+        Property,
+        None,
         Class,
         Interface,
         Enum,
         Field,
-        Method,
-        Property,
         Event,
         Constructor,
         LocalVariable,
@@ -33,6 +33,6 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         TagAttribute,
         TagAttributeValue,
         CodeBehindEvent,
-        CodeBehindMethod
+        CodeBehindMethod,
     }
 }

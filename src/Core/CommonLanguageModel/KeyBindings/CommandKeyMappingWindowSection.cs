@@ -13,5 +13,9 @@ namespace Telerik.JustCode.CommonLanguageModel
         File = 1 << 1,
         CodeRefactor = 1 << 2,
         LocalRefactorings = 1 << 3,
+        TextEditor = 1 << 4,
+        Solution = 1 << 5,
+        ThisWindow = 1 << 6,
+        Other = 1 << 7,
     }
 }

@@ -420,7 +420,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
 
             var syntax = reference.GetSyntax();
-            return symbol is ILocalSymbol && !(syntax is VariableDeclaratorSyntax) ? new CSConstruct(file, syntax, (ILocalSymbol)symbol) : file.Of(syntax);
+            return symbol is ILocalSymbol && !(syntax.Parent.Parent is LocalDeclarationStatementSyntax) ? new CSConstruct(file, syntax, (ILocalSymbol)symbol) : file.Of(syntax);
         }
 
         CSType TypeOf(ITypeSymbol typeSymbol)
@@ -600,7 +600,8 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
             else
             {
-                this.FileModel.Edit(0, 0, directive + this.File.NewLine + this.File.NewLine, false);
+                // the first one added with the blank line that separates the directives from the code
+                this.FileModel.Edit(0, 0, directive + this.File.NewLine + (this.File.AddedUsings.Count == 1 ? this.File.NewLine : string.Empty), true);
             }
         }
 
