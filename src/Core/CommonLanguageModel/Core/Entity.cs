@@ -126,18 +126,25 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
         IEnumerable<string> Names(Microsoft.CodeAnalysis.CSharp.Syntax.AttributeSyntax attribute)
         {
-            var type = this.Context.GetModel(attribute.SyntaxTree).GetTypeInfo(attribute).Type;
+            string written = attribute.Name.ToString();
+            return this.Names(this.Context.GetModel(attribute.SyntaxTree).GetTypeInfo(attribute).Type, attribute, written, written + "Attribute");
+        }
+
+        /// <summary>
+        /// The full name of the type when it is known, else the names it may have: as written, and in
+        /// each namespace the file uses or the code is in.
+        /// </summary>
+        protected IEnumerable<string> Names(ITypeSymbol type, SyntaxNode code, params string[] written)
+        {
             if (type != null && type.TypeKind != TypeKind.Error)
             {
-                return new[] { type.ToDisplayString(QualifiedName) };
+                return new[] { type.OriginalDefinition.ToDisplayString(QualifiedName) };
             }
 
-            string written = attribute.Name.ToString().Replace("global::", string.Empty);
-            var names = new List<string> { written, written + "Attribute" };
-            var root = attribute.SyntaxTree.GetRoot();
-            var namespaces = root.DescendantNodes().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.UsingDirectiveSyntax>().Where(u => u.Alias == null).Select(u => u.Name.ToString())
-                .Concat(attribute.Ancestors().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.BaseNamespaceDeclarationSyntax>().Select(n => n.Name.ToString()));
-            return names.Concat(namespaces.SelectMany(ns => names.Take(2).Select(name => ns + "." + name))).ToList();
+            var names = written.Select(name => name.Replace("global::", string.Empty)).ToList();
+            var namespaces = code.SyntaxTree.GetRoot().DescendantNodes().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.UsingDirectiveSyntax>().Where(u => u.Alias == null).Select(u => u.Name.ToString())
+                .Concat(code.Ancestors().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.BaseNamespaceDeclarationSyntax>().Select(n => n.Name.ToString()));
+            return names.Concat(namespaces.SelectMany(ns => names.Select(name => ns + "." + name))).ToList();
         }
 
         protected SyntaxNode GetDeclaration()

@@ -81,6 +81,23 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         }
 
         /// <summary>
+        /// True for a field whose type (its generic definition, for a generic type) has that full name.
+        /// </summary>
+        public bool IsFieldOfType(string fullName)
+        {
+            var field = this.Symbol as IFieldSymbol;
+            var declaration = this.GetDeclaration() as Microsoft.CodeAnalysis.CSharp.Syntax.VariableDeclaratorSyntax;
+            if (field == null || declaration == null)
+            {
+                return false;
+            }
+
+            var written = ((Microsoft.CodeAnalysis.CSharp.Syntax.VariableDeclarationSyntax)declaration.Parent).Type;
+            var name = written is Microsoft.CodeAnalysis.CSharp.Syntax.GenericNameSyntax ? ((Microsoft.CodeAnalysis.CSharp.Syntax.GenericNameSyntax)written).Identifier.ValueText : written.ToString();
+            return this.Names(field.Type, declaration, name).Any(n => n == fullName || n.StartsWith(fullName + "<", System.StringComparison.Ordinal));
+        }
+
+        /// <summary>
         /// The start of the declaration after its attributes (its first modifier or its type).
         /// </summary>
         public Location GetModifiersStartLocation()
