@@ -23,8 +23,6 @@ namespace Telerik.JustCode.NamingConventions
     [Export(typeof(IEngineModule))]
     public class NamingConventionsAnalyzer : CommandModuleBase, IAnalyzerModule
     {
-        public const string GroupID = "NamingConventions";
-
         readonly Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>> renames = new Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>>();
         readonly Dictionary<FilePath, ITypeSystem> typeSystems = new Dictionary<FilePath, ITypeSystem>();
 
@@ -80,7 +78,7 @@ namespace Telerik.JustCode.NamingConventions
                 string correctName;
                 if (policies != null && !this.Matches(symbol.Name, policies, out correctName))
                 {
-                    var marker = new CodeMarker(file.GetFilePath(), context.GetCodeSpan(tree, location.SourceSpan), GroupID, CodeMarkerAppearance.Warning)
+                    var marker = new CodeMarker(file.GetFilePath(), context.GetCodeSpan(tree, location.SourceSpan), NamingConventionsCodeMarkerGroups.NamingConventions.GroupID, CodeMarkerAppearance.Warning)
                     {
                         Description = "'" + symbol.Name + "' does not follow the naming convention"
                     };
