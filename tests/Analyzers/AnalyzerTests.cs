@@ -207,6 +207,27 @@ namespace Demo
         }
 
         [Fact]
+        public void QUnitTestsAndJasmineSpecsOfAScriptAreFound()
+        {
+            var data = this.Analyze<TestAnalysisDataList>("tests.js",
+@"/// <reference path=""qunit.js"" />
+module(""math"");
+test(""adds"", function () { });
+QUnit.skip(""divides"", function () { });
+describe(""Calculator"", function () {
+    it(""sums"", function () { });
+    xit(""overflows"", function () { });
+});
+");
+
+            var tests = data.SelectMany(list => list.DataList).SelectMany(file => file.Entities).ToList();
+            Assert.Equal(new[] { "math.adds QUnit", "math.divides QUnit ignored", "Calculator.sums Jasmine", "Calculator.overflows Jasmine ignored" },
+                tests.Select(e => e.ContainerName + "." + e.Name + " " + e.TestData.UniqueRunnerIdentifier + (e.Ignored ? " ignored" : string.Empty)));
+            Assert.Equal("qunit.js", ((Telerik.JustCode.TestRunner.Analyzers.Core.QUnit.QUnitTestMethodData)tests[0].TestData).FrameworkFile);
+            Assert.Equal("Calculator sums", ((Telerik.JustCode.TestRunner.Analyzers.Core.Jasmine.JasmineTestMethodData)tests[2].TestData).FullSpecName);
+        }
+
+        [Fact]
         public void IdentifierColoursTellFieldsLocalsParametersAndMethodCallsApart()
         {
             var data = this.Analyze<SyntaxColorizationData>("Colours.cs",

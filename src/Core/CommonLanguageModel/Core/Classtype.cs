@@ -1,17 +1,24 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.CodeAnalysis;
+using Telerik.JustCode.CommonLanguageModel.Abstraction;
 
 namespace Telerik.JustCode.CommonLanguageModel.Core
 {
     /// <summary>
     /// A class, struct or interface: its base classes, its type parameters and the members it declares.
-    /// The parts of a partial class are one classtype.
+    /// The parts of a partial class are one classtype. A script file is the classtype of its tests; it
+    /// has no base classes and no declared members.
     /// </summary>
     public class Classtype : TypeEntity
     {
         internal Classtype(INamedTypeSymbol symbol, SemanticContext context)
             : base(symbol, context)
+        {
+        }
+
+        internal Classtype(FileEntry script, ILanguage language)
+            : base(script, language)
         {
         }
 
@@ -22,12 +29,12 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
         public bool IsToplevel()
         {
-            return this.Type.ContainingType == null;
+            return this.Type == null || this.Type.ContainingType == null;
         }
 
         public int GetParametertypeCount()
         {
-            return this.Type.TypeParameters.Length;
+            return this.Type == null ? 0 : this.Type.TypeParameters.Length;
         }
 
         /// <summary>
@@ -35,7 +42,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         /// </summary>
         public IEnumerable<Classtype> GetAllSuperClasstypes()
         {
-            for (var type = this.Type.BaseType; type != null && type.TypeKind != TypeKind.Error; type = type.BaseType)
+            for (var type = this.Type == null ? null : this.Type.BaseType; type != null && type.TypeKind != TypeKind.Error; type = type.BaseType)
             {
                 yield return new Classtype(type.OriginalDefinition, this.Context);
             }
@@ -47,7 +54,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         public Dictionary<string, Member> GetDeclaredMembers()
         {
             var members = new Dictionary<string, Member>();
-            foreach (var symbol in this.Type.GetMembers().Where(s => !s.IsImplicitlyDeclared && !(s is ITypeSymbol)))
+            foreach (var symbol in this.Type == null ? Enumerable.Empty<ISymbol>() : this.Type.GetMembers().Where(s => !s.IsImplicitlyDeclared && !(s is ITypeSymbol)))
             {
                 members[symbol.ToDisplayString()] = new Member(symbol, this.Context);
             }

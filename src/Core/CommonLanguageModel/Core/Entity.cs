@@ -6,7 +6,8 @@ using Telerik.JustCode.CommonLanguageModel.Abstraction;
 namespace Telerik.JustCode.CommonLanguageModel.Core
 {
     /// <summary>
-    /// A named element of the code (a type, member or namespace) as the compiled files declare it.
+    /// A named element of the code (a type, member or namespace) as the compiled files declare it, or
+    /// a script file (JavaScript), which is the classtype of the tests it holds and has no symbol.
     /// Two entities are equal when they stand for the same element.
     /// </summary>
     public class Entity
@@ -14,10 +15,19 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         static readonly SymbolDisplayFormat QualifiedName = new SymbolDisplayFormat(
             SymbolDisplayGlobalNamespaceStyle.Omitted, SymbolDisplayTypeQualificationStyle.NameAndContainingTypesAndNamespaces);
 
+        readonly FileEntry script;
+        readonly ILanguage scriptLanguage;
+
         internal Entity(ISymbol symbol, SemanticContext context)
         {
             this.Symbol = symbol;
             this.Context = context;
+        }
+
+        internal Entity(FileEntry script, ILanguage language)
+        {
+            this.script = script;
+            this.scriptLanguage = language;
         }
 
         public ISymbol Symbol { get; private set; }
@@ -26,7 +36,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
         public ILanguage GetLanguage()
         {
-            return this.Context.Language;
+            return this.Context == null ? this.scriptLanguage : this.Context.Language;
         }
 
         /// <summary>
@@ -34,18 +44,34 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         /// </summary>
         public FileEntry GetFile()
         {
+            if (this.script != null)
+            {
+                return this.script;
+            }
+
             var declaration = this.GetDeclaration();
             return declaration == null ? null : this.Context.GetFile(declaration.SyntaxTree);
         }
 
         public CodeSpan GetCodeSpan()
         {
+            if (this.script != null)
+            {
+                int lines = this.script.GetLineCount();
+                return new CodeSpan(1, 1, lines, this.script.GetLineContent(lines).Length + 1);
+            }
+
             var declaration = this.GetDeclaration();
             return declaration == null ? CodeSpan.None : this.Context.GetCodeSpan(declaration.SyntaxTree, declaration.Span);
         }
 
         public CodeSpan GetIdentifierSpan()
         {
+            if (this.script != null)
+            {
+                return this.GetCodeSpan();
+            }
+
             var declaration = this.GetDeclaration();
             if (declaration == null)
             {
@@ -64,27 +90,35 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
         public string GetIdentifierString()
         {
-            return this.Symbol.Name;
+            return this.Name;
         }
 
         public string GetIdentifierString(ILanguage language)
         {
-            return this.Symbol.Name;
+            return this.Name;
         }
 
         public string GetNameString()
         {
-            return this.Symbol.Name;
+            return this.Name;
         }
 
         public string GetNameString(ILanguage language)
         {
-            return this.Symbol.Name;
+            return this.Name;
         }
 
         public string GetFullyQualifiedNameString()
         {
-            return this.Symbol.ToDisplayString(QualifiedName);
+            return this.script != null ? this.Name : this.Symbol.ToDisplayString(QualifiedName);
+        }
+
+        /// <summary>
+        /// The element's name; a script file's name without its extension.
+        /// </summary>
+        string Name
+        {
+            get { return this.script != null ? System.IO.Path.GetFileNameWithoutExtension(this.script.GetFilePath().Path) : this.Symbol.Name; }
         }
 
         /// <summary>
@@ -92,12 +126,12 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         /// </summary>
         public Classtype GetEnclosingClasstype()
         {
-            return this.Symbol.ContainingType == null ? null : new Classtype(this.Symbol.ContainingType, this.Context);
+            return this.Symbol == null || this.Symbol.ContainingType == null ? null : new Classtype(this.Symbol.ContainingType, this.Context);
         }
 
         public Namespace GetNamespace()
         {
-            return this.Symbol.ContainingNamespace == null ? null : new Namespace(this.Symbol.ContainingNamespace, this.Context);
+            return this.Symbol == null || this.Symbol.ContainingNamespace == null ? null : new Namespace(this.Symbol.ContainingNamespace, this.Context);
         }
 
         /// <summary>
@@ -107,7 +141,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         /// </summary>
         public bool HasAttribute(string fullName, string argumentName = null)
         {
-            foreach (var reference in this.Symbol.DeclaringSyntaxReferences)
+            foreach (var reference in this.Symbol == null ? Enumerable.Empty<SyntaxReference>() : this.Symbol.DeclaringSyntaxReferences)
             {
                 var declaration = reference.GetSyntax();
                 var owner = declaration is Microsoft.CodeAnalysis.CSharp.Syntax.VariableDeclaratorSyntax ? declaration.Parent.Parent : declaration;
@@ -149,19 +183,19 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
         protected SyntaxNode GetDeclaration()
         {
-            var reference = this.Symbol.DeclaringSyntaxReferences.FirstOrDefault();
+            var reference = this.Symbol == null ? null : this.Symbol.DeclaringSyntaxReferences.FirstOrDefault();
             return reference == null ? null : reference.GetSyntax();
         }
 
         public override bool Equals(object obj)
         {
             var other = obj as Entity;
-            return other != null && SymbolEqualityComparer.Default.Equals(this.Symbol, other.Symbol);
+            return other != null && SymbolEqualityComparer.Default.Equals(this.Symbol, other.Symbol) && this.script == other.script;
         }
 
         public override int GetHashCode()
         {
-            return SymbolEqualityComparer.Default.GetHashCode(this.Symbol);
+            return this.script != null ? this.script.GetHashCode() : SymbolEqualityComparer.Default.GetHashCode(this.Symbol);
         }
 
         public static bool operator ==(Entity left, Entity right)

@@ -11,7 +11,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// What the nodes of a code tree stand for: the classtype a class declaration declares and the
     /// entity an identifier refers to. The answers come from the compiled view of the file's text
     /// (its language's type system), found by the node's position; a tree whose language has no type
-    /// system has none.
+    /// system has none. The root of a JavaScript code tree declares the script file as the classtype of
+    /// the tests it holds.
     /// </summary>
     public partial class SyntaxTree
     {
@@ -38,11 +39,16 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
         public bool IsClassDeclarationNode(Node node)
         {
-            return this.GetDeclarationSyntax(node) != null;
+            return this.IsScriptRoot(node) || this.GetDeclarationSyntax(node) != null;
         }
 
         public Classtype GetClasstype(Node node)
         {
+            if (this.IsScriptRoot(node))
+            {
+                return new Classtype(this.GetFile(), this.GetLanguage());
+            }
+
             var declaration = this.GetDeclarationSyntax(node);
             var symbol = declaration == null ? null : this.semantics.GetModel(this.compiledTree).GetDeclaredSymbol(declaration) as INamedTypeSymbol;
             if (symbol == null)
@@ -138,6 +144,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
             var info = this.semantics.GetModel(this.compiledTree).GetSymbolInfo(name);
             return info.Symbol ?? info.CandidateSymbols.FirstOrDefault();
+        }
+
+        bool IsScriptRoot(Node node)
+        {
+            return node == this.GetRootNode() && this.GetLanguage().GetNameString() == LanguageNames.JavaScript;
         }
 
         TypeDeclarationSyntax GetDeclarationSyntax(Node node)

@@ -1,4 +1,5 @@
 using Microsoft.CodeAnalysis;
+using Telerik.JustCode.CommonLanguageModel.Abstraction;
 
 namespace Telerik.JustCode.CommonLanguageModel.Core
 {
@@ -10,6 +11,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     {
         internal TypeEntity(ITypeSymbol symbol, SemanticContext context)
             : base(symbol, context)
+        {
+        }
+
+        internal TypeEntity(FileEntry script, ILanguage language)
+            : base(script, language)
         {
         }
 
