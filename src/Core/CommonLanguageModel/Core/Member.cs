@@ -98,6 +98,18 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         }
 
         /// <summary>
+        /// The class given as the type argument of a field's generic type (B in <c>Behaves_like&lt;B&gt;</c>);
+        /// null when there is none.
+        /// </summary>
+        public Classtype GetFieldTypeArgument()
+        {
+            var field = this.Symbol as IFieldSymbol;
+            var type = field == null ? null : field.Type as INamedTypeSymbol;
+            var argument = type == null || type.TypeArguments.Length == 0 ? null : type.TypeArguments[0] as INamedTypeSymbol;
+            return argument == null || argument.TypeKind == TypeKind.Error ? null : new Classtype(argument, this.Context);
+        }
+
+        /// <summary>
         /// The start of the declaration after its attributes (its first modifier or its type).
         /// </summary>
         public Location GetModifiersStartLocation()
