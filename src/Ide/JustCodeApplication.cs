@@ -8,16 +8,20 @@
  * gives the UI thread helper the exported adapter, takes the settings and application-state
  * services from the composition, creates the engine (in the analysis server program when the
  * 64-bit analysis setting asks for it, else in this process), and maps the command ids of the
- * package's command group to the exported commands of the IDE side and of the engine. While a
- * solution is open, the engine hands its data for the user interface to the UI modules. The
- * package routes every IDE command to PerformCommand and QueryCommandStatus. OnVSClosing stops the
- * application: it shuts the engine down, saves the application state and releases the parts.
+ * package's command group to the exported commands of the IDE side and of the engine. It has every
+ * exported options-page provider register its pages with the user configuration service (the
+ * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
+ * service in a dialog). While a solution is open, the engine hands its data for the user interface
+ * to the UI modules. The package routes every IDE command to PerformCommand and QueryCommandStatus.
+ * OnVSClosing stops the application: it shuts the engine down, saves the application state and
+ * releases the parts.
  */
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
+using System.ComponentModel.Composition.ReflectionModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
@@ -26,6 +30,7 @@ using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Telerik.JustCode.Application;
 using Telerik.JustCode.CodeAnalysisService.Client;
+using Telerik.JustCode.CodeNavigation;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonSettings;
@@ -33,7 +38,10 @@ using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.Services.Theme;
 using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.UserInterface.Goto;
+using Telerik.JustCode.UserInterface.Configuration;
 using FilteredCatalog = Telerik.JustCode.ModuleFactory.FilteredCatalog;
 
 namespace Telerik.JustCode
@@ -56,6 +64,7 @@ namespace Telerik.JustCode
 
         Package package;
         DTE applicationObject;
+        FindResultsToolWindowHelper findResults;
 
         // Kept in a field: the automation object raises events only while its event object lives.
         SolutionEvents solutionEvents;
@@ -101,6 +110,22 @@ namespace Telerik.JustCode
         public IntPtr GetMainWindowHandle()
         {
             return this.applicationObject.MainWindow.HWnd;
+        }
+
+        /// <summary>
+        /// The font of the IDE's text editor, from its fonts-and-colors settings.
+        /// </summary>
+        public dynamic TextEditorFontFamily
+        {
+            get { return new System.Windows.Media.FontFamily((string)this.applicationObject.get_Properties("FontsAndColors", "TextEditor").Item("FontFamily").Value); }
+        }
+
+        /// <summary>
+        /// The size of the IDE's text editor font, converted from points.
+        /// </summary>
+        public double TextEditorFontSize
+        {
+            get { return Convert.ToDouble(this.applicationObject.get_Properties("FontsAndColors", "TextEditor").Item("FontSize").Value) * 96 / 72; }
         }
 
         /// <summary>
@@ -253,7 +278,7 @@ namespace Telerik.JustCode
 
             ComposablePartCatalog catalog = new VisualStudioVersionFilteringCatalog(new AggregateCatalog(
                 new AssemblyCatalog(typeof(JustCodeApplication).Assembly),
-                new AssemblyCatalog(typeof(JustCodeConfig).Assembly)));
+                new FilteredCatalog(new AssemblyCatalog(typeof(JustCodeConfig).Assembly), IsNotReplacedOnIdeSide)));
             this.solutionOpenCatalog = new FilteredCatalog(catalog, FilteredCatalog.SolutionOpenFilter);
             this.startupContainer = new CompositionContainer(new FilteredCatalog(catalog, FilteredCatalog.AllExceptSolutionOpenFilter));
 
@@ -280,12 +305,27 @@ namespace Telerik.JustCode
             batch.AddExportedValue<IFormattingService>(new FormattingService(this.engine));
             batch.AddExportedValue<DTE>(this.applicationObject);
             batch.AddExportedValue<Package>(this.package);
+            batch.AddExportedValue<ICommandRegistry>(this.commands);
             this.startupContainer.Compose(batch);
 
             this.MapCommands();
 
             this.serviceContainer = new CompositionServiceContainer(this.startupContainer, settingsService);
+            var configurationService = new UserConfigurationService(this.serviceContainer);
+            this.startupContainer.ComposeExportedValue<IUserConfigurationService>(configurationService);
+            configurationService.RegisterProviders(this.startupContainer.GetExports<ISettingDescriptorsProvider>());
             this.commands.Map(this.startupContainer);
+            foreach (JustCodeCommand command in this.commands.VSCommands)
+            {
+                try
+                {
+                    command.CachedBindings = (object[])this.applicationObject.Commands.Item(CommandSet.ToString("B"), command.VSCommandId).Bindings;
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is System.Runtime.InteropServices.COMException)
+                {
+                    // The IDE does not know the command (its command table was not installed).
+                }
+            }
 
             this.solutionEvents = this.applicationObject.Events.SolutionEvents;
             this.solutionEvents.Opened += this.OnSolutionOpened;
@@ -313,6 +353,15 @@ namespace Telerik.JustCode
             }
 
             return engineServicesFactory.CreateEngine(EngineName, settingsService);
+        }
+
+        /// <summary>
+        /// The engine side's settings sync service gives way to the IDE side's, which asks for the terms
+        /// of service in a dialog.
+        /// </summary>
+        static bool IsNotReplacedOnIdeSide(ComposablePartDefinition part)
+        {
+            return ReflectionModelServices.GetPartType(part).Value != typeof(CloudSync.SettingsSyncService);
         }
 
         void SetThreadHelperAdapter()
@@ -386,7 +435,30 @@ namespace Telerik.JustCode
 
             this.solutionContainer = new CompositionContainer(this.solutionOpenCatalog, this.startupContainer);
             this.serviceContainer.ExportProvider = this.solutionContainer;
+            this.CreateFindResults();
             this.StartUIModules();
+        }
+
+        /// <summary>
+        /// Creates the find results of the solution, shown in the package's find-results tool window,
+        /// and hands it to the solution's parts.
+        /// </summary>
+        void CreateFindResults()
+        {
+            try
+            {
+                ExportProvider exports = this.solutionContainer;
+                this.findResults = new FindResultsToolWindowHelper(this, exports.GetExportedValue<IApplicationStateService>(), exports.GetExportedValue<IToolWindowService>(),
+                    exports.GetExportedValue<IGotoManager>(), exports.GetExportedValue<IEditorService>(), exports.GetExportedValue<IUnderliningsManager>(),
+                    exports.GetExportedValue<ISettingsService>(), exports.GetExportedValue<IThemeManager>());
+                var batch = new CompositionBatch();
+                batch.AddExportedValue(this.findResults);
+                this.solutionContainer.Compose(batch);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
         }
 
         /// <summary>
@@ -422,6 +494,12 @@ namespace Telerik.JustCode
             if (this.engine != null)
             {
                 this.engine.SetDataHandler(null);
+            }
+
+            if (this.findResults != null)
+            {
+                this.findResults.Dispose();
+                this.findResults = null;
             }
 
             this.serviceContainer.ExportProvider = this.startupContainer;

@@ -51,3 +51,55 @@ namespace Telerik.JustCode.CodeTemplates.Model
 namespace Telerik.JustCode.Logging
 {
 }
+
+namespace Telerik.JustCode.CodeNavigation.ToDoNavigator
+{
+}
+
+namespace Telerik.JustCode.UserInterface.Events
+{
+}
+
+namespace Telerik.JustCode.CodeNavigation.ViewModels
+{
+}
+
+namespace Telerik.JustCode.Serialization
+{
+}
+
+namespace Telerik.JustCode.UserInterface.FileNavigation
+{
+}
+
+namespace Telerik.JustCode.UserInterface.Common
+{
+}
+
+namespace Telerik.JustCode.CodeStyleSettings.Csharp
+{
+}
+
+namespace Telerik.JustCode.CodeStyleSettings.Javascript
+{
+}
+
+namespace Telerik.JustCode.Common.Visual
+{
+}
+
+namespace Telerik.JustCode.Settings.Extensions
+{
+}
+
+namespace Telerik.JustCode.LanguageServices
+{
+}
+
+namespace Telerik.JustCode.UserInterface.DocumentWindow
+{
+}
+
+namespace Telerik.JustCode.CloudSync.Options.Commands
+{
+}

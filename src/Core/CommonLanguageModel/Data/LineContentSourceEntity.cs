@@ -14,9 +14,6 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         {
         }
 
-        /// <summary>
-        /// A place in the text, named by the content of its line.
-        /// </summary>
         public LineContentSourceEntity(string line, FilePath filePath, CodeSpan codeSpan)
         {
             this.Name = line;

@@ -22,9 +22,8 @@ namespace Telerik.JustCode.CommonLanguageModel.DataFactory
             {
                 Kind = declaration.Is<IClassDeclaration>() ? SourceEntityKind.Class
                     : declaration.Is<IConstructorDeclaration>() ? SourceEntityKind.Constructor
-                    : declaration.Is<IMethodDeclaration>() ? SourceEntityKind.Method
                     : declaration.Is<IPropertyDeclaration>() || declaration.Is<IIndexerDeclaration>() ? SourceEntityKind.Property
-                    : SourceEntityKind.None,
+                    : SourceEntityKind.Method,
                 Name = declaration.Is<IClassDeclaration>() ? declaration.As<IClassDeclaration>().Identifier.Name
                     : declaration.Is<IMemberDeclaration>() ? declaration.As<IMemberDeclaration>().Identifier.Name : string.Empty,
                 IdentifierSpan = declaration.CodeSpan,

@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.IO;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 namespace Telerik.JustCode.UserInterface.Icons
 {
@@ -15,6 +17,63 @@ namespace Telerik.JustCode.UserInterface.Icons
         {
             Stream stream = typeof(JustCodeIcons).Assembly.GetManifestResourceStream("Icons/" + fileName);
             return stream != null ? Image.FromStream(stream) : null;
+        }
+    
+        public static ImageSource ProjectImageSource
+        {
+            get { return LoadImageSource("project.png"); }
+        }
+
+        public static ImageSource FolderImageSource
+        {
+            get { return LoadImageSource("folder.png"); }
+        }
+
+        public static ImageSource RefreshImageSource
+        {
+            get { return LoadImageSource("refresh.png"); }
+        }
+
+        public static ImageSource FindUsagesAllImageSource
+        {
+            get { return LoadImageSource("findUsagesAll.png"); }
+        }
+
+        public static ImageSource FindUsagesInImageSource
+        {
+            get { return LoadImageSource("findUsagesIn.png"); }
+        }
+
+        public static ImageSource FindUsagesOutImageSource
+        {
+            get { return LoadImageSource("findUsagesOut.png"); }
+        }
+
+        /// <summary>
+        /// The icon of a code entity by its file name, such as "Entity-Method-Private.png".
+        /// </summary>
+        public static ImageSource GetEntityImageSource(string iconName)
+        {
+            return LoadImageSource(iconName);
+        }
+
+        public static ImageSource ExpandAllImageSource
+        {
+            get { return LoadImageSource("expand.png"); }
+        }
+
+        public static ImageSource CollapseAllImageSource
+        {
+            get { return LoadImageSource("collapse.png"); }
+        }
+
+        /// <summary>
+        /// The image of that file name for WPF views, or null when the assembly holds none.
+        /// </summary>
+        static ImageSource LoadImageSource(string fileName)
+        {
+            Stream stream = typeof(JustCodeIcons).Assembly.GetManifestResourceStream("Icons/" + fileName);
+            return stream != null ? BitmapFrame.Create(stream) : null;
         }
     }
 }
