@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Telerik.JustCode.CommonLanguageModel.Util;
 using Telerik.JustCode.LanguageFrontend.CSharp;
-using Telerik.JustCode.Settings;
 
 namespace Telerik.JustCode.CommonLanguageModel
 {
@@ -40,14 +39,6 @@ namespace Telerik.JustCode.CommonLanguageModel
 
         /// <summary>
         /// The settings in force for the file.
-        /// </summary>
-        public IUserSettingsObjectProvider UserSettings
-        {
-            get { return new FileSettings(this); }
-        }
-
-        /// <summary>
-        /// The innermost construct of type T that holds the span; one that does not exist when there is none.
         /// </summary>
         public T InnerMost<T>(CodeSpan span) where T : IConstruct
         {
@@ -110,21 +101,6 @@ namespace Telerik.JustCode.CommonLanguageModel
             }
 
             this.ReplaceTextually(this.edits.Replace(start, end, text, append), text);
-        }
-
-        class FileSettings : IUserSettingsObjectProvider
-        {
-            readonly FileModel fileModel;
-
-            public FileSettings(FileModel fileModel)
-            {
-                this.fileModel = fileModel;
-            }
-
-            public T Get<T>() where T : IUserSettingsObject
-            {
-                return this.fileModel.solutionModel.Model.settingscallback.Get<T>(this.fileModel.file.GetFilePath());
-            }
         }
     }
 }

@@ -39,5 +39,13 @@ namespace Telerik.JustCode.CommonLanguageModel
                 this.solutionModel.SendModifications();
             });
         }
+
+        /// <summary>
+        /// Sends data to the user interface, which shows it and answers nothing.
+        /// </summary>
+        public void SendUserData<T>(T data) where T : IEngineData
+        {
+            this.solutionModel.Model.userinterface.SendUserData<T>(data);
+        }
     }
 }

@@ -31,6 +31,18 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         [DataMember]
         public CodeMarkerAppearance Appearance { get; private set; }
 
+        [DataMember]
+        public string Description { get; set; }
+
+        /// <summary>
+        /// What the appearance shows beside the span (the number of a metric); null when nothing.
+        /// </summary>
+        [DataMember]
+        public string AppearanceData { get; set; }
+
+        [DataMember]
+        public string CommandIdentifier { get; set; }
+
         public bool Equals(CodeMarker other)
         {
             return other != null && this.FilePath.Equals(other.FilePath) && this.CodeSpan == other.CodeSpan && this.GroupID == other.GroupID;

@@ -23,6 +23,9 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         public string ContainerName { get; set; }
 
         [DataMember]
+        public SourceEntityKind ContainerKind { get; set; }
+
+        [DataMember]
         public string FullName { get; set; }
 
         [DataMember]
@@ -73,7 +76,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
 
         public override bool Equals(object obj)
         {
-            var other = obj as SourceEntity;
+            return this.Equals(obj as SourceEntity);
+        }
+
+        public bool Equals(SourceEntity other)
+        {
             return other != null && other.GetType() == this.GetType() && other.Kind == this.Kind && other.Name == this.Name
                 && other.Filepath.Equals(this.Filepath) && other.IdentifierSpan == this.IdentifierSpan;
         }
