@@ -13,8 +13,6 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// </summary>
     internal class CSCodeModel
     {
-        static MetadataReference[] references;
-
         readonly SolutionModel solutionModel;
         readonly Dictionary<SyntaxTree, CSFile> files = new Dictionary<SyntaxTree, CSFile>();
         readonly Dictionary<FilePath, SyntaxTree> trees = new Dictionary<FilePath, SyntaxTree>();
@@ -32,13 +30,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
                 this.entries[tree] = entry;
             }
 
-            if (references == null)
-            {
-                references = new[] { typeof(object), typeof(System.Uri), typeof(Enumerable) }
-                    .Select(t => (MetadataReference)MetadataReference.CreateFromFile(t.Assembly.Location)).ToArray();
-            }
-
-            this.Compilation = CSharpCompilation.Create("Solution", this.trees.Values, references, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+            this.Compilation = CSharpCompilation.Create("Solution", this.trees.Values, CSLanguage.References, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
         }
 
         public CSharpCompilation Compilation { get; private set; }

@@ -14,7 +14,10 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// </summary>
     public class CSLanguage : ILanguage, ITypeSystem
     {
-        static readonly MetadataReference[] References = new[] { typeof(object), typeof(System.Uri), typeof(Enumerable) }
+        /// <summary>
+        /// The framework assemblies the engine compiles C# against: mscorlib, System and System.Core.
+        /// </summary>
+        internal static readonly MetadataReference[] References = new[] { typeof(object), typeof(System.Uri), typeof(Enumerable) }
             .Select(type => (MetadataReference)MetadataReference.CreateFromFile(type.Assembly.Location)).ToArray();
 
         readonly object sync = new object();
