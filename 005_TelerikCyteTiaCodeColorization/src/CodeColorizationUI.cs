@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
 using Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization;
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.CommonSettings;
-using Telerik.CyteTia.Engine;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.Settings;
-using Telerik.CyteTia.Settings.Options;
-using Telerik.CyteTia.UserInterface;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonSettings;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.Settings.Options;
+using Telerik.JustCode.UserInterface;
 using SD = System.ComponentModel.Composition;
 
-namespace Telerik.CyteTia.CodeColorization
+namespace Telerik.JustCode.CodeColorization
 {
     [SD::Export(typeof(IUIModule))]
     [SD::Export(typeof(IOwnSettingsWatcher))]
-    [SD::PartMetadata("CyteTiaCreationTimeMetadata", (object) 2)]
+    [SD::PartMetadata("JustCodeCreationTimeMetadata", (object) 2)]
     public class CodeColorizationUI : IUIModule, IEngineDataHandler<CodeColorizationData>, IOwnSettingsWatcher
     {
         private UnderliningGroup codeColorizationGroup;

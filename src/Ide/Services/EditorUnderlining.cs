@@ -1,0 +1,36 @@
+using Telerik.JustCode.CommonLanguageModel;
+
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// A span of a file that the editor underlines, its kind, and the object and text it shows (such as a code marker).
+    /// </summary>
+    public class EditorUnderlining
+    {
+        public EditorUnderlining(CodeSpan codeSpan, object obj)
+        {
+            this.CodeSpan = codeSpan;
+            this.Obj = obj;
+        }
+
+        public EditorUnderlining(CodeSpan codeSpan, EditorUnderliningKind kind)
+            : this(null, null, codeSpan, kind)
+        {
+        }
+
+        public EditorUnderlining(object obj, string text, CodeSpan codeSpan, EditorUnderliningKind kind)
+            : this(codeSpan, obj)
+        {
+            this.Text = text;
+            this.Kind = kind;
+        }
+
+        public CodeSpan CodeSpan { get; private set; }
+
+        public object Obj { get; private set; }
+
+        public string Text { get; private set; }
+
+        public EditorUnderliningKind Kind { get; private set; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using Telerik.JustCode.CommonLanguageModel;
+
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// The underlinings that the editor shows in each file, kept per file and group.
+    /// </summary>
+    public interface IUnderliningsManager
+    {
+        /// <summary>
+        /// Raised for a file whose underlinings were set or cleared.
+        /// </summary>
+        event EventHandler<UnderliningsChangedEventArgs> UnderliningsChanged;
+
+        /// <summary>
+        /// The group whose underlinings colour identifiers.
+        /// </summary>
+        UnderliningGroup ColorIdentifiersGroup { get; set; }
+
+        UnderliningGroup AddUnderliningGroup();
+
+        /// <summary>
+        /// Replaces the group's underlinings in the file.
+        /// </summary>
+        void SetUnderlininigs(FilePath filePath, UnderliningGroup group, EditorUnderlining[] underlinings);
+
+        /// <summary>
+        /// Removes the group's underlinings from every file.
+        /// </summary>
+        void ClearAllUnderlininigs(UnderliningGroup group);
+
+        /// <summary>
+        /// The file's underlinings of all groups that pass the filter (all when it is null); empty when the file has none.
+        /// </summary>
+        IEnumerable<EditorUnderlining> GetUnderlinings(FilePath filePath, Func<FilePath, EditorUnderlining, bool> filter);
+    }
+}
