@@ -1,11 +1,14 @@
+using System;
 using System.ComponentModel.Composition;
+using System.Linq;
 using EnvDTE;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.Services
 {
     /// <summary>
-    /// The IDE's text editors through its automation object.
+    /// The IDE's text editors through its automation object. The key events come from the editor's keyboard
+    /// listeners, which raise them through OnKeyDown and OnSysKeyDown.
     /// </summary>
     [Export(typeof(IEditorService))]
     public class EditorService : IEditorService
@@ -16,6 +19,109 @@ namespace Telerik.JustCode.Services
         public EditorService(DTE applicationObject)
         {
             this.applicationObject = applicationObject;
+            this.textEditorEvents = applicationObject.Events.TextEditorEvents;
+            this.textEditorEvents.LineChanged += this.TextEditorLineChanged;
+        }
+
+        readonly TextEditorEvents textEditorEvents;
+
+        public event EventHandler<KeyboardInputEventArgs> KeyDownEvent;
+
+        public event EventHandler<KeyDownEventArgs> SysKeyDownEvent;
+
+        public event EventHandler<FilePathEventArgs> FileModified;
+
+        public void OnKeyDown(KeyboardInputEventArgs args)
+        {
+            var handler = this.KeyDownEvent;
+            if (handler != null)
+            {
+                handler(this, args);
+            }
+        }
+
+        public void OnSysKeyDown(KeyDownEventArgs args)
+        {
+            var handler = this.SysKeyDownEvent;
+            if (handler != null)
+            {
+                handler(this, args);
+            }
+        }
+
+        public string GetEditorFileContent(FilePath filePath)
+        {
+            TextDocument document = this.GetTextDocument(filePath);
+            return document == null ? null : document.StartPoint.CreateEditPoint().GetText(document.EndPoint);
+        }
+
+        public string GetEditorFileContent(FilePath filePath, CodeSpan span)
+        {
+            TextDocument document = this.GetTextDocument(filePath);
+            EditPoint start, end;
+            return document != null && Points(document, span, out start, out end) ? start.GetText(end) : string.Empty;
+        }
+
+        public void ReplaceTextRegion(FilePath filePath, CodeSpan span, string text)
+        {
+            TextDocument document = this.GetTextDocument(filePath);
+            EditPoint start, end;
+            if (document != null && Points(document, span, out start, out end))
+            {
+                start.ReplaceText(end, text, 0);
+            }
+        }
+
+        public CurrentFileSelection GetCurrentFileSelection()
+        {
+            TextSelection selection = this.GetCurrentSelection();
+            if (selection == null)
+            {
+                return null;
+            }
+
+            var span = new CodeSpan(selection.TopPoint.Line, selection.TopPoint.LineCharOffset, selection.BottomPoint.Line, selection.BottomPoint.LineCharOffset);
+            return new CurrentFileSelection(span, selection.Mode == vsSelectionMode.vsSelectionModeBox, selection.ActivePoint.VirtualCharOffset != selection.ActivePoint.LineCharOffset);
+        }
+
+        TextDocument GetTextDocument(FilePath filePath)
+        {
+            Document document = this.applicationObject.Documents.Cast<Document>()
+                .FirstOrDefault(d => string.Equals(d.FullName, filePath.Path, StringComparison.OrdinalIgnoreCase));
+            return document == null ? null : document.Object("TextDocument") as TextDocument;
+        }
+
+        /// <summary>
+        /// The edit points of the span's ends, each cut to the text there is; false when the span starts after it.
+        /// </summary>
+        static bool Points(TextDocument document, CodeSpan span, out EditPoint start, out EditPoint end)
+        {
+            start = Point(document, span.StartLine, span.StartColumn);
+            end = Point(document, span.EndLine, span.EndColumn);
+            return start != null && end != null;
+        }
+
+        static EditPoint Point(TextDocument document, int line, int column)
+        {
+            if (line < 1 || line > document.EndPoint.Line || column < 1)
+            {
+                return null;
+            }
+
+            EditPoint point = document.CreateEditPoint();
+            point.MoveToLineAndOffset(line, 1);
+            point.EndOfLine();
+            point.MoveToLineAndOffset(line, Math.Min(column, point.LineCharOffset));
+            return point;
+        }
+
+        void TextEditorLineChanged(TextPoint startPoint, TextPoint endPoint, int hint)
+        {
+            var handler = this.FileModified;
+            if (handler != null)
+            {
+                handler(this, new FilePathEventArgs(GetFilePath(startPoint.Parent.Parent)));
+            }
         }
 
         public FilePath LastActivatedFile

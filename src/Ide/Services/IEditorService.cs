@@ -1,3 +1,4 @@
+using System;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.Services
@@ -26,5 +27,41 @@ namespace Telerik.JustCode.Services
         /// Opens the file and selects the span in it.
         /// </summary>
         void HighlightRegion(FilePath filePath, CodeSpan span);
+
+        /// <summary>
+        /// A key typed in the current editor, before the editor inserts its character.
+        /// </summary>
+        event EventHandler<KeyboardInputEventArgs> KeyDownEvent;
+
+        /// <summary>
+        /// A key pressed in the current editor before the editor acts on it (Enter, Backspace...).
+        /// </summary>
+        event EventHandler<KeyDownEventArgs> SysKeyDownEvent;
+
+        /// <summary>
+        /// The text of an open file changed in its editor.
+        /// </summary>
+        event EventHandler<FilePathEventArgs> FileModified;
+
+        /// <summary>
+        /// The current text of the file in its editor; null when it is not open.
+        /// </summary>
+        string GetEditorFileContent(FilePath filePath);
+
+        /// <summary>
+        /// The text of the span (1-based, the end exclusive) in the file's editor, cut to the text there is; empty
+        /// when the file is not open.
+        /// </summary>
+        string GetEditorFileContent(FilePath filePath, CodeSpan span);
+
+        /// <summary>
+        /// Replaces the span's text in the file's editor.
+        /// </summary>
+        void ReplaceTextRegion(FilePath filePath, CodeSpan span, string text);
+
+        /// <summary>
+        /// The selection of the current file's editor, or null.
+        /// </summary>
+        CurrentFileSelection GetCurrentFileSelection();
     }
 }

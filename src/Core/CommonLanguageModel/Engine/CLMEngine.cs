@@ -251,6 +251,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
                 if (entry != null)
                 {
                     this.Analyze(new[] { entry });
+                    this.model.userinterface.SendUserData(new SelectionContextCommandAvailability(context, entry.Language.GetNameString()));
                 }
             }
         }
