@@ -98,6 +98,11 @@ namespace Telerik.JustCode
             return this.applicationObject.MainWindow.HWnd;
         }
 
+        public object ApplicationObject
+        {
+            get { return this.applicationObject; }
+        }
+
         /// <summary>
         /// Takes the package and the IDE's automation object, and records the IDE's version and
         /// edition in JCEnvironment.

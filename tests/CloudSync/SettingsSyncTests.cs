@@ -272,6 +272,8 @@ namespace Tests.CloudSync
         sealed class Application : IApplicationService
         {
             public IntPtr GetMainWindowHandle() { return IntPtr.Zero; }
+
+            public object ApplicationObject { get { return null; } }
         }
 
         /// <summary>

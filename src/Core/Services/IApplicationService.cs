@@ -9,5 +9,10 @@ namespace Telerik.JustCode.Services
     public interface IApplicationService
     {
         IntPtr GetMainWindowHandle();
+
+        /// <summary>
+        /// The IDE's automation object, which is also its service provider.
+        /// </summary>
+        object ApplicationObject { get; }
     }
 }

@@ -236,7 +236,7 @@ namespace Telerik.JustCode.TypingAssistance
             {
                 FilePath file = this.EditorService.GetCurrentFile();
                 int line = this.SelectionSnapShot.StartLine;
-                var brace = new Location(line, this.SelectionSnapShot.StartColumn + (steppedOver ? 0 : 0));
+                var brace = new Location(line, this.SelectionSnapShot.StartColumn);
                 using (TokenManager manager = this.CreateTokenManagerForFile(file, this.EditorService.GetEditorFileContent(file)))
                 {
                     int braceIndex = manager.FindTokenIndexAt(brace);
