@@ -159,6 +159,16 @@ namespace Tests.Editor
                 Assert.True(js.IsStringLiteral(js.FindTokenIndexAt(new Location(1, 22))));
                 Assert.True(js.IsSemicolon(js.FindTokenIndexAt(new Location(1, 26))));
             }
+
+            using (var less = new LessTokenManager(File, "@c: #fff;\n.a { background: url(x.png); content: 'b'; }"))
+            {
+                Assert.True(less.IsWhitespaceToken(less.FindTokenIndexAt(new Location(1, 4))));
+                Assert.Equal(less.UriToken, less.GetTokenAt(less.FindTokenIndexAt(new Location(2, 22))));
+                Assert.True(less.IsStringLiteral(less.FindTokenIndexAt(new Location(2, 40))));
+                int openingBrace = less.FindTokenIndexAt(new Location(2, 4));
+                Assert.Equal(new CodeSpan(2, 44, 2, 45), less.GetTokenCodeSpan(less.GetMatchingClosingBraceTokenIndex(openingBrace)));
+                Assert.True(less.IsSemicolon(less.FindPreviousTokenIndexOnLine(new Location(2, 43))));
+            }
         }
 
         void Type(string keys)
