@@ -2,18 +2,18 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.StructuralHighlightingUI.VS2010.ColorHints;
-using Telerik.CyteTia.UserInterface.Configuration;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging.TagProviders;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.StructuralHighlightingUI.VS2010.ColorHints;
+using Telerik.JustCode.UserInterface.Configuration;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.VS10Integration.Editor.Tagging.TagProviders;
 
-namespace Telerik.CyteTia.StructuralHighlighting.UI
+namespace Telerik.JustCode.StructuralHighlighting.UI
 {
-    [System.ComponentModel.Composition.Export(typeof(ICyteTiaAdornmentFactory))]
-    [System.ComponentModel.Composition.PartMetadata("CyteTiaCreationTimeMetadata", 2)]
+    [System.ComponentModel.Composition.Export(typeof(IJustCodeAdornmentFactory))]
+    [System.ComponentModel.Composition.PartMetadata("JustCodeCreationTimeMetadata", 2)]
     public class ColorHintsAdornmentFactory :
-        ICyteTiaAdornmentFactory
+        IJustCodeAdornmentFactory
     {
         private IEditorService editorService;
         private IUserConfigurationService userConfigurationService;

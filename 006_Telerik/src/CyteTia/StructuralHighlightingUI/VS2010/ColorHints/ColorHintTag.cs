@@ -1,12 +1,12 @@
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Tagging;
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
 
-namespace Telerik.CyteTia.StructuralHighlightingUI.VS2010.ColorHints
+namespace Telerik.JustCode.StructuralHighlightingUI.VS2010.ColorHints
 {
     public class ColorHintTag :
-        ICyteTiaAdornmentTag
+        IJustCodeAdornmentTag
     {
         private CodeSpan codeSpan;
         private FilePath filePath;

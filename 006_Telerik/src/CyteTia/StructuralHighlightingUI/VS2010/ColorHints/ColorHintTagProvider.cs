@@ -1,18 +1,18 @@
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.UserInterface;
-using Telerik.CyteTia.VS10Integration.Editor;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.VS10Integration.Editor;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
 using System;
 
-namespace Telerik.CyteTia.StructuralHighlightingUI.VS2010.ColorHints
+namespace Telerik.JustCode.StructuralHighlightingUI.VS2010.ColorHints
 {
-    [System.ComponentModel.Composition.Export(typeof(ICyteTiaTagProvider))]
-    [System.ComponentModel.Composition.PartMetadata("CyteTiaCreationTimeMetadata", 2)]
+    [System.ComponentModel.Composition.Export(typeof(IJustCodeTagProvider))]
+    [System.ComponentModel.Composition.PartMetadata("JustCodeCreationTimeMetadata", 2)]
     public class ColorHintTagProvider :
-        ICyteTiaTagProvider
+        IJustCodeTagProvider
     {
-        public ICyteTiaTag GetTag(EditorUnderlining underlining, FilePath file)
+        public IJustCodeTag GetTag(EditorUnderlining underlining, FilePath file)
         {
             var colorHint = underlining as ColorHintUnderlining;
             if (colorHint != null)
@@ -35,7 +35,7 @@ namespace Telerik.CyteTia.StructuralHighlightingUI.VS2010.ColorHints
         {
             get
             {
-                return typeof(ICyteTiaAdornmentTag);
+                return typeof(IJustCodeAdornmentTag);
             }
         }
 

@@ -1,15 +1,15 @@
 using System.Windows;
 using System.Windows.Media;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.UserInterface.Configuration;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging.TagProviders;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.UserInterface.Configuration;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.VS10Integration.Editor.Tagging.TagProviders;
 
-namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.CyclomaticComplexity
+namespace Telerik.JustCode.VisualFeaturesUI.VS2010.CyclomaticComplexity
 {    
-    [System.ComponentModel.Composition.PartMetadata("CyteTiaCreationTimeMetadata", 2)]
-    [System.ComponentModel.Composition.Export(typeof(ICyteTiaCodeMetricsAdornmentFactory))]
-    internal class CyclomaticComplexityAdornmentFactory : ICyteTiaCodeMetricsAdornmentFactory
+    [System.ComponentModel.Composition.PartMetadata("JustCodeCreationTimeMetadata", 2)]
+    [System.ComponentModel.Composition.Export(typeof(IJustCodeCodeMetricsAdornmentFactory))]
+    internal class CyclomaticComplexityAdornmentFactory : IJustCodeCodeMetricsAdornmentFactory
     {
         private IEditorService editorService;
         private IUserConfigurationService userConfigurationService;
@@ -40,7 +40,7 @@ namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.CyclomaticComplexity
             }
         }
 
-        public UIElement GenerateAdornment(ICyteTiaCodeMetricsAdornmentTag codeLensTag, double textHeight, Color fontColor)
+        public UIElement GenerateAdornment(IJustCodeCodeMetricsAdornmentTag codeLensTag, double textHeight, Color fontColor)
         {
             var tag = codeLensTag as CyclomaticComplexityTag;
 

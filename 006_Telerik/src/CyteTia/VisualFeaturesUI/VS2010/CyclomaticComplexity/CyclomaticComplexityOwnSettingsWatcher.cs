@@ -1,15 +1,15 @@
-using Telerik.CyteTia.CommonSettings;
-using Telerik.CyteTia.ModuleSettings;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.Services.Obfusaction;
-using Telerik.CyteTia.Settings;
+using Telerik.JustCode.CommonSettings;
+using Telerik.JustCode.ModuleSettings;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Services.Obfusaction;
+using Telerik.JustCode.Settings;
 using System.Windows.Media;
 
-namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.CyclomaticComplexity
+namespace Telerik.JustCode.VisualFeaturesUI.VS2010.CyclomaticComplexity
 {   
     [System.ComponentModel.Composition.Export(typeof(IOwnSettingsWatcher))]
     [DoNotObfuscate]
-    [System.ComponentModel.Composition.PartMetadata("CyteTiaCreationTimeMetadata", 2)]
+    [System.ComponentModel.Composition.PartMetadata("JustCodeCreationTimeMetadata", 2)]
     internal class CyclomaticComplexityOwnSettingsWatcher : IOwnSettingsWatcher
     {
         private readonly ISettingsService settingsService;

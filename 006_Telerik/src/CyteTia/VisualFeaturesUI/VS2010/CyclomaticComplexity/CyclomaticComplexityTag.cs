@@ -1,13 +1,13 @@
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Tagging;
 using System.Windows;
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
 
-namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.CyclomaticComplexity
+namespace Telerik.JustCode.VisualFeaturesUI.VS2010.CyclomaticComplexity
 {
     public class CyclomaticComplexityTag :
-        ICyteTiaCodeMetricsAdornmentTag
+        IJustCodeCodeMetricsAdornmentTag
     {
         private CodeSpan codeSpan;
         private FilePath filePath;

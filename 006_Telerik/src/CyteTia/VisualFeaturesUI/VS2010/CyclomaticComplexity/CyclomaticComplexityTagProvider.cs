@@ -1,18 +1,18 @@
 using System;
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.ModuleSettings;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.Settings;
-using Telerik.CyteTia.UserInterface;
-using Telerik.CyteTia.VS10Integration.Editor;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.ModuleSettings;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.VS10Integration.Editor;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
 
-namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.CyclomaticComplexity
+namespace Telerik.JustCode.VisualFeaturesUI.VS2010.CyclomaticComplexity
 {
-    [System.ComponentModel.Composition.Export(typeof(ICyteTiaTagProvider))]
-    [System.ComponentModel.Composition.PartMetadata("CyteTiaCreationTimeMetadata", 2)]
+    [System.ComponentModel.Composition.Export(typeof(IJustCodeTagProvider))]
+    [System.ComponentModel.Composition.PartMetadata("JustCodeCreationTimeMetadata", 2)]
     public class CyclomaticComplexityTagProvider :
-        ICyteTiaTagProvider
+        IJustCodeTagProvider
     {
         private ISettingsService settingsService;
         
@@ -29,7 +29,7 @@ namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.CyclomaticComplexity
             }
         }
 
-        public ICyteTiaTag GetTag(EditorUnderlining underlining, FilePath file)
+        public IJustCodeTag GetTag(EditorUnderlining underlining, FilePath file)
         {
             var cyclomaticUnderlining = underlining as CyclomaticComplexityUnderlining;
 
@@ -47,7 +47,7 @@ namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.CyclomaticComplexity
         {
             get
             {
-                return typeof(ICyteTiaCodeMetricsAdornmentTag);
+                return typeof(IJustCodeCodeMetricsAdornmentTag);
             }
         }
 

@@ -1,8 +1,8 @@
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Tagging;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
 
-namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.OutliningRegions
+namespace Telerik.JustCode.VisualFeaturesUI.VS2010.OutliningRegions
 {
     public class JCOutliningRegionTag :
         IJCOutliningRegionTag

@@ -1,18 +1,18 @@
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.UserInterface;
-using Telerik.CyteTia.VS10Integration.Editor;
-using Telerik.CyteTia.VS10Integration.Editor.Tagging;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.VS10Integration.Editor;
+using Telerik.JustCode.VS10Integration.Editor.Tagging;
 using System;
 
-namespace Telerik.CyteTia.VisualFeaturesUI.VS2010.OutliningRegions
+namespace Telerik.JustCode.VisualFeaturesUI.VS2010.OutliningRegions
 {
-    [System.ComponentModel.Composition.Export(typeof(ICyteTiaTagProvider))]
-    [System.ComponentModel.Composition.PartMetadata("CyteTiaCreationTimeMetadata", 2)]
+    [System.ComponentModel.Composition.Export(typeof(IJustCodeTagProvider))]
+    [System.ComponentModel.Composition.PartMetadata("JustCodeCreationTimeMetadata", 2)]
     public class OutliningRegionTagProvider :
-        ICyteTiaTagProvider
+        IJustCodeTagProvider
     {
-        public ICyteTiaTag GetTag(EditorUnderlining underlining, FilePath file)
+        public IJustCodeTag GetTag(EditorUnderlining underlining, FilePath file)
         {
             if (underlining.Kind == EditorUnderliningKind.OutliningRegion)
             {
