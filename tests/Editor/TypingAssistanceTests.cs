@@ -246,6 +246,12 @@ namespace Tests.Editor
 
             public string GetEditorFileContent(FilePath filePath) { return this.Text; }
 
+            public IEnumerable<FilePath> GetOpenFilePaths() { return new[] { File }; }
+
+            public IOpenFile GetOpenFileByPath(FilePath filePath) { return null; }
+
+            public string GetPathForFullname(string fullName) { return fullName; }
+
             public string GetEditorFileContent(FilePath filePath, CodeSpan span)
             {
                 int start = this.Offset(span.StartLocation), end = this.Offset(span.EndLocation);

@@ -123,6 +123,8 @@ namespace Tests.Ide
 
             public IApplicationService ApplicationService { get; set; }
 
+            public IEditorService EditorService { get; set; }
+
             public ICodeMarkerService ErrorService { get; set; }
 
             public ISolutionExplorerService SolutionExplorerService { get; set; }

@@ -32,6 +32,11 @@ namespace Telerik.JustCode.Application
             get { return this.GetService<IApplicationService>(); }
         }
 
+        public IEditorService EditorService
+        {
+            get { return this.GetService<IEditorService>(); }
+        }
+
         public ICodeMarkerService ErrorService
         {
             get { return this.GetService<ICodeMarkerService>(); }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using EnvDTE;
@@ -24,6 +25,7 @@ namespace Telerik.JustCode.Services
         }
 
         readonly TextEditorEvents textEditorEvents;
+        readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
 
         public event EventHandler<KeyboardInputEventArgs> KeyDownEvent;
 
@@ -84,10 +86,45 @@ namespace Telerik.JustCode.Services
             return new CurrentFileSelection(span, selection.Mode == vsSelectionMode.vsSelectionModeBox, selection.ActivePoint.VirtualCharOffset != selection.ActivePoint.LineCharOffset);
         }
 
+        public IEnumerable<FilePath> GetOpenFilePaths()
+        {
+            return this.applicationObject.Documents.Cast<Document>().Where(d => d.Object("TextDocument") is TextDocument).Select(GetFilePath).ToList();
+        }
+
+        public IOpenFile GetOpenFileByPath(FilePath filePath)
+        {
+            if (this.GetTextDocument(filePath) == null)
+            {
+                return null;
+            }
+
+            lock (this.openFiles)
+            {
+                OpenFile openFile;
+                if (!this.openFiles.TryGetValue(filePath, out openFile))
+                {
+                    this.openFiles[filePath] = openFile = new OpenFile(filePath);
+                }
+
+                return openFile;
+            }
+        }
+
+        public string GetPathForFullname(string fullName)
+        {
+            Document document = this.GetDocument(fullName);
+            return document != null ? document.FullName : fullName;
+        }
+
+        Document GetDocument(string fullName)
+        {
+            return this.applicationObject.Documents.Cast<Document>()
+                .FirstOrDefault(d => string.Equals(d.FullName, fullName, StringComparison.OrdinalIgnoreCase));
+        }
+
         TextDocument GetTextDocument(FilePath filePath)
         {
-            Document document = this.applicationObject.Documents.Cast<Document>()
-                .FirstOrDefault(d => string.Equals(d.FullName, filePath.Path, StringComparison.OrdinalIgnoreCase));
+            Document document = this.GetDocument(filePath.Path);
             return document == null ? null : document.Object("TextDocument") as TextDocument;
         }
 
@@ -117,10 +154,22 @@ namespace Telerik.JustCode.Services
 
         void TextEditorLineChanged(TextPoint startPoint, TextPoint endPoint, int hint)
         {
+            FilePath filePath = GetFilePath(startPoint.Parent.Parent);
+            OpenFile openFile;
+            lock (this.openFiles)
+            {
+                this.openFiles.TryGetValue(filePath, out openFile);
+            }
+
+            if (openFile != null)
+            {
+                openFile.OnModified();
+            }
+
             var handler = this.FileModified;
             if (handler != null)
             {
-                handler(this, new FilePathEventArgs(GetFilePath(startPoint.Parent.Parent)));
+                handler(this, new FilePathEventArgs(filePath));
             }
         }
 

@@ -32,5 +32,15 @@ namespace Telerik.JustCode.Services
         public string Text { get; private set; }
 
         public EditorUnderliningKind Kind { get; private set; }
+
+        /// <summary>
+        /// The version of the open file whose text the span was computed on; null for the current text.
+        /// </summary>
+        public long? FileVersion { get; set; }
+
+        /// <summary>
+        /// Follows the span through the editor's later changes, once an editor has shown it.
+        /// </summary>
+        public UnderliningCodeSpanTracker CodeSpanTracker { get; set; }
     }
 }

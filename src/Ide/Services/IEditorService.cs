@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.Services
@@ -63,5 +64,21 @@ namespace Telerik.JustCode.Services
         /// The selection of the current file's editor, or null.
         /// </summary>
         CurrentFileSelection GetCurrentFileSelection();
+
+        /// <summary>
+        /// The files open in editors.
+        /// </summary>
+        IEnumerable<FilePath> GetOpenFilePaths();
+
+        /// <summary>
+        /// The open file of the path, followed from now on; null when it is not open.
+        /// </summary>
+        IOpenFile GetOpenFileByPath(FilePath filePath);
+
+        /// <summary>
+        /// The full name under which the IDE has the file open (the case of its letters may differ); the name itself
+        /// when it is not open.
+        /// </summary>
+        string GetPathForFullname(string fullName);
     }
 }

@@ -11,6 +11,8 @@ namespace Telerik.JustCode.Services
     {
         ISettingsService SettingsService { get; }
 
+        IEditorService EditorService { get; }
+
         IApplicationService ApplicationService { get; }
 
         ICodeMarkerService ErrorService { get; }
