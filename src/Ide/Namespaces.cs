@@ -8,6 +8,22 @@ namespace Telerik.JustCode.CommonSettings.Data
 {
 }
 
+namespace Telerik.JustCode.UserInterface.Filters
+{
+}
+
+namespace Telerik.JustCode.VS10Integration.Common
+{
+}
+
+namespace Telerik.JustCode.VS10Integration.Editor.Adornments
+{
+}
+
+namespace Telerik.JustCode.Services.Data
+{
+}
+
 namespace Telerik.JustCode.ModuleSettings.Data.Settings
 {
 }

@@ -102,7 +102,7 @@ namespace Tests.Editor
             module.HandleData(new CodeColorizationData(less, spans), null);
             module.HandleData(new CodeColorizationData(css, spans), null);
 
-            Assert.Equal(new[] { EditorUnderliningKind.LessVariableColor, EditorUnderliningKind.CssKeywordColor }, manager.GetUnderlinings(less, null).Select(u => u.Kind).ToArray());
+            Assert.Equal(new[] { EditorUnderliningKind.LessVariable, EditorUnderliningKind.LessKeyword }, manager.GetUnderlinings(less, null).Select(u => u.Kind).ToArray());
             Assert.Empty(manager.GetUnderlinings(css, null));
         }
 

@@ -1,7 +1,8 @@
 namespace Telerik.JustCode.Services
 {
     /// <summary>
-    /// What an editor underlining marks, which decides how the editor shows it.
+    /// What an editor underlining marks, which decides how the editor shows it. The colour kinds that the LESS
+    /// colorization sets (Css...Color, LessVariableColor) are the ones that the editor's LESS taggers read (Less...).
     /// </summary>
     public enum EditorUnderliningKind
     {
@@ -28,18 +29,6 @@ namespace Telerik.JustCode.Services
         ExtensionMethodIdentifier,
         FieldIdentifier,
         IdeErrorMarker,
-        LessColorHash,
-        LessComment,
-        LessDimension,
-        LessImportant,
-        LessKeyword,
-        LessNumber,
-        LessPropertyName,
-        LessPropertyValue,
-        LessPseudoSelector,
-        LessSelector,
-        LessString,
-        LessVariable,
         LessVariableColor,
         LocalVariableIdentifier,
         MethodIdentifier,
@@ -52,5 +41,17 @@ namespace Telerik.JustCode.Services
         SyntaxError,
         UpArrow,
         WriteUsage,
+        LessColorHash = CssColorHashColor,
+        LessComment = CssCommentColor,
+        LessDimension = CssDimensionColor,
+        LessImportant = CssImportantColor,
+        LessKeyword = CssKeywordColor,
+        LessNumber = CssNumberColor,
+        LessPropertyName = CssPropertyNameColor,
+        LessPropertyValue = CssPropertyValueColor,
+        LessPseudoSelector = CssPseudoSelectorColor,
+        LessSelector = CssSelectorColor,
+        LessString = CssStringColor,
+        LessVariable = LessVariableColor
     }
 }

@@ -6,6 +6,7 @@
 using System;
 using Telerik.JustCode.BaseClassLibraryExtensions;
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Engine;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.VS10Integration.Editor.Tagging;

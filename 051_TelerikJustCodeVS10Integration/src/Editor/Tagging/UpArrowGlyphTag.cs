@@ -5,6 +5,7 @@
 #region Using Directives
 
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Engine;
 using Telerik.JustCode.Services;
 
 #endregion

@@ -23,7 +23,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging
 
         [Export(typeof(ErrorTypeDefinition))]
         [Name(WarningFormatDefinition.Name)]
-        [Order(After = PredefinedErrorTypeNames.OtherError, Before = PredefinedErrorTypeNames.CompilerWarning)]
+        [Order(After = PredefinedErrorTypeNames.OtherError, Before = PredefinedErrorTypeNames.Warning)]
         [DisplayName(WarningFormatDefinition.Name)]
         public ErrorTypeDefinition ErrorTypeDefinition;
     }

@@ -6,7 +6,8 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging.ClassificationFormatDe
     using System.Linq;
     using System.Windows.Media;
 
-    using Microsoft.VisualStudio.Text.Classification;
+    using Microsoft.VisualStudio.Language.StandardClassification;
+using Microsoft.VisualStudio.Text.Classification;
     using Microsoft.VisualStudio.Utilities;
 
     /// <summary>

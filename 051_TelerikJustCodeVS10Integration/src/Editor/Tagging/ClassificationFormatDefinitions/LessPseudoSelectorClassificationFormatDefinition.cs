@@ -5,7 +5,8 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging.ClassificationFormatDe
     using System.ComponentModel.Composition;
     using System.Windows.Media;
 
-    using Microsoft.VisualStudio.Text.Classification;
+    using Microsoft.VisualStudio.Language.StandardClassification;
+using Microsoft.VisualStudio.Text.Classification;
     using Microsoft.VisualStudio.Utilities;
 
     ///<summary>

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Engine;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.VS10Integration.Editor.Tagging;
 
