@@ -7,6 +7,11 @@ namespace Telerik.JustCode
     /// </summary>
     public class VisualStudioVersion
     {
+        /// <summary>
+        /// The "VisualStudioTargetVersion" part metadata flag of the IDE 2010 (major version 10).
+        /// </summary>
+        public const int Vs10 = 1;
+
         public VisualStudioVersion(int majorVersion, int minorVersion)
         {
             this.MajorVersion = majorVersion;
