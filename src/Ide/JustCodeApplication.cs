@@ -112,6 +112,11 @@ namespace Telerik.JustCode
             return this.applicationObject.MainWindow.HWnd;
         }
 
+        public object ApplicationObject
+        {
+            get { return this.applicationObject; }
+        }
+
         /// <summary>
         /// The font of the IDE's text editor, from its fonts-and-colors settings.
         /// </summary>

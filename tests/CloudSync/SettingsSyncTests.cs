@@ -274,6 +274,7 @@ namespace Tests.CloudSync
             public IntPtr GetMainWindowHandle() { return IntPtr.Zero; }
             public dynamic TextEditorFontFamily { get { return null; } }
             public double TextEditorFontSize { get { return 0; } }
+            public object ApplicationObject { get { return null; } }
         }
 
         /// <summary>

@@ -84,6 +84,7 @@ namespace Tests.Options
             public IApplicationService ApplicationService { get { return null; } }
             public ICodeMarkerService ErrorService { get { return null; } }
             public ISolutionExplorerService SolutionExplorerService { get { return null; } }
+            public IEditorService EditorService { get { return null; } }
             public IAutomaticSettingsSyncService AutomaticSettingsSyncService { get { return null; } }
             public T GetService<T>() where T : class { return formattingService as T; }
             public System.Collections.Generic.IEnumerable<T> GetServices<T>() { return new T[0]; }

@@ -6,7 +6,7 @@ namespace Telerik.JustCode.Services
     /// The IDE as the application core sees it. The IDE side implements it; the engine side only
     /// hands it on to the pages and dialogs that need the IDE's main window as their owner.
     /// </summary>
-    public interface IApplicationService
+    public interface IApplicationService : IApplicationObjectProvider
     {
         IntPtr GetMainWindowHandle();
 

@@ -1,11 +1,15 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Linq;
 using EnvDTE;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.Services
 {
     /// <summary>
-    /// The IDE's text editors through its automation object.
+    /// The IDE's text editors through its automation object. The key events come from the editor's keyboard
+    /// listeners, which raise them through OnKeyDown and OnSysKeyDown.
     /// </summary>
     [Export(typeof(IEditorService))]
     public class EditorService : IEditorService
@@ -16,6 +20,157 @@ namespace Telerik.JustCode.Services
         public EditorService(DTE applicationObject)
         {
             this.applicationObject = applicationObject;
+            this.textEditorEvents = applicationObject.Events.TextEditorEvents;
+            this.textEditorEvents.LineChanged += this.TextEditorLineChanged;
+        }
+
+        readonly TextEditorEvents textEditorEvents;
+        readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
+
+        public event EventHandler<KeyboardInputEventArgs> KeyDownEvent;
+
+        public event EventHandler<KeyDownEventArgs> SysKeyDownEvent;
+
+        public event EventHandler<FilePathEventArgs> FileModified;
+
+        public void OnKeyDown(KeyboardInputEventArgs args)
+        {
+            var handler = this.KeyDownEvent;
+            if (handler != null)
+            {
+                handler(this, args);
+            }
+        }
+
+        public void OnSysKeyDown(KeyDownEventArgs args)
+        {
+            var handler = this.SysKeyDownEvent;
+            if (handler != null)
+            {
+                handler(this, args);
+            }
+        }
+
+        public string GetEditorFileContent(FilePath filePath)
+        {
+            TextDocument document = this.GetTextDocument(filePath);
+            return document == null ? null : document.StartPoint.CreateEditPoint().GetText(document.EndPoint);
+        }
+
+        public string GetEditorFileContent(FilePath filePath, CodeSpan span)
+        {
+            TextDocument document = this.GetTextDocument(filePath);
+            EditPoint start, end;
+            return document != null && Points(document, span, out start, out end) ? start.GetText(end) : string.Empty;
+        }
+
+        public void ReplaceTextRegion(FilePath filePath, CodeSpan span, string text)
+        {
+            TextDocument document = this.GetTextDocument(filePath);
+            EditPoint start, end;
+            if (document != null && Points(document, span, out start, out end))
+            {
+                start.ReplaceText(end, text, 0);
+            }
+        }
+
+        public CurrentFileSelection GetCurrentFileSelection()
+        {
+            TextSelection selection = this.GetCurrentSelection();
+            if (selection == null)
+            {
+                return null;
+            }
+
+            var span = new CodeSpan(selection.TopPoint.Line, selection.TopPoint.LineCharOffset, selection.BottomPoint.Line, selection.BottomPoint.LineCharOffset);
+            return new CurrentFileSelection(span, selection.Mode == vsSelectionMode.vsSelectionModeBox, selection.ActivePoint.VirtualCharOffset != selection.ActivePoint.LineCharOffset);
+        }
+
+        public IEnumerable<FilePath> GetOpenFilePaths()
+        {
+            return this.applicationObject.Documents.Cast<Document>().Where(d => d.Object("TextDocument") is TextDocument).Select(GetFilePath).ToList();
+        }
+
+        public IOpenFile GetOpenFileByPath(FilePath filePath)
+        {
+            if (this.GetTextDocument(filePath) == null)
+            {
+                return null;
+            }
+
+            lock (this.openFiles)
+            {
+                OpenFile openFile;
+                if (!this.openFiles.TryGetValue(filePath, out openFile))
+                {
+                    this.openFiles[filePath] = openFile = new OpenFile(filePath);
+                }
+
+                return openFile;
+            }
+        }
+
+        public string GetPathForFullname(string fullName)
+        {
+            Document document = this.GetDocument(fullName);
+            return document != null ? document.FullName : fullName;
+        }
+
+        Document GetDocument(string fullName)
+        {
+            return this.applicationObject.Documents.Cast<Document>()
+                .FirstOrDefault(d => string.Equals(d.FullName, fullName, StringComparison.OrdinalIgnoreCase));
+        }
+
+        TextDocument GetTextDocument(FilePath filePath)
+        {
+            Document document = this.GetDocument(filePath.Path);
+            return document == null ? null : document.Object("TextDocument") as TextDocument;
+        }
+
+        /// <summary>
+        /// The edit points of the span's ends, each cut to the text there is; false when the span starts after it.
+        /// </summary>
+        static bool Points(TextDocument document, CodeSpan span, out EditPoint start, out EditPoint end)
+        {
+            start = Point(document, span.StartLine, span.StartColumn);
+            end = Point(document, span.EndLine, span.EndColumn);
+            return start != null && end != null;
+        }
+
+        static EditPoint Point(TextDocument document, int line, int column)
+        {
+            if (line < 1 || line > document.EndPoint.Line || column < 1)
+            {
+                return null;
+            }
+
+            EditPoint point = document.CreateEditPoint();
+            point.MoveToLineAndOffset(line, 1);
+            point.EndOfLine();
+            point.MoveToLineAndOffset(line, Math.Min(column, point.LineCharOffset));
+            return point;
+        }
+
+        void TextEditorLineChanged(TextPoint startPoint, TextPoint endPoint, int hint)
+        {
+            FilePath filePath = GetFilePath(startPoint.Parent.Parent);
+            OpenFile openFile;
+            lock (this.openFiles)
+            {
+                this.openFiles.TryGetValue(filePath, out openFile);
+            }
+
+            if (openFile != null)
+            {
+                openFile.OnModified();
+            }
+
+            var handler = this.FileModified;
+            if (handler != null)
+            {
+                handler(this, new FilePathEventArgs(filePath));
+            }
         }
 
         public FilePath LastActivatedFile

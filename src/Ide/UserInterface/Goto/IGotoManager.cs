@@ -1,4 +1,5 @@
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.Services;
 
 namespace Telerik.JustCode.UserInterface.Goto
 {
