@@ -1,6 +1,7 @@
 /*
  * Stand-in for the grid view columns and child table definition of the maker's WPF control suite, which
- * is not available here. A data column shows its cell template, or else the member its binding names.
+ * is not available here. A column shows its cell template; a data column shows its cell template, or
+ * else the member its binding names.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -12,7 +13,11 @@ namespace Telerik.Windows.Controls
     {
     }
 
-    public class GridViewDataColumn : DataGridTemplateColumn
+    public class GridViewColumn : DataGridTemplateColumn
+    {
+    }
+
+    public class GridViewDataColumn : GridViewColumn
     {
         public Binding DataMemberBinding { get; set; }
 

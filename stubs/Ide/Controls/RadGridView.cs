@@ -1,7 +1,7 @@
 /*
  * Stand-in for the grid view of the maker's WPF control suite, which is not available here: a data grid
- * whose rows are GridViewRows, raises RowLoaded when a row has loaded, and shows the hierarchy child
- * template as the details of an expanded row.
+ * (its data control) whose rows are GridViewRows, raises RowLoaded when a row has loaded, and shows the
+ * hierarchy child template as the details of an expanded row.
  */
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -10,7 +10,7 @@ using Telerik.Windows.Controls.GridView;
 
 namespace Telerik.Windows.Controls
 {
-    public class RadGridView : DataGrid
+    public class RadGridView : GridViewDataControl
     {
         public static readonly DependencyProperty HierarchyChildTemplateProperty = DependencyProperty.Register(
             "HierarchyChildTemplate", typeof(DataTemplate), typeof(RadGridView), new PropertyMetadata(null, (d, e) => ((DataGrid)d).RowDetailsTemplate = (DataTemplate)e.NewValue));

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Telerik.JustCode.Services;
 
 namespace Telerik.JustCode.UserInterface.Dialogs
 {

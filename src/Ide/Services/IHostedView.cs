@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Telerik.JustCode.UserInterface.Dialogs
+namespace Telerik.JustCode.Services
 {
     /// <summary>
     /// A view shown in a host window: the window it is in, its default size and the element that takes the focus.

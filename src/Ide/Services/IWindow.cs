@@ -1,4 +1,4 @@
-namespace Telerik.JustCode.UserInterface.Dialogs
+namespace Telerik.JustCode.Services
 {
     /// <summary>
     /// The window that hosts a view.
