@@ -1,4 +1,5 @@
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Data;
 
 namespace Telerik.JustCode.Services
 {
@@ -42,5 +43,35 @@ namespace Telerik.JustCode.Services
         /// Follows the span through the editor's later changes, once an editor has shown it.
         /// </summary>
         public UnderliningCodeSpanTracker CodeSpanTracker { get; set; }
+
+        CodeMarker CodeMarker
+        {
+            get { return this.Obj as CodeMarker; }
+        }
+
+        public bool IsError
+        {
+            get { return this.CodeMarker != null && this.CodeMarker.Appearance.Equals(CodeMarkerAppearance.Error); }
+        }
+
+        public bool IsWarning
+        {
+            get { return this.CodeMarker != null && this.CodeMarker.Appearance.Equals(CodeMarkerAppearance.Warning); }
+        }
+
+        public bool IsDeadCodeError
+        {
+            get { return this.Kind == EditorUnderliningKind.DeadCodeError; }
+        }
+
+        public bool IsDeadCodeWarning
+        {
+            get { return this.Kind == EditorUnderliningKind.DeadCodeWarning; }
+        }
+
+        public bool IsGlyph
+        {
+            get { return this.Kind == EditorUnderliningKind.UpArrow || this.Kind == EditorUnderliningKind.DownArrow; }
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging
     using System.Windows;
     using System.Windows.Media;
     using System.Windows.Threading;
-    using Common;
+    using Telerik.JustCode.Common;
     using Editor;
     using Editor.Tagging.TagProviders;
     using Microsoft.VisualStudio.Text;
