@@ -14,18 +14,18 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Microsoft.VisualStudio.CodeSense;
 using Microsoft.VisualStudio.CodeSense.Roslyn;
-using Telerik.CyteTia.Common;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.Services.EditorExtensions;
-using Telerik.CyteTia.Settings;
-using Telerik.CyteTia.UserInterface;
-using Telerik.CyteTia.CommonSettings;
-using Telerik.CyteTia.CommonLanguageModel;
-using Telerik.CyteTia.ModuleSettings;
+using Telerik.JustCode.Common;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.Services.EditorExtensions;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.CommonSettings;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.ModuleSettings;
 using System.Linq;
 using Microsoft.VisualStudio.Shell;
 
-namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
+namespace Telerik.JustCode.VS12UltimateSpecificIntegration
 {
     /// <summary>
     /// DataPoint containing information about underlined methods cyclomatic complexity data.
@@ -33,7 +33,7 @@ namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
     public class CyclomaticComplexityDataPoint : DataPoint<int?>
     {
         private readonly string projectFullPath;
-        private readonly CyteTiaApplication cyteTiaApplication;
+        private readonly JustCodeApplication cyteTiaApplication;
         private readonly ActionThrottler actionThrottler;
         /// <summary>
         /// Keyed by file; an entry is replaced whole on each refresh and the whole cache is cleared
@@ -95,7 +95,7 @@ namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
             this.projectFullPath = projectFullPath;
 
             this.actionThrottler = new ActionThrottler();
-            this.cyteTiaApplication = CyteTiaApplication.Instance;
+            this.cyteTiaApplication = JustCodeApplication.Instance;
             // Start and stop events are hooked before anything else, so a point created before the
             // application starts still gets its services later through SwitchOn.
             cyteTiaApplication.ApplicationStarted += OnApplicationStarted;

@@ -14,7 +14,7 @@ using Microsoft.VisualStudio.Utilities;
 using System.Linq;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 
-namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
+namespace Telerik.JustCode.VS12UltimateSpecificIntegration
 {
     /// <summary>
     /// Provides CyclomaticComplexityDataPoint object.

@@ -9,18 +9,18 @@ using System;
 using System.Threading;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.CodeSense.Editor;
-using Telerik.CyteTia.Common;
+using Telerik.JustCode.Common;
 using System.ComponentModel;
 using System.Globalization;
-using Telerik.CyteTia.Services;
-using Telerik.CyteTia.ComponentModel;
+using Telerik.JustCode.Services;
+using Telerik.JustCode.ComponentModel;
 using System.Windows.Input;
-using Telerik.CyteTia.Settings;
-using Telerik.CyteTia.ModuleSettings;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.ModuleSettings;
 using Microsoft.Alm.MVVM;
-using Telerik.CyteTia.UserInterface.Configuration;
+using Telerik.JustCode.UserInterface.Configuration;
 
-namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
+namespace Telerik.JustCode.VS12UltimateSpecificIntegration
 {
     /// <summary>
     /// Provides data and logic for the cyclomatic complexity data point.
@@ -184,7 +184,7 @@ namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
         /// </summary>
         private void DisableCyclomaticComplexity()
         {
-            var serviceContainer = CyteTiaApplication.Instance.ServiceContainer;
+            var serviceContainer = JustCodeApplication.Instance.ServiceContainer;
 
             if (serviceContainer == null)
             {
@@ -208,7 +208,7 @@ namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
         /// </summary>
         private void ShowOptionsDialog()
         {
-            var serviceContainer = CyteTiaApplication.Instance.ServiceContainer;
+            var serviceContainer = JustCodeApplication.Instance.ServiceContainer;
 
             if (serviceContainer == null)
             {

@@ -5,7 +5,7 @@
  */
 using Microsoft.VisualStudio.CodeSense.Editor;
 
-namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
+namespace Telerik.JustCode.VS12UltimateSpecificIntegration
 {
     /// <summary>
     /// Provides template for Cyclomatic Complexity data points' details.

@@ -1,4 +1,4 @@
-namespace Telerik.CyteTia.VS12UltimateSpecificIntegration {
+namespace Telerik.JustCode.VS12UltimateSpecificIntegration {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Telerik.CyteTia.VS12UltimateSpecificIntegration {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Telerik.CyteTia.VS12UltimateSpecificIntegration.CyclomaticComplexityResources", typeof(CyclomaticComplexityResources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Telerik.JustCode.VS12UltimateSpecificIntegration.CyclomaticComplexityResources", typeof(CyclomaticComplexityResources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

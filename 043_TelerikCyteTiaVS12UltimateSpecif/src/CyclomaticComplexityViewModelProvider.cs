@@ -8,7 +8,7 @@ using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.CodeSense;
 using Microsoft.VisualStudio.CodeSense.Editor;
 
-namespace Telerik.CyteTia.VS12UltimateSpecificIntegration
+namespace Telerik.JustCode.VS12UltimateSpecificIntegration
 {
     /// <summary>
     /// Provides data point view model for Cyclomatic Complexity data point.

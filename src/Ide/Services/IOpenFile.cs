@@ -1,4 +1,5 @@
 using System;
+using Microsoft.VisualStudio.Text;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.Services
@@ -11,6 +12,17 @@ namespace Telerik.JustCode.Services
         FilePath FilePath { get; }
 
         long Version { get; }
+
+        /// <summary>
+        /// The editor's text buffer of the file; null until an editor view of the file has registered it.
+        /// </summary>
+        ITextBuffer Buffer { get; }
+
+        /// <summary>
+        /// Registers the text buffer of an editor view of the file, unless another one is registered; tells whether
+        /// it is the file's buffer now.
+        /// </summary>
+        bool TryRegisterBuffer(ITextBuffer buffer);
 
         /// <summary>
         /// Raised after the text changed, with Version already raised.

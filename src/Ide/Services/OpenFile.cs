@@ -1,4 +1,5 @@
 using System;
+using Microsoft.VisualStudio.Text;
 using System.Threading;
 using Telerik.JustCode.CommonLanguageModel;
 
@@ -19,6 +20,18 @@ namespace Telerik.JustCode.Services
         public event EventHandler OpenFileModified;
 
         public FilePath FilePath { get; private set; }
+
+        public ITextBuffer Buffer { get; private set; }
+
+        public bool TryRegisterBuffer(ITextBuffer buffer)
+        {
+            if (this.Buffer == null)
+            {
+                this.Buffer = buffer;
+            }
+
+            return this.Buffer == buffer;
+        }
 
         public long Version
         {

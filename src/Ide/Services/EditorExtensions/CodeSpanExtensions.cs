@@ -24,6 +24,15 @@ namespace Telerik.JustCode.Services.EditorExtensions
             return new SnapshotSpan(snapshot, start.Value, end.Value - start.Value);
         }
 
+        /// <summary>
+        /// The span of the code span in the snapshot's text, as TryConvertToVsSnapshotSpan finds it.
+        /// </summary>
+        public static Span? TryConvertToVsSpan(this CodeSpan codeSpan, ITextSnapshot snapshot)
+        {
+            SnapshotSpan? span = codeSpan.TryConvertToVsSnapshotSpan(snapshot);
+            return span.HasValue ? span.Value.Span : (Span?)null;
+        }
+
         static int? Position(ITextSnapshot snapshot, int line, int column)
         {
             if (line < 1 || line > snapshot.LineCount || column < 1)
