@@ -1,0 +1,16 @@
+namespace Telerik.JustCode.Common
+{
+    /// <summary>
+    /// What the IDE's automation object tells of the IDE.
+    /// </summary>
+    public static class DteExtensions
+    {
+        /// <summary>
+        /// Whether the IDE is the 2010 one (major version 10).
+        /// </summary>
+        public static bool IsVisualStudio10(this EnvDTE.DTE dte)
+        {
+            return VisualStudioVersion.Parse(dte.Version).MajorVersion == 10;
+        }
+    }
+}
