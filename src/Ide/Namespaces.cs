@@ -119,3 +119,7 @@ namespace Telerik.JustCode.UserInterface.DocumentWindow
 namespace Telerik.JustCode.CloudSync.Options.Commands
 {
 }
+
+namespace Telerik.JustCode.VS10Integration.Common.DependencyInjection
+{
+}

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using EnvDTE;
+using Microsoft.VisualStudio.TextManager.Interop;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.Services
 {
     /// <summary>
-    /// The IDE's text editors through its automation object. The key events come from the editor's keyboard
-    /// listeners, which raise them through OnKeyDown and OnSysKeyDown.
+    /// The IDE's text editors through its automation object. The key events come from the open-file views, which the
+    /// editor integration of the IDE version makes (IOpenFileViewProvider) for the editor views of the open files.
     /// </summary>
     [Export(typeof(IEditorService))]
     public class EditorService : IEditorService
@@ -23,6 +24,12 @@ namespace Telerik.JustCode.Services
             this.textEditorEvents = applicationObject.Events.TextEditorEvents;
             this.textEditorEvents.LineChanged += this.TextEditorLineChanged;
         }
+
+        /// <summary>
+        /// The editor integration's maker of open-file views, when one is loaded.
+        /// </summary>
+        [Import(AllowDefault = true)]
+        public IOpenFileViewProvider OpenFileViewProvider { get; set; }
 
         readonly TextEditorEvents textEditorEvents;
         readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
@@ -98,16 +105,32 @@ namespace Telerik.JustCode.Services
                 return null;
             }
 
+            OpenFile openFile;
             lock (this.openFiles)
             {
-                OpenFile openFile;
                 if (!this.openFiles.TryGetValue(filePath, out openFile))
                 {
-                    this.openFiles[filePath] = openFile = new OpenFile(filePath);
+                    this.openFiles[filePath] = openFile = new OpenFile(filePath, this.CreateOpenFileView);
                 }
-
-                return openFile;
             }
+
+            // Makes the view of the file's active editor view, so that its keys reach the listeners from now on.
+            openFile.GetActiveView();
+            return openFile;
+        }
+
+        IOpenFileView CreateOpenFileView(OpenFile openFile, IVsTextView textView)
+        {
+            IOpenFileViewProvider provider = this.OpenFileViewProvider;
+            if (provider == null)
+            {
+                return null;
+            }
+
+            IOpenFileView view = provider.CreateOpenFileView(openFile, textView, JustCodeApplication.Instance);
+            view.KeyDownEvent += (sender, e) => this.OnKeyDown(e);
+            view.SysKeyDownEvent += (sender, e) => this.OnSysKeyDown(e);
+            return view;
         }
 
         public string GetPathForFullname(string fullName)

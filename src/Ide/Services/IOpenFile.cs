@@ -25,6 +25,12 @@ namespace Telerik.JustCode.Services
         bool TryRegisterBuffer(ITextBuffer buffer);
 
         /// <summary>
+        /// The open-file view of the file's active editor view, made on the first call for that view; null when the
+        /// file has no editor view or no editor integration makes the views.
+        /// </summary>
+        IOpenFileView GetActiveView();
+
+        /// <summary>
         /// Raised after the text changed, with Version already raised.
         /// </summary>
         event EventHandler OpenFileModified;

@@ -47,6 +47,16 @@ namespace Telerik.JustCode.Services
             return SpecialKeys.Where(Keyboard.IsKeyDown).ToList();
         }
 
+        /// <summary>
+        /// The key event as the editor's key listeners pass it on: its virtual-key code (the system key's when the
+        /// key is handled by the system, as with Alt).
+        /// </summary>
+        public static KeyboardInputEventArgs ToKeyboardInputEventArgs(this KeyEventArgs args, List<Key> pressedSpecialKeys)
+        {
+            Key key = args.Key == Key.System ? args.SystemKey : args.Key;
+            return new KeyboardInputEventArgs(KeyInterop.VirtualKeyFromKey(key));
+        }
+
         [DllImport("user32.dll")]
         static extern bool GetKeyboardState(byte[] keyState);
 

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.Text;
+using Microsoft.VisualStudio.TextManager.Interop;
 using System.Threading;
 using Telerik.JustCode.CommonLanguageModel;
 
@@ -11,10 +15,14 @@ namespace Telerik.JustCode.Services
     public class OpenFile : IOpenFile
     {
         long version;
+        readonly Func<OpenFile, IVsTextView, IOpenFileView> createView;
+        readonly Dictionary<IVsTextView, IOpenFileView> views = new Dictionary<IVsTextView, IOpenFileView>();
 
-        public OpenFile(FilePath filePath)
+        /// <param name="createView">Makes the open-file view of an editor view of the file, or null.</param>
+        public OpenFile(FilePath filePath, Func<OpenFile, IVsTextView, IOpenFileView> createView)
         {
             this.FilePath = filePath;
+            this.createView = createView;
         }
 
         public event EventHandler OpenFileModified;
@@ -31,6 +39,60 @@ namespace Telerik.JustCode.Services
             }
 
             return this.Buffer == buffer;
+        }
+
+        public IOpenFileView GetActiveView()
+        {
+            IVsUIHierarchy hierarchy;
+            uint itemId;
+            IVsWindowFrame frame;
+            if (!VsShellUtilities.IsDocumentOpen(ServiceProvider.GlobalProvider, this.FilePath.Path, Guid.Empty, out hierarchy, out itemId, out frame))
+            {
+                return null;
+            }
+
+            IVsTextView textView = VsShellUtilities.GetTextView(frame);
+            if (textView == null)
+            {
+                return null;
+            }
+
+            lock (this.views)
+            {
+                IOpenFileView view;
+                if (!this.views.TryGetValue(textView, out view))
+                {
+                    view = this.createView(this, textView);
+                    if (view == null)
+                    {
+                        return null;
+                    }
+
+                    this.views[textView] = view;
+                    if (view.View != null)
+                    {
+                        view.View.Closed += (sender, e) => this.CloseView(textView);
+                    }
+                }
+
+                return view;
+            }
+        }
+
+        void CloseView(IVsTextView textView)
+        {
+            IOpenFileView view;
+            lock (this.views)
+            {
+                if (!this.views.TryGetValue(textView, out view))
+                {
+                    return;
+                }
+
+                this.views.Remove(textView);
+            }
+
+            view.Dispose();
         }
 
         public long Version

@@ -24,6 +24,7 @@ namespace Telerik.JustCode.Application.Services.EditorService
     using Telerik.JustCode.VS10Integration.Editor;
     using Telerik.JustCode.VS10Integration.EditorService;
 
+    using EditorExtensions = Telerik.JustCode.VS10Integration.EditorService.EditorExtensions;
     using IVsTextView=Microsoft.VisualStudio.TextManager.Interop.IVsTextView;
 
     public class OpenFileViewVS10 : OpenFileViewBase

@@ -1,0 +1,11 @@
+using System;
+
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// A click in an editor's margin.
+    /// </summary>
+    public class EditorMarginClickEventArgs : EventArgs
+    {
+    }
+}
