@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using EnvDTE;
+using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Telerik.JustCode.CommonLanguageModel;
 
@@ -114,8 +115,13 @@ namespace Telerik.JustCode.Services
                 }
             }
 
-            // Makes the view of the file's active editor view, so that its keys reach the listeners from now on.
-            openFile.GetActiveView();
+            // Makes the view of the file's active editor view, so that its keys reach the listeners from now on; the
+            // IDE's window frames are asked on its UI thread only.
+            if (ThreadHelper.CheckAccess())
+            {
+                openFile.GetActiveView();
+            }
+
             return openFile;
         }
 
