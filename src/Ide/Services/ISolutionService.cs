@@ -16,5 +16,10 @@ namespace Telerik.JustCode.Services
         /// The changes made, and whether the solution must be opened again for them.
         /// </summary>
         event Action<List<ISolutionAction>, bool> SolutionModified;
+
+        /// <summary>
+        /// The project of the open solution with this full path, or null.
+        /// </summary>
+        IProject GetProjectByFullName(string projectFullName);
     }
 }

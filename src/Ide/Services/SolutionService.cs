@@ -18,10 +18,12 @@ namespace Telerik.JustCode.Services
         // The automation object drops its event sinks unless they are referenced.
         readonly SolutionEvents solutionEvents;
         readonly ProjectItemsEvents projectItemsEvents;
+        readonly DTE applicationObject;
 
         [ImportingConstructor]
         public SolutionService(DTE applicationObject)
         {
+            this.applicationObject = applicationObject;
             this.solutionEvents = applicationObject.Events.SolutionEvents;
             this.solutionEvents.AfterClosing += () => this.SolutionClosed?.Invoke();
             this.solutionEvents.ProjectRemoved += project => this.Modified(new ProjectRemovedAction { FullName = project.FullName });
@@ -41,6 +43,35 @@ namespace Telerik.JustCode.Services
         public event Action SolutionClosed;
 
         public event Action<List<ISolutionAction>, bool> SolutionModified;
+
+        public IProject GetProjectByFullName(string projectFullName)
+        {
+            foreach (Project project in this.applicationObject.Solution.Projects)
+            {
+                Project found = FindProject(project, projectFullName);
+                if (found != null)
+                    return new DteProject(found);
+            }
+            return null;
+        }
+
+        // Projects in solution folders are sub-projects of the folder's items.
+        static Project FindProject(Project project, string projectFullName)
+        {
+            if (project == null)
+                return null;
+            if (string.Equals(project.FullName, projectFullName, StringComparison.OrdinalIgnoreCase))
+                return project;
+            if (project.Kind != ProjectKinds.vsProjectKindSolutionFolder)
+                return null;
+            foreach (ProjectItem item in project.ProjectItems)
+            {
+                Project found = FindProject(item.SubProject, projectFullName);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
 
         void Modified(ISolutionAction action)
         {
