@@ -1,0 +1,21 @@
+namespace Telerik.JustCode.Services
+{
+    /// <summary>
+    /// A project's reference to another project of the solution.
+    /// </summary>
+    public class SolutionProjectReference
+    {
+        readonly string projectFullName;
+        readonly string alias;
+        readonly bool embedInteropTypes;
+        readonly bool isCopyLocal;
+
+        public SolutionProjectReference(string projectFullName, string alias, bool embedInteropTypes, bool isCopyLocal)
+        {
+            this.projectFullName = projectFullName;
+            this.alias = alias;
+            this.embedInteropTypes = embedInteropTypes;
+            this.isCopyLocal = isCopyLocal;
+        }
+    }
+}
