@@ -244,6 +244,8 @@ namespace Tests.Editor
 
             public event EventHandler<FilePathEventArgs> FileModified { add { } remove { } }
 
+            public event EventHandler<FilePathEventArgs> FileOpened { add { } remove { } }
+
             public string GetEditorFileContent(FilePath filePath) { return this.Text; }
 
             public IEnumerable<FilePath> GetOpenFilePaths() { return new[] { File }; }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Telerik.JustCode.Common
 {
     /// <summary>
@@ -11,6 +13,21 @@ namespace Telerik.JustCode.Common
         public static bool IsVisualStudio10(this EnvDTE.DTE dte)
         {
             return VisualStudioVersion.Parse(dte.Version).MajorVersion == 10;
+        }
+
+        /// <summary>
+        /// The full name of the project; null when the project cannot tell it (an unloaded project, for one).
+        /// </summary>
+        public static string GetSafeFullName(this EnvDTE.Project project)
+        {
+            try
+            {
+                return project.FullName;
+            }
+            catch (Exception ex) when (ex is System.Runtime.InteropServices.COMException || ex is NotImplementedException)
+            {
+                return null;
+            }
         }
     }
 }

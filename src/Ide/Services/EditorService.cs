@@ -24,6 +24,8 @@ namespace Telerik.JustCode.Services
             this.applicationObject = applicationObject;
             this.textEditorEvents = applicationObject.Events.TextEditorEvents;
             this.textEditorEvents.LineChanged += this.TextEditorLineChanged;
+            this.documentEvents = applicationObject.Events.get_DocumentEvents(null);
+            this.documentEvents.DocumentOpened += document => this.FileOpened?.Invoke(this, new FilePathEventArgs(GetFilePath(document)));
         }
 
         /// <summary>
@@ -33,6 +35,7 @@ namespace Telerik.JustCode.Services
         public IOpenFileViewProvider OpenFileViewProvider { get; set; }
 
         readonly TextEditorEvents textEditorEvents;
+        readonly DocumentEvents documentEvents;
         readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
 
         public event EventHandler<KeyboardInputEventArgs> KeyDownEvent;
@@ -40,6 +43,8 @@ namespace Telerik.JustCode.Services
         public event EventHandler<KeyDownEventArgs> SysKeyDownEvent;
 
         public event EventHandler<FilePathEventArgs> FileModified;
+
+        public event EventHandler<FilePathEventArgs> FileOpened;
 
         public void OnKeyDown(KeyboardInputEventArgs args)
         {

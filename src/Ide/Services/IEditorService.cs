@@ -45,6 +45,11 @@ namespace Telerik.JustCode.Services
         event EventHandler<FilePathEventArgs> FileModified;
 
         /// <summary>
+        /// The IDE opened a file in an editor.
+        /// </summary>
+        event EventHandler<FilePathEventArgs> FileOpened;
+
+        /// <summary>
         /// The current text of the file in its editor; null when it is not open.
         /// </summary>
         string GetEditorFileContent(FilePath filePath);

@@ -35,5 +35,16 @@ namespace Telerik.JustCode.Services
         /// The file's underlinings of all groups that pass the filter (all when it is null); empty when the file has none.
         /// </summary>
         IEnumerable<EditorUnderlining> GetUnderlinings(FilePath filePath, Func<FilePath, EditorUnderlining, bool> filter);
+
+        /// <summary>
+        /// The file's underlinings by group; empty when the file has none.
+        /// </summary>
+        Dictionary<UnderliningGroup, EditorUnderlining[]> FileGetAllUnderlinings(FilePath filePath);
+
+        /// <summary>
+        /// Where the underlining is now: its span followed through the editor's changes once an editor has shown it,
+        /// else the span it was set with.
+        /// </summary>
+        CodeSpan GetUnderliningSpan(EditorUnderlining underlining);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using Microsoft.VisualStudio.Text;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.Services
@@ -62,6 +63,28 @@ namespace Telerik.JustCode.Services
 
                 return groups.Values.SelectMany(u => u).Where(u => filter == null || filter(filePath, u)).ToList();
             }
+        }
+
+        public Dictionary<UnderliningGroup, EditorUnderlining[]> FileGetAllUnderlinings(FilePath filePath)
+        {
+            lock (this.underlinings)
+            {
+                Dictionary<UnderliningGroup, EditorUnderlining[]> groups;
+                return this.underlinings.TryGetValue(filePath, out groups) ? new Dictionary<UnderliningGroup, EditorUnderlining[]>(groups) : new Dictionary<UnderliningGroup, EditorUnderlining[]>();
+            }
+        }
+
+        public CodeSpan GetUnderliningSpan(EditorUnderlining underlining)
+        {
+            UnderliningCodeSpanTracker tracker = underlining.CodeSpanTracker;
+            if (tracker == null)
+            {
+                return underlining.CodeSpan;
+            }
+
+            SnapshotSpan span = tracker.TrackingSpan.GetSpan(tracker.TrackingSpan.TextBuffer.CurrentSnapshot);
+            ITextSnapshotLine start = span.Start.GetContainingLine(), end = span.End.GetContainingLine();
+            return new CodeSpan(start.LineNumber + 1, span.Start - start.Start + 1, end.LineNumber + 1, span.End - end.Start + 1);
         }
 
         void OnUnderliningsChanged(FilePath filePath)

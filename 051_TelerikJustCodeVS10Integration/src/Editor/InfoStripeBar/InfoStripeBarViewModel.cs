@@ -177,7 +177,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.InfoStripeBar
         {
             try
             {
-                this.editorService.HighlightRegion(this.openFile.FilePath, underlining);
+                this.editorService.HighlightRegion(this.openFile.FilePath, this.GetUnderliningCodeSpan(underlining));
             }
             catch (Exception exc)
             {
@@ -299,7 +299,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.InfoStripeBar
             {
                 if (this.editorService != null)
                 {
-                    var openFile = this.editorService.GetOpenFileByPath(e.FilePath);
+                    this.openFile = this.editorService.GetOpenFileByPath(e.FilePath);
                     if (openFile != null)
                     {
                         this.underliningsManager.UnderliningsChanged += this.OnUnderliningsChanged;
