@@ -262,6 +262,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.InfoStripeBar
                                         // The editor service does not know the file yet, so the
                                         // model waits for it to open; EditorServiceFileOpened
                                         // completes the setup.
+                                        this.editorService.FileOpened -= EditorServiceFileOpened;
                                         this.editorService.FileOpened += EditorServiceFileOpened;
 
                                         Logger.LogVerbose("InfoStripeBarViewModel10: openFile is null.");
