@@ -177,7 +177,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.InfoStripeBar
         {
             try
             {
-                this.editorService.HighlightRegion(this.openFile.FilePath, underlining);
+                this.editorService.HighlightRegion(this.openFile.FilePath, this.GetUnderliningCodeSpan(underlining));
             }
             catch (Exception exc)
             {
@@ -262,6 +262,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.InfoStripeBar
                                         // The editor service does not know the file yet, so the
                                         // model waits for it to open; EditorServiceFileOpened
                                         // completes the setup.
+                                        this.editorService.FileOpened -= EditorServiceFileOpened;
                                         this.editorService.FileOpened += EditorServiceFileOpened;
 
                                         Logger.LogVerbose("InfoStripeBarViewModel10: openFile is null.");
@@ -299,7 +300,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.InfoStripeBar
             {
                 if (this.editorService != null)
                 {
-                    var openFile = this.editorService.GetOpenFileByPath(e.FilePath);
+                    this.openFile = this.editorService.GetOpenFileByPath(e.FilePath);
                     if (openFile != null)
                     {
                         this.underliningsManager.UnderliningsChanged += this.OnUnderliningsChanged;
