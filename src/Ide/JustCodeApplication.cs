@@ -12,7 +12,8 @@
  * exported options-page provider register its pages with the user configuration service (the
  * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
  * service in a dialog). While a solution is open, the engine hands its data for the user interface
- * to the UI modules. The package routes every IDE command to PerformCommand and QueryCommandStatus.
+ * to the UI modules, and the status bar strip of the solution's parts shows. The package routes every
+ * IDE command to PerformCommand and QueryCommandStatus.
  * OnVSClosing stops the application: it shuts the engine down, saves the application state and
  * releases the parts.
  */
@@ -442,6 +443,7 @@ namespace Telerik.JustCode
             this.serviceContainer.ExportProvider = this.solutionContainer;
             this.CreateFindResults();
             this.StartUIModules();
+            this.ShowProgressBar(true);
         }
 
         /// <summary>
@@ -489,6 +491,25 @@ namespace Telerik.JustCode
             this.engine.SetDataHandler(dataHandler);
         }
 
+        /// <summary>
+        /// Shows or hides the status bar strip of the solution's parts, when the IDE version has one.
+        /// </summary>
+        void ShowProgressBar(bool show)
+        {
+            Try(() =>
+            {
+                IProgressBarService progressBar = this.solutionContainer.GetExportedValueOrDefault<IProgressBarService>();
+                if (progressBar != null && show)
+                {
+                    progressBar.Show();
+                }
+                else if (progressBar != null)
+                {
+                    progressBar.Hide();
+                }
+            });
+        }
+
         void OnSolutionClosed()
         {
             if (this.solutionContainer == null)
@@ -496,6 +517,7 @@ namespace Telerik.JustCode
                 return;
             }
 
+            this.ShowProgressBar(false);
             if (this.engine != null)
             {
                 this.engine.SetDataHandler(null);
