@@ -306,6 +306,7 @@ namespace Telerik.JustCode
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
             batch.AddExportedValue<IEngine>(this.engine);
+            batch.AddExportedValue<IToolEngine>(this.engine);
             batch.AddExportedValue<IApplicationService>(this);
             batch.AddExportedValue<IFormattingService>(new FormattingService(this.engine));
             batch.AddExportedValue<DTE>(this.applicationObject);

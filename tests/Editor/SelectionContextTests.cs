@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
@@ -13,7 +14,8 @@ namespace Tests.Editor
 {
     /// <summary>
     /// The engine describes the editor selection it is asked about, and the IDE side's context handler tells its
-    /// listeners (the typing assistance picks its language by it).
+    /// listeners (the typing assistance picks its language by it). The handler asks the engine for the context of
+    /// each new selection (the visual aid hears of the request and of the answer).
     /// </summary>
     [Collection("JustCodeConfig")]
     public class SelectionContextTests : IDisposable
@@ -60,6 +62,7 @@ namespace Tests.Editor
             this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("SelectionContextTests", null);
             this.engine.SetOpenFileInterface(this.editor);
             this.engine.SetDataHandler(this.editor);
+            this.editor.Context.Engine = this.engine;
         }
 
         public void Dispose()
@@ -80,6 +83,33 @@ namespace Tests.Editor
             this.engine.PerformCommandAndWait("ExpandSelection", new SelectionContext(), null);
 
             Assert.Equal(new[] { "C#", "LESS" }, languages);
+        }
+
+        [Fact]
+        public void ANewSelectionIsRequestedWithTheOldOneAndAnsweredWithItsCommandsAndTheVisualAidAtTheCaret()
+        {
+            FilePath file = this.Open("a.cs", "class A\n{\n    int M(int a, int b)\n    {\n        return a * b;\n    }\n}\n");
+            this.engine.OpenSolution(new EngineSolution(this.folder), false, false);
+            var requests = new List<ContextRequestedEventArgs>();
+            var updating = new List<bool>();
+            var answers = new List<SelectionContextCommandAvailability>();
+            this.editor.Context.ContextRequested += (s, e) => { requests.Add(e); updating.Add(this.editor.Context.IsContextUpdating); };
+            this.editor.Context.ContextChanged += (s, e) => answers.Add(e.NewContext);
+            var caret = new SelectionContext(file, new CodeSpan(1, 7, 1, 7), new Location(1, 7));
+            var expression = new SelectionContext(file, new CodeSpan(5, 16, 5, 21), new Location(5, 21));
+
+            this.editor.Context.RequestContext(caret);
+            this.editor.Context.RequestContext(expression);
+            this.engine.PerformCommandAndWait("ExpandSelection", new SelectionContext(), null);
+
+            Assert.Equal(new[] { null, caret }, requests.Select(r => r.OldSelection));
+            Assert.Equal(new[] { caret, expression }, requests.Select(r => r.NewSelection));
+            Assert.Equal(new[] { true, true }, updating);
+            Assert.False(this.editor.Context.IsContextUpdating);
+            Assert.Equal(new[] { false, true }, answers.Take(2).Select(a => a.ShouldShowVisualAidTag));
+            Assert.DoesNotContain("ExtractMethod", answers[0].AvailableCommands.Select(c => c.CommandIdentifier));
+            Assert.Contains("ExtractMethod", answers[1].AvailableCommands.Select(c => c.CommandIdentifier));
+            Assert.Equal(new Location(5, 21), answers[1].VisualAidLocation);
         }
 
         FilePath Open(string name, string text)

@@ -35,5 +35,17 @@ namespace Telerik.JustCode.CommonSettings
 
         [DataMember(EmitDefaultValue = false)]
         public BoolSettingsOption ShowKeyboardShortcuts = true;
+
+        [DataMember(EmitDefaultValue = false)]
+        public DoubleSettingsOption VisualAidTagWidth = 1.0;
+
+        [DataMember(EmitDefaultValue = false)]
+        public BoolSettingsOption UseColoredHeaders = true;
+
+        [DataMember(EmitDefaultValue = false)]
+        public BoolSettingsOption UseSingleLetterHeaders = false;
+
+        [DataMember(EmitDefaultValue = false)]
+        public BoolSettingsOption HoldCtrlKeyForTransparentMenus = true;
     }
 }

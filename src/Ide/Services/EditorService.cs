@@ -32,6 +32,12 @@ namespace Telerik.JustCode.Services
         [Import(AllowDefault = true)]
         public IOpenFileViewProvider OpenFileViewProvider { get; set; }
 
+        /// <summary>
+        /// Asks the engine for the context of the selection when it changes in an open-file view.
+        /// </summary>
+        [Import(AllowDefault = true)]
+        public ISelectionContextCommandAvailabilityHandler ContextHandler { get; set; }
+
         readonly TextEditorEvents textEditorEvents;
         readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
 
@@ -136,7 +142,18 @@ namespace Telerik.JustCode.Services
             IOpenFileView view = provider.CreateOpenFileView(openFile, textView, JustCodeApplication.Instance);
             view.KeyDownEvent += (sender, e) => this.OnKeyDown(e);
             view.SysKeyDownEvent += (sender, e) => this.OnSysKeyDown(e);
+            view.SelectionChanged += (sender, e) => this.OnSelectionChanged(openFile.FilePath);
             return view;
+        }
+
+        void OnSelectionChanged(FilePath filePath)
+        {
+            TextSelection selection = this.GetCurrentSelection();
+            if (selection != null && this.ContextHandler != null)
+            {
+                var span = new CodeSpan(selection.TopPoint.Line, selection.TopPoint.LineCharOffset, selection.BottomPoint.Line, selection.BottomPoint.LineCharOffset);
+                this.ContextHandler.RequestContext(new SelectionContext(filePath, span, new Location(selection.ActivePoint.Line, selection.ActivePoint.LineCharOffset)));
+            }
         }
 
         public string GetPathForFullname(string fullName)

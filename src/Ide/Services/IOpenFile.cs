@@ -14,6 +14,16 @@ namespace Telerik.JustCode.Services
         long Version { get; }
 
         /// <summary>
+        /// The path of the file on disk.
+        /// </summary>
+        string PhisicalPath { get; }
+
+        /// <summary>
+        /// Whether the file shows the metadata of a compiled member rather than a source file.
+        /// </summary>
+        bool IsMetadataFile { get; }
+
+        /// <summary>
         /// The editor's text buffer of the file; null until an editor view of the file has registered it.
         /// </summary>
         ITextBuffer Buffer { get; }

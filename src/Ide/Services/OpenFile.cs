@@ -31,6 +31,16 @@ namespace Telerik.JustCode.Services
 
         public ITextBuffer Buffer { get; private set; }
 
+        public string PhisicalPath
+        {
+            get { return this.FilePath.Path; }
+        }
+
+        /// <summary>
+        /// Nothing opens metadata files yet: the decompilation service is a stand-in.
+        /// </summary>
+        public bool IsMetadataFile { get; set; }
+
         public bool TryRegisterBuffer(ITextBuffer buffer)
         {
             if (this.Buffer == null)

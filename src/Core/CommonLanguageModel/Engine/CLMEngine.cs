@@ -251,9 +251,33 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
                 if (entry != null)
                 {
                     this.Analyze(new[] { entry });
-                    this.model.userinterface.SendUserData(new SelectionContextCommandAvailability(context, entry.Language.GetNameString()));
+                    this.model.userinterface.SendUserData(this.GetCommandAvailability(context, entry));
                 }
             }
+        }
+
+        /// <summary>
+        /// The engine commands that can execute on the selection, whether one of them asks for the visual aid
+        /// tag there, and the visual aid's place: the caret, else the start of the selection.
+        /// </summary>
+        SelectionContextCommandAvailability GetCommandAvailability(SelectionContext context, FileEntry entry)
+        {
+            var availability = new SelectionContextCommandAvailability(context, entry.Language.GetNameString());
+            FilePath filePath;
+            CodeSpan selection;
+            Location caret;
+            context.IsEditorSelectionWithCaretPosition(out filePath, out selection, out caret);
+            availability.VisualAidLocation = caret.Exists ? caret : selection.StartLocation;
+            this.EnsureModules();
+            var solutionModel = new SolutionModel(this.model, this.modules) { ProjectFiles = this.solutionFiles };
+            foreach (var command in this.modules.OfType<ICommandDefinition>().Where(c => c.CanExecute(solutionModel, context)))
+            {
+                availability.AvailableCommands.Add(new AvailableCommand(command.CommandIdentifier, command.Text));
+                var module = command as CommandModuleBase;
+                availability.ShouldShowVisualAidTag |= module != null && module.ShouldShowVisualAidTag(solutionModel, context);
+            }
+
+            return availability;
         }
 
         public void Recheck()

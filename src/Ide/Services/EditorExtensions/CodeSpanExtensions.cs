@@ -33,6 +33,22 @@ namespace Telerik.JustCode.Services.EditorExtensions
             return span.HasValue ? span.Value.Span : (Span?)null;
         }
 
+        /// <summary>
+        /// The span of the code span in the snapshot, columns past the end of their line in virtual space; null when a
+        /// line is not in the snapshot or the end comes before the start.
+        /// </summary>
+        public static VirtualSnapshotSpan? TryConvertToVsVirtualSnapshotSpan(this CodeSpan codeSpan, ITextSnapshot snapshot)
+        {
+            if (!Position(snapshot, codeSpan.StartLine, codeSpan.StartColumn).HasValue || !Position(snapshot, codeSpan.EndLine, codeSpan.EndColumn).HasValue)
+            {
+                return null;
+            }
+
+            var start = new VirtualSnapshotPoint(snapshot.GetLineFromLineNumber(codeSpan.StartLine - 1), codeSpan.StartColumn - 1);
+            var end = new VirtualSnapshotPoint(snapshot.GetLineFromLineNumber(codeSpan.EndLine - 1), codeSpan.EndColumn - 1);
+            return end < start ? (VirtualSnapshotSpan?)null : new VirtualSnapshotSpan(start, end);
+        }
+
         static int? Position(ITextSnapshot snapshot, int line, int column)
         {
             if (line < 1 || line > snapshot.LineCount || column < 1)
