@@ -151,6 +151,25 @@ namespace Tests.IdeCommands
         }
 
         [Fact]
+        public void MoveClosingBraceMovesTheBraceOfABlockWithAStatementBeforeIt()
+        {
+            string code = Sample.Replace("{}Log(count);", "{Log(count);}Log(-count);");
+            var file = this.Open("Sample.cs", code);
+
+            var modifications = this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 36, 5, 36)));
+
+            Assert.Equal(Sample.Replace("{}Log(count);", "{Log(count);Log(-count);}"), Apply(code, modifications));
+        }
+
+        [Fact]
+        public void MoveClosingBraceLeavesTheTextAloneWithTheCaretAfterTheBrace()
+        {
+            var file = this.Open("Sample.cs", Sample);
+
+            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 26, 5, 26))));
+        }
+
+        [Fact]
         public void CommandsAreRefusedWhereTheyDoNotApplyAndLeaveTheFileUnchanged()
         {
             var text = this.Open("plain.txt", "if (count > 0) {}Log(count);");

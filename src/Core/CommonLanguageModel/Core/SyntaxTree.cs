@@ -211,7 +211,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         }
 
         /// <summary>
-        /// The innermost statement that holds the span; None when no statement does.
+        /// The innermost statement that holds the span; None when no statement does. A node's end is after
+        /// it: a caret there is in what follows or holds the node.
         /// </summary>
         public Node GetStatementNodeAt(CodeSpan span)
         {
@@ -226,7 +227,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
                 Node inner = Node.None;
                 foreach (var child in this.GetChildNodes(node))
                 {
-                    if (!this.IsSyntheticNode(child) && this.GetCodeSpan(child).Contains(span))
+                    if (!this.IsSyntheticNode(child) && this.GetCodeSpan(child).Contains(span) && this.GetCodeSpan(child).EndLocation != span.StartLocation)
                     {
                         inner = child;
                         break;
