@@ -55,6 +55,50 @@ class ServiceTests
 }
 ";
 
+        const string Members =
+@"using System;
+using System.Collections.Generic;
+using System.Linq;
+
+class Members
+{
+    int count;
+
+    IEnumerable<int> Positive(int[] values)
+    {
+        return values.Where(v => v > 0);
+    }
+
+    int Count()
+    {
+        return count;
+    }
+
+    T First<T>(T first, T second)
+    {
+        return first;
+    }
+
+    int Range()
+    {
+        int lo = 1, hi = 2;
+        Console.WriteLine(lo);
+        return lo + hi;
+    }
+
+    string Build()
+    {
+        var sb = new System.Text.StringBuilder();
+        return sb.ToString();
+    }
+
+    string Me()
+    {
+        return ""me: "" + this;
+    }
+}
+";
+
         /// <summary>
         /// The editor, and the arrange mock dialog that checks the members of the given names.
         /// </summary>
@@ -251,6 +295,48 @@ class Numbers
         {
             Assert.Equal(Calculator, this.Perform(Calculator, "ExtractMethod", new CodeSpan(7, 17, 8, 10)));
             Assert.Equal(0, this.editor.Changes);
+        }
+
+        [Fact]
+        public void ExtractingAnExtensionMethodCallMakesAStaticMethod()
+        {
+            Assert.Contains("private static IEnumerable<int> NewMethod(int[] values)", this.Perform(Members, "ExtractMethod", new CodeSpan(11, 16, 11, 40)));
+        }
+
+        [Fact]
+        public void ExtractingAnInstanceFieldAloneMakesAnInstanceMethod()
+        {
+            Assert.Contains("private int NewMethod()\n    {\n        return count;", this.Perform(Members, "ExtractMethod", new CodeSpan(16, 16, 16, 21)));
+        }
+
+        [Fact]
+        public void ExtractingAParameterOfAMethodTypeParameterAloneMakesAGenericMethod()
+        {
+            string result = this.Perform(Members, "ExtractMethod", new CodeSpan(21, 16, 21, 21));
+
+            Assert.Contains("return NewMethod<T>(first);", result);
+            Assert.Contains("private static T NewMethod<T>(T first)", result);
+        }
+
+        [Fact]
+        public void ExtractingADeclarationOfSeveralVariablesUsedAfterItAssignsEachAsAnOutParameter()
+        {
+            string result = this.Perform(Members, "ExtractMethod", new CodeSpan(26, 9, 26, 28));
+
+            Assert.Contains("int lo;\n        int hi;\n        NewMethod(out lo, out hi);\n", result);
+            Assert.Contains("private void NewMethod(out int lo, out int hi)\n    {\n        lo = 1;\n        hi = 2;\n    }", result);
+        }
+
+        [Fact]
+        public void ExtractingAVariableWhoseTypeIsOfANamespaceNotInUseQualifiesTheParameterType()
+        {
+            Assert.Contains("NewMethod(System.Text.StringBuilder sb)", this.Perform(Members, "ExtractMethod", new CodeSpan(34, 16, 34, 29)));
+        }
+
+        [Fact]
+        public void ExtractingAnExpressionThatUsesThisMakesAnInstanceMethod()
+        {
+            Assert.Contains("private string NewMethod()\n    {\n        return \"me: \" + this;", this.Perform(Members, "ExtractMethod", new CodeSpan(39, 16, 39, 29)));
         }
 
         [Fact]

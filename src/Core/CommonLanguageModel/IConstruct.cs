@@ -30,7 +30,7 @@ namespace Telerik.JustCode.CommonLanguageModel
         T As<T>() where T : IConstruct;
 
         /// <summary>
-        /// The constructs of type T inside this one, in the order of the code.
+        /// The constructs of type T in this one, itself included, in the order of the code.
         /// </summary>
         IEnumerable<T> AllChilds<T>() where T : IConstruct;
 

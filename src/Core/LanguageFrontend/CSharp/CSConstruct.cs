@@ -214,7 +214,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         public IEnumerable<T> AllChilds<T>() where T : IConstruct
         {
-            return this.Nodes.SelectMany(n => n.DescendantNodes()).Select(this.File.Of).Where(c => c.Is<T>()).Select(c => c.As<T>()).ToList();
+            return this.Nodes.SelectMany(n => n.DescendantNodesAndSelf()).Select(this.File.Of).Where(c => c.Is<T>()).Select(c => c.As<T>()).ToList();
         }
 
         IEnumerable<SyntaxNode> Nodes
@@ -255,7 +255,12 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         public void ReplaceWith(bool format, IConstruct construct)
         {
-            this.FileModel.Edit(this.Start, this.End, this.Insertable(construct), false);
+            // a variable of several takes its part of the declaration: the type before the first,
+            // the comma after the others, the semicolon after the last
+            var declaration = this.EditNode is VariableDeclaratorSyntax && this.node.Parent.Parent is LocalDeclarationStatementSyntax ? (VariableDeclarationSyntax)this.node.Parent : null;
+            int index = declaration == null ? -1 : declaration.Variables.IndexOf((VariableDeclaratorSyntax)this.node);
+            int end = index < 0 ? this.End : index == declaration.Variables.Count - 1 ? declaration.Parent.Span.End : declaration.Variables.GetSeparator(index).Span.End;
+            this.FileModel.Edit(index == 0 ? declaration.Parent.SpanStart : this.Start, end, this.Insertable(construct), false);
         }
 
         public void Append(IConstruct construct)
@@ -280,7 +285,17 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// </summary>
         string Insertable(IConstruct construct)
         {
-            string code = construct.Text;
+            string code;
+            CSType.place = this;
+            try
+            {
+                code = construct.Text;
+            }
+            finally
+            {
+                CSType.place = null;
+            }
+
             var built = construct as CSConstruct;
             if (built != null && built.render != null && !built.Is<IExpression>())
             {
@@ -399,7 +414,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             {
                 this.AddKinds(typeof(IVariableAccess));
             }
-            else if (syntax is SimpleNameSyntax && (this.symbol is IMethodSymbol || this.symbol is IPropertySymbol || this.symbol is IFieldSymbol || this.symbol is IEventSymbol))
+            else if (syntax is SimpleNameSyntax && (this.symbol is IMethodSymbol || this.symbol is IPropertySymbol || this.symbol is IFieldSymbol || this.symbol is IEventSymbol) || syntax is ThisExpressionSyntax)
             {
                 this.AddKinds(typeof(IMemberUsage));
             }
@@ -411,7 +426,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// </summary>
         public static CSConstruct Declaration(CSCodeModel codeModel, ISymbol symbol)
         {
-            symbol = symbol.OriginalDefinition;
+            symbol = (symbol is IMethodSymbol && ((IMethodSymbol)symbol).ReducedFrom != null ? ((IMethodSymbol)symbol).ReducedFrom : symbol).OriginalDefinition;
             var reference = symbol.DeclaringSyntaxReferences.FirstOrDefault();
             var file = reference == null ? null : codeModel.FileOf(reference.SyntaxTree);
             if (file == null)
@@ -642,9 +657,12 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
                 argument != null && !argument.RefKindKeyword.IsKind(SyntaxKind.None);
         }
 
+        /// <summary>
+        /// The member used; for <c>this</c>, the member it is in, whose instance it uses.
+        /// </summary>
         public IMemberDeclaration UsedMember
         {
-            get { return this.symbol != null && this.Is<IMemberUsage>() ? Declaration(this.codeModel, this.symbol).As<IMemberDeclaration>() : this.Language.None<IMemberDeclaration>(); }
+            get { return this.node is ThisExpressionSyntax ? this.EnclosingMember() : this.symbol != null && this.Is<IMemberUsage>() ? Declaration(this.codeModel, this.symbol).As<IMemberDeclaration>() : this.Language.None<IMemberDeclaration>(); }
         }
 
         #endregion

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.CodeAnalysis;
@@ -11,6 +12,12 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     internal class CSType : IClassType, IArrayType, IMethodTypeParameterType
     {
         public static readonly CSType None = new CSType(null, null);
+
+        /// <summary>
+        /// The construct next to which new code is being put, while it is; names are written as they resolve there.
+        /// </summary>
+        [ThreadStatic]
+        internal static CSConstruct place;
 
         readonly CSCodeModel codeModel;
 
@@ -46,11 +53,11 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         }
 
         /// <summary>
-        /// The name as code names it where its namespace is in use.
+        /// The name as code names it where new code is being put, else where its namespace is in use.
         /// </summary>
         public string DisplayName
         {
-            get { return this.Symbol == null ? string.Empty : this.Symbol.ToDisplayString(SymbolDisplayFormat.MinimallyQualifiedFormat); }
+            get { return this.Symbol == null ? string.Empty : place != null ? this.Symbol.ToMinimalDisplayString(place.File.Semantic, place.Start) : this.Symbol.ToDisplayString(SymbolDisplayFormat.MinimallyQualifiedFormat); }
         }
 
         public string FullName
