@@ -343,5 +343,31 @@ describe(""Calculator"", function () {
             var renames = this.editor.Received.OfType<ModificationsData>().SelectMany(m => m.Modifications).Cast<ReplaceTextRegionModification>();
             Assert.Equal(new[] { "8:9-8:16 balance", "3:17-3:24 balance" }, renames.Select(r => r.CodeSpan.StartLine + ":" + r.CodeSpan.StartColumn + "-" + r.CodeSpan.EndLine + ":" + r.CodeSpan.EndColumn + " " + r.Text));
         }
+
+        [Fact]
+        public void LocalConstantsAreCheckedAgainstTheConstantVariablesPolicy()
+        {
+            var markers = this.Analyze<CodeMarkersData>("Limits.cs",
+@"class Limits
+{
+    int Total()
+    {
+        const int MaxItems = 4;
+        const int maxItems = 3;
+        return MaxItems + maxItems;
+    }
+}
+").Single(m => m.Appearance.IsWarning()).Markers;
+
+            Assert.Equal(new CodeSpan(6, 19, 6, 27), Assert.Single(markers).CodeSpan);
+        }
+
+        [Fact]
+        public void ANamespaceNamedAgainstItsPolicyGetsAMarker()
+        {
+            var markers = this.Analyze<CodeMarkersData>("Demo.cs", "namespace Demo.lower_case\n{\n}\n").Single(m => m.Appearance.IsWarning()).Markers;
+
+            Assert.Equal(new CodeSpan(1, 16, 1, 26), Assert.Single(markers).CodeSpan);
+        }
     }
 }

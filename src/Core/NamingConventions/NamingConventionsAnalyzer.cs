@@ -180,7 +180,8 @@ namespace Telerik.JustCode.NamingConventions
 
             return symbol is IPropertySymbol && !((IPropertySymbol)symbol).IsIndexer && ((IPropertySymbol)symbol).ExplicitInterfaceImplementations.Length == 0 ? CrossLanguageCodeStyleAccess.GetPropertiesNamingPolicies(settings, language)
                 : symbol is IEventSymbol ? CrossLanguageCodeStyleAccess.GetEventsNamingPolicies(settings, language)
-                : symbol is ILocalSymbol ? CrossLanguageCodeStyleAccess.GetVariablesNamingPolicies(settings, language)
+                : symbol is ILocalSymbol ? (((ILocalSymbol)symbol).IsConst ? CrossLanguageCodeStyleAccess.GetConstantVariablesNamingPolicies(settings, language) : CrossLanguageCodeStyleAccess.GetVariablesNamingPolicies(settings, language))
+                : symbol is INamespaceSymbol ? CrossLanguageCodeStyleAccess.GetNamespacesNamingPolicies(settings, language)
                 : null;
         }
 
