@@ -258,6 +258,28 @@ describe(""Calculator"", function () {
             }, spans);
         }
 
+        [Fact]
+        public void ObjectCreationOfAQualifiedTypeIsColouredAsOperatorNewLikeASimpleOne()
+        {
+            var data = this.Analyze<SyntaxColorizationData>("Creations.cs",
+@"class Outer
+{
+    class Inner { }
+
+    object Make() { return new Inner() ?? new Outer.Inner() ?? new System.Text.StringBuilder(); }
+}
+");
+
+            var text = File.ReadAllLines(Path.Combine(this.folder, "Creations.cs"));
+            var spans = Assert.Single(data).ColorSpans
+                .Select(s => text[s.CodeSpan.StartLine - 1].Substring(s.CodeSpan.StartColumn - 1, s.CodeSpan.EndColumn - s.CodeSpan.StartColumn) + " " + s.Kind);
+            Assert.Equal(new[]
+            {
+                "Inner MethodReferenceColor", "Outer TypeReferenceColor", "Inner MethodReferenceColor",
+                "System NamespaceReferenceColor", "Text NamespaceReferenceColor", "StringBuilder MethodReferenceColor",
+            }, spans);
+        }
+
         const string Branching =
 @"class Branching
 {

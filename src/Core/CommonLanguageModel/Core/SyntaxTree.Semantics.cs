@@ -87,7 +87,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
                 case SymbolKind.TypeParameter:
                     return ReferenceKind.GenericParameter;
                 case SymbolKind.NamedType:
-                    return name.Parent is ObjectCreationExpressionSyntax ? ReferenceKind.OperatorNew : ReferenceKind.Type;
+                    return SyntaxFactory.GetStandaloneExpression((ExpressionSyntax)name).Parent is ObjectCreationExpressionSyntax ? ReferenceKind.OperatorNew : ReferenceKind.Type;
                 case SymbolKind.Method:
                     var call = name.Parent is MemberAccessExpressionSyntax && ((MemberAccessExpressionSyntax)name.Parent).Name == name ? name.Parent : name;
                     if (!(call.Parent is InvocationExpressionSyntax))
