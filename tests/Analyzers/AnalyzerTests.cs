@@ -312,6 +312,22 @@ describe(""Calculator"", function () {
         }
 
         [Fact]
+        public void ComplexityMarkersOfExplicitImplementationsOperatorsAndIndexersAreOnTheNameOrKeyword()
+        {
+            var markers = this.Analyze<CodeMarkersData>("Vec.cs",
+@"struct Vec : System.IDisposable
+{
+    void System.IDisposable.Dispose() { }
+    public static Vec operator +(Vec a, Vec b) { return a; }
+    public Vec this[Vec i] { get { return i; } }
+    public int this[int i] { get { return i; } }
+}
+").Single(m => m.Appearance.Equals(CodeMarkerAppearance.CyclomaticComplexity)).Markers;
+
+            Assert.Equal(new[] { "3:29-3:36", "4:23-4:31", "5:16-5:20", "6:16-6:20" }, markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn));
+        }
+
+        [Fact]
         public void NestedBlocksGiveNestedStructuralLines()
         {
             var spans = Assert.Single(this.Analyze<StructuralHighlightingData>("Branching.cs", Branching)).ColorSpans.Select(s => s.CodeSpan).ToList();

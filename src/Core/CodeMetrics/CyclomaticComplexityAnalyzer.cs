@@ -57,7 +57,9 @@ namespace Telerik.JustCode.CodeMetrics
 
             foreach (var member in ast.Where(node => Members.Contains(ast.GetSyntaxTag(node))))
             {
-                var name = ast.GetChildNodes(member).LastOrDefault(child => ast.IsIdentifierNode(child));
+                var keyword = ast.GetChildNodes(member).FirstOrDefault(child => ast.GetSyntaxTag(child) == CSTags.OperatorKeyword || ast.GetSyntaxTag(child) == CSTags.ThisKeyword);
+                var name = keyword != Node.None ? keyword : ast.GetChildNodes(member).LastOrDefault(child => ast.IsIdentifierNode(child) || ast.GetSyntaxTag(child) == CSTags.QualifiedName);
+                name = ast.GetSyntaxTag(name) == CSTags.QualifiedName ? ast.GetLastChildNode(name) : name;
                 var marker = new CodeMarker(file.GetFilePath(), ast.GetCodeSpan(name == Node.None ? member : name), "CyclomaticComplexity", CodeMarkerAppearance.CyclomaticComplexity);
                 marker.AppearanceData = Complexity(ast, member).ToString(CultureInfo.InvariantCulture);
                 this.markers.Add(marker);
