@@ -258,6 +258,28 @@ describe(""Calculator"", function () {
             }, spans);
         }
 
+        [Fact]
+        public void ObjectCreationOfAQualifiedTypeIsColouredAsOperatorNewLikeASimpleOne()
+        {
+            var data = this.Analyze<SyntaxColorizationData>("Creations.cs",
+@"class Outer
+{
+    class Inner { }
+
+    object Make() { return new Inner() ?? new Outer.Inner() ?? new System.Text.StringBuilder(); }
+}
+");
+
+            var text = File.ReadAllLines(Path.Combine(this.folder, "Creations.cs"));
+            var spans = Assert.Single(data).ColorSpans
+                .Select(s => text[s.CodeSpan.StartLine - 1].Substring(s.CodeSpan.StartColumn - 1, s.CodeSpan.EndColumn - s.CodeSpan.StartColumn) + " " + s.Kind);
+            Assert.Equal(new[]
+            {
+                "Inner MethodReferenceColor", "Outer TypeReferenceColor", "Inner MethodReferenceColor",
+                "System NamespaceReferenceColor", "Text NamespaceReferenceColor", "StringBuilder MethodReferenceColor",
+            }, spans);
+        }
+
         const string Branching =
 @"class Branching
 {
@@ -287,6 +309,22 @@ describe(""Calculator"", function () {
 
             Assert.Equal(new[] { "3:9-3:14 4", "18:9-18:14 1" }, markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn + " " + m.AppearanceData));
             Assert.All(markers, m => Assert.Equal(CodeMarkerAppearance.CyclomaticComplexity.Name, m.Appearance.Name));
+        }
+
+        [Fact]
+        public void ComplexityMarkersOfExplicitImplementationsOperatorsAndIndexersAreOnTheNameOrKeyword()
+        {
+            var markers = this.Analyze<CodeMarkersData>("Vec.cs",
+@"struct Vec : System.IDisposable
+{
+    void System.IDisposable.Dispose() { }
+    public static Vec operator +(Vec a, Vec b) { return a; }
+    public Vec this[Vec i] { get { return i; } }
+    public int this[int i] { get { return i; } }
+}
+").Single(m => m.Appearance.Equals(CodeMarkerAppearance.CyclomaticComplexity)).Markers;
+
+            Assert.Equal(new[] { "3:29-3:36", "4:23-4:31", "5:16-5:20", "6:16-6:20" }, markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn));
         }
 
         [Fact]
@@ -342,6 +380,32 @@ describe(""Calculator"", function () {
             Assert.Equal("Rename to </C>balance<//C>", fix.Key);
             var renames = this.editor.Received.OfType<ModificationsData>().SelectMany(m => m.Modifications).Cast<ReplaceTextRegionModification>();
             Assert.Equal(new[] { "8:9-8:16 balance", "3:17-3:24 balance" }, renames.Select(r => r.CodeSpan.StartLine + ":" + r.CodeSpan.StartColumn + "-" + r.CodeSpan.EndLine + ":" + r.CodeSpan.EndColumn + " " + r.Text));
+        }
+
+        [Fact]
+        public void LocalConstantsAreCheckedAgainstTheConstantVariablesPolicy()
+        {
+            var markers = this.Analyze<CodeMarkersData>("Limits.cs",
+@"class Limits
+{
+    int Total()
+    {
+        const int MaxItems = 4;
+        const int maxItems = 3;
+        return MaxItems + maxItems;
+    }
+}
+").Single(m => m.Appearance.IsWarning()).Markers;
+
+            Assert.Equal(new CodeSpan(6, 19, 6, 27), Assert.Single(markers).CodeSpan);
+        }
+
+        [Fact]
+        public void ANamespaceNamedAgainstItsPolicyGetsAMarker()
+        {
+            var markers = this.Analyze<CodeMarkersData>("Demo.cs", "namespace Demo.lower_case\n{\n}\n").Single(m => m.Appearance.IsWarning()).Markers;
+
+            Assert.Equal(new CodeSpan(1, 16, 1, 26), Assert.Single(markers).CodeSpan);
         }
     }
 }
