@@ -12,8 +12,10 @@
  * exported options-page provider register its pages with the user configuration service (the
  * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
  * service in a dialog). While a solution is open, the engine hands its data for the user interface
- * to the UI modules, and the status bar strip of the solution's parts shows. The package routes every
- * IDE command to PerformCommand and QueryCommandStatus.
+ * to the UI modules, the engine has the solution and the files open in the editors (EngineSolutionConnection),
+ * and the status bar strip of the solution's parts shows. Every change of the settings reaches the
+ * engine (UserSettingsChanged). The package routes every IDE command to PerformCommand and
+ * QueryCommandStatus.
  * OnVSClosing stops the application: it shuts the engine down, saves the application state and
  * releases the parts.
  */
@@ -66,6 +68,7 @@ namespace Telerik.JustCode
         Package package;
         DTE applicationObject;
         FindResultsToolWindowHelper findResults;
+        EngineSolutionConnection engineSolution;
 
         // Kept in a field: the automation object raises events only while its event object lives.
         SolutionEvents solutionEvents;
@@ -75,6 +78,7 @@ namespace Telerik.JustCode
         CompositionContainer solutionContainer;
         CompositionServiceContainer serviceContainer;
         IApplicationStateService applicationStateService;
+        ISettingsService settingsService;
         IToolEngine engine;
 
         JustCodeApplication()
@@ -303,6 +307,12 @@ namespace Telerik.JustCode
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
             this.engine = CreateEngine(engineServicesFactory, settingsService);
+            if (!(this.engine is AnalysisServerEngine))
+            {
+                // The remote engine hears the settings service itself.
+                this.settingsService = settingsService;
+                settingsService.SettingsChanged += this.SettingsChanged;
+            }
 
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
@@ -444,7 +454,32 @@ namespace Telerik.JustCode
             this.serviceContainer.ExportProvider = this.solutionContainer;
             this.CreateFindResults();
             this.StartUIModules();
+            this.OpenEngineSolution();
             this.ShowProgressBar(true);
+        }
+
+        /// <summary>
+        /// Gives the engine the solution and the files open in the editors, and has it read their text there.
+        /// </summary>
+        private void OpenEngineSolution()
+        {
+            try
+            {
+                this.engineSolution = new EngineSolutionConnection(this.engine, this.solutionContainer.GetExportedValue<IEditorService>(),
+                    this.serviceContainer.SettingsService, this.applicationObject.Solution.FullName);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
+        }
+
+        private void SettingsChanged(object sender, SettingsChangedEventArgs e)
+        {
+            if (this.engine != null)
+            {
+                this.engine.UserSettingsChanged();
+            }
         }
 
         /// <summary>
@@ -519,6 +554,12 @@ namespace Telerik.JustCode
             }
 
             this.ShowProgressBar(false);
+            if (this.engineSolution != null)
+            {
+                Try(this.engineSolution.Dispose);
+                this.engineSolution = null;
+            }
+
             if (this.engine != null)
             {
                 this.engine.SetDataHandler(null);
@@ -543,6 +584,14 @@ namespace Telerik.JustCode
                 {
                     this.engine.Shutdown(false, true);
                     this.engine = null;
+                }
+            });
+            Try(() =>
+            {
+                if (this.settingsService != null)
+                {
+                    this.settingsService.SettingsChanged -= this.SettingsChanged;
+                    this.settingsService = null;
                 }
             });
             Try(() =>

@@ -205,8 +205,10 @@ namespace Tests.Editor
         /// <summary>
         /// An editor of one file: its text and caret ("|" marks the caret where the text is set or shown).
         /// </summary>
-        class EditorText : IEditorService
+        internal class EditorText : IEditorService
         {
+            public FilePath FilePath = File;
+
             public string Text { get; private set; }
 
             public Location Caret { get; set; }
@@ -228,9 +230,9 @@ namespace Tests.Editor
                 this.Caret = new Location(before.Count(c => c == '\n') + 1, offset - before.LastIndexOf('\n'));
             }
 
-            public FilePath LastActivatedFile { get { return File; } }
+            public FilePath LastActivatedFile { get { return this.FilePath; } }
 
-            public FilePath GetCurrentFile() { return File; }
+            public FilePath GetCurrentFile() { return this.FilePath; }
 
             public CodeSpan GetCurrentFileSelectionSpan() { return new CodeSpan(this.Caret, this.Caret); }
 
@@ -246,9 +248,11 @@ namespace Tests.Editor
 
             public event EventHandler<FilePathEventArgs> FileOpened { add { } remove { } }
 
+            public event EventHandler<FilePathEventArgs> FileClosed { add { } remove { } }
+
             public string GetEditorFileContent(FilePath filePath) { return this.Text; }
 
-            public IEnumerable<FilePath> GetOpenFilePaths() { return new[] { File }; }
+            public IEnumerable<FilePath> GetOpenFilePaths() { return new[] { this.FilePath }; }
 
             public IOpenFile GetOpenFileByPath(FilePath filePath) { return null; }
 

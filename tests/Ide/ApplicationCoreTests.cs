@@ -1,19 +1,201 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
+using System.Windows.Threading;
 using Telerik.JustCode.Application;
 using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.Engine;
+using Telerik.JustCode.Integration.JustMock;
+using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
+using Telerik.JustCode.Settings;
+using Telerik.JustCode.StructuralHighlighting;
+using Telerik.JustCode.UserInterface;
+using Tests.Editor;
 using Xunit;
 
 namespace Tests.Ide
 {
-    public class ApplicationCoreTests
+    /// <summary>
+    /// The application core's own logic, and its part toward the engine while a solution is open: the solution and
+    /// the editors' files handed to the in-process engine, the engine's data handed to the UI modules on the UI
+    /// thread (a thread of its own here), the engine's changes applied to the editor, and the ignored problems.
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class ApplicationCoreTests : IDisposable
     {
+        readonly string folder = Path.Combine(Path.GetTempPath(), "ApplicationCoreTests-" + Guid.NewGuid().ToString("N"));
+        readonly TypingAssistanceTests.EditorText editor = new TypingAssistanceTests.EditorText();
+        readonly UIModuleDataHandler dataHandler = new UIModuleDataHandler();
+        IToolEngine engine;
+
+        static ApplicationCoreTests()
+        {
+            JustCodeConfig.JustCodeHomeDirectory = Path.GetDirectoryName(new Uri(typeof(ApplicationCoreTests).Assembly.CodeBase).LocalPath);
+            JustCodeConfig.JustCodeMefCacheDirectory = Path.Combine(Path.GetTempPath(), "ApplicationCoreTests-MefCache-" + Guid.NewGuid());
+        }
+
+        public ApplicationCoreTests()
+        {
+            Directory.CreateDirectory(this.folder);
+            JustCodeConfig.JustCodeRoamingUserDirectory = this.folder;
+        }
+
+        public void Dispose()
+        {
+            if (this.engine != null)
+            {
+                this.engine.Shutdown(false, true);
+                UIThreadHelper.SetAdapter(null);
+            }
+        }
+
+        [Fact]
+        public void OpeningTheSolutionGivesTheEngineTheSolutionAndTheEditorsFileWhoseAnalysisReachesTheUIModules()
+        {
+            var structure = new StructuralHighlightingUI { UnderliningsManager = new UnderliningsManager() };
+            var analyzed = new ManualResetEventSlim();
+            structure.UnderliningsManager.UnderliningsChanged += (s, e) => analyzed.Set();
+            structure.Initialize();
+
+            // on disk the method is empty; in the editor it holds a block
+            this.Open("A.cs", "class A\n{\n    void M()\n    {\n    }\n}\n", "class A\n{\n    void M()\n    {\n        if (true)\n        {\n            M();|\n        }\n    }\n}\n", structure);
+
+            Assert.True(analyzed.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Contains(6, structure.UnderliningsManager.GetUnderlinings(this.editor.FilePath, null).Select(u => u.CodeSpan.StartLine));
+        }
+
+        [Fact]
+        public void AnEngineCommandsChangesAndSelectionAreAppliedToTheEditor()
+        {
+            var file = this.Open("A.cs", string.Empty, "class A\n{\n    void M(int a)\n    {\n        if (a > 0) {|}M(a);\n    }\n}\n");
+
+            this.engine.PerformCommandAndWait("MoveClosingBrace", new SelectionContext(file, new CodeSpan(this.editor.Caret, this.editor.Caret)), null);
+
+            Assert.Equal("        if (a > 0) {M(a);|}", this.editor.CaretLine);
+        }
+
+        [Fact]
+        public void AnArrangeMockAnswerGivenOnTheUIThreadGivesTheArrangeStatements()
+        {
+            File.WriteAllText(Path.Combine(this.folder, "Mock.cs"), "namespace Telerik.JustMock { public static class Mock { } }");
+            var file = this.Open("A.cs", string.Empty, "interface IRepository\n{\n    void Save();\n}\n\nclass A\n{\n    void M()\n    {\n        IRepository |repository;\n    }\n}\n", new ArrangeEveryMember());
+
+            this.engine.PerformCommandAndWait("ArrangeMock", new SelectionContext(file, new CodeSpan(this.editor.Caret, this.editor.Caret)), null);
+
+            Assert.Contains("        Mock.Arrange(() => repository.Save()).DoNothing();\n", this.editor.Text);
+        }
+
+        [Fact]
+        public void AnIgnoredMarkerIsIgnoredAndStaysIgnoredInTheSolutionsUserSettings()
+        {
+            var solution = new Solution { SolutionFullName = Path.Combine(this.folder, "App.sln") };
+            var file = new FilePath(Path.Combine(this.folder, "Lib", "A.cs"));
+            var ignored = new CodeMarker(file, new CodeSpan(3, 5, 3, 9), "CS_NamingConventions", CodeMarkerAppearance.Warning);
+            var other = new CodeMarker(file, new CodeSpan(4, 5, 4, 9), "CS_NamingConventions", CodeMarkerAppearance.Warning);
+
+            this.Markers(solution).Ignore(new[] { ignored });
+
+            var reopened = this.Markers(solution);
+            Assert.True(reopened.IsIgnoredMarker(ignored));
+            Assert.False(reopened.IsIgnoredMarker(other));
+        }
+
+        /// <summary>
+        /// The code marker service over a new settings service of the solution.
+        /// </summary>
+        CodeMarkerService Markers(ISolutionService solution)
+        {
+            ISettingsService settings = new CompositionContainer(new AssemblyCatalog(typeof(SettingsService).Assembly)).GetExportedValue<ISettingsService>();
+            settings.EngineSolutionOpened(solution.SolutionFullName);
+            return new CodeMarkerService(settings, solution) { CodeMarkerGroupDefinitions = new List<ICodeMarkerGroupDefinition>() };
+        }
+
+        /// <summary>
+        /// Writes the file to the solution's folder and opens it in the editor with the editor's text ("|" the
+        /// caret), then opens the solution as the application core does, with the engine's changes applied to the
+        /// editor and the UI modules given.
+        /// </summary>
+        FilePath Open(string name, string diskText, string editorText, params IUIModule[] modules)
+        {
+            string path = Path.Combine(this.folder, name);
+            File.WriteAllText(path, diskText);
+            this.editor.FilePath = new FilePath(path);
+            this.editor.Set(editorText);
+            UIThreadHelper.SetAdapter(new UIThread());
+            this.dataHandler.AddDataHandler(new EditorModificationsUI { EditorService = this.editor });
+            foreach (IUIModule module in modules)
+            {
+                this.dataHandler.AddDataHandler(module);
+            }
+
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("ApplicationCoreTests", null);
+            this.engine.SetDataHandler(this.dataHandler);
+            ISettingsService settings = new CompositionContainer(new AssemblyCatalog(typeof(SettingsService).Assembly)).GetExportedValue<ISettingsService>();
+            new EngineSolutionConnection(this.engine, this.editor, settings, this.folder);
+            return this.editor.FilePath;
+        }
+
+        /// <summary>
+        /// The IDE's UI thread: each call runs on a thread of its own, which the caller waits for.
+        /// </summary>
+        class UIThread : ThreadHelperAdapter
+        {
+            [ThreadStatic]
+            static bool onUIThread;
+
+            public override void SetDispatcher(Dispatcher dispatcher) { }
+
+            public override bool CheckAccess() { return onUIThread; }
+
+            public override void BeginInvoke(Action action) { this.BeginInvoke(action, DispatcherPriority.Normal); }
+
+            public override void BeginInvoke(Action action, DispatcherPriority priority) { new Thread(() => { onUIThread = true; action(); }).Start(); }
+
+            public override void Invoke(Action action) { this.Invoke(() => { action(); return null; }); }
+
+            public override object Invoke(Func<object> func)
+            {
+                object result = null;
+                var thread = new Thread(() => { onUIThread = true; result = func(); });
+                thread.Start();
+                thread.Join();
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// The arrange mock dialog when the user checks every member and confirms.
+        /// </summary>
+        class ArrangeEveryMember : ArrangeMockWidgetUIBase, IUIModule
+        {
+            public void Initialize() { }
+
+            protected override void ShowArrangeMock(ArrangeMockData data)
+            {
+                data.Members.ForEach(member => member.ShouldArrange = true);
+                this.ContinueMockArrange(data);
+            }
+        }
+
+        class Solution : ISolutionService
+        {
+            public event Action SolutionClosed { add { } remove { } }
+
+            public event Action<List<Telerik.JustCode.UserInterface.SolutionActions.ISolutionAction>, bool> SolutionModified { add { } remove { } }
+
+            public string SolutionFullName { get; set; }
+
+            public IProject GetProjectByFullName(string projectFullName) { return null; }
+        }
         [Fact]
         public void ClientLogServiceWritesItsLogFileAndKeepsUnreportedExceptionsAside()
         {

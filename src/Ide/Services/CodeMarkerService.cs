@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using EnvDTE;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.CommonSettings;
@@ -24,13 +23,13 @@ namespace Telerik.JustCode.Services
         const string AllWarnings = "*Warnings";
 
         readonly ISettingsService settingsService;
-        readonly DTE applicationObject;
+        readonly ISolutionService solutionService;
 
         [ImportingConstructor]
-        public CodeMarkerService(ISettingsService settingsService, DTE applicationObject)
+        public CodeMarkerService(ISettingsService settingsService, ISolutionService solutionService)
         {
             this.settingsService = settingsService;
-            this.applicationObject = applicationObject;
+            this.solutionService = solutionService;
         }
 
         [ImportMany]
@@ -138,16 +137,18 @@ namespace Telerik.JustCode.Services
 
         Dictionary<RelativeFilePath, IgnoredProblemsSet> GetIgnoredProblems()
         {
-            return this.settingsService.GetUserSettings().GetSettingObject<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings.Value;
+            return this.settingsService.Get<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings.Value;
         }
 
+        /// <summary>
+        /// Changes the ignored problems of the solution's user settings, where they are kept, and saves them.
+        /// </summary>
         void ChangeIgnoredProblems(Action<Dictionary<RelativeFilePath, IgnoredProblemsSet>> change)
         {
-            IUserSettings userSettings = this.settingsService.GetUserSettings();
-            IgnoredErrorsOption option = userSettings.GetSettingObject<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings;
+            IgnoredErrorsOption option = this.settingsService.Get<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings;
             change(option.Value);
             option.IsModified = true;
-            this.settingsService.SaveUserSettings(userSettings);
+            this.settingsService.SaveSettings();
         }
 
         IgnoredProblemsSet GetOrAdd(Dictionary<RelativeFilePath, IgnoredProblemsSet> ignored, FilePath filePath)
@@ -165,7 +166,7 @@ namespace Telerik.JustCode.Services
 
         RelativeFilePath GetRelativePath(FilePath filePath)
         {
-            string solution = this.applicationObject.Solution != null ? this.applicationObject.Solution.FullName : null;
+            string solution = this.solutionService.SolutionFullName;
             if (string.IsNullOrEmpty(solution))
             {
                 return new RelativeFilePath(filePath.Path);

@@ -11,7 +11,8 @@ namespace Telerik.JustCode.Services
 {
     /// <summary>
     /// The IDE's text editors through its automation object. The key events come from the open-file views, which the
-    /// editor integration of the IDE version makes (IOpenFileViewProvider) for the editor views of the open files.
+    /// editor integration of the IDE version makes (IOpenFileViewProvider, a part of the open solution's container) for
+    /// the editor views of the open files.
     /// </summary>
     [Export(typeof(IEditorService))]
     public class EditorService : IEditorService
@@ -26,13 +27,8 @@ namespace Telerik.JustCode.Services
             this.textEditorEvents.LineChanged += this.TextEditorLineChanged;
             this.documentEvents = applicationObject.Events.get_DocumentEvents(null);
             this.documentEvents.DocumentOpened += document => this.FileOpened?.Invoke(this, new FilePathEventArgs(GetFilePath(document)));
+            this.documentEvents.DocumentClosing += this.DocumentClosing;
         }
-
-        /// <summary>
-        /// The editor integration's maker of open-file views, when one is loaded.
-        /// </summary>
-        [Import(AllowDefault = true)]
-        public IOpenFileViewProvider OpenFileViewProvider { get; set; }
 
         /// <summary>
         /// Asks the engine for the context of the selection when it changes in an open-file view.
@@ -51,6 +47,8 @@ namespace Telerik.JustCode.Services
         public event EventHandler<FilePathEventArgs> FileModified;
 
         public event EventHandler<FilePathEventArgs> FileOpened;
+
+        public event EventHandler<FilePathEventArgs> FileClosed;
 
         public void OnKeyDown(KeyboardInputEventArgs args)
         {
@@ -136,9 +134,14 @@ namespace Telerik.JustCode.Services
             return openFile;
         }
 
+        /// <summary>
+        /// The view is made by the editor integration's maker of open-file views (IOpenFileViewProvider), a part of
+        /// the open solution's container; none while no solution is open.
+        /// </summary>
         IOpenFileView CreateOpenFileView(OpenFile openFile, IVsTextView textView)
         {
-            IOpenFileViewProvider provider = this.OpenFileViewProvider;
+            IJustCodeServiceContainer services = JustCodeApplication.Instance.ServiceContainer;
+            IOpenFileViewProvider provider = services != null ? services.GetService<IOpenFileViewProvider>() : null;
             if (provider == null)
             {
                 return null;
@@ -201,6 +204,15 @@ namespace Telerik.JustCode.Services
             point.EndOfLine();
             point.MoveToLineAndOffset(line, Math.Min(column, point.LineCharOffset));
             return point;
+        }
+
+        private void DocumentClosing(Document document)
+        {
+            var handler = this.FileClosed;
+            if (handler != null)
+            {
+                handler(this, new FilePathEventArgs(GetFilePath(document)));
+            }
         }
 
         void TextEditorLineChanged(TextPoint startPoint, TextPoint endPoint, int hint)

@@ -50,6 +50,11 @@ namespace Telerik.JustCode.Services
         event EventHandler<FilePathEventArgs> FileOpened;
 
         /// <summary>
+        /// The IDE is closing a file's editor.
+        /// </summary>
+        event EventHandler<FilePathEventArgs> FileClosed;
+
+        /// <summary>
         /// The current text of the file in its editor; null when it is not open.
         /// </summary>
         string GetEditorFileContent(FilePath filePath);

@@ -18,6 +18,11 @@ namespace Telerik.JustCode.Services
         event Action<List<ISolutionAction>, bool> SolutionModified;
 
         /// <summary>
+        /// The full path of the open solution's file; empty when no solution is open.
+        /// </summary>
+        string SolutionFullName { get; }
+
+        /// <summary>
         /// The project of the open solution with this full path, or null.
         /// </summary>
         IProject GetProjectByFullName(string projectFullName);

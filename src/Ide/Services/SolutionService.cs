@@ -44,6 +44,11 @@ namespace Telerik.JustCode.Services
 
         public event Action<List<ISolutionAction>, bool> SolutionModified;
 
+        public string SolutionFullName
+        {
+            get { return this.applicationObject.Solution != null ? this.applicationObject.Solution.FullName : string.Empty; }
+        }
+
         public IProject GetProjectByFullName(string projectFullName)
         {
             foreach (Project project in this.applicationObject.Solution.Projects)
