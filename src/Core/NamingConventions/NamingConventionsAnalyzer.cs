@@ -20,13 +20,15 @@ namespace Telerik.JustCode.NamingConventions
     /// markers on an editor selection go to the IDE's quick-fix menu ("QuickFixes"), and the fix the
     /// user chooses renames the declaration and the references to it in the engine's C# files.
     /// </summary>
+    [Export(typeof(ICommandDefinition))]
     [Export(typeof(IEngineModule))]
     public class NamingConventionsAnalyzer : CommandModuleBase, IAnalyzerModule
     {
         readonly Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>> renames = new Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>>();
         readonly Dictionary<FilePath, ITypeSystem> typeSystems = new Dictionary<FilePath, ITypeSystem>();
 
-        [Import]
+        // none where the IDE side composes the command to list it
+        [Import(AllowDefault = true)]
         public Model Model { get; set; }
 
         [ImportMany]
