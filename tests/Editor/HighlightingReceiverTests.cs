@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
+using CodeAnalysers.CodeColorization.SyntaxColorization;
 using Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization;
 using Telerik.JustCode.CodeColorization;
 using Telerik.JustCode.Common;
@@ -104,6 +105,26 @@ namespace Tests.Editor
 
             Assert.Equal(new[] { EditorUnderliningKind.LessVariable, EditorUnderliningKind.LessKeyword }, manager.GetUnderlinings(less, null).Select(u => u.Kind).ToArray());
             Assert.Empty(manager.GetUnderlinings(css, null));
+        }
+
+        [Fact]
+        public void IdentifierColoursBecomeTheIdentifierUnderliningsTheEditorHasTagsFor()
+        {
+            var container = new CompositionContainer(new TypeCatalog(typeof(SyntaxColorizationUI), typeof(UnderliningsManager)));
+            var module = (SyntaxColorizationUI)container.GetExportedValues<IUIModule>().Single();
+            var manager = container.GetExportedValue<IUnderliningsManager>();
+            module.Initialize();
+            var spans = new List<SyntaxColorSpan>
+            {
+                new SyntaxColorSpan(new CodeSpan(1, 1, 1, 4), SyntaxColorKind.PropertyOrField),
+                new SyntaxColorSpan(new CodeSpan(1, 5, 1, 8), SyntaxColorKind.TypeReferenceColor),
+                new SyntaxColorSpan(new CodeSpan(1, 9, 1, 12), SyntaxColorKind.ParameterReferenceColor),
+            };
+
+            module.HandleData(new SyntaxColorizationData(File, spans), null);
+            module.HandleData(new SyntaxColorizationData(File, spans.Skip(1).ToList()), null);
+
+            Assert.Equal(EditorUnderliningKind.ParameterIdentifier, manager.GetUnderlinings(File, null).Single().Kind);
         }
 
         static StructuralHighlightingData Structure(params StructuralHighlightingCodeSpan[] spans)
