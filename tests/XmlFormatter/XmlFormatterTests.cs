@@ -92,6 +92,13 @@ namespace Tests.XmlFormatter
         }
 
         [Fact]
+        public void TextOfAPreservedElementKeepsItsLeadingAndTrailingSpaces()
+        {
+            Assert.Contains("<kept xml:space=\"preserve\">  two  spaces  </kept>", this.Format("<root><kept xml:space=\"preserve\">  two  spaces  </kept></root>", LanguageNames.Xml));
+            Assert.Contains("<pre>  two  spaces  </pre>", this.Format("<div><pre>  two  spaces  </pre></div>", LanguageNames.Html));
+        }
+
+        [Fact]
         public void HtmlIsFormattedByItsOwnSettingsWithVoidElementsAndUnquotedValues()
         {
             var xml = new XmlCodeStyleSettings();
@@ -138,9 +145,7 @@ namespace Tests.XmlFormatter
             string expected = Lines(
                 "<root>",
                 "    <list>",
-                "        <item>",
-                "        one",
-                "        <item>two",
+                "        <item>one<item>two",
                 "    </list></extra>",
                 "    <last/>",
                 "</root>");

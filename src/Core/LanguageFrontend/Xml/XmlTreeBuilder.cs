@@ -126,36 +126,11 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         }
 
         /// <summary>
-        /// Text between markup: its leading and trailing white space are nodes of their own.
+        /// Text between markup: one white space node with its leading and trailing white space, as the formatter reads it.
         /// </summary>
         void CharData(Node container, int start, int end)
         {
-            int textStart = start;
-            while (textStart < end && char.IsWhiteSpace(this.text[textStart]))
-            {
-                textStart++;
-            }
-
-            int textEnd = end;
-            while (textEnd > textStart && char.IsWhiteSpace(this.text[textEnd - 1]))
-            {
-                textEnd--;
-            }
-
-            if (textStart > start)
-            {
-                this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, textStart));
-            }
-
-            if (textEnd > textStart)
-            {
-                this.tree.AddNode(container, XmlTags.Text, this.Span(textStart, textEnd));
-                if (end > textEnd)
-                {
-                    this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(textEnd, end));
-                }
-            }
-
+            this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, end));
             this.position = end;
         }
 
