@@ -126,6 +126,13 @@ total(list, config.size);";
         }
 
         [Fact]
+        public void ACommentAfterATopLevelStatementStaysOnItsLineBeforeTheBlankLine()
+        {
+            string expected = "if (a) {\n    a++;\n} // done\n\nfunction g() {\n    return a;\n}";
+            Assert.Equal(expected, this.Format("if (a) { a++; } // done\nfunction g(){return a;}"));
+        }
+
+        [Fact]
         public void TextThatDoesNotParseIsLeftAsItIs()
         {
             string text = "function run( {\n      return 1;\n}";

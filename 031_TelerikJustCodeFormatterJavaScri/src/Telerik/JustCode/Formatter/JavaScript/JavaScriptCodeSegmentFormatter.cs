@@ -509,10 +509,12 @@ namespace Telerik.JustCode.Formatter.JavaScript
                     {
                         for (int j = emptyRows - currentEmptyRowsCount; j > 0; j--)
                         {
+                            // At the end of the line, after a comment that follows the first node
+                            int endColumn = maintainer.GetLineContent(maintainer.GetEndLine(ast, node1)).Length + 1;
                             maintainer.ReplaceText(maintainer.GetEndLine(ast, node1),
-                                    maintainer.GetEndColumn(ast, node1),
+                                    endColumn,
                                     maintainer.GetEndLine(ast, node1),
-                                    maintainer.GetEndColumn(ast, node1),
+                                    endColumn,
                                     Environment.NewLine);
 
                             this.formatter.AddLines(startLine, 1);
