@@ -133,6 +133,12 @@ total(list, config.size);";
         }
 
         [Fact]
+        public void ACompoundAssignmentIsSpacedAsAnInfixOperator()
+        {
+            Assert.Equal("r *= 2;", this.Format("r*=2;"));
+        }
+
+        [Fact]
         public void TextThatDoesNotParseIsLeftAsItIs()
         {
             string text = "function run( {\n      return 1;\n}";

@@ -138,7 +138,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
 
                 var node = segmentNode; 
                 var left = operationContext.Ast.GetLeftSisterNode(segmentNode);
-                while (left == Node.None)
+                while (left == Node.None && node != Node.None)
                 {
                     node = operationContext.Ast.GetParentNode(node);
                     left = operationContext.Ast.GetLeftSisterNode(node);
@@ -199,7 +199,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters.
             {                                  
                 var parent = node;
                 var left = operationContext.Ast.GetLeftSisterNode(node);
-                while (left == Node.None)
+                while (left == Node.None && parent != Node.None)
                 {
                     parent = operationContext.Ast.GetParentNode(parent);
                     left = operationContext.Ast.GetLeftSisterNode(parent);

@@ -410,7 +410,13 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
                     return;
                 case NodeType.AssignmentExpression:
                 case NodeType.VariableDeclarator:
-                    // an assignment holds the infix expression of its operator
+                    // an assignment holds the infix expression of its operator; a compound assignment is an infix expression
+                    if (es.Type == NodeType.AssignmentExpression && ((Acornima.Ast.AssignmentExpression)es).Operator != Acornima.Operator.Assignment)
+                    {
+                        this.Construct(parent, JSTags.InfixExpression, es);
+                        return;
+                    }
+
                     var assignment = this.Open(parent, JSTags.Assignment, es.Start, es.End);
                     bool operation = es.Type == NodeType.AssignmentExpression || ((Acornima.Ast.VariableDeclarator)es).Init != null;
                     this.Construct(assignment, operation ? JSTags.InfixExpression : JSTags.OtherExpression, es);
