@@ -25,6 +25,11 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
             this.complexStatementFormatter.Operate(ast, node, codeFormattingActions);
         }
 
+        public override void Space(Node node, SyntaxTree ast, FormatModificationsMaintainer maintainer)
+        {
+            this.complexStatementFormatter.Space(node, ast, maintainer);
+        }
+
         public override void Indent(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node, Action<int, int, int> updateIndentationAtLine)
         {
             if (!this.formatter.IsInIndentationArea(node))

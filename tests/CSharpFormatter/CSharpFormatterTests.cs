@@ -69,6 +69,13 @@ for(int i=0;i<a;i++){count+=i;}
         }
 
         [Fact]
+        public void SwitchKeywordIsSpacedLikeTheOtherStatementKeywords()
+        {
+            string text = "class C\n{\n    void M(int x)\n    {\n        switch(x)\n        {\n            case 1:\n                break;\n        }\n    }\n}";
+            Assert.Equal(text.Replace("switch(", "switch ("), this.Format(text));
+        }
+
+        [Fact]
         public void BracesOfBlocksOnTheSameLineWhenTheSettingSaysSo()
         {
             string text =
