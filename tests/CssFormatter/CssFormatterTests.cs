@@ -130,5 +130,11 @@ margin:0 -1px;
 }";
             Assert.Equal(expected.Replace("\r\n", "\n"), this.Format(text, LanguageNames.Less));
         }
+
+        [Fact]
+        public void LessOperationsInAValueOfSeveralPartsAreSpaced()
+        {
+            Assert.Equal("a { padding: @pad * 2 @pad + 1px; }", this.Format("a { padding: @pad*2 @pad+1px; }", LanguageNames.Less));
+        }
     }
 }

@@ -662,7 +662,8 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         }
 
         /// <summary>
-        /// A declaration or a LESS variable: its name, ":", the value as an assignment and ";".
+        /// A declaration or a LESS variable: its name, ":", the value as an assignment (its values separated by spaces
+        /// are its children) and ";".
         /// </summary>
         void Declaration(Node parent, int tag, int end)
         {
@@ -676,7 +677,11 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             var part = this.List(0);
             if (part != null)
             {
-                this.Emit(value, part);
+                // values separated by spaces are the assignment's own parts, as the operator spacing reads them
+                foreach (var expression in part.Tag == CssTags.SequenceExpression ? part.Children : new List<CssValuePart> { part })
+                {
+                    this.Emit(value, expression);
+                }
             }
 
             this.Leaves(value, end);
