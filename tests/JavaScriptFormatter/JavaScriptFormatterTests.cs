@@ -126,6 +126,19 @@ total(list, config.size);";
         }
 
         [Fact]
+        public void ACommentAfterATopLevelStatementStaysOnItsLineBeforeTheBlankLine()
+        {
+            string expected = "if (a) {\n    a++;\n} // done\n\nfunction g() {\n    return a;\n}";
+            Assert.Equal(expected, this.Format("if (a) { a++; } // done\nfunction g(){return a;}"));
+        }
+
+        [Fact]
+        public void ACompoundAssignmentIsSpacedAsAnInfixOperator()
+        {
+            Assert.Equal("r *= 2;", this.Format("r*=2;"));
+        }
+
+        [Fact]
         public void TextThatDoesNotParseIsLeftAsItIs()
         {
             string text = "function run( {\n      return 1;\n}";
