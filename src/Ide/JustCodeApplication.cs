@@ -322,6 +322,8 @@ namespace Telerik.JustCode
             this.startupContainer.ComposeExportedValue<IUserConfigurationService>(configurationService);
             configurationService.RegisterProviders(this.startupContainer.GetExports<ISettingDescriptorsProvider>());
             this.commands.Map(this.startupContainer);
+            Try(this.ApplyKeyBindings);
+            Try(() => new UserInterface.Theme.ThemeColorsUpdater(this.startupContainer.GetExportedValue<IThemeManager>(), this.applicationObject));
             foreach (JustCodeCommand command in this.commands.VSCommands)
             {
                 try
@@ -405,6 +407,42 @@ namespace Telerik.JustCode
                 catch (CompositionException ex)
                 {
                     Logger.LogException(ex);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives the IDE's commands the key bindings that the key binding profile chosen for this IDE
+        /// version names for them; nothing when the user applied no profile. A command that the IDE
+        /// does not know is left out.
+        /// </summary>
+        void ApplyKeyBindings()
+        {
+            CommonLanguageModel.KeyBindings.KeyBindingProfile profile;
+            if (!IdeKeyBindings.TryGetChosenProfile(this.applicationStateService.Get<ApplicationState>().KeyBindingProfilesSettings, JCEnvironment.VisualStudioVersion.MajorVersion, out profile))
+            {
+                return;
+            }
+
+            var bindings = this.commands.VSCommands.ToDictionary(command => command.VSCommandId, command => command.GetKeyBindings(profile));
+            foreach (CommandModuleBase command in this.engineCommands.Values.OfType<CommandModuleBase>())
+            {
+                bindings[command.VSCommandId] = command.GetKeyBindings(profile);
+            }
+
+            foreach (var pair in bindings)
+            {
+                object[] ideBindings = IdeKeyBindings.ToIdeBindings(pair.Value);
+                try
+                {
+                    if (ideBindings.Length > 0)
+                    {
+                        this.applicationObject.Commands.Item(CommandSet.ToString("B"), pair.Key).Bindings = ideBindings;
+                    }
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is System.Runtime.InteropServices.COMException)
+                {
+                    // The IDE does not know the command (its command table was not installed).
                 }
             }
         }

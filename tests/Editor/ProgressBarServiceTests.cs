@@ -9,7 +9,9 @@ using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.UserInterface.Errors;
 using Telerik.JustCode.UserInterface.ExceptionReporting;
+using Telerik.JustCode.UserInterface.Goto;
 using Telerik.JustCode.UserInterface.ProgressBar;
 using Xunit;
 
@@ -17,7 +19,8 @@ namespace Tests.Editor
 {
     /// <summary>
     /// The progress bar service's count of the errors that the code markers underline, composed as the
-    /// application core composes the IDE version's strip.
+    /// application core composes the IDE version's strip, and the error list that a double click on the
+    /// strip or "find all such problems" opens.
     /// </summary>
     public class ProgressBarServiceTests
     {
@@ -42,6 +45,27 @@ namespace Tests.Editor
             Assert.Equal(new[] { "2 errors True", "2 errors True", "3 errors True", "1 error True" }, strip.Reports);
             module.HandleData(Data("/b.cs", CodeMarkerAppearance.Error), null);
             Assert.Equal("0 errors False", strip.Reports.Last());
+        }
+
+        [Fact]
+        public void TheErrorListShowsTheUnignoredErrorsAndWarningsOfItsFilterAndGoesToOne()
+        {
+            var container = new CompositionContainer(new TypeCatalog(typeof(UnderliningsManager), typeof(CodeMarkersUI)));
+            var manager = container.GetExportedValue<IUnderliningsManager>();
+            var module = (CodeMarkersUI)container.GetExportedValues<IUIModule>().Single();
+            module.HandleData(Data("/b.cs", CodeMarkerAppearance.Warning, 3), null);
+            module.HandleData(Data("/a.cs", CodeMarkerAppearance.Error, 7, 2, Markers.IgnoredLine), null);
+            module.HandleData(Data("/a.cs", CodeMarkerAppearance.CyclomaticComplexity, 1), null);
+            var other = new FilePath("/c.cs");
+            module.HandleData(new CodeMarkersData(other, CodeMarkerAppearance.Warning, new List<CodeMarker> { new CodeMarker(other, new CodeSpan(1, 1, 1, 2), "other", CodeMarkerAppearance.Warning) }), null);
+            var gotoManager = new Navigation();
+
+            var list = new ErrorListViewModel(manager, new Markers(), gotoManager, ErrorListViewModel.ProblemGroupFilter, "group");
+            list.GoTo(list.Problems[1]);
+
+            Assert.Equal(new[] { "/a.cs 2", "/a.cs 7", "/b.cs 3" }, list.Problems.Select(p => p.FilePath.Path + " " + p.CodeSpan.StartLine));
+            Assert.Equal("/a.cs 7, 1, 7, 2", gotoManager.Target);
+            Assert.Equal(4, new ErrorListViewModel(manager, new Markers(), gotoManager, null, null).Problems.Count);
         }
 
         static CodeMarkersData Data(string file, CodeMarkerAppearance appearance, params int[] lines)
@@ -105,6 +129,19 @@ namespace Tests.Editor
             public bool IsFileIgnored(string filePath) { throw new NotSupportedException(); }
 
             public bool IsProjectIgnored(string project) { throw new NotSupportedException(); }
+        }
+
+        class Navigation : IGotoManager
+        {
+            public string Target;
+
+            public void Goto(FilePath filePath, CodeSpan codeSpan) { this.Target = filePath.Path + " " + codeSpan; }
+
+            public void Goto(FilePath filePath, CodeSpan codeSpan, bool usePreviewTabIfAvailable) { throw new NotSupportedException(); }
+
+            public void Goto(FilePath filePath, EditorUnderlining underlining) { throw new NotSupportedException(); }
+
+            public void Goto(FilePath filePath, EditorUnderlining underlining, bool usePreviewTabIfAvailable) { throw new NotSupportedException(); }
         }
 
         class Reporting : IExceptionReportingService

@@ -6,8 +6,13 @@ using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
 using Telerik.JustCode.Application;
+using Telerik.JustCode.CodeNavigation;
 using Telerik.JustCode.Common;
+using Telerik.JustCode.CommonLanguageModel.KeyBindings;
+using Telerik.JustCode.CommonSettings;
+using Telerik.JustCode.Refactoring;
 using Telerik.JustCode.Services;
+using Telerik.JustCode.VSExtensions;
 using Xunit;
 
 namespace Tests.Ide
@@ -56,6 +61,24 @@ namespace Tests.Ide
                 Assert.Equal("/rootsuffix Exp -qaactionreportingaddress " + address, harness.Data);
                 Assert.Equal(1, harness.Count);
             }
+        }
+
+        [Fact]
+        public void TheChosenProfilesKeyBindingsAreWrittenAsTheIdeTakesThem()
+        {
+            var profiles = new KeyBindingProfilesSettings();
+            KeyBindingProfile profile;
+
+            // none chosen yet: the default profile
+            Assert.True(IdeKeyBindings.TryGetChosenProfile(profiles, 17, out profile));
+            Assert.Equal(KeyBindingProfile.Default, profile);
+            profiles.SetProfileName(17, "Resharper");
+            Assert.True(IdeKeyBindings.TryGetChosenProfile(profiles, 17, out profile));
+            Assert.Equal(new object[] { "Text Editor::Ctrl+R, Ctrl+M" }, IdeKeyBindings.ToIdeBindings(new ExtractMethodCommand().GetKeyBindings(profile)));
+            Assert.Equal(new object[] { "Text Editor::Ctrl+Alt+Right Arrow" }, IdeKeyBindings.ToIdeBindings(new ExpandSelectionCommand().GetKeyBindings(profile)));
+            Assert.Equal(new object[] { "Global::Shift+Alt+L" }, IdeKeyBindings.ToIdeBindings(new LocateInSolutionExplorerCommand().GetKeyBindings(profile)));
+            profiles.SetUserHasAppliedNoneKeyboardProfile(17, true);
+            Assert.False(IdeKeyBindings.TryGetChosenProfile(profiles, 17, out profile));
         }
 
         [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]

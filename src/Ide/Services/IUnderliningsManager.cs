@@ -37,6 +37,11 @@ namespace Telerik.JustCode.Services
         IEnumerable<EditorUnderlining> GetUnderlinings(FilePath filePath, Func<FilePath, EditorUnderlining, bool> filter);
 
         /// <summary>
+        /// The files that underlinings were set for.
+        /// </summary>
+        IEnumerable<FilePath> GetFilePaths();
+
+        /// <summary>
         /// The file's underlinings by group; empty when the file has none.
         /// </summary>
         Dictionary<UnderliningGroup, EditorUnderlining[]> FileGetAllUnderlinings(FilePath filePath);

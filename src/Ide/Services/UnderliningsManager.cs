@@ -65,6 +65,14 @@ namespace Telerik.JustCode.Services
             }
         }
 
+        public IEnumerable<FilePath> GetFilePaths()
+        {
+            lock (this.underlinings)
+            {
+                return this.underlinings.Keys.ToList();
+            }
+        }
+
         public Dictionary<UnderliningGroup, EditorUnderlining[]> FileGetAllUnderlinings(FilePath filePath)
         {
             lock (this.underlinings)
