@@ -207,6 +207,37 @@ namespace Demo
         }
 
         [Fact]
+        public void MSpecContextsGiveTheirItFieldsAndTheSpecificationsOfTheirBehaviorsButBehaviorsClassesAreNoContexts()
+        {
+            var data = this.Analyze<TestAnalysisDataList>("Specs.cs",
+@"using Machine.Specifications;
+
+namespace Demo
+{
+    [Behaviors]
+    public class AdderBehaviors
+    {
+        It adds = () => { };
+    }
+
+    public class When_adding
+    {
+        Behaves_like<AdderBehaviors> an_adder;
+
+        It keeps_the_sum = () => { };
+
+        [Ignore(""later"")]
+        It overflows = () => { };
+    }
+}
+");
+
+            var tests = data.SelectMany(list => list.DataList).SelectMany(file => file.Entities);
+            Assert.Equal(new[] { "Demo.When_adding.adds MSpec", "Demo.When_adding.keeps_the_sum MSpec", "Demo.When_adding.overflows MSpec ignored" },
+                tests.Select(e => e.ContainerName + "." + e.Name + " " + e.TestData.UniqueRunnerIdentifier + (e.Ignored ? " ignored" : string.Empty)).OrderBy(t => t));
+        }
+
+        [Fact]
         public void QUnitTestsAndJasmineSpecsOfAScriptAreFound()
         {
             var data = this.Analyze<TestAnalysisDataList>("tests.js",

@@ -1,8 +1,8 @@
-using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.QuickFixesUI;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.UserInterface;
 using Xunit;
@@ -10,45 +10,41 @@ using Xunit;
 namespace Tests.Editor
 {
     /// <summary>
-    /// The UI module that turns the engine's code markers into the underlinings the editor's tag providers read.
+    /// The UI module that turns the engine's code markers into underlinings, as 004's Fix command finds them
+    /// near the caret.
     /// </summary>
     public class CodeMarkersReceiverTests
     {
         static readonly FilePath File = new FilePath("/src/a.cs");
 
         [Fact]
-        public void CodeMarkersBecomeUnderliningsOfTheirAppearanceReplacingOnlyThatAppearance()
+        public void TheFixCommandGoesToTheWarningOfTheCaretsLineThatTheLastDataOfItsAppearanceHolds()
         {
             var container = new CompositionContainer(new TypeCatalog(typeof(CodeMarkersUI), typeof(UnderliningsManager)));
             var module = (CodeMarkersUI)container.GetExportedValues<IUIModule>().Single();
-            var manager = container.GetExportedValue<IUnderliningsManager>();
+            var editor = new TypingAssistanceTests.EditorText { FilePath = File };
+            var quickFixes = new QuickFixesUI { UnderliningsManager = container.GetExportedValue<IUnderliningsManager>(), EditorService = editor, ErrorService = new ProgressBarServiceTests.Markers() };
             module.Initialize();
 
-            module.HandleData(Markers(CodeMarkerAppearance.CyclomaticComplexity, Marker(1, CodeMarkerAppearance.CyclomaticComplexity, "4")), null);
-            module.HandleData(Markers(CodeMarkerAppearance.Warning, Marker(2, CodeMarkerAppearance.Warning, null), Marker(3, CodeMarkerAppearance.Warning, null)), null);
-            module.HandleData(Markers(CodeMarkerAppearance.Warning, Marker(5, CodeMarkerAppearance.Warning, null)), null);
-            module.HandleData(Markers(CodeMarkerAppearance.DeadCodeError, Marker(6, CodeMarkerAppearance.DeadCodeError, null)), null);
+            module.HandleData(Data(CodeMarkerAppearance.Warning, 2, 3), null);
+            module.HandleData(Data(CodeMarkerAppearance.Warning, 5, ProgressBarServiceTests.Markers.IgnoredLine), null);
+            module.HandleData(Data(CodeMarkerAppearance.CyclomaticComplexity, 3), null);
 
-            var underlinings = manager.GetUnderlinings(File, null).ToList();
-            var complexity = underlinings.OfType<CyclomaticComplexityUnderlining>().Single();
-            Assert.Equal("4", complexity.AppearanceData);
-            Assert.Equal(EditorUnderliningKind.CyclomaticComplexity, complexity.Kind);
-            var warning = underlinings.Single(u => u.IsWarning);
-            Assert.Equal(5, warning.CodeSpan.StartLine);
-            Assert.Equal("marker 5", warning.Text);
-            Assert.False(warning.IsError || warning.IsDeadCodeWarning);
-            Assert.True(underlinings.Single(u => u.CodeSpan.StartLine == 6).IsDeadCodeError);
-            Assert.Equal(3, underlinings.Count);
+            Assert.Equal(new Location(5, 1), FixAt(quickFixes, editor, new Location(5, 8)));
+            Assert.Equal(new Location(3, 8), FixAt(quickFixes, editor, new Location(3, 8)));
+            Assert.Equal(new Location(ProgressBarServiceTests.Markers.IgnoredLine, 8), FixAt(quickFixes, editor, new Location(ProgressBarServiceTests.Markers.IgnoredLine, 8)));
         }
 
-        static CodeMarkersData Markers(CodeMarkerAppearance appearance, params CodeMarker[] markers)
+        static Location FixAt(QuickFixesUI quickFixes, TypingAssistanceTests.EditorText editor, Location caret)
         {
-            return new CodeMarkersData(File, appearance, markers.ToList());
+            editor.Caret = caret;
+            quickFixes.FixError();
+            return editor.Caret;
         }
 
-        static CodeMarker Marker(int line, CodeMarkerAppearance appearance, string appearanceData)
+        static CodeMarkersData Data(CodeMarkerAppearance appearance, params int[] lines)
         {
-            return new CodeMarker(File, new CodeSpan(line, 1, line, 5), "group", appearance) { Description = "marker " + line, AppearanceData = appearanceData };
+            return new CodeMarkersData(File, appearance, lines.Select(line => new CodeMarker(File, new CodeSpan(line, 1, line, 5), "group", appearance)).ToList());
         }
     }
 }

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
-using CodeAnalysers.CodeColorization.SyntaxColorization;
 using Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization;
 using Telerik.JustCode.CodeColorization;
 using Telerik.JustCode.Common;
@@ -40,29 +39,6 @@ namespace Tests.Editor
         }
 
         [Fact]
-        public void SettingAGroupReplacesOnlyThatGroupInTheFileAndRaisesTheChange()
-        {
-            var manager = new UnderliningsManager();
-            var first = manager.AddUnderliningGroup();
-            var second = manager.AddUnderliningGroup();
-            var changed = new List<FilePath>();
-            manager.UnderliningsChanged += (s, e) => changed.Add(e.FilePath);
-
-            manager.SetUnderlininigs(File, first, new[] { new EditorUnderlining(new CodeSpan(1, 1, 1, 4), EditorUnderliningKind.ReadUsage) });
-            manager.SetUnderlininigs(File, second, new[] { new EditorUnderlining(new CodeSpan(2, 1, 2, 4), EditorUnderliningKind.WriteUsage) });
-            manager.SetUnderlininigs(File, first, new[] { new EditorUnderlining(new CodeSpan(3, 1, 3, 4), EditorUnderliningKind.Chain) });
-
-            Assert.Equal(new[] { File, File, File }, changed);
-            Assert.Equal(new[] { EditorUnderliningKind.Chain, EditorUnderliningKind.WriteUsage }, manager.GetUnderlinings(File, null).Select(u => u.Kind).OrderBy(k => k.ToString()).ToArray());
-            Assert.Equal(3, manager.GetUnderlinings(File, (f, u) => u.Kind == EditorUnderliningKind.Chain).Single().CodeSpan.StartLine);
-            Assert.Empty(manager.GetUnderlinings(new FilePath("/src/b.cs"), null));
-
-            manager.ClearAllUnderlininigs(second);
-            Assert.Equal(EditorUnderliningKind.Chain, manager.GetUnderlinings(File, null).Single().Kind);
-            Assert.Equal(4, changed.Count);
-        }
-
-        [Fact]
         public void StructuralHighlightingDataBecomesOneUnderliningPerSpan()
         {
             var container = new CompositionContainer(new TypeCatalog(typeof(StructuralHighlightingUI), typeof(UnderliningsManager)));
@@ -77,7 +53,6 @@ namespace Tests.Editor
             Assert.Equal(EditorUnderliningKind.StructuralHighlighting, underlining.Kind);
             Assert.Equal(StructuralHighlightingKind.IfElseConnector, underlining.HighlightingKind);
             Assert.Equal(new CodeSpan(2, 1, 3, 2), underlining.CodeSpan);
-            Assert.NotNull(manager.ColorIdentifiersGroup);
         }
 
         [Fact]
@@ -105,26 +80,6 @@ namespace Tests.Editor
 
             Assert.Equal(new[] { EditorUnderliningKind.LessVariable, EditorUnderliningKind.LessKeyword }, manager.GetUnderlinings(less, null).Select(u => u.Kind).ToArray());
             Assert.Empty(manager.GetUnderlinings(css, null));
-        }
-
-        [Fact]
-        public void IdentifierColoursBecomeTheIdentifierUnderliningsTheEditorHasTagsFor()
-        {
-            var container = new CompositionContainer(new TypeCatalog(typeof(SyntaxColorizationUI), typeof(UnderliningsManager)));
-            var module = (SyntaxColorizationUI)container.GetExportedValues<IUIModule>().Single();
-            var manager = container.GetExportedValue<IUnderliningsManager>();
-            module.Initialize();
-            var spans = new List<SyntaxColorSpan>
-            {
-                new SyntaxColorSpan(new CodeSpan(1, 1, 1, 4), SyntaxColorKind.PropertyOrField),
-                new SyntaxColorSpan(new CodeSpan(1, 5, 1, 8), SyntaxColorKind.TypeReferenceColor),
-                new SyntaxColorSpan(new CodeSpan(1, 9, 1, 12), SyntaxColorKind.ParameterReferenceColor),
-            };
-
-            module.HandleData(new SyntaxColorizationData(File, spans), null);
-            module.HandleData(new SyntaxColorizationData(File, spans.Skip(1).ToList()), null);
-
-            Assert.Equal(EditorUnderliningKind.ParameterIdentifier, manager.GetUnderlinings(File, null).Single().Kind);
         }
 
         static StructuralHighlightingData Structure(params StructuralHighlightingCodeSpan[] spans)

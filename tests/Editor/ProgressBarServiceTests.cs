@@ -108,7 +108,7 @@ namespace Tests.Editor
         /// <summary>
         /// Errors show as errors; the marker on the ignored line is ignored.
         /// </summary>
-        class Markers : ICodeMarkerService
+        internal class Markers : ICodeMarkerService
         {
             public const int IgnoredLine = 9;
 

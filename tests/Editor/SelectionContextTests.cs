@@ -71,21 +71,6 @@ namespace Tests.Editor
         }
 
         [Fact]
-        public void TheEngineNamesTheLanguageOfTheSelectedFileToTheContextListeners()
-        {
-            var languages = new List<string>();
-            this.editor.Context.ContextChanged += (s, e) => languages.Add(e.NewContext.LanguageName);
-            FilePath cs = this.Open("a.cs", "class A { }"), less = this.Open("b.less", "@c: red;");
-            this.engine.OpenSolution(new EngineSolution(this.folder), false, false);
-
-            this.engine.RequestContext(new SelectionContext(cs, new CodeSpan(1, 3, 1, 3)));
-            this.engine.RequestContext(new SelectionContext(less, new CodeSpan(1, 2, 1, 2)));
-            this.engine.PerformCommandAndWait("ExpandSelection", new SelectionContext(), null);
-
-            Assert.Equal(new[] { "C#", "LESS" }, languages);
-        }
-
-        [Fact]
         public void ANewSelectionIsRequestedWithTheOldOneAndAnsweredWithItsCommandsAndTheVisualAidAtTheCaret()
         {
             FilePath file = this.Open("a.cs", "class A\n{\n    int M(int a, int b)\n    {\n        return a * b;\n    }\n}\n");
@@ -110,6 +95,7 @@ namespace Tests.Editor
             Assert.DoesNotContain("ExtractMethod", answers[0].AvailableCommands.Select(c => c.CommandIdentifier));
             Assert.Contains("ExtractMethod", answers[1].AvailableCommands.Select(c => c.CommandIdentifier));
             Assert.Equal(new Location(5, 21), answers[1].VisualAidLocation);
+            Assert.Equal("C#", answers[1].LanguageName);
         }
 
         FilePath Open(string name, string text)

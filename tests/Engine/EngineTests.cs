@@ -108,17 +108,20 @@ namespace Tests.Engine
             string folder = NewFolder();
             string dataFolder = Path.Combine(folder, "data");
 
+            string[] before = RecordingAnalyzer.Events.ToArray();
             IToolEngine first = InProcessEngineServicesFactory.Instance.CreateEngine("First", null);
             first.SetPersistanceDirectory(dataFolder, 0);
             first.OpenSolution(new EngineSolution(folder), false, false);
             first.Shutdown(false, true);
+            var stored = RecordingAnalyzer.Events.Except(before).Where(e => e.StartsWith("store ")).Select(e => "load " + e.Substring(6)).ToList();
 
             IToolEngine second = InProcessEngineServicesFactory.Instance.CreateEngine("Second", null);
             second.SetPersistanceDirectory(dataFolder, 0);
             second.OpenSolution(new EngineSolution(folder), false, false);
             second.Shutdown(false, true);
 
-            Assert.Contains(RecordingAnalyzer.Events, e => e.StartsWith("load stored by "));
+            Assert.NotEmpty(stored);
+            Assert.Contains(RecordingAnalyzer.Events, e => stored.Contains(e));
         }
 
         static bool SpinWait(Func<bool> condition)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.ComponentModel.Composition;
 using System.Threading;
@@ -55,8 +56,9 @@ namespace Tests.Engine
 
         public void Store(EngineDataStream stream)
         {
-            stream.WriteUTF("stored by " + this.GetHashCode());
-            Events.Enqueue("store");
+            string data = Guid.NewGuid().ToString();
+            stream.WriteUTF(data);
+            Events.Enqueue("store " + data);
         }
     }
 }

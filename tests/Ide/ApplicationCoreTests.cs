@@ -9,6 +9,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Windows.Threading;
 using Telerik.JustCode.Application;
+using Telerik.JustCode.CodeColorization;
 using Telerik.JustCode.CodeNavigation;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
@@ -40,6 +41,7 @@ namespace Tests.Ide
         readonly string folder = Path.Combine(Path.GetTempPath(), "ApplicationCoreTests-" + Guid.NewGuid().ToString("N"));
         readonly TypingAssistanceTests.EditorText editor = new TypingAssistanceTests.EditorText();
         readonly UIModuleDataHandler dataHandler = new UIModuleDataHandler();
+        readonly ISettingsService settings;
         IToolEngine engine;
 
         static ApplicationCoreTests()
@@ -52,6 +54,7 @@ namespace Tests.Ide
         {
             Directory.CreateDirectory(this.folder);
             JustCodeConfig.JustCodeRoamingUserDirectory = this.folder;
+            this.settings = new CompositionContainer(new AssemblyCatalog(typeof(SettingsService).Assembly)).GetExportedValue<ISettingsService>();
         }
 
         public void Dispose()
@@ -66,16 +69,21 @@ namespace Tests.Ide
         [Fact]
         public void OpeningTheSolutionGivesTheEngineTheSolutionAndTheEditorsFileWhoseAnalysisReachesTheUIModules()
         {
-            var structure = new StructuralHighlightingUI { UnderliningsManager = new UnderliningsManager() };
-            var analyzed = new ManualResetEventSlim();
-            structure.UnderliningsManager.UnderliningsChanged += (s, e) => analyzed.Set();
+            var underlinings = new UnderliningsManager();
+            var structure = new StructuralHighlightingUI { UnderliningsManager = underlinings };
+            var colours = new SyntaxColorizationUI { UnderliningsManager = underlinings };
+            var analyzed = new CountdownEvent(2);
+            underlinings.UnderliningsChanged += (s, e) => analyzed.Signal();
             structure.Initialize();
+            colours.Initialize();
+            this.settings.Get<VisualAnalyzerSettings>().ColorIdentifiers.Value = true;
 
             // on disk the method is empty; in the editor it holds a block
-            this.Open("A.cs", "class A\n{\n    void M()\n    {\n    }\n}\n", "class A\n{\n    void M()\n    {\n        if (true)\n        {\n            M();|\n        }\n    }\n}\n", structure);
+            this.Open("A.cs", "class A\n{\n    void M()\n    {\n    }\n}\n", "class A\n{\n    void M()\n    {\n        if (true)\n        {\n            M();|\n        }\n    }\n}\n", structure, colours);
 
             Assert.True(analyzed.Wait(TimeSpan.FromSeconds(30)));
-            Assert.Contains(6, structure.UnderliningsManager.GetUnderlinings(this.editor.FilePath, null).Select(u => u.CodeSpan.StartLine));
+            Assert.Contains(6, underlinings.GetUnderlinings(this.editor.FilePath, (f, u) => u.Kind == EditorUnderliningKind.StructuralHighlighting).Select(u => u.CodeSpan.StartLine));
+            Assert.Equal(new CodeSpan(7, 13, 7, 14), underlinings.GetUnderlinings(this.editor.FilePath, (f, u) => u.Kind == EditorUnderliningKind.MethodIdentifier).Single().CodeSpan);
         }
 
         [Fact]
@@ -142,10 +150,9 @@ namespace Tests.Ide
                 this.dataHandler.AddDataHandler(module);
             }
 
-            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("ApplicationCoreTests", null);
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("ApplicationCoreTests", this.settings);
             this.engine.SetDataHandler(this.dataHandler);
-            ISettingsService settings = new CompositionContainer(new AssemblyCatalog(typeof(SettingsService).Assembly)).GetExportedValue<ISettingsService>();
-            new EngineSolutionConnection(this.engine, this.editor, settings, this.folder);
+            new EngineSolutionConnection(this.engine, this.editor, this.settings, this.folder);
             return this.editor.FilePath;
         }
 
