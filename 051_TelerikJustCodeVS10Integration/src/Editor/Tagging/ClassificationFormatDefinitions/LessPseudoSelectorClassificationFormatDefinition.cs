@@ -6,7 +6,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging.ClassificationFormatDe
     using System.Windows.Media;
 
     using Microsoft.VisualStudio.Language.StandardClassification;
-using Microsoft.VisualStudio.Text.Classification;
+    using Microsoft.VisualStudio.Text.Classification;
     using Microsoft.VisualStudio.Utilities;
 
     ///<summary>
