@@ -96,7 +96,7 @@ namespace Host
             /// <summary>
             /// Prints the analysis data as the IDE's tool windows and editor would show it.
             /// </summary>
-            void Print(IEngineData data)
+            private void Print(IEngineData data)
             {
                 var toDo = data as ToDoAnalysisData;
                 var tests = data as TestAnalysisDataList;
@@ -133,7 +133,7 @@ namespace Host
                 }
             }
 
-            string TextOf(CodeSpan span)
+            private string TextOf(CodeSpan span)
             {
                 return this.Text.Substring(this.Offset(span.StartLocation), this.Offset(span.EndLocation) - this.Offset(span.StartLocation));
             }
@@ -141,7 +141,7 @@ namespace Host
             /// <summary>
             /// The offset in the text of a location (1-based line and column).
             /// </summary>
-            int Offset(Location location)
+            private int Offset(Location location)
             {
                 int offset = 0;
                 for (int line = 1; line < location.Line; line++)
@@ -161,7 +161,7 @@ namespace Host
             /// <summary>
             /// Where a location of the selection is after the change; text inserted at it comes after it.
             /// </summary>
-            static Location Move(Location location, ReplaceTextRegionModification replace)
+            private static Location Move(Location location, ReplaceTextRegionModification replace)
             {
                 return location.RemoveCodeSpan(replace.CodeSpan).InsertText(replace.CodeSpan.StartLocation, replace.Text.GetInsertedLines(), replace.Text.GetInsertedColumns(), false);
             }
@@ -263,7 +263,7 @@ namespace Host
             }
         }
 
-        static bool TryParseSelection(string text, out CodeSpan selection)
+        private static bool TryParseSelection(string text, out CodeSpan selection)
         {
             selection = CodeSpan.None;
             string[] ends = text.Split('-');
@@ -277,7 +277,7 @@ namespace Host
             return true;
         }
 
-        static bool TryParseLocation(string text, out Location location)
+        private static bool TryParseLocation(string text, out Location location)
         {
             location = Location.None;
             string[] parts = text.Split(':');
@@ -291,7 +291,7 @@ namespace Host
             return true;
         }
 
-        static string Format(CodeSpan span)
+        private static string Format(CodeSpan span)
         {
             return span.StartLine + ":" + span.StartColumn + (span.IsEmpty ? string.Empty : "-" + span.EndLine + ":" + span.EndColumn);
         }

@@ -7,8 +7,8 @@ namespace Telerik.JustCode
     /// </summary>
     public static class JCEnvironment
     {
-        static VisualStudioVersion visualStudioVersion = new VisualStudioVersion(0, 0);
-        static string visualStudioEdition = string.Empty;
+        private static VisualStudioVersion visualStudioVersion = new VisualStudioVersion(0, 0);
+        private static string visualStudioEdition = string.Empty;
 
         public static VisualStudioVersion VisualStudioVersion
         {

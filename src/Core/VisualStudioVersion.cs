@@ -49,7 +49,7 @@ namespace Telerik.JustCode
             return new VisualStudioVersion(0, 0);
         }
 
-        static string GetReleaseYear(int majorVersion)
+        private static string GetReleaseYear(int majorVersion)
         {
             switch (majorVersion)
             {

@@ -13,7 +13,7 @@ namespace Telerik.JustCode.Application
 {
     public static class QAActionReporter
     {
-        const string AddressSwitch = "QAActionReportingAddress";
+        private const string AddressSwitch = "QAActionReportingAddress";
 
         public static void Initialize(string[] arguments)
         {
@@ -39,7 +39,7 @@ namespace Telerik.JustCode.Application
         /// The argument after the switch, which may be written with '/' or '-' in any case; null
         /// when the switch is missing or last.
         /// </summary>
-        static string GetAddress(string[] arguments)
+        private static string GetAddress(string[] arguments)
         {
             if (arguments == null)
             {

@@ -12,7 +12,7 @@ namespace Telerik.JustCode.BaseClassLibraryExtensions
     /// </summary>
     public class CamelCaseSearcher
     {
-        readonly StringComparison comparison;
+        private readonly StringComparison comparison;
 
         /// <param name="ignoreCase">Whether letters match regardless of their case.</param>
         public CamelCaseSearcher(bool ignoreCase)
@@ -41,7 +41,7 @@ namespace Telerik.JustCode.BaseClassLibraryExtensions
             return matchHumps && this.MatchHumps(name, 0, GetHumps(text), 0);
         }
 
-        bool MatchHumps(string name, int start, List<string> humps, int hump)
+        private bool MatchHumps(string name, int start, List<string> humps, int hump)
         {
             if (hump == humps.Count)
             {
@@ -61,7 +61,7 @@ namespace Telerik.JustCode.BaseClassLibraryExtensions
             return false;
         }
 
-        static List<string> GetHumps(string text)
+        private static List<string> GetHumps(string text)
         {
             var humps = new List<string>();
             int start = 0;

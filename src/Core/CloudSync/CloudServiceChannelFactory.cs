@@ -20,9 +20,9 @@ namespace Telerik.JustCode.CloudSync
         /// <summary>
         /// Settings bodies travel whole in one message, so the quotas allow large settings files.
         /// </summary>
-        const int MaxMessageSize = 64 * 1024 * 1024;
+        private const int MaxMessageSize = 64 * 1024 * 1024;
 
-        static string webServiceAddress;
+        private static string webServiceAddress;
 
         public static string WebServiceAddress
         {

@@ -21,15 +21,15 @@ namespace Telerik.JustCode.CodeMetrics
     [Export(typeof(IEngineModule))]
     public class CyclomaticComplexityAnalyzer : IAnalyzerModule
     {
-        static readonly int[] Members = { CSTags.Method, CSTags.Constructor, CSTags.StaticConstructor, CSTags.Destructor, CSTags.Operator, CSTags.ConversionOperator, CSTags.Property, CSTags.Indexer };
+        private static readonly int[] Members = { CSTags.Method, CSTags.Constructor, CSTags.StaticConstructor, CSTags.Destructor, CSTags.Operator, CSTags.ConversionOperator, CSTags.Property, CSTags.Indexer };
 
-        static readonly int[] Branches =
+        private static readonly int[] Branches =
         {
             CSTags.IfStatement, CSTags.WhileStatement, CSTags.DoStatement, CSTags.ForStatement, CSTags.ForEachStatement, CSTags.CaseLabel,
             CSTags.CatchClause, CSTags.ConditionalPart, CSTags.QuestionQuestion, CSTags.AmpersandAmpersand, CSTags.BarBar
         };
 
-        List<CodeMarker> markers;
+        private List<CodeMarker> markers;
 
         [Import]
         public Model Model { get; set; }
@@ -86,7 +86,7 @@ namespace Telerik.JustCode.CodeMetrics
         {
         }
 
-        static int Complexity(SyntaxTree ast, Node node)
+        private static int Complexity(SyntaxTree ast, Node node)
         {
             int branches = ast.GetChildNodes(node).Sum(child => Complexity(ast, child) - 1);
             return 1 + branches + (!ast.IsSyntheticNode(node) && Branches.Contains(ast.GetSyntaxTag(node)) ? 1 : 0);

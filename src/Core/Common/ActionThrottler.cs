@@ -9,11 +9,11 @@ namespace Telerik.JustCode.Common
     /// </summary>
     public class ActionThrottler
     {
-        const int QuietTimeMilliseconds = 300;
+        private const int QuietTimeMilliseconds = 300;
 
-        readonly object sync = new object();
-        readonly Timer timer;
-        Action pending;
+        private readonly object sync = new object();
+        private readonly Timer timer;
+        private Action pending;
 
         public ActionThrottler()
         {
@@ -29,7 +29,7 @@ namespace Telerik.JustCode.Common
             }
         }
 
-        void RunPending(object state)
+        private void RunPending(object state)
         {
             Action action;
             lock (this.sync)

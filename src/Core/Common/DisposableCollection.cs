@@ -9,7 +9,7 @@ namespace Telerik.JustCode.Common
     /// </summary>
     public class DisposableCollection : IDisposable
     {
-        readonly List<Action> releases = new List<Action>();
+        private readonly List<Action> releases = new List<Action>();
 
         public void Add(IDisposable disposable)
         {
@@ -28,7 +28,7 @@ namespace Telerik.JustCode.Common
             this.Add(reverse);
         }
 
-        void Add(Action release)
+        private void Add(Action release)
         {
             lock (this.releases)
             {

@@ -9,13 +9,13 @@ namespace Telerik.JustCode.Common
     /// </summary>
     public static class JustCodeConfig
     {
-        const string ProductFolderName = "IdeExtension";
+        private const string ProductFolderName = "IdeExtension";
 
-        static string homeDirectory;
-        static string roamingUserDirectory;
-        static string mefCacheDirectory;
-        static string logDirectory;
-        static string notReportedExceptionsDirectory;
+        private static string homeDirectory;
+        private static string roamingUserDirectory;
+        private static string mefCacheDirectory;
+        private static string logDirectory;
+        private static string notReportedExceptionsDirectory;
 
         public const string ExtensionsFolderName = "Extensions";
 

@@ -10,8 +10,8 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// </summary>
     public partial class FileModel
     {
-        readonly SolutionModel solutionModel;
-        readonly FileEntry file;
+        private readonly SolutionModel solutionModel;
+        private readonly FileEntry file;
 
         public FileModel(SolutionModel solutionModel, FileEntry file)
         {
@@ -72,7 +72,7 @@ namespace Telerik.JustCode.CommonLanguageModel
             this.solutionModel.AddModification(new ReplaceTextRegionModification(this.file.GetFilePath(), span, text, false));
         }
 
-        static bool Encloses(CodeSpan outer, CodeSpan span)
+        private static bool Encloses(CodeSpan outer, CodeSpan span)
         {
             return outer.Contains(span) && outer != span;
         }

@@ -11,9 +11,9 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// </summary>
     public partial class FileModel
     {
-        readonly string assemblyName;
-        TextEdits edits;
-        TextEdits recording;
+        private readonly string assemblyName;
+        private TextEdits edits;
+        private TextEdits recording;
 
         /// <summary>
         /// A file of a compiled assembly, which has no entry.

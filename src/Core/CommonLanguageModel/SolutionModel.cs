@@ -16,9 +16,9 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// </summary>
     public partial class SolutionModel
     {
-        readonly IEnumerable<IEngineModule> modules;
-        readonly List<IModification> modifications = new List<IModification>();
-        int withoutAutoFormat;
+        private readonly IEnumerable<IEngineModule> modules;
+        private readonly List<IModification> modifications = new List<IModification>();
+        private int withoutAutoFormat;
 
         public SolutionModel(Model model)
             : this(model, Enumerable.Empty<IEngineModule>())

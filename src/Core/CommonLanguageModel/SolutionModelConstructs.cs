@@ -9,7 +9,7 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// </summary>
     public partial class SolutionModel
     {
-        UIProcess uiProcess;
+        private UIProcess uiProcess;
 
         internal CSCodeModel CSCodeModel { get; set; }
 

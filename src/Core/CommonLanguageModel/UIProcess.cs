@@ -10,8 +10,8 @@ namespace Telerik.JustCode.CommonLanguageModel
     /// </summary>
     public class UIProcess
     {
-        readonly SolutionModel solutionModel;
-        readonly Dictionary<Type, IUIProcessComponent> components = new Dictionary<Type, IUIProcessComponent>();
+        private readonly SolutionModel solutionModel;
+        private readonly Dictionary<Type, IUIProcessComponent> components = new Dictionary<Type, IUIProcessComponent>();
 
         public UIProcess(SolutionModel solutionModel)
         {

@@ -14,12 +14,12 @@ namespace Telerik.JustCode.LanguageFrontend
     /// </summary>
     public abstract class RoslynTokenScanner
     {
-        const int OtherToken = 1000;
+        private const int OtherToken = 1000;
 
-        readonly IdentifierSpace space;
-        SourceText text;
-        IEnumerator<SyntaxToken> tokens;
-        TokenList comments;
+        private readonly IdentifierSpace space;
+        private SourceText text;
+        private IEnumerator<SyntaxToken> tokens;
+        private TokenList comments;
 
         protected RoslynTokenScanner(IdentifierSpace space)
         {
@@ -99,7 +99,7 @@ namespace Telerik.JustCode.LanguageFrontend
             }
         }
 
-        void AppendComments(SyntaxTriviaList trivia)
+        private void AppendComments(SyntaxTriviaList trivia)
         {
             foreach (SyntaxTrivia item in trivia)
             {
@@ -112,7 +112,7 @@ namespace Telerik.JustCode.LanguageFrontend
             }
         }
 
-        void Position(TextSpan span, ref int startLine, ref int startColumn, ref int endLine, ref int endColumn)
+        private void Position(TextSpan span, ref int startLine, ref int startColumn, ref int endLine, ref int endColumn)
         {
             LinePositionSpan position = this.text.Lines.GetLinePositionSpan(span);
             startLine = position.Start.Line + 1;

@@ -24,8 +24,8 @@ namespace Telerik.JustCode.NamingConventions
     [Export(typeof(IEngineModule))]
     public class NamingConventionsAnalyzer : CommandModuleBase, IAnalyzerModule
     {
-        readonly Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>> renames = new Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>>();
-        readonly Dictionary<FilePath, ITypeSystem> typeSystems = new Dictionary<FilePath, ITypeSystem>();
+        private readonly Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>> renames = new Dictionary<FilePath, List<KeyValuePair<CodeMarker, string>>>();
+        private readonly Dictionary<FilePath, ITypeSystem> typeSystems = new Dictionary<FilePath, ITypeSystem>();
 
         // none where the IDE side composes the command to list it
         [Import(AllowDefault = true)]
@@ -113,7 +113,7 @@ namespace Telerik.JustCode.NamingConventions
         /// True when the name follows one of the enabled policies; otherwise correctName is the name the
         /// rule of the primary (or first) policy makes of it.
         /// </summary>
-        bool Matches(string name, List<NamingPolicy> policies, out string correctName)
+        private bool Matches(string name, List<NamingPolicy> policies, out string correctName)
         {
             correctName = null;
             var enabled = policies.Where(p => p.IsEnabled && this.Rule(p) != null).ToList();
@@ -127,7 +127,7 @@ namespace Telerik.JustCode.NamingConventions
             return correctName == name || string.IsNullOrEmpty(correctName);
         }
 
-        INamingConventionRule Rule(NamingPolicy policy)
+        private INamingConventionRule Rule(NamingPolicy policy)
         {
             return this.Rules.OfType<INamingConventionRule>().FirstOrDefault(r => r.RuleIdentifier == policy.RuleIdentifier);
         }
@@ -136,7 +136,7 @@ namespace Telerik.JustCode.NamingConventions
         /// The naming policies of the kind of element the symbol declares; null for an element the
         /// conventions do not name (overrides, accessors, constructors...).
         /// </summary>
-        static List<NamingPolicy> Policies(ISymbol symbol, IUserSettingsObjectProvider settings, string language)
+        private static List<NamingPolicy> Policies(ISymbol symbol, IUserSettingsObjectProvider settings, string language)
         {
             var field = symbol as IFieldSymbol;
             var method = symbol as IMethodSymbol;
@@ -187,7 +187,7 @@ namespace Telerik.JustCode.NamingConventions
                 : null;
         }
 
-        static bool DerivesFrom(INamedTypeSymbol type, string baseName)
+        private static bool DerivesFrom(INamedTypeSymbol type, string baseName)
         {
             for (var current = type.BaseType; current != null; current = current.BaseType)
             {
@@ -240,7 +240,7 @@ namespace Telerik.JustCode.NamingConventions
         /// Renames the element declared at the span, and each reference to it, in the engine's files of
         /// the same language.
         /// </summary>
-        static void Rename(SolutionModel solutionModel, ITypeSystem typeSystem, FileEntry file, CodeSpan declaration, string newName)
+        private static void Rename(SolutionModel solutionModel, ITypeSystem typeSystem, FileEntry file, CodeSpan declaration, string newName)
         {
             var context = typeSystem.GetSemanticContext(file);
             var tree = context.GetTree(file);

@@ -20,11 +20,11 @@ namespace Telerik.JustCode.Services
         public const string SynchronizedLoggingMutexPrefix = "IdeExtensionLog";
         public const string NotReportedExceptionFileExtension = ".txt";
 
-        static ClientSideLogService instance;
+        private static ClientSideLogService instance;
 
-        readonly string messagePrefix;
-        FileLogHandlerBase fileLogHandler;
-        string mainFileLogFullPath;
+        private readonly string messagePrefix;
+        private FileLogHandlerBase fileLogHandler;
+        private string mainFileLogFullPath;
 
         /// <summary>
         /// Created on first access; the constructor is private, so this is the only instance.

@@ -10,7 +10,7 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public class FormattingService : IFormattingService
     {
-        readonly IToolEngine engine;
+        private readonly IToolEngine engine;
 
         public FormattingService(IToolEngine engine)
         {

@@ -6,15 +6,15 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public class SolutionDLLReference
     {
-        readonly string version;
-        readonly string publicKeyToken;
-        readonly string fullPath;
-        readonly string alias;
-        readonly bool embedInteropTypes;
-        readonly bool isCopyLocal;
-        readonly bool isGac;
-        readonly bool isSystem;
-        readonly bool isImplicit;
+        private readonly string version;
+        private readonly string publicKeyToken;
+        private readonly string fullPath;
+        private readonly string alias;
+        private readonly bool embedInteropTypes;
+        private readonly bool isCopyLocal;
+        private readonly bool isGac;
+        private readonly bool isSystem;
+        private readonly bool isImplicit;
 
         public SolutionDLLReference(string name, string version, string publicKeyToken, string fullPath, string alias,
             bool embedInteropTypes, bool isCopyLocal, bool isGac, bool isSystem, bool isImplicit)

@@ -5,10 +5,10 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public class SolutionProjectReference
     {
-        readonly string projectFullName;
-        readonly string alias;
-        readonly bool embedInteropTypes;
-        readonly bool isCopyLocal;
+        private readonly string projectFullName;
+        private readonly string alias;
+        private readonly bool embedInteropTypes;
+        private readonly bool isCopyLocal;
 
         public SolutionProjectReference(string projectFullName, string alias, bool embedInteropTypes, bool isCopyLocal)
         {

@@ -16,7 +16,7 @@ namespace Telerik.JustCode.StructuralHighlighting
     [Export(typeof(IEngineModule))]
     public class StructuralHighlightingAnalyzer : IAnalyzerModule
     {
-        List<StructuralHighlightingCodeSpan> spans;
+        private List<StructuralHighlightingCodeSpan> spans;
 
         [Import]
         public Model Model { get; set; }

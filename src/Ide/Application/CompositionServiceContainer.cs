@@ -13,8 +13,8 @@ namespace Telerik.JustCode.Application
     /// </summary>
     internal class CompositionServiceContainer : IJustCodeServiceContainer
     {
-        readonly ISettingsService settingsService;
-        volatile ExportProvider exportProvider;
+        private readonly ISettingsService settingsService;
+        private volatile ExportProvider exportProvider;
 
         public CompositionServiceContainer(ExportProvider exportProvider, ISettingsService settingsService)
         {

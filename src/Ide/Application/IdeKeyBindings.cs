@@ -15,7 +15,7 @@ namespace Telerik.JustCode.Application
         /// <summary>
         /// The IDE's names of the keys whose name differs from the one a shortcut shows.
         /// </summary>
-        static readonly Dictionary<KeyboardKey, string> ideKeyNames = new Dictionary<KeyboardKey, string>
+        private static readonly Dictionary<KeyboardKey, string> ideKeyNames = new Dictionary<KeyboardKey, string>
         {
             { KeyboardKey.Left, "Left Arrow" }, { KeyboardKey.Up, "Up Arrow" }, { KeyboardKey.Right, "Right Arrow" }, { KeyboardKey.Down, "Down Arrow" },
             { KeyboardKey.PageUp, "PgUp" }, { KeyboardKey.PageDown, "PgDn" }, { KeyboardKey.Insert, "Ins" }, { KeyboardKey.Delete, "Del" },
@@ -25,7 +25,7 @@ namespace Telerik.JustCode.Application
         /// <summary>
         /// The modifiers in the IDE's order; the IDE has no Windows key modifier.
         /// </summary>
-        static readonly KeyValuePair<KeyboardModifierKeys, string>[] ideModifierNames =
+        private static readonly KeyValuePair<KeyboardModifierKeys, string>[] ideModifierNames =
         {
             new KeyValuePair<KeyboardModifierKeys, string>(KeyboardModifierKeys.Control, "Ctrl"),
             new KeyValuePair<KeyboardModifierKeys, string>(KeyboardModifierKeys.Shift, "Shift"),

@@ -13,8 +13,8 @@ namespace Telerik.JustCode.Application
     /// </summary>
     public class JustCodeCommandMap : ICommandRegistry
     {
-        readonly Guid commandSet;
-        readonly Dictionary<VSUniqueGuidId, JustCodeCommand> commands = new Dictionary<VSUniqueGuidId, JustCodeCommand>();
+        private readonly Guid commandSet;
+        private readonly Dictionary<VSUniqueGuidId, JustCodeCommand> commands = new Dictionary<VSUniqueGuidId, JustCodeCommand>();
 
         public JustCodeCommandMap(Guid commandSet)
         {

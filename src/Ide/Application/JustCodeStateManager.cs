@@ -7,8 +7,8 @@ namespace Telerik.JustCode.Application
     /// </summary>
     public class JustCodeStateManager
     {
-        readonly HashSet<JustCodeStartupState> states = new HashSet<JustCodeStartupState>();
-        readonly object syncRoot = new object();
+        private readonly HashSet<JustCodeStartupState> states = new HashSet<JustCodeStartupState>();
+        private readonly object syncRoot = new object();
 
         public void AddState(JustCodeStartupState state)
         {

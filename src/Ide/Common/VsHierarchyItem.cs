@@ -8,7 +8,7 @@ namespace Telerik.JustCode.Common
     /// </summary>
     public class VsHierarchyItem
     {
-        readonly IVsHierarchy hierarchy;
+        private readonly IVsHierarchy hierarchy;
 
         /// <param name="itemId">The item in the hierarchy; the project is the hierarchy's, whichever item.</param>
         public VsHierarchyItem(IVsHierarchy hierarchy, uint itemId)

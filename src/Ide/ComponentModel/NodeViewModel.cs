@@ -12,8 +12,8 @@ namespace Telerik.JustCode.ComponentModel
     /// </summary>
     public class NodeViewModel : INotifyPropertyChanged
     {
-        string displayText;
-        ObservableCollection<NodeViewModel> children = new ObservableCollection<NodeViewModel>();
+        private string displayText;
+        private ObservableCollection<NodeViewModel> children = new ObservableCollection<NodeViewModel>();
 
         public NodeViewModel(string displayText)
         {

@@ -8,7 +8,7 @@ namespace Telerik.JustCode.ComponentModel
     /// </summary>
     public class SourceEntityNode : NodeViewModel
     {
-        bool? isChecked;
+        private bool? isChecked;
 
         public SourceEntityNode(string displayText, SourceEntity sourceEntity)
             : base(displayText)

@@ -19,11 +19,11 @@ namespace Telerik.JustCode.Services
     [Export(typeof(ICodeMarkerService))]
     public class CodeMarkerService : ICodeMarkerService
     {
-        const string AllErrors = "*Errors";
-        const string AllWarnings = "*Warnings";
+        private const string AllErrors = "*Errors";
+        private const string AllWarnings = "*Warnings";
 
-        readonly ISettingsService settingsService;
-        readonly ISolutionService solutionService;
+        private readonly ISettingsService settingsService;
+        private readonly ISolutionService solutionService;
 
         [ImportingConstructor]
         public CodeMarkerService(ISettingsService settingsService, ISolutionService solutionService)
@@ -104,7 +104,7 @@ namespace Telerik.JustCode.Services
         /// Whether one of the ';'-separated filters matches: one with wildcards (* and ?) the file
         /// name, any other the end of the path (such as "\Reference.cs").
         /// </summary>
-        static bool MatchesFilters(string filters, string path)
+        private static bool MatchesFilters(string filters, string path)
         {
             if (string.IsNullOrEmpty(filters) || string.IsNullOrEmpty(path))
             {
@@ -130,12 +130,12 @@ namespace Telerik.JustCode.Services
             return false;
         }
 
-        static string GetKey(CodeMarker marker)
+        private static string GetKey(CodeMarker marker)
         {
             return marker.GroupID + " " + marker.CodeSpan;
         }
 
-        Dictionary<RelativeFilePath, IgnoredProblemsSet> GetIgnoredProblems()
+        private Dictionary<RelativeFilePath, IgnoredProblemsSet> GetIgnoredProblems()
         {
             return this.settingsService.Get<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings.Value;
         }
@@ -143,7 +143,7 @@ namespace Telerik.JustCode.Services
         /// <summary>
         /// Changes the ignored problems of the solution's user settings, where they are kept, and saves them.
         /// </summary>
-        void ChangeIgnoredProblems(Action<Dictionary<RelativeFilePath, IgnoredProblemsSet>> change)
+        private void ChangeIgnoredProblems(Action<Dictionary<RelativeFilePath, IgnoredProblemsSet>> change)
         {
             IgnoredErrorsOption option = this.settingsService.Get<IgnoredErrorsAndWarningsSettings>().IgnoredErrorsAndWarnings;
             change(option.Value);
@@ -151,7 +151,7 @@ namespace Telerik.JustCode.Services
             this.settingsService.SaveSettings();
         }
 
-        IgnoredProblemsSet GetOrAdd(Dictionary<RelativeFilePath, IgnoredProblemsSet> ignored, FilePath filePath)
+        private IgnoredProblemsSet GetOrAdd(Dictionary<RelativeFilePath, IgnoredProblemsSet> ignored, FilePath filePath)
         {
             RelativeFilePath path = this.GetRelativePath(filePath);
             IgnoredProblemsSet set;
@@ -164,7 +164,7 @@ namespace Telerik.JustCode.Services
             return set;
         }
 
-        RelativeFilePath GetRelativePath(FilePath filePath)
+        private RelativeFilePath GetRelativePath(FilePath filePath)
         {
             string solution = this.solutionService.SolutionFullName;
             if (string.IsNullOrEmpty(solution))

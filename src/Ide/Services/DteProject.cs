@@ -9,7 +9,7 @@ namespace Telerik.JustCode.Services
     /// </summary>
     internal sealed class DteProject : IProject
     {
-        readonly EnvDTE.Project project;
+        private readonly EnvDTE.Project project;
 
         public DteProject(EnvDTE.Project project)
         {

@@ -17,7 +17,10 @@ namespace Telerik.JustCode.Services
     [Export(typeof(IEditorService))]
     public class EditorService : IEditorService
     {
-        readonly DTE applicationObject;
+        private readonly DTE applicationObject;
+        private readonly TextEditorEvents textEditorEvents;
+        private readonly DocumentEvents documentEvents;
+        private readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
 
         [ImportingConstructor]
         public EditorService(DTE applicationObject)
@@ -26,7 +29,7 @@ namespace Telerik.JustCode.Services
             this.textEditorEvents = applicationObject.Events.TextEditorEvents;
             this.textEditorEvents.LineChanged += this.TextEditorLineChanged;
             this.documentEvents = applicationObject.Events.get_DocumentEvents(null);
-            this.documentEvents.DocumentOpened += document => this.FileOpened?.Invoke(this, new FilePathEventArgs(GetFilePath(document)));
+            this.documentEvents.DocumentOpened += this.DocumentOpened;
             this.documentEvents.DocumentClosing += this.DocumentClosing;
         }
 
@@ -35,10 +38,6 @@ namespace Telerik.JustCode.Services
         /// </summary>
         [Import(AllowDefault = true)]
         public ISelectionContextCommandAvailabilityHandler ContextHandler { get; set; }
-
-        readonly TextEditorEvents textEditorEvents;
-        readonly DocumentEvents documentEvents;
-        readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
 
         public event EventHandler<KeyboardInputEventArgs> KeyDownEvent;
 
@@ -138,7 +137,7 @@ namespace Telerik.JustCode.Services
         /// The view is made by the editor integration's maker of open-file views (IOpenFileViewProvider), a part of
         /// the open solution's container; none while no solution is open.
         /// </summary>
-        IOpenFileView CreateOpenFileView(OpenFile openFile, IVsTextView textView)
+        private IOpenFileView CreateOpenFileView(OpenFile openFile, IVsTextView textView)
         {
             IJustCodeServiceContainer services = JustCodeApplication.Instance.ServiceContainer;
             IOpenFileViewProvider provider = services != null ? services.GetService<IOpenFileViewProvider>() : null;
@@ -154,7 +153,7 @@ namespace Telerik.JustCode.Services
             return view;
         }
 
-        void OnSelectionChanged(FilePath filePath)
+        private void OnSelectionChanged(FilePath filePath)
         {
             TextSelection selection = this.GetCurrentSelection();
             if (selection != null && this.ContextHandler != null)
@@ -170,13 +169,13 @@ namespace Telerik.JustCode.Services
             return document != null ? document.FullName : fullName;
         }
 
-        Document GetDocument(string fullName)
+        private Document GetDocument(string fullName)
         {
             return this.applicationObject.Documents.Cast<Document>()
                 .FirstOrDefault(d => string.Equals(d.FullName, fullName, StringComparison.OrdinalIgnoreCase));
         }
 
-        TextDocument GetTextDocument(FilePath filePath)
+        private TextDocument GetTextDocument(FilePath filePath)
         {
             Document document = this.GetDocument(filePath.Path);
             return document == null ? null : document.Object("TextDocument") as TextDocument;
@@ -185,14 +184,14 @@ namespace Telerik.JustCode.Services
         /// <summary>
         /// The edit points of the span's ends, each cut to the text there is; false when the span starts after it.
         /// </summary>
-        static bool Points(TextDocument document, CodeSpan span, out EditPoint start, out EditPoint end)
+        private static bool Points(TextDocument document, CodeSpan span, out EditPoint start, out EditPoint end)
         {
             start = Point(document, span.StartLine, span.StartColumn);
             end = Point(document, span.EndLine, span.EndColumn);
             return start != null && end != null;
         }
 
-        static EditPoint Point(TextDocument document, int line, int column)
+        private static EditPoint Point(TextDocument document, int line, int column)
         {
             if (line < 1 || line > document.EndPoint.Line || column < 1)
             {
@@ -206,6 +205,15 @@ namespace Telerik.JustCode.Services
             return point;
         }
 
+        private void DocumentOpened(Document document)
+        {
+            var handler = this.FileOpened;
+            if (handler != null)
+            {
+                handler(this, new FilePathEventArgs(GetFilePath(document)));
+            }
+        }
+
         private void DocumentClosing(Document document)
         {
             var handler = this.FileClosed;
@@ -215,7 +223,7 @@ namespace Telerik.JustCode.Services
             }
         }
 
-        void TextEditorLineChanged(TextPoint startPoint, TextPoint endPoint, int hint)
+        private void TextEditorLineChanged(TextPoint startPoint, TextPoint endPoint, int hint)
         {
             FilePath filePath = GetFilePath(startPoint.Parent.Parent);
             OpenFile openFile;
@@ -270,7 +278,7 @@ namespace Telerik.JustCode.Services
             }
         }
 
-        TextSelection GetCurrentSelection()
+        private TextSelection GetCurrentSelection()
         {
             Window window = this.applicationObject.ActiveWindow;
             if (window == null || window.Type != vsWindowType.vsWindowTypeDocument || window.Document == null)
@@ -281,7 +289,7 @@ namespace Telerik.JustCode.Services
             return window.Document.Selection as TextSelection;
         }
 
-        static FilePath GetFilePath(Document document)
+        private static FilePath GetFilePath(Document document)
         {
             if (document == null)
             {

@@ -12,10 +12,10 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public static class KeyboardExtensions
     {
-        const uint MapVirtualKeyToChar = 2;
-        const uint DeadKeyFlag = 0x80000000;
+        private const uint MapVirtualKeyToChar = 2;
+        private const uint DeadKeyFlag = 0x80000000;
 
-        static readonly Key[] SpecialKeys = { Key.LeftShift, Key.RightShift, Key.LeftCtrl, Key.RightCtrl, Key.LeftAlt, Key.RightAlt, Key.LWin, Key.RWin };
+        private static readonly Key[] SpecialKeys = { Key.LeftShift, Key.RightShift, Key.LeftCtrl, Key.RightCtrl, Key.LeftAlt, Key.RightAlt, Key.LWin, Key.RWin };
 
         /// <summary>
         /// The character that the key types now; '\0' when it types none.
@@ -58,12 +58,12 @@ namespace Telerik.JustCode.Services
         }
 
         [DllImport("user32.dll")]
-        static extern bool GetKeyboardState(byte[] keyState);
+        private static extern bool GetKeyboardState(byte[] keyState);
 
         [DllImport("user32.dll")]
-        static extern uint MapVirtualKey(uint code, uint mapType);
+        private static extern uint MapVirtualKey(uint code, uint mapType);
 
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        static extern int ToUnicode(uint virtualKey, uint scanCode, byte[] keyState, StringBuilder buffer, int bufferSize, uint flags);
+        private static extern int ToUnicode(uint virtualKey, uint scanCode, byte[] keyState, StringBuilder buffer, int bufferSize, uint flags);
     }
 }

@@ -10,8 +10,8 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public class MsBuildProjectTargets
     {
-        readonly Project project;
-        readonly List<string> buildTargets = new List<string>();
+        private readonly Project project;
+        private readonly List<string> buildTargets = new List<string>();
 
         public MsBuildProjectTargets(Project project)
         {

@@ -14,9 +14,9 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public class OpenFile : IOpenFile
     {
-        long version;
-        readonly Func<OpenFile, IVsTextView, IOpenFileView> createView;
-        readonly Dictionary<IVsTextView, IOpenFileView> views = new Dictionary<IVsTextView, IOpenFileView>();
+        private long version;
+        private readonly Func<OpenFile, IVsTextView, IOpenFileView> createView;
+        private readonly Dictionary<IVsTextView, IOpenFileView> views = new Dictionary<IVsTextView, IOpenFileView>();
 
         /// <param name="createView">Makes the open-file view of an editor view of the file, or null.</param>
         public OpenFile(FilePath filePath, Func<OpenFile, IVsTextView, IOpenFileView> createView)
@@ -89,7 +89,7 @@ namespace Telerik.JustCode.Services
             }
         }
 
-        void CloseView(IVsTextView textView)
+        private void CloseView(IVsTextView textView)
         {
             IOpenFileView view;
             lock (this.views)

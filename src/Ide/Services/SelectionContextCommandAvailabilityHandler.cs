@@ -16,7 +16,7 @@ namespace Telerik.JustCode.Services
     [Export(typeof(ISelectionContextCommandAvailabilityHandler))]
     public class SelectionContextCommandAvailabilityHandler : IUIModule, ISelectionContextCommandAvailabilityHandler, IEngineDataHandler<SelectionContextCommandAvailability>
     {
-        SelectionContext requestedSelection;
+        private SelectionContext requestedSelection;
 
         public event EventHandler<ContextChangedEventArgs> ContextChanged;
 

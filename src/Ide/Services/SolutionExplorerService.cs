@@ -14,9 +14,9 @@ namespace Telerik.JustCode.Services
     [Export(typeof(ISolutionExplorerService))]
     public class SolutionExplorerService : ISolutionExplorerService
     {
-        const string SyncWithActiveDocumentCommand = "SolutionExplorer.SyncWithActiveDocument";
+        private const string SyncWithActiveDocumentCommand = "SolutionExplorer.SyncWithActiveDocument";
 
-        readonly DTE applicationObject;
+        private readonly DTE applicationObject;
 
         [ImportingConstructor]
         public SolutionExplorerService(DTE applicationObject)
@@ -48,13 +48,13 @@ namespace Telerik.JustCode.Services
             this.applicationObject.ExecuteCommand(SyncWithActiveDocumentCommand);
         }
 
-        IEnumerable<UIHierarchyItem> GetSelectedHierarchyItems()
+        private IEnumerable<UIHierarchyItem> GetSelectedHierarchyItems()
         {
             var selected = ((EnvDTE80.DTE2)this.applicationObject).ToolWindows.SolutionExplorer.SelectedItems as IEnumerable;
             return selected != null ? selected.OfType<UIHierarchyItem>() : Enumerable.Empty<UIHierarchyItem>();
         }
 
-        static void Collapse(UIHierarchyItem item)
+        private static void Collapse(UIHierarchyItem item)
         {
             foreach (UIHierarchyItem child in item.UIHierarchyItems)
             {
@@ -66,8 +66,8 @@ namespace Telerik.JustCode.Services
 
         sealed class SelectedItem : ISelectedItem
         {
-            readonly ProjectItem projectItem;
-            readonly Project project;
+            private readonly ProjectItem projectItem;
+            private readonly Project project;
 
             public SelectedItem(object hierarchyObject)
             {

@@ -16,16 +16,16 @@ namespace Telerik.JustCode.Services
     public class SolutionService : ISolutionService
     {
         // The automation object drops its event sinks unless they are referenced.
-        readonly SolutionEvents solutionEvents;
-        readonly ProjectItemsEvents projectItemsEvents;
-        readonly DTE applicationObject;
+        private readonly SolutionEvents solutionEvents;
+        private readonly ProjectItemsEvents projectItemsEvents;
+        private readonly DTE applicationObject;
 
         [ImportingConstructor]
         public SolutionService(DTE applicationObject)
         {
             this.applicationObject = applicationObject;
             this.solutionEvents = applicationObject.Events.SolutionEvents;
-            this.solutionEvents.AfterClosing += () => this.SolutionClosed?.Invoke();
+            this.solutionEvents.AfterClosing += this.AfterClosing;
             this.solutionEvents.ProjectRemoved += project => this.Modified(new ProjectRemovedAction { FullName = project.FullName });
             this.solutionEvents.ProjectRenamed += (project, oldName) => this.Modified(new ProjectRenamedAction
             {
@@ -61,7 +61,7 @@ namespace Telerik.JustCode.Services
         }
 
         // Projects in solution folders are sub-projects of the folder's items.
-        static Project FindProject(Project project, string projectFullName)
+        private static Project FindProject(Project project, string projectFullName)
         {
             if (project == null)
                 return null;
@@ -78,9 +78,22 @@ namespace Telerik.JustCode.Services
             return null;
         }
 
-        void Modified(ISolutionAction action)
+        private void AfterClosing()
         {
-            this.SolutionModified?.Invoke(new List<ISolutionAction> { action }, false);
+            var handler = this.SolutionClosed;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        private void Modified(ISolutionAction action)
+        {
+            var handler = this.SolutionModified;
+            if (handler != null)
+            {
+                handler(new List<ISolutionAction> { action }, false);
+            }
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public class SysKeyDownEventArgs : KeyDownEventArgs
     {
-        readonly KeyDownEventArgs source;
+        private readonly KeyDownEventArgs source;
 
         public SysKeyDownEventArgs(KeyDownEventArgs source)
             : base(source.Key)

@@ -15,10 +15,10 @@ namespace Telerik.JustCode.Services
     [PartMetadata("JustCodeCreationTimeMetadata", JustCodeCreationTime.AfterUserSettings)]
     public class TaskListService : ITaskListService
     {
-        readonly Package package;
-        readonly IUnderliningsManager underliningsManager;
-        readonly ICodeMarkerService codeMarkerService;
-        readonly IGotoManager gotoManager;
+        private readonly Package package;
+        private readonly IUnderliningsManager underliningsManager;
+        private readonly ICodeMarkerService codeMarkerService;
+        private readonly IGotoManager gotoManager;
 
         [ImportingConstructor]
         public TaskListService(Package package, IUnderliningsManager underliningsManager, ICodeMarkerService codeMarkerService, IGotoManager gotoManager)

@@ -14,7 +14,7 @@ namespace Telerik.JustCode.Services
     [Export(typeof(IToolWindowService))]
     public class ToolWindowService : IToolWindowService
     {
-        readonly Package package;
+        private readonly Package package;
 
         [ImportingConstructor]
         public ToolWindowService(Package package)
@@ -39,7 +39,7 @@ namespace Telerik.JustCode.Services
 
         class ToolWindow : IToolWindow
         {
-            readonly ToolWindowPane pane;
+            private readonly ToolWindowPane pane;
 
             public ToolWindow(ToolWindowPane pane)
             {

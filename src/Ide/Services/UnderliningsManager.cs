@@ -13,7 +13,7 @@ namespace Telerik.JustCode.Services
     [Export(typeof(IUnderliningsManager))]
     public class UnderliningsManager : IUnderliningsManager
     {
-        readonly Dictionary<FilePath, Dictionary<UnderliningGroup, EditorUnderlining[]>> underlinings = new Dictionary<FilePath, Dictionary<UnderliningGroup, EditorUnderlining[]>>();
+        private readonly Dictionary<FilePath, Dictionary<UnderliningGroup, EditorUnderlining[]>> underlinings = new Dictionary<FilePath, Dictionary<UnderliningGroup, EditorUnderlining[]>>();
 
         public event EventHandler<UnderliningsChangedEventArgs> UnderliningsChanged;
 
@@ -95,7 +95,7 @@ namespace Telerik.JustCode.Services
             return new CodeSpan(start.LineNumber + 1, span.Start - start.Start + 1, end.LineNumber + 1, span.End - end.Start + 1);
         }
 
-        void OnUnderliningsChanged(FilePath filePath)
+        private void OnUnderliningsChanged(FilePath filePath)
         {
             var handler = this.UnderliningsChanged;
             if (handler != null)

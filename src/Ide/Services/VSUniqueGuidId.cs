@@ -8,8 +8,8 @@ namespace Telerik.JustCode.Services
     /// </summary>
     public struct VSUniqueGuidId : IEquatable<VSUniqueGuidId>
     {
-        readonly Guid guid;
-        readonly int id;
+        private readonly Guid guid;
+        private readonly int id;
 
         public VSUniqueGuidId(Guid guid, int id)
         {

@@ -25,9 +25,9 @@ namespace Telerik.JustCode.TypingAssistance
     public abstract class TypingAssistantBase : ITypingAssistant
     {
         protected const string SingleQuotePair = "''";
-        const string DoubleQuotePair = "\"\"";
-        static readonly string[] BracketPairs = { "()", "[]", "{}" };
-        const string ClosingCharacters = ")]};,";
+        private const string DoubleQuotePair = "\"\"";
+        private static readonly string[] BracketPairs = { "()", "[]", "{}" };
+        private const string ClosingCharacters = ")]};,";
 
         [Import]
         public IEditorService EditorService { get; set; }
@@ -280,7 +280,7 @@ namespace Telerik.JustCode.TypingAssistance
             return true;
         }
 
-        bool HandleQuoteHit(char quote)
+        private bool HandleQuoteHit(char quote)
         {
             CodeSpan selection = this.SelectionSnapShot;
             var afterTyped = new Location(selection.StartLine, selection.StartColumn + 1);
@@ -320,7 +320,7 @@ namespace Telerik.JustCode.TypingAssistance
             return true;
         }
 
-        bool HandleOpeningHit(string closing, Func<TokenManager, bool> balanced, bool beforeCode = false)
+        private bool HandleOpeningHit(string closing, Func<TokenManager, bool> balanced, bool beforeCode = false)
         {
             CodeSpan selection = this.SelectionSnapShot;
             using (TokenManager manager = this.CreateTokenManagerForSnapshot())
@@ -336,7 +336,7 @@ namespace Telerik.JustCode.TypingAssistance
             return true;
         }
 
-        bool HandleClosingHit(Func<TokenManager, int, bool> isClosingBefore)
+        private bool HandleClosingHit(Func<TokenManager, int, bool> isClosingBefore)
         {
             CodeSpan selection = this.SelectionSnapShot;
             using (TokenManager manager = this.CreateTokenManagerForSnapshot())
@@ -356,7 +356,7 @@ namespace Telerik.JustCode.TypingAssistance
         /// <summary>
         /// Whether the caret of the snapshot stands inside a string or character literal or a comment.
         /// </summary>
-        bool IsInLiteralOrComment(TokenManager manager)
+        private bool IsInLiteralOrComment(TokenManager manager)
         {
             Location caret = this.SelectionSnapShot.StartLocation;
             int tokenIndex = manager.FindTokenIndexAt(caret);
@@ -371,7 +371,7 @@ namespace Telerik.JustCode.TypingAssistance
         /// <summary>
         /// The rest of the line after the typed character.
         /// </summary>
-        string TextAfterCaret()
+        private string TextAfterCaret()
         {
             int line = this.SelectionSnapShot.StartLine, column = this.SelectionSnapShot.StartColumn + 1;
             return this.EditorService.GetEditorFileContent(this.EditorService.GetCurrentFile(), new CodeSpan(line, column, line, int.MaxValue)) ?? string.Empty;
@@ -380,7 +380,7 @@ namespace Telerik.JustCode.TypingAssistance
         /// <summary>
         /// Whether nothing but whitespace or a closing character follows the typed one.
         /// </summary>
-        bool FreeAfterCaret()
+        private bool FreeAfterCaret()
         {
             char next = this.TextAfterCaret().FirstOrDefault();
             return next == '\0' || char.IsWhiteSpace(next) || ClosingCharacters.IndexOf(next) >= 0;
@@ -391,7 +391,7 @@ namespace Telerik.JustCode.TypingAssistance
         /// typed character's line in place, with the caret after the typed character. Nothing changes when the
         /// engine does not answer or its text has other lines.
         /// </summary>
-        void FormatLines(int firstLine, Location typed)
+        private void FormatLines(int firstLine, Location typed)
         {
             FilePath file = this.EditorService.GetCurrentFile();
             string content = this.EditorService.GetEditorFileContent(file);
@@ -423,7 +423,7 @@ namespace Telerik.JustCode.TypingAssistance
             }
         }
 
-        string FormatterLanguageName()
+        private string FormatterLanguageName()
         {
             switch (this.FormatterLanguage)
             {

@@ -17,7 +17,7 @@ namespace Telerik.JustCode.UserInterface
     [PartMetadata("JustCodeCreationTimeMetadata", JustCodeCreationTime.AfterUserSettings)]
     public class CodeMarkersUI : IUIModule, IEngineDataHandler<CodeMarkersData>
     {
-        readonly Dictionary<string, UnderliningGroup> groups = new Dictionary<string, UnderliningGroup>();
+        private readonly Dictionary<string, UnderliningGroup> groups = new Dictionary<string, UnderliningGroup>();
 
         [Import]
         public IUnderliningsManager UnderliningsManager { get; set; }
@@ -38,7 +38,7 @@ namespace Telerik.JustCode.UserInterface
             this.UnderliningsManager.SetUnderlininigs(data.FilePath, group, data.Markers.Select(CreateUnderlining).ToArray());
         }
 
-        static EditorUnderlining CreateUnderlining(CodeMarker marker)
+        private static EditorUnderlining CreateUnderlining(CodeMarker marker)
         {
             if (marker.Appearance.Equals(CodeMarkerAppearance.CyclomaticComplexity))
             {
@@ -53,7 +53,7 @@ namespace Telerik.JustCode.UserInterface
             return new EditorUnderlining(marker, marker.Description, marker.CodeSpan, KindOf(marker.Appearance));
         }
 
-        static EditorUnderliningKind KindOf(CodeMarkerAppearance appearance)
+        private static EditorUnderliningKind KindOf(CodeMarkerAppearance appearance)
         {
             if (appearance.Equals(CodeMarkerAppearance.DeadCodeError))
             {

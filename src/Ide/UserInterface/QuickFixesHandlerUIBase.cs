@@ -18,9 +18,9 @@ namespace Telerik.JustCode.UserInterface
     {
         private const string QuickFixesCommand = "QuickFixes";
 
-        QuickFixesData lastData;
-        Action<IContinuableEngineData> continueInEngine;
-        ISelectionContextCommandAvailabilityHandler contextHandler;
+        private QuickFixesData lastData;
+        private Action<IContinuableEngineData> continueInEngine;
+        private ISelectionContextCommandAvailabilityHandler contextHandler;
 
         [Import]
         public IEngine Engine { get; set; }

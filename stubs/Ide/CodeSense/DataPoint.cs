@@ -8,7 +8,7 @@ namespace Microsoft.VisualStudio.CodeSense
 {
     public abstract class DataPoint<T> : ICodeLensDataPoint, IDisposable
     {
-        readonly CancellationTokenSource cancellation = new CancellationTokenSource();
+        private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
 
         /// <summary>
         /// Raised when the data has changed and the IDE asks for it again.

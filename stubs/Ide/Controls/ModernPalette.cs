@@ -9,7 +9,7 @@ namespace Telerik.Windows.Controls
 {
     public class ModernPalette
     {
-        static readonly ModernPalette palette = new ModernPalette();
+        private static readonly ModernPalette palette = new ModernPalette();
 
         public static ModernPalette Palette
         {

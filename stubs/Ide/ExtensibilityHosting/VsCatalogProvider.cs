@@ -9,8 +9,8 @@ namespace Microsoft.VisualStudio.ExtensibilityHosting
 {
     public class VsCatalogProvider
     {
-        readonly VsComponentModelHostBase host;
-        AggregateCatalog catalog;
+        private readonly VsComponentModelHostBase host;
+        private AggregateCatalog catalog;
 
         public VsCatalogProvider(VsComponentModelHostBase host)
         {

@@ -12,13 +12,13 @@ namespace Telerik.JustCode.CodeStyleSettings.Razor
     [DataContract(Namespace = "")]
     public class RazorCodeStyleSettings : CodeStyleSettingsBase, ISharedSettingObject
     {
+        [DataMember(EmitDefaultValue = false, Order = 1)]
+        public RazorFormatterNewLineSettings NewLines = new RazorFormatterNewLineSettings();
+
         // Razor pages are HTML with code: their previews stand with the HTML ones.
         protected override ResourceManager PreviewResourceManager
         {
             get { return HtmlStrings.ResourceManager; }
         }
-
-        [DataMember(EmitDefaultValue = false, Order = 1)]
-        public RazorFormatterNewLineSettings NewLines = new RazorFormatterNewLineSettings();
     }
 }

@@ -12,16 +12,16 @@ namespace Telerik.JustCode.CodeStyleSettings.Xml
     [DataContract(Namespace = "")]
     public class XmlCodeStyleSettings : XmlBasedLanguagesCodeStyleSettings
     {
-        // The XAML previews are plain XML and serve the XML page as well.
-        protected override ResourceManager PreviewResourceManager
-        {
-            get { return XamlStrings.ResourceManager; }
-        }
-
         [DataMember(EmitDefaultValue = false, Order = 1)]
         public XmlFormatterCodeStyleGeneralSettings General = new XmlFormatterCodeStyleGeneralSettings();
 
         [DataMember(EmitDefaultValue = false, Order = 2)]
         public XmlFormatterIndentationSettings Indentation = new XmlFormatterIndentationSettings();
+
+        // The XAML previews are plain XML and serve the XML page as well.
+        protected override ResourceManager PreviewResourceManager
+        {
+            get { return XamlStrings.ResourceManager; }
+        }
     }
 }

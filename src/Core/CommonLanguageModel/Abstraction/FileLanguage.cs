@@ -12,8 +12,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Abstraction
     /// </summary>
     public abstract class FileLanguage : IFileLanguage
     {
-        readonly string name;
-        readonly string[] fileExtensions;
+        private readonly string name;
+        private readonly string[] fileExtensions;
 
         protected FileLanguage(Model model, string name, params string[] fileExtensions)
         {

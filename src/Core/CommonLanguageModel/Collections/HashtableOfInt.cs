@@ -8,14 +8,14 @@ namespace Telerik.JustCode.CommonLanguageModel.Collections
     /// </summary>
     public class HashtableOfInt<T>
     {
-        readonly SortedDictionary<int, T> items = new SortedDictionary<int, T>();
+        private readonly SortedDictionary<int, T> items = new SortedDictionary<int, T>();
+
+        public readonly HashtableOfIntIterator<T> DEFAULT_ITERATOR;
 
         public HashtableOfInt()
         {
             this.DEFAULT_ITERATOR = new HashtableOfIntIterator<T>(this);
         }
-
-        public readonly HashtableOfIntIterator<T> DEFAULT_ITERATOR;
 
         public T Get(int key)
         {

@@ -6,10 +6,10 @@ namespace Telerik.JustCode.CommonLanguageModel.Collections
     /// </summary>
     public class HashtableOfIntIterator<T>
     {
-        readonly HashtableOfInt<T> table;
-        int[] keys = new int[0];
-        int position;
-        int currentKey;
+        private readonly HashtableOfInt<T> table;
+        private int[] keys = new int[0];
+        private int position;
+        private int currentKey;
 
         internal HashtableOfIntIterator(HashtableOfInt<T> table)
         {

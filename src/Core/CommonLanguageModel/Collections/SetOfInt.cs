@@ -8,8 +8,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Collections
     /// </summary>
     public class SetOfInt : IEnumerable<int>
     {
-        readonly HashSet<int> members = new HashSet<int>();
-        readonly List<int> order = new List<int>();
+        private readonly HashSet<int> members = new HashSet<int>();
+        private readonly List<int> order = new List<int>();
 
         public int Count
         {

@@ -12,11 +12,11 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public class Entity
     {
-        static readonly SymbolDisplayFormat QualifiedName = new SymbolDisplayFormat(
+        private static readonly SymbolDisplayFormat QualifiedName = new SymbolDisplayFormat(
             SymbolDisplayGlobalNamespaceStyle.Omitted, SymbolDisplayTypeQualificationStyle.NameAndContainingTypesAndNamespaces);
 
-        readonly FileEntry script;
-        readonly ILanguage scriptLanguage;
+        private readonly FileEntry script;
+        private readonly ILanguage scriptLanguage;
 
         internal Entity(ISymbol symbol, SemanticContext context)
         {
@@ -158,7 +158,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return false;
         }
 
-        IEnumerable<string> Names(Microsoft.CodeAnalysis.CSharp.Syntax.AttributeSyntax attribute)
+        private IEnumerable<string> Names(Microsoft.CodeAnalysis.CSharp.Syntax.AttributeSyntax attribute)
         {
             string written = attribute.Name.ToString();
             return this.Names(this.Context.GetModel(attribute.SyntaxTree).GetTypeInfo(attribute).Type, attribute, written, written + "Attribute");

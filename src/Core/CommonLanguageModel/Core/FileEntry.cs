@@ -10,9 +10,9 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public partial class FileEntry
     {
-        readonly FilePath filePath;
-        List<string> lines = new List<string> { string.Empty };
-        string content = string.Empty;
+        private readonly FilePath filePath;
+        private List<string> lines = new List<string> { string.Empty };
+        private string content = string.Empty;
 
         public FileEntry(Model model, FilePath filePath, int sourceID, IFileLanguage language)
         {

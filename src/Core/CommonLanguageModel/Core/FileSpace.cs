@@ -10,10 +10,10 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public partial class FileSpace
     {
-        readonly Model model;
-        readonly Dictionary<FilePath, FileEntry> entries = new Dictionary<FilePath, FileEntry>();
-        readonly Dictionary<int, FileEntry> sources = new Dictionary<int, FileEntry>();
-        int lastSourceID;
+        private readonly Model model;
+        private readonly Dictionary<FilePath, FileEntry> entries = new Dictionary<FilePath, FileEntry>();
+        private readonly Dictionary<int, FileEntry> sources = new Dictionary<int, FileEntry>();
+        private int lastSourceID;
 
         public FileSpace(Model model)
         {

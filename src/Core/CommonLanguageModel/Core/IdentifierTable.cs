@@ -8,7 +8,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public class IdentifierTable
     {
-        readonly Dictionary<string, int> ids = new Dictionary<string, int>();
+        private readonly Dictionary<string, int> ids = new Dictionary<string, int>();
 
         public int Get(string name)
         {

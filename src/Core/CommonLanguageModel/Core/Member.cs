@@ -145,7 +145,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return result;
         }
 
-        static ISymbol Overridden(ISymbol symbol)
+        private static ISymbol Overridden(ISymbol symbol)
         {
             var method = symbol as IMethodSymbol;
             var property = symbol as IPropertySymbol;

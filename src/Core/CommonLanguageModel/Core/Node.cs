@@ -10,7 +10,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     {
         public static readonly Node None = new Node();
 
-        readonly int handle;
+        private readonly int handle;
 
         internal Node(int handle)
         {

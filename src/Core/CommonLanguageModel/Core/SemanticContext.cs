@@ -13,8 +13,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public class SemanticContext
     {
-        readonly Dictionary<Microsoft.CodeAnalysis.SyntaxTree, FileEntry> files;
-        readonly Dictionary<Microsoft.CodeAnalysis.SyntaxTree, SemanticModel> models = new Dictionary<Microsoft.CodeAnalysis.SyntaxTree, SemanticModel>();
+        private readonly Dictionary<Microsoft.CodeAnalysis.SyntaxTree, FileEntry> files;
+        private readonly Dictionary<Microsoft.CodeAnalysis.SyntaxTree, SemanticModel> models = new Dictionary<Microsoft.CodeAnalysis.SyntaxTree, SemanticModel>();
 
         public SemanticContext(Compilation compilation, ILanguage language, Dictionary<Microsoft.CodeAnalysis.SyntaxTree, FileEntry> files)
         {

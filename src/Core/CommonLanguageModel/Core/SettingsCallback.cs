@@ -30,7 +30,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return this.HonorSharedSettings ? provider.Get<T>(filePath) : provider.Get<T>();
         }
 
-        static T CreateDefault<T>()
+        private static T CreateDefault<T>()
         {
             Type type = typeof(T);
             if (type.IsAbstract || type.IsInterface || type.GetConstructor(Type.EmptyTypes) == null)

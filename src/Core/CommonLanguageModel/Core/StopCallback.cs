@@ -5,7 +5,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public class StopCallback
     {
-        volatile bool stopRequested;
+        private volatile bool stopRequested;
 
         public bool MayStopCommand()
         {

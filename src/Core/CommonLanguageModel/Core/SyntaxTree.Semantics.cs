@@ -16,8 +16,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public partial class SyntaxTree
     {
-        SemanticContext semantics;
-        Microsoft.CodeAnalysis.SyntaxTree compiledTree;
+        private SemanticContext semantics;
+        private Microsoft.CodeAnalysis.SyntaxTree compiledTree;
 
         /// <summary>
         /// Binds the tree to the compiled view of its file's current text.
@@ -125,7 +125,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return dot == Node.None ? Node.None : this.GetLeftSisterNode(dot);
         }
 
-        ISymbol GetReferencedSymbol(Node node, out SyntaxNode name)
+        private ISymbol GetReferencedSymbol(Node node, out SyntaxNode name)
         {
             name = null;
             this.Analyze();
@@ -146,12 +146,12 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return info.Symbol ?? info.CandidateSymbols.FirstOrDefault();
         }
 
-        bool IsScriptRoot(Node node)
+        private bool IsScriptRoot(Node node)
         {
             return node == this.GetRootNode() && this.GetLanguage().GetNameString() == LanguageNames.JavaScript;
         }
 
-        TypeDeclarationSyntax GetDeclarationSyntax(Node node)
+        private TypeDeclarationSyntax GetDeclarationSyntax(Node node)
         {
             this.Analyze();
             if (this.compiledTree == null || this.IsSyntheticNode(node))

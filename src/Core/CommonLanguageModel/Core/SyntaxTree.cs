@@ -26,12 +26,12 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             public int Identifier;
         }
 
-        static readonly List<int> NoChildren = new List<int>();
+        private static readonly List<int> NoChildren = new List<int>();
 
-        readonly List<NodeData> nodes = new List<NodeData>();
-        readonly Model model;
-        readonly FileEntry file;
-        readonly ILanguage language;
+        private readonly List<NodeData> nodes = new List<NodeData>();
+        private readonly Model model;
+        private readonly FileEntry file;
+        private readonly ILanguage language;
 
         public SyntaxTree(Model model, FileEntry file, ILanguage language, int rootTag, CodeSpan rootSpan)
         {
@@ -411,7 +411,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             return this.GetEnumerator();
         }
 
-        NodeData Data(Node node)
+        private NodeData Data(Node node)
         {
             if (node.Handle <= 0 || node.Handle >= this.nodes.Count)
             {

@@ -16,9 +16,9 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             public List<SyntaxTree> Trees;
         }
 
-        readonly Model model;
-        readonly Dictionary<FileEntry, CachedTrees> cache = new Dictionary<FileEntry, CachedTrees>();
-        readonly Dictionary<SyntaxTree, int> uses = new Dictionary<SyntaxTree, int>();
+        private readonly Model model;
+        private readonly Dictionary<FileEntry, CachedTrees> cache = new Dictionary<FileEntry, CachedTrees>();
+        private readonly Dictionary<SyntaxTree, int> uses = new Dictionary<SyntaxTree, int>();
 
         public SyntaxTreeStore(Model model)
         {

@@ -7,7 +7,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public class TokenListPool
     {
-        readonly Stack<TokenList> free = new Stack<TokenList>();
+        private readonly Stack<TokenList> free = new Stack<TokenList>();
 
         public TokenList Acquire()
         {

@@ -11,7 +11,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public class UserInterfaceCallback
     {
-        readonly Dictionary<IContinuableEngineData, Action<IContinuableEngineData>> continuations =
+        private readonly Dictionary<IContinuableEngineData, Action<IContinuableEngineData>> continuations =
             new Dictionary<IContinuableEngineData, Action<IContinuableEngineData>>();
 
         public IEngineDataHandler<IEngineData> Handler { get; set; }

@@ -8,8 +8,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
     /// </summary>
     public class EngineDataStream
     {
-        readonly BinaryReader reader;
-        readonly BinaryWriter writer;
+        private readonly BinaryReader reader;
+        private readonly BinaryWriter writer;
 
         public EngineDataStream(Stream stream)
         {

@@ -31,7 +31,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
     {
         public const string CounterCategory = "Engine";
 
-        const int WakeupDelay = 500;
+        private const int WakeupDelay = 500;
 
         class WorkItem
         {
@@ -46,34 +46,34 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             public IEngineData Data;
         }
 
-        readonly IEngineModuleFactory moduleFactory;
-        readonly string name;
-        readonly Model model = new Model();
-        readonly BlockingCollection<WorkItem> requests = new BlockingCollection<WorkItem>();
-        readonly Thread thread;
-        readonly ConcurrentDictionary<string, long> counters = new ConcurrentDictionary<string, long>();
+        private readonly IEngineModuleFactory moduleFactory;
+        private readonly string name;
+        private readonly Model model = new Model();
+        private readonly BlockingCollection<WorkItem> requests = new BlockingCollection<WorkItem>();
+        private readonly Thread thread;
+        private readonly ConcurrentDictionary<string, long> counters = new ConcurrentDictionary<string, long>();
 
         // state of the engine thread
-        List<IEngineModule> modules;
-        readonly HashSet<FilePath> openFiles = new HashSet<FilePath>();
-        readonly HashSet<FilePath> solutionFiles = new HashSet<FilePath>();
-        readonly HashSet<FileEntry> changedFiles = new HashSet<FileEntry>();
-        SetOfInt invalidSources = new SetOfInt();
-        readonly Queue<QueuedCommand> queuedCommands = new Queue<QueuedCommand>();
-        IOpenFileInterface openFileInterface;
-        IVSOptionsProvider optionsProvider;
-        EngineSolution solution;
-        string persistanceDirectory;
-        long persistanceMaxSize;
-        bool loadModules = true;
-        bool analyzeAllFilesAsOpen;
-        bool delayWakeup;
-        bool induceGC;
-        bool stopped;
+        private List<IEngineModule> modules;
+        private readonly HashSet<FilePath> openFiles = new HashSet<FilePath>();
+        private readonly HashSet<FilePath> solutionFiles = new HashSet<FilePath>();
+        private readonly HashSet<FileEntry> changedFiles = new HashSet<FileEntry>();
+        private SetOfInt invalidSources = new SetOfInt();
+        private readonly Queue<QueuedCommand> queuedCommands = new Queue<QueuedCommand>();
+        private IOpenFileInterface openFileInterface;
+        private IVSOptionsProvider optionsProvider;
+        private EngineSolution solution;
+        private string persistanceDirectory;
+        private long persistanceMaxSize;
+        private bool loadModules = true;
+        private bool analyzeAllFilesAsOpen;
+        private bool delayWakeup;
+        private bool induceGC;
+        private bool stopped;
 
-        volatile bool suspended;
-        volatile bool customPerformanceCounters;
-        volatile string currentWork;
+        private volatile bool suspended;
+        private volatile bool customPerformanceCounters;
+        private volatile string currentWork;
 
         public CLMEngine(IEngineModuleFactory moduleFactory, string name)
         {
@@ -241,7 +241,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             this.Post("RequestContext", () => this.UpdateContext(context));
         }
 
-        void UpdateContext(SelectionContext context)
+        private void UpdateContext(SelectionContext context)
         {
             FilePath filePath;
             CodeSpan selection;
@@ -260,7 +260,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// The engine commands that can execute on the selection, whether one of them asks for the visual aid
         /// tag there, and the visual aid's place: the caret, else the start of the selection.
         /// </summary>
-        SelectionContextCommandAvailability GetCommandAvailability(SelectionContext context, FileEntry entry)
+        private SelectionContextCommandAvailability GetCommandAvailability(SelectionContext context, FileEntry entry)
         {
             var availability = new SelectionContextCommandAvailability(context, entry.Language.GetNameString());
             FilePath filePath;
@@ -460,7 +460,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// Performs the command with the data it was asked with on the current text of the selection's
         /// file, and sends the changes it made; the result is what the command left in its solution model.
         /// </summary>
-        object Perform(string commandIdentifier, SelectionContext context, IEngineData data)
+        private object Perform(string commandIdentifier, SelectionContext context, IEngineData data)
         {
             this.EnsureModules();
             this.UpdateContext(context);
@@ -494,7 +494,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
 
         #region Engine thread
 
-        ManualResetEventSlim Post(string workName, Action action)
+        private ManualResetEventSlim Post(string workName, Action action)
         {
             var item = new WorkItem { Name = workName, Action = action, Done = new ManualResetEventSlim() };
             if (this.requests.IsAddingCompleted)
@@ -516,7 +516,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             return item.Done;
         }
 
-        void Run()
+        private void Run()
         {
             while (!this.stopped)
             {
@@ -552,12 +552,12 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             }
         }
 
-        bool HasIdleWork()
+        private bool HasIdleWork()
         {
             return !this.suspended && (this.changedFiles.Count > 0 || this.invalidSources.Count > 0 || this.queuedCommands.Count > 0);
         }
 
-        void DoIdleWork()
+        private void DoIdleWork()
         {
             if (this.suspended)
             {
@@ -592,7 +592,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
 
         #region Analysis
 
-        void EnsureModules()
+        private void EnsureModules()
         {
             if (this.modules == null)
             {
@@ -600,12 +600,12 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             }
         }
 
-        bool IsAnalyzed(FileEntry entry)
+        private bool IsAnalyzed(FileEntry entry)
         {
             return this.analyzeAllFilesAsOpen || this.openFiles.Contains(entry.GetFilePath());
         }
 
-        void RecheckAll()
+        private void RecheckAll()
         {
             foreach (var entry in this.model.filespace.Entries)
             {
@@ -617,7 +617,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             }
         }
 
-        void CloseFile(FilePath filepath)
+        private void CloseFile(FilePath filepath)
         {
             if (!this.openFiles.Remove(filepath))
             {
@@ -644,7 +644,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             }
         }
 
-        void RemoveFile(FileEntry entry)
+        private void RemoveFile(FileEntry entry)
         {
             this.model.filespace.RemoveEntry(entry.GetFilePath());
             this.model.trees.Invalidate(entry);
@@ -656,7 +656,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// Takes the files under the solution's folder that a file language owns; files that changed
         /// on disk since they were read are analyzed again, new files only when markNewFiles.
         /// </summary>
-        void SynchronizeSolutionFiles(bool markNewFiles)
+        private void SynchronizeSolutionFiles(bool markNewFiles)
         {
             string folder = this.GetSolutionFolder();
             if (folder == null)
@@ -698,7 +698,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             this.counters["Files"] = this.model.filespace.Entries.Count();
         }
 
-        string GetSolutionFolder()
+        private string GetSolutionFolder()
         {
             if (this.solution == null || string.IsNullOrEmpty(this.solution.solutionFilePath))
             {
@@ -713,7 +713,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// <summary>
         /// Reads the current text of the file: from the host when it is open there, else from disk.
         /// </summary>
-        void RefreshContent(FileEntry entry)
+        private void RefreshContent(FileEntry entry)
         {
             FilePath filePath = entry.GetFilePath();
             if (this.openFiles.Contains(filePath) && this.openFileInterface != null)
@@ -740,7 +740,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// Runs the analyzer modules over those of the files whose text changed since they were last
         /// analyzed, after telling them which sources changed and which went away.
         /// </summary>
-        void Analyze(IEnumerable<FileEntry> files)
+        private void Analyze(IEnumerable<FileEntry> files)
         {
             var modified = new SetOfInt();
             var toAnalyze = new List<FileEntry>();
@@ -795,7 +795,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             }
         }
 
-        void ForEachModule<T>(IEnumerable<T> modules, Action<T> action)
+        private void ForEachModule<T>(IEnumerable<T> modules, Action<T> action)
         {
             foreach (var module in modules)
             {
@@ -810,7 +810,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             }
         }
 
-        void Count(string counterName)
+        private void Count(string counterName)
         {
             this.counters.AddOrUpdate(counterName, 1, (key, value) => value + 1);
         }
@@ -819,7 +819,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
 
         #region Module data
 
-        string GetModuleDataFolder()
+        private string GetModuleDataFolder()
         {
             if (string.IsNullOrEmpty(this.persistanceDirectory) || this.solution == null || string.IsNullOrEmpty(this.solution.solutionFilePath))
             {
@@ -836,7 +836,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// <summary>
         /// Loads the stored data of each analyzer module; true when some module had data.
         /// </summary>
-        bool LoadModuleData()
+        private bool LoadModuleData()
         {
             string folder = this.GetModuleDataFolder();
             if (folder == null || !Directory.Exists(folder))
@@ -866,7 +866,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
         /// Stores the data of each analyzer module, then keeps the persistence directory within its
         /// size by deleting the oldest files.
         /// </summary>
-        void StoreModuleData()
+        private void StoreModuleData()
         {
             string folder = this.GetModuleDataFolder();
             if (folder == null || this.modules == null)

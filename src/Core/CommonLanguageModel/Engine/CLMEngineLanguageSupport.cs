@@ -10,7 +10,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
     /// </summary>
     public class CLMEngineLanguageSupport : IEngineLanguageSupport
     {
-        readonly IFileLanguage[] fileLanguages;
+        private readonly IFileLanguage[] fileLanguages;
 
         public CLMEngineLanguageSupport(IFileLanguage[] fileLanguages)
         {

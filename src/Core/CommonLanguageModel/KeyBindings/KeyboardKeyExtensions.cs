@@ -10,7 +10,7 @@ namespace Telerik.JustCode.CommonLanguageModel.KeyBindings
     /// </summary>
     public static class KeyboardKeyExtensions
     {
-        static readonly Dictionary<KeyboardKey, string> symbols = new Dictionary<KeyboardKey, string>
+        private static readonly Dictionary<KeyboardKey, string> symbols = new Dictionary<KeyboardKey, string>
         {
             { KeyboardKey.D0, "0" }, { KeyboardKey.D1, "1" }, { KeyboardKey.D2, "2" }, { KeyboardKey.D3, "3" }, { KeyboardKey.D4, "4" },
             { KeyboardKey.D5, "5" }, { KeyboardKey.D6, "6" }, { KeyboardKey.D7, "7" }, { KeyboardKey.D8, "8" }, { KeyboardKey.D9, "9" },

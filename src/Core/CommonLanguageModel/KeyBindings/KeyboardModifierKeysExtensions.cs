@@ -10,7 +10,7 @@ namespace Telerik.JustCode.CommonLanguageModel.KeyBindings
     /// </summary>
     public static class KeyboardModifierKeysExtensions
     {
-        static readonly KeyValuePair<KeyboardModifierKeys, string>[] names =
+        private static readonly KeyValuePair<KeyboardModifierKeys, string>[] names =
         {
             new KeyValuePair<KeyboardModifierKeys, string>(KeyboardModifierKeys.Control, "Ctrl"),
             new KeyValuePair<KeyboardModifierKeys, string>(KeyboardModifierKeys.Alt, "Alt"),

@@ -8,8 +8,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Settings
     /// </summary>
     public class UserSettingsObjectProvider : IUserSettingsObjectProvider
     {
-        readonly SettingsCallback settings;
-        readonly FilePath filePath;
+        private readonly SettingsCallback settings;
+        private readonly FilePath filePath;
 
         public UserSettingsObjectProvider(SettingsCallback settings, FilePath filePath)
         {

@@ -8,8 +8,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
     /// </summary>
     public class EmptyLinesMaintainer
     {
-        readonly FileMaintainer fileMaintainer;
-        readonly List<bool> empty = new List<bool>();
+        private readonly FileMaintainer fileMaintainer;
+        private readonly List<bool> empty = new List<bool>();
 
         public EmptyLinesMaintainer(FileMaintainer fileMaintainer)
         {
@@ -38,7 +38,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             this.Update(codeSpan.StartLine, codeSpan.EndLine, text);
         }
 
-        void Update(int startLine, int endLine, string text)
+        private void Update(int startLine, int endLine, string text)
         {
             if (startLine < 0 || endLine < startLine || startLine > this.empty.Count)
             {
@@ -62,7 +62,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
         /// Takes the lines from the given one on afresh when the count disagrees with the FileMaintainer
         /// (it adds lines when text goes past the end).
         /// </summary>
-        void Resynchronize(int fromLine)
+        private void Resynchronize(int fromLine)
         {
             if (this.empty.Count == this.fileMaintainer.Lines.Count)
             {
@@ -81,7 +81,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             }
         }
 
-        bool IsWhitespace(int line)
+        private bool IsWhitespace(int line)
         {
             return this.fileMaintainer.GetLineContent(line).Trim().Length == 0;
         }

@@ -20,9 +20,9 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             public bool IncludeIfInsertedHere;
         }
 
-        readonly List<string> lines;
-        readonly List<Change> changes = new List<Change>();
-        readonly CodeSpan initialFullCodeSpan;
+        private readonly List<string> lines;
+        private readonly List<Change> changes = new List<Change>();
+        private readonly CodeSpan initialFullCodeSpan;
 
         public FileMaintainer(List<string> lines)
         {
@@ -164,7 +164,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             return new CodeSpan(start, this.GetMovedEndLocation(codeSpan.EndLocation));
         }
 
-        Location Move(Location location, bool isStart)
+        private Location Move(Location location, bool isStart)
         {
             if (!location.Exists)
             {
@@ -193,7 +193,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             return location;
         }
 
-        void Edit(Location start, Location end, string text)
+        private void Edit(Location start, Location end, string text)
         {
             while (this.lines.Count <= Math.Max(start.Line, end.Line))
             {
@@ -214,7 +214,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             this.lines.InsertRange(start.Line, replacement);
         }
 
-        int ClampColumn(string line, int column)
+        private int ClampColumn(string line, int column)
         {
             return Math.Max(0, Math.Min(line.Length, column - 1));
         }

@@ -8,8 +8,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
     /// </summary>
     public class MarkMaintainer
     {
-        readonly Dictionary<object, CodeSpan> marks = new Dictionary<object, CodeSpan>();
-        CaretMark caret;
+        private readonly Dictionary<object, CodeSpan> marks = new Dictionary<object, CodeSpan>();
+        private CaretMark caret;
 
         public void SetMark(object mark, CodeSpan span)
         {
@@ -73,7 +73,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             }
         }
 
-        static Location Exclude(Location location, CodeSpan replaced, int lines, int columns)
+        private static Location Exclude(Location location, CodeSpan replaced, int lines, int columns)
         {
             if (location <= replaced.StartLocation)
             {

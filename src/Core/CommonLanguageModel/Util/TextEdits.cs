@@ -10,7 +10,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
     /// </summary>
     internal class TextEdits
     {
-        readonly List<int[]> edits = new List<int[]>();
+        private readonly List<int[]> edits = new List<int[]>();
 
         public TextEdits(string text)
         {
@@ -53,7 +53,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Util
             return span;
         }
 
-        Location LocationAt(int offset)
+        private Location LocationAt(int offset)
         {
             int line = 1;
             int lineStart = 0;

@@ -46,7 +46,7 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int TAG_INITIALCOLON = CSTags.Colon;
 
-        readonly int value;
+        private readonly int value;
 
         CSharpSyntaxTag(int value)
         {

@@ -56,7 +56,7 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int WhileKeyword = CSTags.WhileKeyword;
 
-        readonly int value;
+        private readonly int value;
 
         SyntaxTag(int value)
         {

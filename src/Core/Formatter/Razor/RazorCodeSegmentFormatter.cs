@@ -107,7 +107,7 @@ namespace Telerik.JustCode.Formatter.Razor
         /// The location after the last text before the location: back over spaces and tabs, and over line breaks
         /// too when acrossLines.
         /// </summary>
-        Location SkipWhiteSpaceBefore(FormatModificationsMaintainer maintainer, Location location, bool acrossLines)
+        private Location SkipWhiteSpaceBefore(FormatModificationsMaintainer maintainer, Location location, bool acrossLines)
         {
             int line = location.Line;
             int column = location.Column;

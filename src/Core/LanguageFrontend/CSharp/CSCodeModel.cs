@@ -13,10 +13,10 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// </summary>
     internal class CSCodeModel
     {
-        readonly SolutionModel solutionModel;
-        readonly Dictionary<SyntaxTree, CSFile> files = new Dictionary<SyntaxTree, CSFile>();
-        readonly Dictionary<FilePath, SyntaxTree> trees = new Dictionary<FilePath, SyntaxTree>();
-        readonly Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry> entries = new Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry>();
+        private readonly SolutionModel solutionModel;
+        private readonly Dictionary<SyntaxTree, CSFile> files = new Dictionary<SyntaxTree, CSFile>();
+        private readonly Dictionary<FilePath, SyntaxTree> trees = new Dictionary<FilePath, SyntaxTree>();
+        private readonly Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry> entries = new Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry>();
 
         CSCodeModel(SolutionModel solutionModel)
         {

@@ -15,7 +15,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     internal partial class CSConstruct : IDeclaration, IConstructorDeclaration, IIndexerDeclaration, IThrowStatement, IObjectCreation,
         IStringLiteral, ISingleLineComment, IMultiLineComment
     {
-        readonly SyntaxTrivia comment;
+        private readonly SyntaxTrivia comment;
 
         /// <summary>
         /// A comment of the file.
@@ -39,7 +39,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
                 .Select(t => new CSConstruct(file, t));
         }
 
-        void AddAnalyzedKinds(SyntaxNode syntax)
+        private void AddAnalyzedKinds(SyntaxNode syntax)
         {
             if (syntax is BaseTypeDeclarationSyntax || syntax is BaseMethodDeclarationSyntax || syntax is BasePropertyDeclarationSyntax)
             {

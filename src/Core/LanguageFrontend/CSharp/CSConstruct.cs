@@ -19,17 +19,17 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         IParameter, IParameters, IArgument, IArguments, ITypeArguments, IMethodTypeParameter, ITypeParameters,
         IModifiers, IDocComment, IAttributes, IMethodDeclaration, IPropertyDeclaration, IAccessor, IClassDeclaration
     {
-        readonly HashSet<Type> kinds = new HashSet<Type>();
-        readonly bool exists;
-        readonly CSCodeModel codeModel;
-        readonly SyntaxNode node;
-        readonly List<StatementSyntax> statements;
-        readonly ISymbol symbol;
-        readonly bool local;
-        readonly Func<CSConstruct, string> render;
-        string text;
-        IIdentifier identifier;
-        IType type;
+        private readonly HashSet<Type> kinds = new HashSet<Type>();
+        private readonly bool exists;
+        private readonly CSCodeModel codeModel;
+        private readonly SyntaxNode node;
+        private readonly List<StatementSyntax> statements;
+        private readonly ISymbol symbol;
+        private readonly bool local;
+        private readonly Func<CSConstruct, string> render;
+        private string text;
+        private IIdentifier identifier;
+        private IType type;
 
         internal bool isRef;
         internal bool isOut;
@@ -243,7 +243,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return new ConstructList<IParameter>(this.SymbolsInScope<IParameterSymbol>().Select(s => Declaration(this.codeModel, s).As<IParameter>()));
         }
 
-        IEnumerable<T> SymbolsInScope<T>() where T : ISymbol
+        private IEnumerable<T> SymbolsInScope<T>() where T : ISymbol
         {
             return this.File == null ? Enumerable.Empty<T>() : this.File.Semantic.LookupSymbols(this.Start).OfType<T>();
         }
@@ -283,7 +283,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// The code of the construct as it goes into the file here: a new statement or member laid out,
         /// and its lines after the first indented as the line it goes to.
         /// </summary>
-        string Insertable(IConstruct construct)
+        private string Insertable(IConstruct construct)
         {
             string code;
             CSType.place = this;
@@ -318,7 +318,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return new CSConstruct(c => code, this.kinds.ToArray());
         }
 
-        void AddKinds(params Type[] types)
+        private void AddKinds(params Type[] types)
         {
             foreach (var kind in types)
             {
@@ -326,7 +326,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void AddKinds(SyntaxNode syntax)
+        private void AddKinds(SyntaxNode syntax)
         {
             if (syntax is BlockSyntax)
             {
@@ -381,7 +381,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.AddAnalyzedKinds(syntax);
         }
 
-        void AddExpressionKinds(ExpressionSyntax syntax)
+        private void AddExpressionKinds(ExpressionSyntax syntax)
         {
             if (this.symbol is ITypeSymbol || this.symbol is INamespaceSymbol || syntax is TypeSyntax && this.symbol == null)
             {
@@ -438,7 +438,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return symbol is ILocalSymbol && !(syntax.Parent.Parent is LocalDeclarationStatementSyntax) ? new CSConstruct(file, syntax, (ILocalSymbol)symbol) : file.Of(syntax);
         }
 
-        CSType TypeOf(ITypeSymbol typeSymbol)
+        private CSType TypeOf(ITypeSymbol typeSymbol)
         {
             return CSType.Of(typeSymbol, this.codeModel);
         }

@@ -13,7 +13,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     {
         public static readonly CSConstructLanguage Instance = new CSConstructLanguage();
 
-        static readonly Modifiers[] ModifierOrder =
+        private static readonly Modifiers[] ModifierOrder =
         {
             CommonLanguageModel.Modifiers.Public, CommonLanguageModel.Modifiers.Protected, CommonLanguageModel.Modifiers.Internal,
             CommonLanguageModel.Modifiers.Private, CommonLanguageModel.Modifiers.Static, CommonLanguageModel.Modifiers.Abstract,
@@ -247,7 +247,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return this.Variable(typeName, this.None<IIdentifier>(), initExpression);
         }
 
-        static string Code(IConstruct construct)
+        private static string Code(IConstruct construct)
         {
             return construct.Exists ? construct.Text : string.Empty;
         }
@@ -256,7 +256,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// A list of constructs in the brackets, separated by commas; none at all when it is empty and
         /// the brackets are not always written.
         /// </summary>
-        static CSConstruct List<T>(IEnumerable<T> items, string open, string close, bool alwaysBrackets, Type kind) where T : IConstruct
+        private static CSConstruct List<T>(IEnumerable<T> items, string open, string close, bool alwaysBrackets, Type kind) where T : IConstruct
         {
             var list = new CSConstruct(c => c.items.Count == 0 && !alwaysBrackets ? string.Empty : open + string.Join(", ", c.items.Select(i => i.Text)) + close, kind);
             list.items.AddRange(items.Cast<IConstruct>());

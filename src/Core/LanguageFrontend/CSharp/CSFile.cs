@@ -111,7 +111,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// The statements of the innermost block around the span that it covers whole; the statement
         /// that holds it when it lies in one; none when it cuts a statement.
         /// </summary>
-        IStatementSequence Sequence(SyntaxNode node, int start, int end)
+        private IStatementSequence Sequence(SyntaxNode node, int start, int end)
         {
             var block = node.AncestorsAndSelf().OfType<BlockSyntax>().FirstOrDefault(b => b.OpenBraceToken.Span.End <= start && end <= b.CloseBraceToken.SpanStart);
             var statements = block == null ? new List<StatementSyntax>() : block.Statements.Where(s => s.Span.End > start && s.SpanStart < end).ToList();
@@ -134,7 +134,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// The construct of the node, and the local variable it declares when that has no construct of its
         /// own (one of a for, foreach, using or catch, or an out variable).
         /// </summary>
-        IEnumerable<CSConstruct> ConstructsOf(SyntaxNode node)
+        private IEnumerable<CSConstruct> ConstructsOf(SyntaxNode node)
         {
             yield return this.Of(node);
             var local = node is ForEachStatementSyntax || node is SingleVariableDesignationSyntax || node is CatchDeclarationSyntax ||

@@ -20,9 +20,9 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         internal static readonly MetadataReference[] References = new[] { typeof(object), typeof(System.Uri), typeof(Enumerable) }
             .Select(type => (MetadataReference)MetadataReference.CreateFromFile(type.Assembly.Location)).ToArray();
 
-        readonly object sync = new object();
-        string compiledVersions;
-        SemanticContext compiled;
+        private readonly object sync = new object();
+        private string compiledVersions;
+        private SemanticContext compiled;
 
         public string GetNameString()
         {

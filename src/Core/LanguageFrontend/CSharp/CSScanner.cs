@@ -13,7 +13,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// </summary>
     public class CSScanner : RoslynTokenScanner
     {
-        static readonly Dictionary<SyntaxKind, int> Numbers = new Dictionary<SyntaxKind, int>
+        private static readonly Dictionary<SyntaxKind, int> Numbers = new Dictionary<SyntaxKind, int>
         {
             { SyntaxKind.IdentifierToken, 1 }, { SyntaxKind.StringLiteralToken, 2 }, { SyntaxKind.InterpolatedStringToken, 2 },
             { SyntaxKind.SingleLineRawStringLiteralToken, 2 }, { SyntaxKind.MultiLineRawStringLiteralToken, 2 },

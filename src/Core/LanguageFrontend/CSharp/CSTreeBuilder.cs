@@ -18,9 +18,9 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// </summary>
     internal class CSTreeBuilder : RoslynTreeBuilder
     {
-        static readonly ILanguage CodeLanguage = new CSLanguage();
-        static readonly ILanguage CommentsLanguage = new CSCommentsLanguage();
-        static readonly ILanguage PreprocessorLanguage = new CSPreprocessorLanguage();
+        private static readonly ILanguage CodeLanguage = new CSLanguage();
+        private static readonly ILanguage CommentsLanguage = new CSCommentsLanguage();
+        private static readonly ILanguage PreprocessorLanguage = new CSPreprocessorLanguage();
 
         CSTreeBuilder(Model model, SourceText text)
             : base(model, text)
@@ -64,7 +64,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// The span without the line breaks it ends with.
         /// </summary>
-        TextSpan WithoutLineBreaks(TextSpan span)
+        private TextSpan WithoutLineBreaks(TextSpan span)
         {
             int end = span.End;
             while (end > span.Start && (this.text[end - 1] == '\n' || this.text[end - 1] == '\r'))
@@ -97,7 +97,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return this.Token(parent, token, tag, kinds, token.IsKind(SyntaxKind.IdentifierToken));
         }
 
-        void Opt(Node parent, SyntaxToken token, int tag)
+        private void Opt(Node parent, SyntaxToken token, int tag)
         {
             if (token.RawKind == 0 || token.IsMissing)
             {
@@ -109,7 +109,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Modifiers(Node parent, SyntaxList<AttributeListSyntax> attributes, SyntaxTokenList modifiers, params SyntaxToken[] more)
+        private void Modifiers(Node parent, SyntaxList<AttributeListSyntax> attributes, SyntaxTokenList modifiers, params SyntaxToken[] more)
         {
             var items = new List<SyntaxNodeOrToken>();
             items.AddRange(attributes.Select(a => (SyntaxNodeOrToken)a));
@@ -130,7 +130,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// Braces and what they hold as a block node with the tag.
         /// </summary>
-        void Braced(Node parent, int tag, SyntaxNode owner, SyntaxToken open, IEnumerable<SyntaxNodeOrToken> inner, SyntaxToken close)
+        private void Braced(Node parent, int tag, SyntaxNode owner, SyntaxToken open, IEnumerable<SyntaxNodeOrToken> inner, SyntaxToken close)
         {
             if (open.IsMissing && close.IsMissing)
             {
@@ -146,12 +146,12 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(node, close);
         }
 
-        static IEnumerable<SyntaxNodeOrToken> Separated<T>(SeparatedSyntaxList<T> list) where T : SyntaxNode
+        private static IEnumerable<SyntaxNodeOrToken> Separated<T>(SeparatedSyntaxList<T> list) where T : SyntaxNode
         {
             return list.GetWithSeparators();
         }
 
-        static IEnumerable<SyntaxNodeOrToken> Items<T>(SyntaxList<T> list) where T : SyntaxNode
+        private static IEnumerable<SyntaxNodeOrToken> Items<T>(SyntaxList<T> list) where T : SyntaxNode
         {
             return list.Select(item => (SyntaxNodeOrToken)item);
         }
@@ -173,7 +173,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Construct(Node parent, SyntaxNode node)
+        private void Construct(Node parent, SyntaxNode node)
         {
             if (node == null)
             {
@@ -557,7 +557,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Generic(parent, CSTags.OtherConstruct, node);
         }
 
-        void Using(Node parent, UsingDirectiveSyntax node)
+        private void Using(Node parent, UsingDirectiveSyntax node)
         {
             var result = this.Open(parent, node.Alias != null ? CSTags.UsingAliasDirective : CSTags.UsingDirective, node);
             if (node.Alias != null)
@@ -579,7 +579,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Namespace(Node parent, NamespaceDeclarationSyntax node)
+        private void Namespace(Node parent, NamespaceDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.Namespace, node);
             this.Tok(result, node.NamespaceKeyword);
@@ -598,7 +598,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// A namespace for the rest of the file: its members stay beside it, as they are not indented.
         /// </summary>
-        void FileScopedNamespace(Node parent, FileScopedNamespaceDeclarationSyntax node)
+        private void FileScopedNamespace(Node parent, FileScopedNamespaceDeclarationSyntax node)
         {
             var span = TextSpan.FromBounds(node.SpanStart, node.SemicolonToken.Span.End);
             var result = this.tree.AddNode(parent, CSTags.Namespace, this.Span(span));
@@ -612,7 +612,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.All(parent, Items(node.Members));
         }
 
-        void AttributeList(Node parent, AttributeListSyntax node)
+        private void AttributeList(Node parent, AttributeListSyntax node)
         {
             var result = this.Open(parent, CSTags.AttributeList, node);
             this.Tok(result, node.OpenBracketToken);
@@ -629,7 +629,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(result, node.CloseBracketToken);
         }
 
-        void AttributeArgument(Node parent, AttributeArgumentSyntax node)
+        private void AttributeArgument(Node parent, AttributeArgumentSyntax node)
         {
             if (node.NameEquals == null && node.NameColon == null)
             {
@@ -651,12 +651,12 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Any(result, node.Expression);
         }
 
-        static bool IsTopLevel(SyntaxNode node)
+        private static bool IsTopLevel(SyntaxNode node)
         {
             return node.Parent == null || node.Parent is CompilationUnitSyntax || node.Parent is BaseNamespaceDeclarationSyntax;
         }
 
-        void Type(Node parent, TypeDeclarationSyntax node)
+        private void Type(Node parent, TypeDeclarationSyntax node)
         {
             bool top = IsTopLevel(node);
             int tag;
@@ -699,7 +699,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Enum(Node parent, EnumDeclarationSyntax node)
+        private void Enum(Node parent, EnumDeclarationSyntax node)
         {
             var result = this.Open(parent, IsTopLevel(node) ? CSTags.Enum : CSTags.NestedEnum, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -715,7 +715,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void EnumMember(Node parent, EnumMemberDeclarationSyntax node)
+        private void EnumMember(Node parent, EnumMemberDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.Field, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -738,7 +738,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// An absent part right before a body: not synthetic but empty, at the end of the part before it,
         /// so that the brace of the body is placed with respect to the text before it.
         /// </summary>
-        void EmptyBefore(Node parent, int tag)
+        private void EmptyBefore(Node parent, int tag)
         {
             Node previous = this.tree.GetLastChildNode(parent);
             while (previous != Node.None && !this.tree.DoesTextuallyExist(previous, true))
@@ -760,7 +760,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// The constraint clauses; when there are none, an empty part if placeholder is set (the part before
         /// a type's body), else nothing (a method's body then follows its parameters).
         /// </summary>
-        void Constraints(Node parent, SyntaxList<TypeParameterConstraintClauseSyntax> clauses, bool placeholder = true)
+        private void Constraints(Node parent, SyntaxList<TypeParameterConstraintClauseSyntax> clauses, bool placeholder = true)
         {
             if (clauses.Count == 0)
             {
@@ -777,7 +777,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.All(result, Items(clauses));
         }
 
-        void Delegate(Node parent, DelegateDeclarationSyntax node)
+        private void Delegate(Node parent, DelegateDeclarationSyntax node)
         {
             var result = this.Open(parent, IsTopLevel(node) ? CSTags.Delegate : CSTags.NestedDelegate, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -793,7 +793,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// The name of a member, with the interface it implements explicitly.
         /// </summary>
-        void MemberName(Node parent, ExplicitInterfaceSpecifierSyntax explicitInterface, SyntaxToken name)
+        private void MemberName(Node parent, ExplicitInterfaceSpecifierSyntax explicitInterface, SyntaxToken name)
         {
             if (explicitInterface == null)
             {
@@ -809,7 +809,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// The body of a member: a block, or an expression body and its semicolon, or the semicolon.
         /// </summary>
-        void Body(Node parent, BlockSyntax body, ArrowExpressionClauseSyntax expressionBody, SyntaxToken semicolon)
+        private void Body(Node parent, BlockSyntax body, ArrowExpressionClauseSyntax expressionBody, SyntaxToken semicolon)
         {
             if (body != null)
             {
@@ -830,7 +830,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Method(Node parent, MethodDeclarationSyntax node)
+        private void Method(Node parent, MethodDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.Method, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -842,7 +842,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
-        void LocalFunction(Node parent, LocalFunctionStatementSyntax node)
+        private void LocalFunction(Node parent, LocalFunctionStatementSyntax node)
         {
             var result = this.Open(parent, CSTags.Method, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -854,7 +854,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
-        void Constructor(Node parent, ConstructorDeclarationSyntax node)
+        private void Constructor(Node parent, ConstructorDeclarationSyntax node)
         {
             bool isStatic = node.Modifiers.Any(SyntaxKind.StaticKeyword);
             var result = this.Open(parent, isStatic ? CSTags.StaticConstructor : CSTags.Constructor, node);
@@ -874,7 +874,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
-        void Destructor(Node parent, DestructorDeclarationSyntax node)
+        private void Destructor(Node parent, DestructorDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.Destructor, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -884,7 +884,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
-        void OperatorDeclaration(Node parent, OperatorDeclarationSyntax node)
+        private void OperatorDeclaration(Node parent, OperatorDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.Operator, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -895,7 +895,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
-        void ConversionOperator(Node parent, ConversionOperatorDeclarationSyntax node)
+        private void ConversionOperator(Node parent, ConversionOperatorDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.ConversionOperator, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -906,7 +906,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
-        void Field(Node parent, BaseFieldDeclarationSyntax node)
+        private void Field(Node parent, BaseFieldDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.Field, node);
             var eventField = node as EventFieldDeclarationSyntax;
@@ -916,7 +916,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Tok(result, node.SemicolonToken);
         }
 
-        void Declarators(Node parent, VariableDeclarationSyntax declaration)
+        private void Declarators(Node parent, VariableDeclarationSyntax declaration)
         {
             if (declaration.Variables.Count == 0)
             {
@@ -929,7 +929,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.All(result, Separated(declaration.Variables));
         }
 
-        void Declarator(Node parent, VariableDeclaratorSyntax node)
+        private void Declarator(Node parent, VariableDeclaratorSyntax node)
         {
             if (node.Initializer == null && node.ArgumentList == null)
             {
@@ -954,7 +954,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// A local declaration (also the one of a for, using or fixed header, without a semicolon).
         /// </summary>
-        void Declaration(Node parent, VariableDeclarationSyntax declaration, SyntaxToken semicolon, LocalDeclarationStatementSyntax statement)
+        private void Declaration(Node parent, VariableDeclarationSyntax declaration, SyntaxToken semicolon, LocalDeclarationStatementSyntax statement)
         {
             SyntaxNode whole = (SyntaxNode)statement ?? declaration;
             int end = semicolon.RawKind != 0 && !semicolon.IsMissing ? System.Math.Max(whole.Span.End, semicolon.Span.End) : whole.Span.End;
@@ -976,7 +976,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Property(Node parent, BasePropertyDeclarationSyntax node)
+        private void Property(Node parent, BasePropertyDeclarationSyntax node)
         {
             var indexer = node as IndexerDeclarationSyntax;
             var result = this.Open(parent, indexer != null ? CSTags.Indexer : CSTags.Property, node);
@@ -1032,7 +1032,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void Accessor(Node parent, AccessorDeclarationSyntax node)
+        private void Accessor(Node parent, AccessorDeclarationSyntax node)
         {
             var result = this.Open(parent, CSTags.Accessor, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -1040,7 +1040,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Body(result, node.Body, node.ExpressionBody, node.SemicolonToken);
         }
 
-        void Parameter(Node parent, ParameterSyntax node)
+        private void Parameter(Node parent, ParameterSyntax node)
         {
             var result = this.Open(parent, CSTags.Parameter, node);
             this.Modifiers(result, node.AttributeLists, node.Modifiers);
@@ -1052,7 +1052,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void If(Node parent, IfStatementSyntax node)
+        private void If(Node parent, IfStatementSyntax node)
         {
             var result = this.Open(parent, CSTags.IfStatement, node);
             this.Tok(result, node.IfKeyword);
@@ -1072,7 +1072,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
-        void For(Node parent, ForStatementSyntax node)
+        private void For(Node parent, ForStatementSyntax node)
         {
             var result = this.Open(parent, CSTags.ForStatement, node);
             this.Tok(result, node.ForKeyword);
@@ -1101,7 +1101,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Any(result, node.Statement);
         }
 
-        void ForPart(Node parent, int tag, List<SyntaxNodeOrToken> items, SyntaxToken semicolon)
+        private void ForPart(Node parent, int tag, List<SyntaxNodeOrToken> items, SyntaxToken semicolon)
         {
             if (semicolon.RawKind != 0 && !semicolon.IsMissing)
             {
@@ -1120,7 +1120,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.All(result, items);
         }
 
-        void ForEach(Node parent, CommonForEachStatementSyntax node)
+        private void ForEach(Node parent, CommonForEachStatementSyntax node)
         {
             var result = this.Open(parent, CSTags.ForEachStatement, node);
             if (node.AwaitKeyword.RawKind != 0)
@@ -1150,7 +1150,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Any(result, node.Statement);
         }
 
-        void Switch(Node parent, SwitchStatementSyntax node)
+        private void Switch(Node parent, SwitchStatementSyntax node)
         {
             var result = this.Open(parent, CSTags.SwitchStatement, node);
             this.Tok(result, node.SwitchKeyword);
@@ -1167,7 +1167,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Braced(result, CSTags.Block, node, node.OpenBraceToken, sections, node.CloseBraceToken);
         }
 
-        void Catch(Node parent, CatchClauseSyntax node)
+        private void Catch(Node parent, CatchClauseSyntax node)
         {
             var result = this.Open(parent, CSTags.CatchClause, node);
             this.Tok(result, node.CatchKeyword);
@@ -1187,7 +1187,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// A conditional expression is an infix node of the condition and the part from the question mark on.
         /// </summary>
-        void Conditional(Node parent, ConditionalExpressionSyntax node)
+        private void Conditional(Node parent, ConditionalExpressionSyntax node)
         {
             var result = this.Open(parent, CSTags.Binary, node);
             this.Any(result, node.Condition);
@@ -1198,7 +1198,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Any(part, node.WhenFalse);
         }
 
-        void ObjectCreation(Node parent, BaseObjectCreationExpressionSyntax node)
+        private void ObjectCreation(Node parent, BaseObjectCreationExpressionSyntax node)
         {
             var result = this.Open(parent, CSTags.ObjectCreation, node);
             this.Tok(result, node.NewKeyword);
@@ -1208,7 +1208,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             this.Opt(result, node.Initializer, CSTags.ObjectInitializer);
         }
 
-        void Query(Node parent, QueryExpressionSyntax node)
+        private void Query(Node parent, QueryExpressionSyntax node)
         {
             var result = this.Open(parent, CSTags.Query, node);
             this.Any(result, node.FromClause);
@@ -1231,7 +1231,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         #region Tokens
 
-        static int TokenTag(SyntaxToken token)
+        private static int TokenTag(SyntaxToken token)
         {
             switch (token.Kind())
             {
@@ -1368,7 +1368,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         #region Comments and preprocessor lines
 
-        void BuildTriviaTrees(CompilationUnitSyntax root, SyntaxTree comments, SyntaxTree preprocessor)
+        private void BuildTriviaTrees(CompilationUnitSyntax root, SyntaxTree comments, SyntaxTree preprocessor)
         {
             var containers = new Stack<Node>();
             containers.Push(preprocessor.GetRootNode());
@@ -1430,7 +1430,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// A documentation comment of /// lines is a comment node a line.
         /// </summary>
-        void DocumentationLines(SyntaxTree comments, TextSpan span)
+        private void DocumentationLines(SyntaxTree comments, TextSpan span)
         {
             int first = this.text.Lines.GetLineFromPosition(span.Start).LineNumber;
             int last = this.text.Lines.GetLineFromPosition(span.End > span.Start ? span.End - 1 : span.Start).LineNumber;

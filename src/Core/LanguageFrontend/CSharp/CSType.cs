@@ -19,7 +19,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         [ThreadStatic]
         internal static CSConstruct place;
 
-        readonly CSCodeModel codeModel;
+        private readonly CSCodeModel codeModel;
 
         CSType(ITypeSymbol symbol, CSCodeModel codeModel)
         {
@@ -217,7 +217,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return named == null || other == null || !other.Exists ? type : Of(this.Replace(named, other.Symbol), this.codeModel);
         }
 
-        ITypeSymbol Replace(INamedTypeSymbol named, ITypeSymbol type)
+        private ITypeSymbol Replace(INamedTypeSymbol named, ITypeSymbol type)
         {
             var parameter = type as ITypeParameterSymbol;
             if (parameter != null)

@@ -20,16 +20,16 @@ namespace Telerik.JustCode.LanguageFrontend.Css
     internal class CssTreeBuilder
     {
         // What, besides the ends of declarations and blocks, ends a value.
-        const int StopComma = 1;
-        const int StopParen = 2;
-        const int StopSemicolon = 4;
+        private const int StopComma = 1;
+        private const int StopParen = 2;
+        private const int StopSemicolon = 4;
 
-        readonly string text;
-        readonly bool less;
-        readonly List<int> lineStarts = new List<int>();
-        readonly List<CssToken> tokens = new List<CssToken>();
-        SyntaxTree tree;
-        int pos;
+        private readonly string text;
+        private readonly bool less;
+        private readonly List<int> lineStarts = new List<int>();
+        private readonly List<CssToken> tokens = new List<CssToken>();
+        private SyntaxTree tree;
+        private int pos;
 
         CssTreeBuilder(string text, bool less)
         {
@@ -54,7 +54,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
 
         #region Positions
 
-        void FindLines()
+        private void FindLines()
         {
             this.lineStarts.Add(0);
             for (int i = 0; i < this.text.Length; i++)
@@ -67,7 +67,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             }
         }
 
-        Location LocationOf(int offset)
+        private Location LocationOf(int offset)
         {
             int line = this.lineStarts.BinarySearch(offset);
             if (line < 0)
@@ -78,7 +78,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             return new Location(line + 1, offset - this.lineStarts[line] + 1);
         }
 
-        CodeSpan Span(int start, int end)
+        private CodeSpan Span(int start, int end)
         {
             return new CodeSpan(this.LocationOf(start), this.LocationOf(end));
         }
@@ -87,22 +87,22 @@ namespace Telerik.JustCode.LanguageFrontend.Css
 
         #region Tokens
 
-        char At(int i)
+        private char At(int i)
         {
             return i < this.text.Length ? this.text[i] : '\0';
         }
 
-        static bool IsNameStart(char c)
+        private static bool IsNameStart(char c)
         {
             return char.IsLetter(c) || c == '_' || c == '\\' || c > 127;
         }
 
-        static bool IsNameChar(char c)
+        private static bool IsNameChar(char c)
         {
             return IsNameStart(c) || char.IsDigit(c) || c == '-';
         }
 
-        int NameEnd(int i)
+        private int NameEnd(int i)
         {
             while (i < this.text.Length && IsNameChar(this.text[i]))
             {
@@ -112,7 +112,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             return Math.Min(i, this.text.Length);
         }
 
-        bool IsOperand(int tag)
+        private bool IsOperand(int tag)
         {
             switch (tag)
             {
@@ -133,7 +133,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// A sign belongs to the number after it unless it follows an operand without whitespace
         /// ("2px-1px" is an operation, "0 -1px" two values).
         /// </summary>
-        bool IsSignedNumber(int i, bool spaceBefore)
+        private bool IsSignedNumber(int i, bool spaceBefore)
         {
             char next = this.At(i + 1);
             if (!char.IsDigit(next) && !(next == '.' && char.IsDigit(this.At(i + 2))))
@@ -144,7 +144,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             return spaceBefore || this.tokens.Count == 0 || !this.IsOperand(this.tokens[this.tokens.Count - 1].Tag);
         }
 
-        void Tokenize()
+        private void Tokenize()
         {
             int n = this.text.Length;
             int i = 0;
@@ -185,7 +185,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             }
         }
 
-        int ReadToken(ref int i, bool space)
+        private int ReadToken(ref int i, bool space)
         {
             char c = this.text[i];
             char next = this.At(i + 1);
@@ -308,12 +308,12 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             return CssTags.Other;
         }
 
-        int TagAt(int index)
+        private int TagAt(int index)
         {
             return index < this.tokens.Count ? this.tokens[index].Tag : -1;
         }
 
-        string TextAt(int index)
+        private string TextAt(int index)
         {
             if (index >= this.tokens.Count)
             {
@@ -324,7 +324,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             return this.text.Substring(token.Start, token.End - token.Start);
         }
 
-        bool IsWord(int index, string word)
+        private bool IsWord(int index, string word)
         {
             return this.TagAt(index) == CssTags.Identifier && string.Equals(this.TextAt(index), word, StringComparison.OrdinalIgnoreCase);
         }
@@ -332,7 +332,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// The index of the first "{", ";" or "}" outside parentheses from the index on, or the token count.
         /// </summary>
-        int ScanEnd(int index)
+        private int ScanEnd(int index)
         {
             int depth = 0;
             for (; index < this.tokens.Count; index++)
@@ -358,7 +358,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// The index of the first token with the tag outside parentheses between the indexes, or -1.
         /// </summary>
-        int Find(int from, int end, int tag, string word = null)
+        private int Find(int from, int end, int tag, string word = null)
         {
             int depth = 0;
             for (int index = from; index < end; index++)
@@ -386,18 +386,18 @@ namespace Telerik.JustCode.LanguageFrontend.Css
 
         #region Tree
 
-        Node Leaf(Node parent, int tag)
+        private Node Leaf(Node parent, int tag)
         {
             var token = this.tokens[this.pos++];
             return this.tree.AddNode(parent, tag, this.Span(token.Start, token.End));
         }
 
-        Node Leaf(Node parent)
+        private Node Leaf(Node parent)
         {
             return this.Leaf(parent, this.tokens[this.pos].Tag);
         }
 
-        void Leaves(Node parent, int end)
+        private void Leaves(Node parent, int end)
         {
             while (this.pos < end)
             {
@@ -405,7 +405,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             }
         }
 
-        Node Open(Node parent, int tag)
+        private Node Open(Node parent, int tag)
         {
             return this.tree.AddNode(parent, tag, new CodeSpan(0, 0, 0, 0));
         }
@@ -413,7 +413,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// Gives the construct the span of the tokens read since the first.
         /// </summary>
-        void Close(Node node, int first)
+        private void Close(Node node, int first)
         {
             if (this.pos > first)
             {
@@ -421,7 +421,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             }
         }
 
-        void Emit(Node parent, CssValuePart part)
+        private void Emit(Node parent, CssValuePart part)
         {
             if (part.Children == null)
             {
@@ -444,7 +444,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// The statements of the style sheet or of a block, up to the "}" that closes the block.
         /// </summary>
-        void Items(Node parent, bool inBlock)
+        private void Items(Node parent, bool inBlock)
         {
             while (this.pos < this.tokens.Count)
             {
@@ -468,7 +468,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             }
         }
 
-        void Item(Node parent)
+        private void Item(Node parent)
         {
             int tag = this.TagAt(this.pos);
             if (tag == CssTags.Semicolon)
@@ -531,7 +531,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// "{", the statements of the block and "}".
         /// </summary>
-        void Block(Node node)
+        private void Block(Node node)
         {
             if (this.TagAt(this.pos) != CssTags.OpenBrace)
             {
@@ -550,7 +550,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// An at-rule with a block: the keyword, the prelude up to the brace in one node (of preludeTag,
         /// synthetic when empty; for preludeTag 0 a selector, left out when empty), and the block.
         /// </summary>
-        void BlockRule(Node parent, int tag, int preludeTag, int brace)
+        private void BlockRule(Node parent, int tag, int preludeTag, int brace)
         {
             int first = this.pos;
             var node = this.Open(parent, tag);
@@ -574,7 +574,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// A statement the formatter does not lay out: its tokens, then its block or ";".
         /// </summary>
-        void Statement(Node parent, int tag, int end)
+        private void Statement(Node parent, int tag, int end)
         {
             int first = this.pos;
             var node = this.Open(parent, tag);
@@ -591,7 +591,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             this.Close(node, first);
         }
 
-        void RuleSet(Node parent, int brace)
+        private void RuleSet(Node parent, int brace)
         {
             int first = this.pos;
             var node = this.Open(parent, CssTags.RuleSet);
@@ -625,7 +625,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// The selector, or the list of the selectors and the commas between them.
         /// </summary>
-        void Selectors(Node parent, int end)
+        private void Selectors(Node parent, int end)
         {
             if (this.Find(this.pos, end, CssTags.Comma) < 0)
             {
@@ -648,7 +648,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             this.Close(list, first);
         }
 
-        void Selector(Node parent, int end)
+        private void Selector(Node parent, int end)
         {
             if (this.pos >= end)
             {
@@ -665,7 +665,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// A declaration or a LESS variable: its name, ":", the value as an assignment (its values separated by spaces
         /// are its children) and ";".
         /// </summary>
-        void Declaration(Node parent, int tag, int end)
+        private void Declaration(Node parent, int tag, int end)
         {
             int first = this.pos;
             var node = this.Open(parent, tag);
@@ -695,7 +695,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             this.Close(node, first);
         }
 
-        void MixinCall(Node parent, int end)
+        private void MixinCall(Node parent, int end)
         {
             int first = this.pos;
             var node = this.Open(parent, CssTags.MixinCall);
@@ -719,7 +719,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// "(", the parameters or arguments separated by "," or ";" (a named one with its default value as a
         /// parameter expression), ")".
         /// </summary>
-        void MixinParameters(Node parent)
+        private void MixinParameters(Node parent)
         {
             int first = this.pos;
             var node = this.Open(parent, CssTags.MixinParameters);
@@ -766,7 +766,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// "when" and the conditions up to the brace: comma separated, each joined by "and" (then in a node of
         /// its own) of parenthesized comparisons, optionally after "not".
         /// </summary>
-        void Guard(Node parent, int brace)
+        private void Guard(Node parent, int brace)
         {
             int first = this.pos;
             var node = this.Open(parent, CssTags.MixinGuard);
@@ -800,7 +800,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             this.Close(node, first);
         }
 
-        void Conditions(Node parent, int end)
+        private void Conditions(Node parent, int end)
         {
             while (this.pos < end)
             {
@@ -827,7 +827,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             }
         }
 
-        void Comparison(Node parent)
+        private void Comparison(Node parent)
         {
             this.Leaf(parent);
             this.EmitValue(parent, this.List(StopParen));
@@ -841,7 +841,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
 
         #region Values
 
-        void EmitValue(Node parent, CssValuePart part)
+        private void EmitValue(Node parent, CssValuePart part)
         {
             if (part != null)
             {
@@ -849,7 +849,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             }
         }
 
-        bool IsStop(int tag, int stops)
+        private bool IsStop(int tag, int stops)
         {
             switch (tag)
             {
@@ -868,7 +868,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             return false;
         }
 
-        static bool IsOperator(int tag)
+        private static bool IsOperator(int tag)
         {
             switch (tag)
             {
@@ -892,7 +892,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// Sequences separated by commas; the value ends at a stop token (a list always does).
         /// </summary>
-        CssValuePart List(int stops)
+        private CssValuePart List(int stops)
         {
             var parts = new List<CssValuePart>();
             while (true)
@@ -917,7 +917,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// Expressions separated by spaces.
         /// </summary>
-        CssValuePart Sequence(int stops)
+        private CssValuePart Sequence(int stops)
         {
             var parts = new List<CssValuePart>();
             CssValuePart expression;
@@ -932,7 +932,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// Terms joined by operators. A sign after whitespace and before a term starts the next value.
         /// </summary>
-        CssValuePart Expression(int stops)
+        private CssValuePart Expression(int stops)
         {
             var term = this.Term(stops);
             if (term == null)
@@ -967,7 +967,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         /// <summary>
         /// A function call, a parenthesized operation or a token.
         /// </summary>
-        CssValuePart Term(int stops)
+        private CssValuePart Term(int stops)
         {
             int tag = this.TagAt(this.pos);
             if (this.IsStop(tag, stops))

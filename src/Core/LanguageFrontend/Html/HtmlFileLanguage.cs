@@ -11,7 +11,7 @@ namespace Telerik.JustCode.LanguageFrontend.Html
     /// </summary>
     public class HtmlFileLanguage : FileLanguage
     {
-        static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Html, true, false);
+        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Html, true, false);
 
         public HtmlFileLanguage(Model model)
             : base(model, LanguageNames.Html, ".html", ".htm")

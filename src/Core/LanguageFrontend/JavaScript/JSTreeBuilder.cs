@@ -20,10 +20,10 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
     /// </summary>
     internal class JSTreeBuilder
     {
-        static readonly ILanguage CodeLanguage = new JavaScriptLanguage();
-        static readonly ILanguage CommentsLanguage = new JavaScriptCommentsLanguage();
+        private static readonly ILanguage CodeLanguage = new JavaScriptLanguage();
+        private static readonly ILanguage CommentsLanguage = new JavaScriptCommentsLanguage();
 
-        static readonly Dictionary<string, int> Punctuators = new Dictionary<string, int>
+        private static readonly Dictionary<string, int> Punctuators = new Dictionary<string, int>
         {
             { ".", JSTags.Dot }, { ";", JSTags.Semicolon }, { ",", JSTags.Comma }, { "(", JSTags.OpenParenthesis },
             { ")", JSTags.CloseParenthesis }, { "{", JSTags.OpenBrace }, { "}", JSTags.CloseBrace }, { "...", JSTags.Ellipsis },
@@ -38,7 +38,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             { ">>", JSTags.RightShift },
         };
 
-        static readonly Dictionary<string, int> Keywords = new Dictionary<string, int>
+        private static readonly Dictionary<string, int> Keywords = new Dictionary<string, int>
         {
             { "if", JSTags.IfKeyword }, { "else", JSTags.ElseKeyword }, { "do", JSTags.DoKeyword }, { "while", JSTags.WhileKeyword },
             { "for", JSTags.ForKeyword }, { "in", JSTags.InKeyword }, { "switch", JSTags.SwitchKeyword }, { "case", JSTags.CaseKeyword },
@@ -47,12 +47,13 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             { "catch", JSTags.CatchKeyword }, { "finally", JSTags.FinallyKeyword }, { "with", JSTags.WithKeyword },
         };
 
-        readonly Model model;
-        readonly string content;
-        readonly List<Token> tokens = new List<Token>();
-        readonly List<Comment> comments = new List<Comment>();
-        readonly Dictionary<int, int> tokenTags = new Dictionary<int, int>();
-        SyntaxTree tree;
+        private readonly Model model;
+        private readonly string content;
+        private readonly List<Token> tokens = new List<Token>();
+        private readonly List<Comment> comments = new List<Comment>();
+        private readonly Dictionary<int, int> tokenTags = new Dictionary<int, int>();
+        private SyntaxTree tree;
+        private List<int> lineStartsList;
 
         JSTreeBuilder(Model model, string content)
         {
@@ -90,7 +91,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// Parses the content as a script, else as a module, collecting its tokens and comments.
         /// </summary>
-        EsNode ParseProgram()
+        private EsNode ParseProgram()
         {
             // The options' setters are init-only, which this language version cannot call.
             var options = new ParserOptions();
@@ -114,14 +115,14 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             return null;
         }
 
-        static void SetOption(ParserOptions options, string name, object value)
+        private static void SetOption(ParserOptions options, string name, object value)
         {
             typeof(ParserOptions).GetProperty(name).SetValue(options, value);
         }
 
         #region Positions
 
-        CodeSpan Span(int start, int end)
+        private CodeSpan Span(int start, int end)
         {
             var startLocation = this.Location(start);
             var endLocation = this.Location(end);
@@ -131,7 +132,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// The 1-based line and column of an offset.
         /// </summary>
-        KeyValuePair<int, int> Location(int offset)
+        private KeyValuePair<int, int> Location(int offset)
         {
             int line = 1, lineStart = 0;
             int index = this.lineStarts.BinarySearch(offset);
@@ -148,8 +149,6 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
 
             return new KeyValuePair<int, int>(line, offset - lineStart + 1);
         }
-
-        List<int> lineStartsList;
 
         /// <summary>
         /// The offsets where the lines after the first start.
@@ -179,7 +178,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
 
         #region Building blocks
 
-        int FirstTokenAt(int offset)
+        private int FirstTokenAt(int offset)
         {
             int low = 0, high = this.tokens.Count;
             while (low < high)
@@ -201,7 +200,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// The first token with the text in the range, or -1.
         /// </summary>
-        int FindToken(string text, int start, int end)
+        private int FindToken(string text, int start, int end)
         {
             for (int i = this.FirstTokenAt(start); i < this.tokens.Count && this.tokens[i].End <= end; i++)
             {
@@ -217,7 +216,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// The last token with the text in the range, or -1.
         /// </summary>
-        int FindLastToken(string text, int start, int end)
+        private int FindLastToken(string text, int start, int end)
         {
             int found = -1;
             for (int i = this.FirstTokenAt(start); i < this.tokens.Count && this.tokens[i].End <= end; i++)
@@ -231,13 +230,13 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             return found;
         }
 
-        string TokenText(int index)
+        private string TokenText(int index)
         {
             var token = this.tokens[index];
             return this.content.Substring(token.Start, token.End - token.Start);
         }
 
-        Node Open(Node parent, int tag, int start, int end, NodeKinds kinds = NodeKinds.None)
+        private Node Open(Node parent, int tag, int start, int end, NodeKinds kinds = NodeKinds.None)
         {
             return this.tree.AddNode(parent, tag, this.Span(start, end), kinds);
         }
@@ -245,7 +244,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// A part that is absent, placed empty after its left sister.
         /// </summary>
-        void Synthetic(Node parent, int tag)
+        private void Synthetic(Node parent, int tag)
         {
             var node = this.tree.AddSyntheticNode(parent, tag);
             var sister = this.tree.GetLeftSisterNode(node);
@@ -253,7 +252,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             this.tree.SetCodeSpan(node, new CodeSpan(location, location));
         }
 
-        void AddToken(Node parent, int index)
+        private void AddToken(Node parent, int index)
         {
             var token = this.tokens[index];
             int tag;
@@ -294,7 +293,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             }
         }
 
-        static int LiteralTag(TokenKind kind)
+        private static int LiteralTag(TokenKind kind)
         {
             switch (kind)
             {
@@ -316,7 +315,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// Adds the parts in the range to the node in the order of the text: the constructs, and the tokens
         /// between them as leaves.
         /// </summary>
-        void Fill(Node node, int start, int end, IEnumerable<EsNode> parts)
+        private void Fill(Node node, int start, int end, IEnumerable<EsNode> parts)
         {
             int position = start;
             foreach (var part in parts.Where(part => part != null).OrderBy(part => part.Start))
@@ -335,7 +334,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             this.Tokens(node, position, end);
         }
 
-        void Tokens(Node node, int start, int end)
+        private void Tokens(Node node, int start, int end)
         {
             for (int i = this.FirstTokenAt(start); i < this.tokens.Count && this.tokens[i].End <= end; i++)
             {
@@ -345,7 +344,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
 
         #endregion
 
-        void Build(Node parent, EsNode es)
+        private void Build(Node parent, EsNode es)
         {
             switch (es.Type)
             {
@@ -430,12 +429,12 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             }
         }
 
-        void Construct(Node parent, int tag, EsNode es)
+        private void Construct(Node parent, int tag, EsNode es)
         {
             this.Fill(this.Open(parent, tag, es.Start, es.End), es.Start, es.End, es.ChildNodes);
         }
 
-        void Leaf(Node parent, EsNode es)
+        private void Leaf(Node parent, EsNode es)
         {
             int tag = JSTags.OtherToken;
             var kinds = NodeKinds.Literal;
@@ -456,7 +455,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             this.Open(parent, tag, es.Start, es.End, kinds);
         }
 
-        static int Tag(NodeType type)
+        private static int Tag(NodeType type)
         {
             switch (type)
             {
@@ -506,7 +505,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// A function: its keyword and name, its parameter list <c>( a , b )</c> and its body.
         /// </summary>
-        void Function(Node parent, EsNode es)
+        private void Function(Node parent, EsNode es)
         {
             var function = (Acornima.Ast.IFunction)es;
             var node = this.Open(parent, JSTags.Function, es.Start, es.End);
@@ -534,7 +533,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// A call or creation: the callee, then the arguments <c>( a , b )</c>.
         /// </summary>
-        void Call(Node parent, EsNode es, EsNode callee, IEnumerable<EsNode> arguments)
+        private void Call(Node parent, EsNode es, EsNode callee, IEnumerable<EsNode> arguments)
         {
             var node = this.Open(parent, JSTags.Call, es.Start, es.End);
             int open = this.FindToken("(", callee.End, es.End);
@@ -553,7 +552,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <c>for ( init-clause test-clause update-clause ) body</c>: the first two clauses end with their
         /// semicolons.
         /// </summary>
-        void For(Node parent, Acornima.Ast.ForStatement es)
+        private void For(Node parent, Acornima.Ast.ForStatement es)
         {
             var node = this.Open(parent, JSTags.ForStatement, es.Start, es.End);
             int open = this.FindToken("(", es.Start, es.End);
@@ -592,7 +591,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <c>switch ( value ) { case-label statements … default-label statements }</c>: the labels and the
         /// statements that follow them are sisters in the block.
         /// </summary>
-        void Switch(Node parent, Acornima.Ast.SwitchStatement es)
+        private void Switch(Node parent, Acornima.Ast.SwitchStatement es)
         {
             var node = this.Open(parent, JSTags.SwitchStatement, es.Start, es.End);
             int brace = this.FindToken("{", es.Discriminant.End, es.End);
@@ -616,7 +615,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// <c>try block catch-clause finally-clause</c>, where the finally clause holds its keyword and block.
         /// </summary>
-        void Try(Node parent, Acornima.Ast.TryStatement es)
+        private void Try(Node parent, Acornima.Ast.TryStatement es)
         {
             var node = this.Open(parent, JSTags.TryStatement, es.Start, es.End);
             var parts = new List<EsNode> { es.Block };

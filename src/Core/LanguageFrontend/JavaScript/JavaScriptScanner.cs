@@ -12,22 +12,22 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
     /// </summary>
     public class JavaScriptScanner
     {
-        const int OtherToken = 1000;
+        private const int OtherToken = 1000;
 
-        static readonly Dictionary<string, int> Keywords = new Dictionary<string, int>
+        private static readonly Dictionary<string, int> Keywords = new Dictionary<string, int>
         {
             { "do", 54 }, { "if", 55 }, { "for", 56 }, { "try", 59 }, { "else", 63 }, { "catch", 71 }, { "while", 80 },
             { "switch", 87 }, { "finally", 92 }, { "function", 97 }, { "with", 106 }, { "in", 114 },
         };
 
-        static readonly Dictionary<char, int> Punctuators = new Dictionary<char, int>
+        private static readonly Dictionary<char, int> Punctuators = new Dictionary<char, int>
         {
             { '{', 8 }, { '}', 9 }, { '[', 10 }, { ']', 11 }, { '(', 12 }, { ')', 13 }, { ';', 14 }, { '=', 17 }, { ':', 26 },
         };
 
-        const string Operators = "=<>!+-*/%&|^~?.,";
+        private const string Operators = "=<>!+-*/%&|^~?.,";
 
-        readonly IdentifierSpace space;
+        private readonly IdentifierSpace space;
 
         public JavaScriptScanner(IdentifierSpace space, object errorHandler, object fileEntry, object language)
         {

@@ -10,8 +10,8 @@ namespace Telerik.JustCode.LanguageFrontend.Less
     /// </summary>
     public class LessFlexScanner
     {
-        readonly IdentifierSpace space;
-        readonly LessLexer lexer;
+        private readonly IdentifierSpace space;
+        private readonly LessLexer lexer;
 
         /// <summary>
         /// The error handler, the language and the token list pool are not read: the lexer reports no errors,

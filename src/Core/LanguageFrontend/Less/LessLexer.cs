@@ -10,12 +10,12 @@ namespace Telerik.JustCode.LanguageFrontend.Less
     public class LessLexer
     {
         public const int Comment = OtherToken + '/';
-        const int OtherToken = 1000;
-        const string Punctuators = "}[]{;()";
-        static readonly int[] PunctuatorTokens = { 64, 65, 70, 76, 77, 78, 79 };
+        private const int OtherToken = 1000;
+        private const string Punctuators = "}[]{;()";
+        private static readonly int[] PunctuatorTokens = { 64, 65, 70, 76, 77, 78, 79 };
 
-        string text;
-        int position;
+        private string text;
+        private int position;
 
         /// <summary>
         /// The source of the text; not read, the text comes through Reset.
@@ -87,12 +87,12 @@ namespace Telerik.JustCode.LanguageFrontend.Less
             return true;
         }
 
-        static bool IsNameStart(char c)
+        private static bool IsNameStart(char c)
         {
             return char.IsLetter(c) || c == '_' || c == '-';
         }
 
-        int EndOfString(int i, char quote)
+        private int EndOfString(int i, char quote)
         {
             while (i < this.text.Length && this.text[i] != quote && this.text[i] != '\n' && this.text[i] != '\r')
             {
@@ -102,7 +102,7 @@ namespace Telerik.JustCode.LanguageFrontend.Less
             return i < this.text.Length && this.text[i] == quote ? i + 1 : i;
         }
 
-        int Skip(int i, System.Func<char, bool> part)
+        private int Skip(int i, System.Func<char, bool> part)
         {
             while (i < this.text.Length && part(this.text[i]))
             {

@@ -14,11 +14,11 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
     /// </summary>
     internal class RazorTreeBuilder
     {
-        static readonly ILanguage Language = new RazorLanguage();
+        private static readonly ILanguage Language = new RazorLanguage();
 
-        readonly string text;
-        readonly List<int> lineStarts = new List<int> { 0 };
-        SyntaxTree tree;
+        private readonly string text;
+        private readonly List<int> lineStarts = new List<int> { 0 };
+        private SyntaxTree tree;
 
         RazorTreeBuilder(string text)
         {
@@ -40,12 +40,12 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
             return builder.tree;
         }
 
-        CodeSpan Span(int start, int end)
+        private CodeSpan Span(int start, int end)
         {
             return new CodeSpan(this.At(start), this.At(end));
         }
 
-        Location At(int offset)
+        private Location At(int offset)
         {
             int line = this.lineStarts.BinarySearch(offset);
             if (line < 0)
@@ -56,7 +56,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
             return new Location(line + 1, offset - this.lineStarts[line] + 1);
         }
 
-        void Add(Node parent, int tag, int start, int end)
+        private void Add(Node parent, int tag, int start, int end)
         {
             if (end > start)
             {
@@ -67,7 +67,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
         /// <summary>
         /// Adds the markup between start and end to the parent: text, and a block for each code block in it.
         /// </summary>
-        void Markup(Node parent, int start, int end)
+        private void Markup(Node parent, int start, int end)
         {
             int textStart = start;
             int i = start;
@@ -124,7 +124,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
         /// After an `@`: the offset just past the opening brace of a code block and the tag of its body; -1 when
         /// no code block opens here.
         /// </summary>
-        int BlockBodyStart(int i, int end, out int bodyTag)
+        private int BlockBodyStart(int i, int end, out int bodyTag)
         {
             bodyTag = RazorSyntaxTag.STATEMENT;
             if (i < end && this.text[i] == '{')
@@ -157,7 +157,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
         /// <summary>
         /// True when the keyword stands at i, followed by whitespace; after is where the whitespace ends.
         /// </summary>
-        bool Keyword(int i, int end, string keyword, out int after)
+        private bool Keyword(int i, int end, string keyword, out int after)
         {
             after = i + keyword.Length;
             if (!this.At(i, keyword) || after >= end || !char.IsWhiteSpace(this.text[after]))
@@ -169,13 +169,13 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
             return true;
         }
 
-        int Brace(int i, int end)
+        private int Brace(int i, int end)
         {
             i = this.SkipWhiteSpace(i, end);
             return i < end && this.text[i] == '{' ? i + 1 : -1;
         }
 
-        int SkipWhiteSpace(int i, int end)
+        private int SkipWhiteSpace(int i, int end)
         {
             while (i < end && char.IsWhiteSpace(this.text[i]))
             {
@@ -189,7 +189,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
         /// The offset of the brace that closes a body starting at i; -1 when there is none. In code, braces in
         /// strings, characters and comments do not count.
         /// </summary>
-        int FindCloseBrace(int i, int end, bool code)
+        private int FindCloseBrace(int i, int end, bool code)
         {
             int depth = 0;
             while (i < end)
@@ -251,7 +251,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
         /// <summary>
         /// True when a character literal starts at i; an apostrophe of markup text does not.
         /// </summary>
-        bool IsCharacter(int i, int end)
+        private bool IsCharacter(int i, int end)
         {
             if (i + 2 >= end)
             {
@@ -262,7 +262,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
             return close < end && this.text[close] == '\'' && this.text[i + 1] != '\n';
         }
 
-        int SkipQuoted(int i, int end, char quote)
+        private int SkipQuoted(int i, int end, char quote)
         {
             while (i < end && this.text[i] != quote && this.text[i] != '\n')
             {
@@ -272,7 +272,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
             return i + 1;
         }
 
-        int SkipVerbatimString(int i, int end)
+        private int SkipVerbatimString(int i, int end)
         {
             while (i < end)
             {
@@ -292,13 +292,13 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
             return end;
         }
 
-        int SkipPast(int i, string terminator, int end)
+        private int SkipPast(int i, string terminator, int end)
         {
             int found = this.text.IndexOf(terminator, i, end - i, System.StringComparison.Ordinal);
             return found < 0 ? end : found + terminator.Length;
         }
 
-        bool At(int i, string value)
+        private bool At(int i, string value)
         {
             return string.CompareOrdinal(this.text, i, value, 0, value.Length) == 0;
         }

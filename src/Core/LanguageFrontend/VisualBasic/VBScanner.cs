@@ -19,7 +19,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             Normal
         }
 
-        static readonly Dictionary<SyntaxKind, int> Numbers = new Dictionary<SyntaxKind, int>
+        private static readonly Dictionary<SyntaxKind, int> Numbers = new Dictionary<SyntaxKind, int>
         {
             { SyntaxKind.IdentifierToken, 1 }, { SyntaxKind.StringLiteralToken, 2 }, { SyntaxKind.CharacterLiteralToken, 3 },
             { SyntaxKind.IntegerLiteralToken, 4 }, { SyntaxKind.FloatingLiteralToken, 6 }, { SyntaxKind.DecimalLiteralToken, 6 },

@@ -20,9 +20,9 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
     /// </summary>
     internal class VBTreeBuilder : RoslynTreeBuilder
     {
-        static readonly ILanguage CodeLanguage = new VBLanguage();
-        static readonly ILanguage CommentsLanguage = new VBCommentsLanguage();
-        static readonly ILanguage PreprocessorLanguage = new VBPreprocessorLanguage();
+        private static readonly ILanguage CodeLanguage = new VBLanguage();
+        private static readonly ILanguage CommentsLanguage = new VBCommentsLanguage();
+        private static readonly ILanguage PreprocessorLanguage = new VBPreprocessorLanguage();
 
         VBTreeBuilder(Model model, SourceText text)
             : base(model, text)
@@ -81,7 +81,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
         /// <summary>
         /// The items as the children of a block node with the tag, or a synthetic block when there are none.
         /// </summary>
-        Node Block(Node parent, int tag, IEnumerable<SyntaxNode> items)
+        private Node Block(Node parent, int tag, IEnumerable<SyntaxNode> items)
         {
             var list = items.Where(item => !item.Span.IsEmpty).ToList();
             if (list.Count == 0)
@@ -102,7 +102,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
         /// <summary>
         /// A construct of an opening statement, its block and its closing statement.
         /// </summary>
-        Node Construct(Node parent, int tag, SyntaxNode node, SyntaxNode opening, int blockTag, IEnumerable<SyntaxNode> items, SyntaxNode closing)
+        private Node Construct(Node parent, int tag, SyntaxNode node, SyntaxNode opening, int blockTag, IEnumerable<SyntaxNode> items, SyntaxNode closing)
         {
             var result = this.Open(parent, tag, node);
             this.Children(result, opening);
@@ -371,7 +371,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
         /// Select Case: the parts of its opening statement, the list of the cases (each Case statement followed
         /// by its statements as siblings) and the two keywords of End Select.
         /// </summary>
-        void Select(Node parent, SelectBlockSyntax node)
+        private void Select(Node parent, SelectBlockSyntax node)
         {
             var result = this.Open(parent, VBTags.Select, node);
             this.Children(result, node.SelectStatement);
@@ -398,7 +398,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             this.Tok(result, node.EndSelectStatement.BlockKeyword);
         }
 
-        static int TypeTag(SyntaxKind kind)
+        private static int TypeTag(SyntaxKind kind)
         {
             switch (kind)
             {
@@ -409,7 +409,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             }
         }
 
-        static int MethodTag(SyntaxKind kind)
+        private static int MethodTag(SyntaxKind kind)
         {
             switch (kind)
             {
@@ -423,7 +423,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
 
         #endregion
 
-        static int TokenTag(SyntaxToken token)
+        private static int TokenTag(SyntaxToken token)
         {
             switch (token.Kind())
             {
@@ -465,7 +465,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
 
         #region Comments and preprocessor lines
 
-        void BuildTriviaTrees(CompilationUnitSyntax root, SyntaxTree comments, SyntaxTree preprocessor)
+        private void BuildTriviaTrees(CompilationUnitSyntax root, SyntaxTree comments, SyntaxTree preprocessor)
         {
             foreach (var trivia in root.DescendantTrivia(descendIntoTrivia: false))
             {
@@ -483,7 +483,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
         /// <summary>
         /// A line node for each line of the span that holds more than white space.
         /// </summary>
-        void Lines(SyntaxTree trivia, TextSpan span, NodeKinds kinds)
+        private void Lines(SyntaxTree trivia, TextSpan span, NodeKinds kinds)
         {
             int first = this.text.Lines.GetLineFromPosition(span.Start).LineNumber;
             int last = this.text.Lines.GetLineFromPosition(span.End > span.Start ? span.End - 1 : span.Start).LineNumber;

@@ -11,7 +11,7 @@ namespace Telerik.JustCode.LanguageFrontend.WebConfig
     /// </summary>
     public class WebConfigFileLanguage : FileLanguage
     {
-        static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.WebConfig, false, false);
+        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.WebConfig, false, false);
 
         public WebConfigFileLanguage(Model model)
             : base(model, FileLanguageNames.WebConfig, "web.config")

@@ -11,7 +11,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xaml
     /// </summary>
     public class XamlFileLanguage : FileLanguage
     {
-        static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Xml, false, true);
+        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Xml, false, true);
 
         public XamlFileLanguage(Model model)
             : base(model, FileLanguageNames.Xaml, ".xaml")

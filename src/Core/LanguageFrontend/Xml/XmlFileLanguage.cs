@@ -10,7 +10,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// </summary>
     public class XmlFileLanguage : FileLanguage
     {
-        static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Xml, false, false);
+        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Xml, false, false);
 
         public XmlFileLanguage(Model model)
             : base(model, LanguageNames.Xml, ".xml", ".config", ".xsd", ".xslt")

@@ -7,9 +7,9 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// </summary>
     public class XmlLanguage : ILanguage
     {
-        static readonly XmlSyntax Syntax = new XmlSyntax();
+        private static readonly XmlSyntax Syntax = new XmlSyntax();
 
-        readonly string name;
+        private readonly string name;
 
         public XmlLanguage(string name, bool isHtmlLanguage, bool isXamlMarkup)
         {

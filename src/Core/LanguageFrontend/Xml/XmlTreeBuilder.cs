@@ -16,9 +16,9 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// </summary>
     internal class XmlTreeBuilder
     {
-        static readonly string[] VoidElements = { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr" };
+        private static readonly string[] VoidElements = { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr" };
 
-        static readonly string[] RawTextElements = { "script", "style" };
+        private static readonly string[] RawTextElements = { "script", "style" };
 
         class OpenElement
         {
@@ -38,13 +38,13 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             public int ValueEnd = -1;
         }
 
-        readonly Model model;
-        readonly string text;
-        readonly XmlLanguage language;
-        readonly List<int> lineStarts = new List<int> { 0 };
-        readonly List<OpenElement> open = new List<OpenElement>();
-        SyntaxTree tree;
-        int position;
+        private readonly Model model;
+        private readonly string text;
+        private readonly XmlLanguage language;
+        private readonly List<int> lineStarts = new List<int> { 0 };
+        private readonly List<OpenElement> open = new List<OpenElement>();
+        private SyntaxTree tree;
+        private int position;
 
         XmlTreeBuilder(Model model, string text, XmlLanguage language)
         {
@@ -73,7 +73,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             return new List<SyntaxTree> { builder.tree };
         }
 
-        void Build()
+        private void Build()
         {
             while (this.position < this.text.Length)
             {
@@ -117,7 +117,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         #region Content
 
-        void Markup(Node container, int tag, string terminator)
+        private void Markup(Node container, int tag, string terminator)
         {
             int end = this.text.IndexOf(terminator, this.position + 2, StringComparison.Ordinal);
             end = end < 0 ? this.text.Length : end + terminator.Length;
@@ -128,7 +128,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         /// <summary>
         /// Text between markup: one white space node with its leading and trailing white space, as the formatter reads it.
         /// </summary>
-        void CharData(Node container, int start, int end)
+        private void CharData(Node container, int start, int end)
         {
             this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, end));
             this.position = end;
@@ -138,7 +138,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         #region Tags
 
-        void StartTag(Node container)
+        private void StartTag(Node container)
         {
             int start = this.position++;
             int nameStart = this.position;
@@ -206,7 +206,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             }
         }
 
-        Attribute ReadAttribute()
+        private Attribute ReadAttribute()
         {
             var attribute = new Attribute { NameStart = this.position };
             attribute.NameEnd = this.ReadName();
@@ -238,7 +238,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             return attribute;
         }
 
-        void EndTag()
+        private void EndTag()
         {
             int start = this.position;
             this.position += 2;
@@ -275,7 +275,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         /// <summary>
         /// Closes the innermost open element where its content ends: its end tag is a synthetic node there.
         /// </summary>
-        void CloseWithoutEndTag()
+        private void CloseWithoutEndTag()
         {
             OpenElement closed = this.open[this.open.Count - 1];
             this.open.RemoveAt(this.open.Count - 1);
@@ -286,7 +286,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             this.tree.SetCodeSpan(closed.Element, new CodeSpan(this.tree.GetStartLocation(closed.Element), end.EndLocation));
         }
 
-        void AddTagParts(Node tag, int start, int nameStart, int nameEnd, List<Attribute> attributes, int close, int closeTag)
+        private void AddTagParts(Node tag, int start, int nameStart, int nameEnd, List<Attribute> attributes, int close, int closeTag)
         {
             this.tree.AddNode(tag, XmlTags.LessThan, this.Span(start, start + 1));
             this.AddName(tag, nameStart, nameEnd);
@@ -306,7 +306,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             this.AddClose(tag, close, closeTag, end);
         }
 
-        void AddClose(Node tag, int close, int closeTag, int missingAt)
+        private void AddClose(Node tag, int close, int closeTag, int missingAt)
         {
             if (close >= 0)
             {
@@ -321,7 +321,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         /// <summary>
         /// A qualified name: "prefix : local" or "local", each name with its identifier.
         /// </summary>
-        void AddName(Node parent, int start, int end)
+        private void AddName(Node parent, int start, int end)
         {
             Node name = this.tree.AddNode(parent, XmlTags.QualifiedName, this.Span(start, end));
             int colon = this.text.IndexOf(':', start, end - start);
@@ -335,7 +335,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             this.AddIdentifier(name, start, end);
         }
 
-        void AddIdentifier(Node parent, int start, int end)
+        private void AddIdentifier(Node parent, int start, int end)
         {
             Node identifier = this.tree.AddNode(parent, XmlTags.Name, this.Span(start, end));
             if (this.model != null)
@@ -348,23 +348,23 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         #region Reading
 
-        bool At(string expected)
+        private bool At(string expected)
         {
             return string.CompareOrdinal(this.text, this.position, expected, 0, expected.Length) == 0;
         }
 
-        bool IsNameStart(int index)
+        private bool IsNameStart(int index)
         {
             return index < this.text.Length && (char.IsLetter(this.text[index]) || this.text[index] == '_' || this.text[index] == ':');
         }
 
-        bool IsNameEnd(int index)
+        private bool IsNameEnd(int index)
         {
             char c = this.text[index];
             return char.IsWhiteSpace(c) || c == '=' || c == '>' || c == '<' || c == '/' || c == '"' || c == '\'';
         }
 
-        int ReadName()
+        private int ReadName()
         {
             while (this.position < this.text.Length && !this.IsNameEnd(this.position))
             {
@@ -374,7 +374,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             return this.position;
         }
 
-        void SkipWhiteSpace()
+        private void SkipWhiteSpace()
         {
             while (this.position < this.text.Length && char.IsWhiteSpace(this.text[this.position]))
             {
@@ -382,12 +382,12 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             }
         }
 
-        CodeSpan Span(int start, int end)
+        private CodeSpan Span(int start, int end)
         {
             return new CodeSpan(this.LocationOf(start), this.LocationOf(end));
         }
 
-        Location LocationOf(int offset)
+        private Location LocationOf(int offset)
         {
             int line = this.lineStarts.BinarySearch(offset);
             if (line < 0)

@@ -19,11 +19,11 @@ namespace Telerik.JustCode.ComponentModel.Collections
     /// </summary>
     public class FindResultsLightweightCollection : INotifyPropertyChanged
     {
-        static readonly LambdaSortDescription<SourceEntityNode> ByPosition = new LambdaSortDescription<SourceEntityNode>(ComparePositions);
+        private static readonly LambdaSortDescription<SourceEntityNode> ByPosition = new LambdaSortDescription<SourceEntityNode>(ComparePositions);
 
-        readonly ObservableCollection<SourceEntityNode> source;
-        LightweightCollectionViewGroup<SourceEntityNode> root;
-        Predicate<object> filter;
+        private readonly ObservableCollection<SourceEntityNode> source;
+        private LightweightCollectionViewGroup<SourceEntityNode> root;
+        private Predicate<object> filter;
 
         public FindResultsLightweightCollection(ObservableCollection<SourceEntityNode> source)
         {
@@ -75,7 +75,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
             ForEach(this.root, null, action);
         }
 
-        static void ForEach(CollectionViewGroup group, Action<CollectionViewGroup> groupAction, Action<SourceEntityNode> leafAction)
+        private static void ForEach(CollectionViewGroup group, Action<CollectionViewGroup> groupAction, Action<SourceEntityNode> leafAction)
         {
             foreach (object item in group.Items)
             {
@@ -112,7 +112,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
             this.Regroup();
         }
 
-        void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
@@ -127,7 +127,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
             }
         }
 
-        void Regroup()
+        private void Regroup()
         {
             this.root = new LightweightCollectionViewGroup<SourceEntityNode>(string.Empty, this.GroupDescriptions.Count == 0, ByPosition);
             foreach (SourceEntityNode node in this.source)
@@ -141,7 +141,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
             }
         }
 
-        void Add(SourceEntityNode node)
+        private void Add(SourceEntityNode node)
         {
             if (this.filter != null && !this.filter(node))
             {
@@ -171,7 +171,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
             }
         }
 
-        bool MergeIntoLine(CollectionViewGroup group, CodeNode node)
+        private bool MergeIntoLine(CollectionViewGroup group, CodeNode node)
         {
             if (node == null)
             {
@@ -190,7 +190,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
             return true;
         }
 
-        static int ComparePositions(SourceEntityNode x, SourceEntityNode y)
+        private static int ComparePositions(SourceEntityNode x, SourceEntityNode y)
         {
             int result = string.Compare(x.SourceEntity.Filepath.Path, y.SourceEntity.Filepath.Path, StringComparison.OrdinalIgnoreCase);
             if (result == 0)

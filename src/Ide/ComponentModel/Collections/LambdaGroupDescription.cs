@@ -10,7 +10,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
     /// </summary>
     public class LambdaGroupDescription<T> : GroupDescription
     {
-        readonly Func<T, object> groupNameFromItem;
+        private readonly Func<T, object> groupNameFromItem;
 
         public LambdaGroupDescription(Func<T, object> groupNameFromItem)
         {

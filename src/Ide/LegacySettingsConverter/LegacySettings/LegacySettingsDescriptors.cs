@@ -16,20 +16,20 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
     /// </summary>
     internal static class LegacySettingsDescriptors
     {
-        const string Templates = "Templates";
-        const string Navigation = "Navigation";
-        const string Refactorings = "Refactorings";
-        const string VisualFeatures = "VisualFeatures";
-        const string Updates = "Updates";
-        const string CodeAnalysis = "CodeAnalysis";
-        const string QuickFixes = "QuickFixes";
-        const string TypingAssistance = "TypingAssistance";
-        const string StructuralHighlighting = "StructuralHighlighting";
-        const string ToDoItems = "ToDoItems";
-        const string UnitTesting = "UnitTesting";
-        const string VisualAid = "VisualAid";
-        const string ApplicationState = "ApplicationState";
-        const string DefaultColor = "#FFA9A9A9";
+        private const string Templates = "Templates";
+        private const string Navigation = "Navigation";
+        private const string Refactorings = "Refactorings";
+        private const string VisualFeatures = "VisualFeatures";
+        private const string Updates = "Updates";
+        private const string CodeAnalysis = "CodeAnalysis";
+        private const string QuickFixes = "QuickFixes";
+        private const string TypingAssistance = "TypingAssistance";
+        private const string StructuralHighlighting = "StructuralHighlighting";
+        private const string ToDoItems = "ToDoItems";
+        private const string UnitTesting = "UnitTesting";
+        private const string VisualAid = "VisualAid";
+        private const string ApplicationState = "ApplicationState";
+        private const string DefaultColor = "#FFA9A9A9";
 
         public static readonly SettingDescriptor CodeTemplatesDescriptor = new TemplateOptionsSettingsDescriptor("CodeTemplates", Templates, new TemplateOptions());
         public static readonly SettingDescriptor TemplateAcronymExpansionTriggerDescriptor = new TemplateExpansionShortcutSettingDescriptor("TemplateAcronymExpansionTrigger", Templates);
@@ -111,7 +111,7 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
         /// WPF cannot be loaded (the engine side under Mono) there is none: the table leaves the null field
         /// out, and only the items are not converted.
         /// </summary>
-        static SettingDescriptor CreateHighlightingItemsDescriptor()
+        private static SettingDescriptor CreateHighlightingItemsDescriptor()
         {
             try
             {
@@ -123,7 +123,7 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
             }
         }
 
-        static SettingDescriptor CreateHighlightingItemsDescriptorWithWpf()
+        private static SettingDescriptor CreateHighlightingItemsDescriptorWithWpf()
         {
             return new HighlightingItemListSettingDescriptor("HighlightingItems", StructuralHighlighting, HighlightingItemFactory.GetDefaultHighlightingItems((Color)ColorConverter.ConvertFromString(DefaultColor)));
         }

@@ -5,7 +5,7 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
     /// </summary>
     internal class MissingDescriptorStringSettingDescriptor : SettingDescriptor<string>
     {
-        readonly int version;
+        private readonly int version;
 
         public MissingDescriptorStringSettingDescriptor(string key, string category, string defaultValue, int version)
             : base(key, category, defaultValue)

@@ -49,7 +49,7 @@ namespace Telerik.JustCode.Services.EditorExtensions
             return end < start ? (VirtualSnapshotSpan?)null : new VirtualSnapshotSpan(start, end);
         }
 
-        static int? Position(ITextSnapshot snapshot, int line, int column)
+        private static int? Position(ITextSnapshot snapshot, int line, int column)
         {
             if (line < 1 || line > snapshot.LineCount || column < 1)
             {

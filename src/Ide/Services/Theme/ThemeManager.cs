@@ -16,7 +16,7 @@ namespace Telerik.JustCode.Services.Theme
     {
         public ThemeManager()
         {
-            VSColorTheme.ThemeChanged += e => this.ColorsChanged?.Invoke(this, EventArgs.Empty);
+            VSColorTheme.ThemeChanged += this.ThemeChanged;
         }
 
         public event EventHandler ColorsChanged;
@@ -46,6 +46,15 @@ namespace Telerik.JustCode.Services.Theme
 
             System.Drawing.Color background = VSColorTheme.GetThemedColor(EnvironmentColors.ToolWindowBackgroundColorKey);
             return VsImageThemingUtilities.GetOrCreateThemedBitmapSource(bitmap, Color.FromArgb(background.A, background.R, background.G, background.B), true, Colors.Transparent);
+        }
+
+        private void ThemeChanged(ThemeChangedEventArgs e)
+        {
+            var handler = this.ColorsChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
     }
 }

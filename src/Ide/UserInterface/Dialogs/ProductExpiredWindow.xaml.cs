@@ -15,7 +15,7 @@ namespace Telerik.JustCode.UserInterface.Dialogs
             InitializeComponent();
         }
 
-        void CloseClick(object sender, RoutedEventArgs e)
+        private void CloseClick(object sender, RoutedEventArgs e)
         {
             Window window = Window.GetWindow(this);
             if (window != null)

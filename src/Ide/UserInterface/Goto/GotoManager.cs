@@ -13,8 +13,8 @@ namespace Telerik.JustCode.UserInterface.Goto
     /// </summary>
     public class GotoManager : IGotoManager
     {
-        readonly IEditorService editorService;
-        readonly ISettingsService settingsService;
+        private readonly IEditorService editorService;
+        private readonly ISettingsService settingsService;
 
         public GotoManager(IEngine engine, IEditorService editorService, IEngineServicesFactory engineServicesFactory, ISettingsService settingsService, IDecompilationService decompilationService)
         {

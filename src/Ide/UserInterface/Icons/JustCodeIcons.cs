@@ -70,7 +70,7 @@ namespace Telerik.JustCode.UserInterface.Icons
         /// <summary>
         /// The image of that file name for WPF views, or null when the assembly holds none.
         /// </summary>
-        static ImageSource LoadImageSource(string fileName)
+        private static ImageSource LoadImageSource(string fileName)
         {
             Stream stream = typeof(JustCodeIcons).Assembly.GetManifestResourceStream("Icons/" + fileName);
             return stream != null ? BitmapFrame.Create(stream) : null;

@@ -16,10 +16,10 @@ namespace Telerik.JustCode.UserInterface.InfoStripeBar
     /// </summary>
     public class InfoStripeBarView : FrameworkElement, IDisposable
     {
-        const double MarkHeight = 3;
+        private const double MarkHeight = 3;
 
-        readonly List<KeyValuePair<Rect, EditorUnderlining>> marks = new List<KeyValuePair<Rect, EditorUnderlining>>();
-        IInfoStripeBarViewModel viewModel;
+        private readonly List<KeyValuePair<Rect, EditorUnderlining>> marks = new List<KeyValuePair<Rect, EditorUnderlining>>();
+        private IInfoStripeBarViewModel viewModel;
 
         public InfoStripeBarView()
         {
@@ -66,7 +66,7 @@ namespace Telerik.JustCode.UserInterface.InfoStripeBar
             this.Reset();
         }
 
-        void ViewModelUnderliningsChanged(object sender, EventArgs e)
+        private void ViewModelUnderliningsChanged(object sender, EventArgs e)
         {
             this.Dispatcher.BeginInvoke(new Action(this.InvalidateVisual));
         }

@@ -14,14 +14,14 @@ namespace Telerik.JustCode.UserInterface.ProgressBar
     /// </summary>
     public class JustCodeStatusBar : UserControl
     {
-        readonly WpfProgressBar bar = new WpfProgressBar { Minimum = 0, Maximum = 1, Background = Brushes.Transparent, BorderThickness = new Thickness(0) };
-        readonly TextBlock message = new TextBlock { Margin = new Thickness(4, 0, 4, 0), VerticalAlignment = VerticalAlignment.Center, TextTrimming = TextTrimming.CharacterEllipsis };
-        readonly TextBlock exceptions = new TextBlock { Text = "!", FontWeight = FontWeights.Bold, Foreground = Brushes.Red, Margin = new Thickness(2, 0, 2, 0), Visibility = Visibility.Collapsed, ToolTip = "Exceptions wait to be reported." };
-        readonly TextBlock busy = new TextBlock { Text = "\u25CF", Margin = new Thickness(2, 0, 2, 0), VerticalAlignment = VerticalAlignment.Center, Visibility = Visibility.Collapsed };
-        Color textColor = SystemColors.ControlTextColor;
-        Color progressStartColor = Colors.Transparent;
-        Color progressEndColor = Colors.Green;
-        bool hasErrors;
+        private readonly WpfProgressBar bar = new WpfProgressBar { Minimum = 0, Maximum = 1, Background = Brushes.Transparent, BorderThickness = new Thickness(0) };
+        private readonly TextBlock message = new TextBlock { Margin = new Thickness(4, 0, 4, 0), VerticalAlignment = VerticalAlignment.Center, TextTrimming = TextTrimming.CharacterEllipsis };
+        private readonly TextBlock exceptions = new TextBlock { Text = "!", FontWeight = FontWeights.Bold, Foreground = Brushes.Red, Margin = new Thickness(2, 0, 2, 0), Visibility = Visibility.Collapsed, ToolTip = "Exceptions wait to be reported." };
+        private readonly TextBlock busy = new TextBlock { Text = "\u25CF", Margin = new Thickness(2, 0, 2, 0), VerticalAlignment = VerticalAlignment.Center, Visibility = Visibility.Collapsed };
+        private Color textColor = SystemColors.ControlTextColor;
+        private Color progressStartColor = Colors.Transparent;
+        private Color progressEndColor = Colors.Green;
+        private bool hasErrors;
 
         public JustCodeStatusBar()
         {
@@ -115,7 +115,7 @@ namespace Telerik.JustCode.UserInterface.ProgressBar
             }
         }
 
-        void UpdateColors()
+        private void UpdateColors()
         {
             this.bar.Foreground = new LinearGradientBrush(this.progressStartColor, this.progressEndColor, 0);
             this.message.Foreground = new SolidColorBrush(this.hasErrors ? this.progressEndColor : this.textColor);

@@ -21,10 +21,10 @@ namespace Telerik.JustCode.UserInterface.ProgressBar
     /// </summary>
     public abstract class ProgressBarServiceBase : IProgressBarService
     {
-        readonly ICodeMarkerService errorService;
-        readonly ITaskListService taskListService;
-        readonly Dictionary<FilePath, int> errorsPerFile = new Dictionary<FilePath, int>();
-        IUnderliningsManager underliningsManager;
+        private readonly ICodeMarkerService errorService;
+        private readonly ITaskListService taskListService;
+        private readonly Dictionary<FilePath, int> errorsPerFile = new Dictionary<FilePath, int>();
+        private IUnderliningsManager underliningsManager;
 
         protected ProgressBarServiceBase(IApplicationService applicationService, ICodeMarkerService errorService, IExceptionReportingService exceptionReportingService, ITaskListService taskListService)
         {
@@ -74,7 +74,7 @@ namespace Telerik.JustCode.UserInterface.ProgressBar
 
         protected abstract void SetProgressComplete(string text, bool errors);
 
-        void OnUnderliningsChanged(object sender, UnderliningsChangedEventArgs e)
+        private void OnUnderliningsChanged(object sender, UnderliningsChangedEventArgs e)
         {
             int errors = this.underliningsManager.GetUnderlinings(e.FilePath, null).Select(u => u.Obj).OfType<CodeMarker>()
                 .Count(marker => marker.Appearance.IsErrorOrWarning() && this.errorService.ShowAsError(marker) && !this.errorService.IsIgnoredMarker(marker));

@@ -17,7 +17,7 @@ namespace Telerik.JustCode.UserInterface.Theme
     /// </summary>
     public class ThemeColorsUpdater
     {
-        static readonly KeyValuePair<string, Action<HighlightingPalette, Color>>[] foregrounds =
+        private static readonly KeyValuePair<string, Action<HighlightingPalette, Color>>[] foregrounds =
         {
             Item("Plain Text", (palette, color) => palette.PlainTextForeground = color),
             Item("Keyword", (palette, color) => palette.KeywordForeground = color),
@@ -34,7 +34,7 @@ namespace Telerik.JustCode.UserInterface.Theme
             Item("String", (palette, color) => palette.StringForeground = color),
         };
 
-        static readonly KeyValuePair<string, Action<HighlightingPalette, Color>>[] backgrounds =
+        private static readonly KeyValuePair<string, Action<HighlightingPalette, Color>>[] backgrounds =
         {
             Item("Plain Text", (palette, color) => palette.PlainTextBackground = color),
             Item("Selected Text", (palette, color) => palette.SelectedTextBackground = color),

@@ -17,14 +17,14 @@ namespace Telerik.JustCode.UserInterface.VisualAids
     /// </summary>
     public class VisualAid : ContentControl
     {
-        const double TagWidth = 12;
-        const double TagHeight = 4;
+        private const double TagWidth = 12;
+        private const double TagHeight = 4;
 
-        readonly Border tag = new Border { Background = Brushes.RoyalBlue, Cursor = Cursors.Hand };
-        ContextMenu header;
+        private readonly Border tag = new Border { Background = Brushes.RoyalBlue, Cursor = Cursors.Hand };
+        private ContextMenu header;
 
         // Opened by a click in keyboard mode or by a command: the header stays open when the mouse leaves it.
-        bool keyboardMode;
+        private bool keyboardMode;
 
         public VisualAid()
         {
@@ -152,7 +152,7 @@ namespace Telerik.JustCode.UserInterface.VisualAids
             }
         }
 
-        void Fill(ItemCollection items, DynamicMenu menu)
+        private void Fill(ItemCollection items, DynamicMenu menu)
         {
             foreach (object entry in this.ViewModel.GetEntries(menu))
             {
@@ -183,7 +183,7 @@ namespace Telerik.JustCode.UserInterface.VisualAids
             }
         }
 
-        void SetTransparency(ContextMenu menu, KeyEventArgs e)
+        private void SetTransparency(ContextMenu menu, KeyEventArgs e)
         {
             if (this.HoldCtrlKeyForTransparentMenus && (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl))
             {
@@ -191,7 +191,7 @@ namespace Telerik.JustCode.UserInterface.VisualAids
             }
         }
 
-        void OnHeaderClosed(object sender, RoutedEventArgs e)
+        private void OnHeaderClosed(object sender, RoutedEventArgs e)
         {
             if (this.header == sender)
             {
@@ -201,19 +201,19 @@ namespace Telerik.JustCode.UserInterface.VisualAids
             Raise(this.HeaderClosed, this);
         }
 
-        static string Caption(object entry)
+        private static string Caption(object entry)
         {
             var subMenu = entry as DynamicSubMenu;
             return subMenu != null ? subMenu.Caption : null;
         }
 
-        static string Identifier(object entry)
+        private static string Identifier(object entry)
         {
             var command = entry as JustCodeCommand;
             return command != null ? command.Identifier : null;
         }
 
-        static void Raise(EventHandler handler, object sender)
+        private static void Raise(EventHandler handler, object sender)
         {
             if (handler != null)
             {

@@ -7,9 +7,9 @@ namespace Microsoft.VisualStudio.CodeSense.Editor
 {
     public abstract class GlyphDataPointViewModel : INotifyPropertyChanged, IDisposable
     {
-        readonly ICodeLensDataPoint dataPoint;
-        string descriptor;
-        bool hasDetails;
+        private readonly ICodeLensDataPoint dataPoint;
+        private string descriptor;
+        private bool hasDetails;
 
         protected GlyphDataPointViewModel(ICodeLensDataPoint dataPoint)
         {

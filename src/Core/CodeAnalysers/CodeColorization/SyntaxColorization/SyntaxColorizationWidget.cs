@@ -8,7 +8,7 @@ namespace CodeAnalysers.CodeColorization.SyntaxColorization
     /// </summary>
     public class SyntaxColorizationWidget : IUIProcessComponent
     {
-        UIProcess uiProcess;
+        private UIProcess uiProcess;
 
         public void Init(UIProcess uiProcess)
         {

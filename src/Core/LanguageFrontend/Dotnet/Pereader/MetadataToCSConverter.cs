@@ -14,8 +14,8 @@ namespace Telerik.JustCode.LanguageFrontend.Dotnet.Pereader
     /// </summary>
     public class MetadataToCSConverter
     {
-        static readonly MetadataToCSConverter instance = new MetadataToCSConverter();
-        static string cachePath;
+        private static readonly MetadataToCSConverter instance = new MetadataToCSConverter();
+        private static string cachePath;
 
         public static MetadataToCSConverter GetInstance()
         {
@@ -78,7 +78,7 @@ namespace Telerik.JustCode.LanguageFrontend.Dotnet.Pereader
             return content;
         }
 
-        static TypeDefinition OuterMost(TypeDefinition type)
+        private static TypeDefinition OuterMost(TypeDefinition type)
         {
             while (type.DeclaringType != null)
             {
@@ -88,7 +88,7 @@ namespace Telerik.JustCode.LanguageFrontend.Dotnet.Pereader
             return type;
         }
 
-        static void WriteType(StringBuilder text, TypeDefinition type, string indent)
+        private static void WriteType(StringBuilder text, TypeDefinition type, string indent)
         {
             string kind = type.IsEnum ? "enum" : type.IsInterface ? "interface" : type.IsValueType ? "struct"
                 : type.BaseType != null && type.BaseType.FullName == "System.MulticastDelegate" ? "delegate" : "class";
@@ -155,17 +155,17 @@ namespace Telerik.JustCode.LanguageFrontend.Dotnet.Pereader
             text.AppendLine(indent + "}");
         }
 
-        static bool IsVisible(MethodDefinition method)
+        private static bool IsVisible(MethodDefinition method)
         {
             return method != null && (method.IsPublic || method.IsFamily || method.IsFamilyOrAssembly);
         }
 
-        static string Visibility(bool isPublic, bool isProtected)
+        private static string Visibility(bool isPublic, bool isProtected)
         {
             return isPublic ? "public " : isProtected ? "protected " : "internal ";
         }
 
-        static string MethodModifiers(MethodDefinition method, TypeDefinition type)
+        private static string MethodModifiers(MethodDefinition method, TypeDefinition type)
         {
             if (type.IsInterface)
             {
@@ -191,24 +191,24 @@ namespace Telerik.JustCode.LanguageFrontend.Dotnet.Pereader
             return modifiers;
         }
 
-        static string Parameters(MethodDefinition method)
+        private static string Parameters(MethodDefinition method)
         {
             return "(" + string.Join(", ", method.Parameters.Select(p =>
                 (p.ParameterType.IsByReference ? (p.IsOut ? "out " : "ref ") : string.Empty) + TypeName(p.ParameterType) + " " + p.Name)) + ")";
         }
 
-        static string GenericParameters(System.Collections.Generic.IList<GenericParameter> parameters)
+        private static string GenericParameters(System.Collections.Generic.IList<GenericParameter> parameters)
         {
             return parameters.Count == 0 ? string.Empty : "<" + string.Join(", ", parameters.Select(p => p.Name)) + ">";
         }
 
-        static string Name(TypeDefinition type)
+        private static string Name(TypeDefinition type)
         {
             var own = type.GenericParameters.Skip(type.DeclaringType != null ? type.DeclaringType.GenericParameters.Count : 0).ToList();
             return type.Name.Split('`')[0] + GenericParameters(own);
         }
 
-        static string TypeName(TypeReference type)
+        private static string TypeName(TypeReference type)
         {
             if (type.IsByReference)
             {

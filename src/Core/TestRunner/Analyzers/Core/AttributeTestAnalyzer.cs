@@ -14,12 +14,12 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core
     /// </summary>
     public abstract class AttributeTestAnalyzer : IAdvancedUnitTestAnalyzer
     {
-        readonly string[] fixtureAttributes;
-        readonly bool fixtureAttributeRequired;
-        readonly string[] testAttributes;
-        readonly string[] dataDrivenAttributes;
-        readonly string ignoreAttribute;
-        readonly string skipArgument;
+        private readonly string[] fixtureAttributes;
+        private readonly bool fixtureAttributeRequired;
+        private readonly string[] testAttributes;
+        private readonly string[] dataDrivenAttributes;
+        private readonly string ignoreAttribute;
+        private readonly string skipArgument;
 
         protected AttributeTestAnalyzer(string uniqueRunnerIdentifier, string[] fixtureAttributes, bool fixtureAttributeRequired,
             string[] testAttributes, string[] dataDrivenAttributes, string ignoreAttribute, string skipArgument)

@@ -14,7 +14,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core
     /// </summary>
     public abstract class ScriptTestAnalyzer : IAdvancedUnitTestAnalyzer
     {
-        static readonly Regex Reference = new Regex(@"^\s*///\s*<reference\s+path\s*=\s*[""']([^""']+)[""']");
+        private static readonly Regex Reference = new Regex(@"^\s*///\s*<reference\s+path\s*=\s*[""']([^""']+)[""']");
 
         protected ScriptTestAnalyzer(string uniqueRunnerIdentifier)
         {
@@ -172,7 +172,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core
                 }
             }
 
-            string Text(Node node)
+            private string Text(Node node)
             {
                 var span = this.Tree.GetCodeSpan(node);
                 var file = this.Tree.GetFile();

@@ -16,8 +16,8 @@ namespace Telerik.JustCode.Application.Services.EditorService
     /// </summary>
     public abstract class OpenFileViewBase : IOpenFileView, IOleCommandTarget
     {
-        readonly IVsTextView textView;
-        readonly IOleCommandTarget nextCommandTarget;
+        private readonly IVsTextView textView;
+        private readonly IOleCommandTarget nextCommandTarget;
 
         protected OpenFileViewBase(IOpenFile openFile, IVsTextView view)
         {
@@ -131,7 +131,7 @@ namespace Telerik.JustCode.Application.Services.EditorService
             return this.nextCommandTarget.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
         }
 
-        static Key SystemKey(uint commandId)
+        private static Key SystemKey(uint commandId)
         {
             switch ((VSConstants.VSStd2KCmdID)commandId)
             {
@@ -148,7 +148,7 @@ namespace Telerik.JustCode.Application.Services.EditorService
             }
         }
 
-        static void Raise<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
+        private static void Raise<T>(EventHandler<T> handler, object sender, T args) where T : EventArgs
         {
             if (handler != null)
             {
@@ -156,7 +156,7 @@ namespace Telerik.JustCode.Application.Services.EditorService
             }
         }
 
-        static void Raise(EventHandler handler, object sender, EventArgs args)
+        private static void Raise(EventHandler handler, object sender, EventArgs args)
         {
             if (handler != null)
             {

@@ -14,12 +14,12 @@ namespace Telerik.JustCode.UserInterface.Controls.ItemsFilter
     /// </summary>
     public class EntityFiltersManager<T> : IDisposable where T : SourceEntity
     {
-        static readonly TimeSpan Delay = TimeSpan.FromMilliseconds(300);
+        private static readonly TimeSpan Delay = TimeSpan.FromMilliseconds(300);
 
-        readonly ItemsFilterViewModel<T> filtersViewModel;
-        readonly IEditorService editorService;
-        readonly Action applyFilter;
-        readonly DispatcherTimer timer;
+        private readonly ItemsFilterViewModel<T> filtersViewModel;
+        private readonly IEditorService editorService;
+        private readonly Action applyFilter;
+        private readonly DispatcherTimer timer;
 
         public EntityFiltersManager(ItemsFilterViewModel<T> filtersViewModel, IEditorService editorService, Action applyFilter)
         {
@@ -56,7 +56,7 @@ namespace Telerik.JustCode.UserInterface.Controls.ItemsFilter
             this.filtersViewModel.FilterChanged -= this.FilterChanged;
         }
 
-        void FilterChanged(object sender, EntityFiltersEventArgs e)
+        private void FilterChanged(object sender, EntityFiltersEventArgs e)
         {
             string name = this.filtersViewModel.SelectedItem != null ? this.filtersViewModel.SelectedItem.Name : null;
             if ((name == EntityFilters.CurrentFile || name == EntityFilters.CurrentProject) && this.editorService != null)
@@ -68,7 +68,7 @@ namespace Telerik.JustCode.UserInterface.Controls.ItemsFilter
             this.ResetDelayedFilterAction();
         }
 
-        void TimerTick(object sender, EventArgs e)
+        private void TimerTick(object sender, EventArgs e)
         {
             this.timer.Stop();
             this.applyFilter();

@@ -11,8 +11,8 @@ namespace Telerik.JustCode.UserInterface.Controls.ItemsFilter
     /// </summary>
     public class ItemsFilterViewModel<T> : ViewModelBase
     {
-        ItemsFilter<T> selectedItem;
-        string filterText = string.Empty;
+        private ItemsFilter<T> selectedItem;
+        private string filterText = string.Empty;
 
         public ItemsFilterViewModel(IDictionary<string, Func<string, T, bool>> filters)
         {
@@ -70,7 +70,7 @@ namespace Telerik.JustCode.UserInterface.Controls.ItemsFilter
             return this.selectedItem == null || this.selectedItem.Predicate(this.filterText, item);
         }
 
-        void OnFilterChanged()
+        private void OnFilterChanged()
         {
             if (this.FilterChanged != null)
             {

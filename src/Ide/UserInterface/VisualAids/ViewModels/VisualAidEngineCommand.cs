@@ -12,9 +12,9 @@ namespace Telerik.JustCode.UserInterface.VisualAids.ViewModels
     /// </summary>
     public class VisualAidEngineCommand : JustCodeCommand
     {
-        readonly ICommandDefinition definition;
-        readonly VisualAidViewModel viewModel;
-        readonly int priority;
+        private readonly ICommandDefinition definition;
+        private readonly VisualAidViewModel viewModel;
+        private readonly int priority;
 
         public VisualAidEngineCommand(ICommandDefinition definition, VisualAidViewModel viewModel, int priority)
         {

@@ -14,9 +14,9 @@ namespace Telerik.JustCode.UserInterface.VisualAids.ViewModels
     /// </summary>
     public class VisualAidViewModel : IDisposable
     {
-        readonly IJustCodeServiceContainer serviceContainer;
-        readonly ISelectionContextCommandAvailabilityHandler contextHandler;
-        readonly HashSet<DynamicSubMenu> subMenus = new HashSet<DynamicSubMenu>();
+        private readonly IJustCodeServiceContainer serviceContainer;
+        private readonly ISelectionContextCommandAvailabilityHandler contextHandler;
+        private readonly HashSet<DynamicSubMenu> subMenus = new HashSet<DynamicSubMenu>();
 
         public VisualAidViewModel(IJustCodeServiceContainer serviceContainer)
         {
@@ -82,7 +82,7 @@ namespace Telerik.JustCode.UserInterface.VisualAids.ViewModels
             command.Execute(this.serviceContainer);
         }
 
-        bool IsInVisualAid(DynamicMenu menu)
+        private bool IsInVisualAid(DynamicMenu menu)
         {
             var subMenu = menu as DynamicSubMenu;
             if (subMenu != null && this.IsInVisualAid(subMenu.Parent))

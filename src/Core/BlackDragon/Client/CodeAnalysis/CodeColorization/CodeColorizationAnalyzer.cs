@@ -19,9 +19,9 @@ namespace Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization
     [Export(typeof(IEngineModule))]
     public class CodeColorizationAnalyzer : IAnalyzerModule
     {
-        static readonly int[] AtRules = { CssTags.AtRule, CssTags.MediaRule, CssTags.PageRule, CssTags.FontFaceRule, CssTags.KeyFramesRule };
+        private static readonly int[] AtRules = { CssTags.AtRule, CssTags.MediaRule, CssTags.PageRule, CssTags.FontFaceRule, CssTags.KeyFramesRule };
 
-        List<CodeColorizationCodeSpan> spans;
+        private List<CodeColorizationCodeSpan> spans;
 
         [Import]
         public Model Model { get; set; }
@@ -80,7 +80,7 @@ namespace Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization
         {
         }
 
-        static string Kind(SyntaxTree ast, Node token, FileEntry file)
+        private static string Kind(SyntaxTree ast, Node token, FileEntry file)
         {
             var parent = ast.GetParentNode(token);
             int parentTag = ast.GetSyntaxTag(parent);

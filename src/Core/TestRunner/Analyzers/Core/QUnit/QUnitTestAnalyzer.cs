@@ -13,7 +13,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core.QUnit
     [Export(typeof(IUnitTestAnalyzer))]
     public class QUnitTestAnalyzer : ScriptTestAnalyzer
     {
-        static readonly string[] Tests = { "test", "asyncTest", "QUnit.test", "QUnit.asyncTest", "QUnit.skip" };
+        private static readonly string[] Tests = { "test", "asyncTest", "QUnit.test", "QUnit.asyncTest", "QUnit.skip" };
 
         public QUnitTestAnalyzer()
             : base("QUnit")
