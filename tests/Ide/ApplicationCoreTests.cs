@@ -79,11 +79,11 @@ namespace Tests.Ide
             this.settings.Get<VisualAnalyzerSettings>().ColorIdentifiers.Value = true;
 
             // on disk the method is empty; in the editor it holds a block
-            this.Open("A.cs", "class A\n{\n    void M()\n    {\n    }\n}\n", "class A\n{\n    void M()\n    {\n        if (true)\n        {\n            M();|\n        }\n    }\n}\n", structure, colours);
+            this.Open("A.cs", "class A\n{\n    void M()\n    {\n    }\n}\n", "class A\n{\n    void M()\n    {\n        if (true)\n        {\n            new A().M();|\n        }\n    }\n}\n", structure, colours);
 
             Assert.True(analyzed.Wait(TimeSpan.FromSeconds(30)));
             Assert.Contains(6, underlinings.GetUnderlinings(this.editor.FilePath, (f, u) => u.Kind == EditorUnderliningKind.StructuralHighlighting).Select(u => u.CodeSpan.StartLine));
-            Assert.Equal(new CodeSpan(7, 13, 7, 14), underlinings.GetUnderlinings(this.editor.FilePath, (f, u) => u.Kind == EditorUnderliningKind.MethodIdentifier).Single().CodeSpan);
+            Assert.Equal(new[] { new CodeSpan(7, 17, 7, 18), new CodeSpan(7, 21, 7, 22) }, underlinings.GetUnderlinings(this.editor.FilePath, (f, u) => u.Kind == EditorUnderliningKind.MethodIdentifier).Select(u => u.CodeSpan).OrderBy(span => span.StartColumn));
         }
 
         [Fact]
@@ -141,7 +141,7 @@ namespace Tests.Ide
         {
             string path = Path.Combine(this.folder, name);
             File.WriteAllText(path, diskText);
-            this.editor.FilePath = new FilePath(path);
+            this.editor.FilePath = new FilePath(path, Path.Combine(this.folder, "Demo.csproj"));
             this.editor.Set(editorText);
             UIThreadHelper.SetAdapter(new UIThread());
             this.dataHandler.AddDataHandler(new EditorModificationsUI { EditorService = this.editor });
