@@ -9,6 +9,9 @@ using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.Settings.UI;
+using Telerik.JustCode.Formatter.Configuration;
+using Telerik.JustCode.CodeTemplates.Options;
 using Telerik.JustCode.UserInterface.Configuration;
 using Telerik.JustCode.UserInterface.Configuration.UI;
 using Xunit;
@@ -68,6 +71,53 @@ namespace Tests.Options
 
             Assert.False(dialog.HasModifiedSettings);
             Assert.Equal(8, settingsService.GetUserSettings().GetSettingObject<NavigationSettings>().FindResultsTabsCount.Value);
+        }
+
+        [Fact]
+        public void EachNamedPageKeyOfTheSettingsGetsAPageWhoseOptionsEditTheDialogsSettings()
+        {
+            var provider = CreateProvider();
+            var pages = new UserConfigurationService(null);
+            provider.RegisterSettings(pages, pages);
+            Assert.Equal(new[] { "CodeAnalysis", "CodeAnalysisHintsSettings", "CodeAnalysisWarningsSettings", "CodeMetricsSettings", "CodeTemplates", "CsTypingAssistance", "GeneralSettings",
+                "JsTypingAssistance", "LessTypingAssistance", "NavigationSettings", "RefactoringSettings", "VbTypingAssistance", "VisualFeaturesSettings" }, pages.UserPages.Select(p => p.PageKey));
+            Assert.Equal("Code Metrics", pages.UserPages.Single(p => p.PageKey == "CodeMetricsSettings").PageName);
+
+            var dialog = new ConfigurationDialog(new Services(settingsService));
+            var general = provider.CreateOptionViewModels(dialog, "GeneralSettings").Cast<CodeStyleOptionViewModel>().Select(o => o.OptionName);
+            Assert.Contains("Navigate to generated code", general);
+            Assert.DoesNotContain("Use Typing Assistance", general);
+            var navigation = provider.CreateOptionViewModels(dialog, "NavigationSettings").Cast<CodeStyleOptionViewModel>();
+            Assert.IsType<IntFormatterOptionViewModel>(navigation.Single(o => o.OptionName == "Max number of tabs in Find Results window:"));
+            Assert.Contains("Go to definition on <Ctrl + Left Click> in editor", navigation.Select(o => o.OptionName));
+            var expansion = provider.CreateOptionViewModels(dialog, "CodeTemplates").OfType<ChoiceOptionViewModel<TemplateExpansionShortcut>>().Single();
+            expansion.ToggleValue();
+            Assert.Equal(TemplateExpansionShortcut.Tab, expansion.Value);
+            provider.CreateOptionViewModels(dialog, "VisualFeaturesSettings").Cast<CodeStyleOptionViewModel>().Single(o => o.OptionName == "Color identifiers").ToggleValue();
+            dialog.SaveSettings(AfterSaveAction.None);
+
+            Assert.True(settingsService.Get<VisualAnalyzerSettings>().ColorIdentifiers.Value);
+            Assert.Equal(TemplateExpansionShortcut.Tab, settingsService.Get<TemplateSettings>().TemplateAcronymExpansionTrigger.Value);
+        }
+
+        [Fact]
+        public void TheSubOptionsOfCodeMarkerGroupsAreListedUnderTheirLanguageAndModifyTheirLanguagesPage()
+        {
+            var dialog = new ConfigurationDialog(new Services(settingsService));
+            var language = CreateProvider().CreateOptionViewModels(dialog, "CodeAnalysisWarningsSettings").Single();
+            var display = (ChoiceOptionViewModel<WarningDisplayOption>)language.Children.First();
+
+            display.ToggleValue();
+
+            Assert.Equal("C#", language.Name);
+            Assert.Equal(new[] { "C#CodeAnalysisWarningsSettings" }, dialog.ModifiedPageKeys);
+        }
+
+        static OptionUIMetadataSettingProvider CreateProvider()
+        {
+            var container = new CompositionContainer(new AggregateCatalog(new AssemblyCatalog(typeof(ISettingsService).Assembly), new TypeCatalog(typeof(OptionUIMetadataSettingProvider))));
+            container.ComposeExportedValue<ICodeMarkerGroupDefinition>(new NoCodeMarkerGroups());
+            return (OptionUIMetadataSettingProvider)container.GetExportedValue<ISettingDescriptorsProvider>();
         }
 
         internal class Services : IJustCodeServiceContainer
