@@ -445,6 +445,26 @@ namespace Telerik.JustCode
             this.CreateFindResults();
             this.StartUIModules();
             this.ShowProgressBar(true);
+            this.SyncSettingsAutomatically();
+        }
+
+        /// <summary>
+        /// When a solution opens: with automatic sync on, syncs the product's settings with the cloud, and with
+        /// the automatic download of the IDE's settings on, downloads them if their cloud copy has changed.
+        /// </summary>
+        void SyncSettingsAutomatically()
+        {
+            CloudSync.IAutomaticSettingsSyncService automaticSettingsSyncService = this.serviceContainer.AutomaticSettingsSyncService;
+            CloudSyncSettings cloudSyncSettings = this.serviceContainer.SettingsService.Get<CloudSyncSettings>();
+            if (automaticSettingsSyncService != null && cloudSyncSettings.EnableAutomaticSync.Value)
+            {
+                automaticSettingsSyncService.SyncJustCodeSettings();
+            }
+
+            if (automaticSettingsSyncService != null && cloudSyncSettings.EnableVSSettingsAutomaticDownload.Value)
+            {
+                automaticSettingsSyncService.SyncVisualStudioSettings();
+            }
         }
 
         /// <summary>

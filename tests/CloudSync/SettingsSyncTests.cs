@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.Threading;
 using CloudServer;
 using Telerik.JustCode.CloudSync;
 using Telerik.JustCode.CloudSync.Interface.Data;
@@ -14,6 +15,8 @@ using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface.Configuration;
+using Telerik.JustCode.UserInterface.Configuration.UI;
 using Xunit;
 
 namespace Tests.CloudSync
@@ -193,6 +196,36 @@ namespace Tests.CloudSync
                 var givesUp = new Context("wrong");
                 Assert.Equal(CloudSyncResult.Canceled, ide.Sync(givesUp).CloudSyncResult);
                 Assert.Equal(2, givesUp.LogonPrompts.Count);
+            }
+        }
+
+        [Fact]
+        public void ASaveInTheOptionsDialogUploadsTheSettingsWhenAutomaticSyncIsOn()
+        {
+            using (var ide = Run("a"))
+            {
+                var authentication = ide.Get<IAuthenticationService>();
+                authentication.AuthenticateAsync(Email, Password).Wait();
+                var automatic = new AutomaticSettingsSyncService { SettingsSyncService = ide.SyncService, ApplicationStateService = ide.State, ApplicationService = ide.Get<IApplicationService>(), AuthenticationService = authentication };
+                var synced = new ManualResetEventSlim();
+                automatic.SyncCompleted += (sender, e) => synced.Set();
+                var dialog = new ConfigurationDialog(new Tests.Options.ConfigurationDialogTests.Services(ide.Settings, automaticSettingsSyncService: automatic));
+
+                dialog.AddOrRemoveModifiedOption(dialog.UserSettings.GetSettingObject<CloudSyncSettings>().EnableAutomaticSync, true, false, "CloudGeneralSettings");
+                dialog.SaveSettings(AfterSaveAction.None);
+                Assert.True(synced.Wait(TimeSpan.FromSeconds(30)));
+                Assert.Equal(CloudSyncResult.JustCodeSettingsSavedToCloud, ide.State.Get<JustCodeLastSyncStatusState>().JCSettingsSyncResult);
+
+                synced.Reset();
+                dialog.AddOrRemoveModifiedOption(dialog.UserSettings.GetSettingObject<CloudSyncSettings>().EnableAutomaticSync, false, false, "CloudGeneralSettings");
+                dialog.SaveSettings(AfterSaveAction.None);
+                Assert.False(synced.Wait(TimeSpan.FromSeconds(2)));
+            }
+
+            using (var ide = Run("b"))
+            {
+                Assert.Equal(CloudSyncResult.JustCodeCloudSettingsSaved, ide.Sync(new Context()).CloudSyncResult);
+                Assert.True(ide.Settings.Get<CloudSyncSettings>().EnableAutomaticSync.Value);
             }
         }
 

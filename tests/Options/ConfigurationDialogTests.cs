@@ -124,10 +124,11 @@ namespace Tests.Options
         {
             readonly IFormattingService formattingService;
 
-            public Services(ISettingsService settingsService, IFormattingService formattingService = null)
+            public Services(ISettingsService settingsService, IFormattingService formattingService = null, IAutomaticSettingsSyncService automaticSettingsSyncService = null)
             {
                 SettingsService = settingsService;
                 this.formattingService = formattingService;
+                AutomaticSettingsSyncService = automaticSettingsSyncService;
             }
 
             public ISettingsService SettingsService { get; private set; }
@@ -135,7 +136,7 @@ namespace Tests.Options
             public ICodeMarkerService ErrorService { get { return null; } }
             public ISolutionExplorerService SolutionExplorerService { get { return null; } }
             public IEditorService EditorService { get { return null; } }
-            public IAutomaticSettingsSyncService AutomaticSettingsSyncService { get { return null; } }
+            public IAutomaticSettingsSyncService AutomaticSettingsSyncService { get; private set; }
             public T GetService<T>() where T : class { return formattingService as T; }
             public System.Collections.Generic.IEnumerable<T> GetServices<T>() { return new T[0]; }
         }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Telerik.JustCode.CloudSync
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace Telerik.JustCode.CloudSync
     /// </summary>
     public interface IAutomaticSettingsSyncService
     {
+        bool IsSyncInProgress { get; }
+
+        event EventHandler SyncCompleted;
+
+        void SyncJustCodeSettings();
+
+        void SyncVisualStudioSettings();
     }
 }

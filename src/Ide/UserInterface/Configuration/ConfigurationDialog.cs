@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Telerik.JustCode.CloudSync;
+using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
 using Telerik.JustCode.Settings.Core;
@@ -12,7 +14,7 @@ namespace Telerik.JustCode.UserInterface.Configuration
     /// <summary>
     /// The state of an open options dialog: a copy of the user settings that its pages edit, the options
     /// changed on each page with a copy of their former value, and the saving of the settings through the
-    /// settings service. The window that shows the pages is ConfigurationWindow.
+    /// settings service (then, with automatic sync on, the cloud sync). The window that shows the pages is ConfigurationWindow.
     /// </summary>
     public class ConfigurationDialog : IConfigurationDialog
     {
@@ -114,6 +116,7 @@ namespace Telerik.JustCode.UserInterface.Configuration
                 this.modifiedOptions.Clear();
                 this.settingsApplied = false;
                 this.UserSettings = this.JustCodeServiceContainer.SettingsService.GetUserSettings();
+                this.SyncAutomatically();
             }
 
             if (afterSaveAction == AfterSaveAction.Close && this.CloseRequested != null)
@@ -135,6 +138,18 @@ namespace Telerik.JustCode.UserInterface.Configuration
             if (this.PageRefreshRequested != null)
             {
                 this.PageRefreshRequested(pageKey);
+            }
+        }
+
+        /// <summary>
+        /// With automatic sync on, syncs the saved settings with the cloud in the background.
+        /// </summary>
+        private void SyncAutomatically()
+        {
+            IAutomaticSettingsSyncService automaticSettingsSyncService = this.JustCodeServiceContainer.AutomaticSettingsSyncService;
+            if (automaticSettingsSyncService != null && this.UserSettings.GetSettingObject<CloudSyncSettings>().EnableAutomaticSync.Value)
+            {
+                automaticSettingsSyncService.SyncJustCodeSettings();
             }
         }
 

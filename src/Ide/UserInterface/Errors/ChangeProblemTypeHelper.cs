@@ -68,6 +68,10 @@ namespace Telerik.JustCode.UserInterface.Errors
             appearance.Value[group.DisplaySettingKey] = new DisplayOption(group.Language, display);
             appearance.IsModified = true;
             this.settingsService.SaveUserSettings(userSettings);
+            if (this.automaticSettingsSyncService != null && userSettings.GetSettingObject<CloudSyncSettings>().EnableAutomaticSync.Value)
+            {
+                this.automaticSettingsSyncService.SyncJustCodeSettings();
+            }
         }
     }
 }
