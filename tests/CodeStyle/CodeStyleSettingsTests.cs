@@ -77,7 +77,7 @@ namespace Tests.CodeStyle
             Assert.All(options, o => Assert.Equal(pageKey + "/" + o.GroupName, o.PageKey));
             // A static label holds no value; every other key leads to its option.
             Assert.All(options.Where(o => o.Type != typeof(StaticLabel)), o => Assert.IsType(o.Type, settings.GetCodeStyleOption(o.Key)));
-            Assert.Contains(options, o => !string.IsNullOrEmpty(o.SelectedPreview) && !string.IsNullOrEmpty(o.DeselectedPreview));
+            Assert.Contains(options, o => o.SelectedPreview.Contains("TO_FORMAT_PREVIEW") && o.DeselectedPreview == string.Empty);
         }
 
         [Fact]
@@ -89,7 +89,8 @@ namespace Tests.CodeStyle
             Assert.Equal("Method", method.Name);
             Assert.Equal("Brace Positions", method.GroupName);
             Assert.Equal(typeof(LearnableEnumCodeStyleOption<BracePosition>), method.Type);
-            Assert.Contains("class Sample", method.SelectedPreview);
+            Assert.StartsWith("// TO_FORMAT_PREVIEW", method.SelectedPreview);
+            Assert.Equal(string.Empty, method.DeselectedPreview);
 
             var maxLineLength = Assert.IsType<NumericCodeStyleOptionUIMetadata>(options.Single(o => o.Name == "Max line length"));
             Assert.Equal(9999, maxLineLength.MaxValue);

@@ -44,20 +44,18 @@ namespace Tests.Options
         }
 
         [Fact]
-        public void ThePreviewOfAnOptionIsFormattedByItsLanguagesFormatterWithTheValueSetOnThePage()
+        public void TheShippedPreviewOfAnOptionIsFormattedByItsLanguagesFormatterWithTheValueSetOnThePage()
         {
             var blocks = new CSharpCodeStyleSettings().GetAllCodeStyleOptions().Single(o => o.GroupName == "Brace Positions" && o.Name == "Blocks");
-            string sample = "// TO_FORMAT_PREVIEW\nclass Sample\n{\nvoid Run(int a)\n{\n// PREVIEW_START\nif(a>0){a=1;}\n// PREVIEW_END\n}\n}";
-            var option = new CodeStyleOptionUIMetadata(blocks.Key, blocks.Name, blocks.GroupName, blocks.SubGroupName, sample, string.Empty, blocks.Type);
 
-            var viewModel = (BracePositionFormatterOptionViewModel)new CodeStyleSettingProvider().CreateOptionViewModels(dialog, option, Language.CSharp).Single();
-            Assert.Equal("if (a > 0)\n{\n    a = 1;\n}", viewModel.Preview.Replace("\r\n", "\n"));
+            var viewModel = (BracePositionFormatterOptionViewModel)new CodeStyleSettingProvider().CreateOptionViewModels(dialog, blocks, Language.CSharp).Single();
+            Assert.Equal("if (value > 0)\n{\n    value--;\n}", viewModel.Preview.Replace("\r\n", "\n"));
 
             viewModel.ToggleValue();
             viewModel.ToggleValue();
 
             Assert.Equal(BracePosition.EndOfLine, viewModel.Value);
-            Assert.Equal("if (a > 0) {\n    a = 1;\n}", viewModel.Preview.Replace("\r\n", "\n"));
+            Assert.Equal("if (value > 0) {\n    value--;\n}", viewModel.Preview.Replace("\r\n", "\n"));
         }
     }
 }

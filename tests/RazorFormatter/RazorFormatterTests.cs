@@ -87,6 +87,17 @@ public int Twice(int x) {
         }
 
         [Fact]
+        public void AHelperGoesOnALineOfItsOwnUnlessTheHelperSettingIsOff()
+        {
+            const string Helper = "<p>a</p> @helper Show(string t) { <b>@t</b> }";
+            var settings = new RazorCodeStyleSettings();
+            settings.NewLines.HelperNewline = false;
+
+            Assert.Equal("<p>a</p>\n@helper Show(string t) { <b>@t</b> }", this.Format(Helper));
+            Assert.Equal(Helper, this.Format(Helper, settings));
+        }
+
+        [Fact]
         public void SingleLineBlocksAreExpandedWhenTheSettingSaysSo()
         {
             var settings = new RazorCodeStyleSettings();

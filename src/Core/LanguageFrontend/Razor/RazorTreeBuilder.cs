@@ -6,9 +6,10 @@ using Telerik.JustCode.CommonLanguageModel.Core;
 namespace Telerik.JustCode.LanguageFrontend.Razor
 {
     /// <summary>
-    /// Scans a Razor file into its tree: the markup as text, and the code blocks `@{ … }`, `@functions { … }`
-    /// and `@section Name { … }` as blocks of `@`, the opening text up to the brace, the body and the closing
-    /// brace (see RazorSyntaxTag). The body of a section is scanned as markup, so blocks in it nest. The body of
+    /// Scans a Razor file into its tree: the markup as text, and the code blocks `@{ … }`, `@functions { … }`,
+    /// `@section Name { … }` and `@helper Name(…) { … }` as blocks of `@`, the opening text up to the brace, the
+    /// body and the closing brace (see RazorSyntaxTag). The body of a section or helper is scanned as markup, so
+    /// blocks in it nest. The body of
     /// a code block ends at the brace that balances its opening one, outside strings, characters and comments.
     /// Razor comments `@* … *@`, `@@` and an `@` inside a word (an e-mail address) are markup.
     /// </summary>
@@ -149,6 +150,13 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
 
                 bodyTag = RazorSyntaxTag.TEXT;
                 return name > brace ? this.Brace(name, end) : -1;
+            }
+
+            if (this.Keyword(i, end, "helper", out brace))
+            {
+                int parameters = this.text.IndexOf(')', brace, end - brace);
+                bodyTag = RazorSyntaxTag.TEXT;
+                return parameters < 0 ? -1 : this.Brace(parameters + 1, end);
             }
 
             return -1;
