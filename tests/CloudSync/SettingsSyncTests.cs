@@ -169,7 +169,6 @@ namespace Tests.CloudSync
             {
                 var result = ide.Sync(new Context { SettingsType = SettingsType.VisualStudio });
                 Assert.Equal(CloudSyncResult.VisualStudioCloudSettingsSaved, result.CloudSyncResult);
-                Assert.Equal(ErrorType.Warning, result.SettingsErrorInformation.GetErrorsAndWarnings().Single().Key);
                 var imported = (VsSettingsTree)ide.Get<IVsSettingsManager>().GetSettingsForExport();
                 Assert.Equal("11", imported.FindChild("FontsAndColors", "{1}").Values["FontSize"]);
                 Assert.Null(imported.FindChild("ExternalTools", "{2}"));

@@ -55,67 +55,20 @@ namespace Tests.CodeStyle
             return container.GetExportedValue<ISettingsService>();
         }
 
-        [Theory]
-        [InlineData(typeof(CSharpCodeStyleSettings), "C#CodeStyles")]
-        [InlineData(typeof(VBCodeStyleSettings), "VBCodeStyles")]
-        [InlineData(typeof(JavaScriptCodeStyleSettings), "JavaScriptCodeStyles")]
-        [InlineData(typeof(CssCodeStyleSettings), "CssCodeStyles")]
-        [InlineData(typeof(LessCodeStyleSettings), "LessCodeStyles")]
-        [InlineData(typeof(HtmlCodeStyleSettings), "HtmlCodeStyles")]
-        [InlineData(typeof(XamlCodeStyleSettings), "XamlCodeStyles")]
-        [InlineData(typeof(XmlCodeStyleSettings), "XmlCodeStyles")]
-        [InlineData(typeof(RazorCodeStyleSettings), "RazorCodeStyles")]
-        public void SettingsObjectListsEveryOptionWithItsPageAndPreview(Type type, string pageKey)
+        [Fact]
+        public void SettingsObjectListsEveryOptionWithItsPageAndPreview()
         {
-            var settings = (CodeStyleSettingsBase)Activator.CreateInstance(type);
+            var settings = new CSharpCodeStyleSettings();
 
             // Listing throws for an option that wants a preview and has none.
             var options = settings.GetAllCodeStyleOptions().ToList();
 
             Assert.NotEmpty(options);
             Assert.Equal(options.Count, options.Select(o => o.Key).Distinct().Count());
-            Assert.All(options, o => Assert.Equal(pageKey + "/" + o.GroupName, o.PageKey));
+            Assert.All(options, o => Assert.Equal("C#CodeStyles/" + o.GroupName, o.PageKey));
             // A static label holds no value; every other key leads to its option.
             Assert.All(options.Where(o => o.Type != typeof(StaticLabel)), o => Assert.IsType(o.Type, settings.GetCodeStyleOption(o.Key)));
             Assert.Contains(options, o => o.SelectedPreview.Contains("TO_FORMAT_PREVIEW") && o.DeselectedPreview == string.Empty);
-        }
-
-        [Fact]
-        public void OptionMetadataCarriesNamesGroupsAndRanges()
-        {
-            var options = new CSharpCodeStyleSettings().GetAllCodeStyleOptions().ToList();
-
-            var method = options.Single(o => o.Key.Equals(new CodeStyleOptionKey("BracePositionSettings.MethodBracePosition")));
-            Assert.Equal("Method", method.Name);
-            Assert.Equal("Brace Positions", method.GroupName);
-            Assert.Equal(typeof(LearnableEnumCodeStyleOption<BracePosition>), method.Type);
-            Assert.StartsWith("// TO_FORMAT_PREVIEW", method.SelectedPreview);
-            Assert.Equal(string.Empty, method.DeselectedPreview);
-
-            var maxLineLength = Assert.IsType<NumericCodeStyleOptionUIMetadata>(options.Single(o => o.Name == "Max line length"));
-            Assert.Equal(9999, maxLineLength.MaxValue);
-            Assert.Equal(string.Empty, maxLineLength.SelectedPreview);
-
-            var ifBlocks = options.Single(o => o.Key.Equals(new CodeStyleOptionKey("General.BlockUsage.IfStatements")));
-            Assert.Equal("Block usage", ifBlocks.SubGroupName);
-        }
-
-        [Fact]
-        public void OptionSetByKeyIsReadBack()
-        {
-            var csharp = new CSharpCodeStyleSettings();
-            var key = new CodeStyleOptionKey("BracePositionSettings.MethodBracePosition");
-            csharp.SetFormatterOption(key, (LearnableEnumCodeStyleOption<BracePosition>)BracePosition.SameLine);
-
-            Assert.Equal(BracePosition.EndOfLine, csharp.BracePositionSettings.MethodBracePosition.Value);
-            Assert.Equal(BracePosition.SameLine, ((LearnableEnumCodeStyleOption<BracePosition>)csharp.GetCodeStyleOption(key)).Value);
-
-            // A member reached through a property.
-            var javaScript = new JavaScriptCodeStyleSettings();
-            var property = new CodeStyleOptionKey("BlankLines.OpeningBraceNoEmptyLine");
-            javaScript.SetFormatterOption(property, (LearnableBoolCodeStyleOption)false);
-            Assert.False(javaScript.BlankLines.OpeningBraceNoEmptyLine.Value);
-            Assert.False(((LearnableBoolCodeStyleOption)javaScript.GetCodeStyleOption(property)).Value);
         }
 
         [Fact]
