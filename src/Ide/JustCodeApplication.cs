@@ -55,31 +55,31 @@ namespace Telerik.JustCode
         /// The command group of the package's commands, as the command table (Menus.vsct)
         /// declares it; the command ids within it are the commands' VSCommandId.
         /// </summary>
-        static readonly Guid CommandSet = new Guid("a21c6e6c-f9ac-40e1-bb5b-0042c1041f67");
+        private static readonly Guid CommandSet = new Guid("a21c6e6c-f9ac-40e1-bb5b-0042c1041f67");
 
-        const string EngineName = "Engine";
+        private const string EngineName = "Engine";
 
-        static readonly JustCodeApplication instance = new JustCodeApplication();
+        private static readonly JustCodeApplication instance = new JustCodeApplication();
 
-        readonly JustCodeStateManager stateManager = new JustCodeStateManager();
-        readonly Dictionary<VSUniqueGuidId, ICommandDefinition> engineCommands = new Dictionary<VSUniqueGuidId, ICommandDefinition>();
-        readonly JustCodeCommandMap commands = new JustCodeCommandMap(CommandSet);
+        private readonly JustCodeStateManager stateManager = new JustCodeStateManager();
+        private readonly Dictionary<VSUniqueGuidId, ICommandDefinition> engineCommands = new Dictionary<VSUniqueGuidId, ICommandDefinition>();
+        private readonly JustCodeCommandMap commands = new JustCodeCommandMap(CommandSet);
 
-        Package package;
-        DTE applicationObject;
-        FindResultsToolWindowHelper findResults;
-        EngineSolutionConnection engineSolution;
+        private Package package;
+        private DTE applicationObject;
+        private FindResultsToolWindowHelper findResults;
+        private EngineSolutionConnection engineSolution;
 
         // Kept in a field: the automation object raises events only while its event object lives.
-        SolutionEvents solutionEvents;
+        private SolutionEvents solutionEvents;
 
-        ComposablePartCatalog solutionOpenCatalog;
-        CompositionContainer startupContainer;
-        CompositionContainer solutionContainer;
-        CompositionServiceContainer serviceContainer;
-        IApplicationStateService applicationStateService;
-        ISettingsService settingsService;
-        IToolEngine engine;
+        private ComposablePartCatalog solutionOpenCatalog;
+        private CompositionContainer startupContainer;
+        private CompositionContainer solutionContainer;
+        private CompositionServiceContainer serviceContainer;
+        private IApplicationStateService applicationStateService;
+        private ISettingsService settingsService;
+        private IToolEngine engine;
 
         JustCodeApplication()
         {
@@ -282,7 +282,7 @@ namespace Telerik.JustCode
             return arguments.ToArray();
         }
 
-        void Start()
+        private void Start()
         {
             Stopwatch stopwatch = Stopwatch.StartNew();
 
@@ -363,7 +363,7 @@ namespace Telerik.JustCode
         /// The engine in the analysis server program when the analysis settings ask for a 64-bit
         /// process and the system can run one; otherwise the engine in this process.
         /// </summary>
-        static IToolEngine CreateEngine(IEngineServicesFactory engineServicesFactory, ISettingsService settingsService)
+        private static IToolEngine CreateEngine(IEngineServicesFactory engineServicesFactory, ISettingsService settingsService)
         {
             if (settingsService.Get<AnalysisSettings>().Use64BitAnalysisProcess && Environment.Is64BitOperatingSystem)
             {
@@ -378,12 +378,12 @@ namespace Telerik.JustCode
         /// The engine side's settings sync service gives way to the IDE side's, which asks for the terms
         /// of service in a dialog.
         /// </summary>
-        static bool IsNotReplacedOnIdeSide(ComposablePartDefinition part)
+        private static bool IsNotReplacedOnIdeSide(ComposablePartDefinition part)
         {
             return ReflectionModelServices.GetPartType(part).Value != typeof(CloudSync.SettingsSyncService);
         }
 
-        void SetThreadHelperAdapter()
+        private void SetThreadHelperAdapter()
         {
             ThreadHelperAdapter adapter = this.startupContainer.GetExportedValueOrDefault<ThreadHelperAdapter>();
             if (adapter == null)
@@ -401,7 +401,7 @@ namespace Telerik.JustCode
         /// command id. A command that cannot be created is logged and left out; of two with the
         /// same id the later one is kept.
         /// </summary>
-        void MapCommands()
+        private void MapCommands()
         {
             this.engineCommands.Clear();
             foreach (Lazy<ICommandDefinition> export in this.startupContainer.GetExports<ICommandDefinition>())
@@ -426,7 +426,7 @@ namespace Telerik.JustCode
         /// version names for them; nothing when the user applied no profile. A command that the IDE
         /// does not know is left out.
         /// </summary>
-        void ApplyKeyBindings()
+        private void ApplyKeyBindings()
         {
             CommonLanguageModel.KeyBindings.KeyBindingProfile profile;
             if (!IdeKeyBindings.TryGetChosenProfile(this.applicationStateService.Get<ApplicationState>().KeyBindingProfilesSettings, JCEnvironment.VisualStudioVersion.MajorVersion, out profile))
@@ -461,7 +461,7 @@ namespace Telerik.JustCode
         /// The selection in the active text document, or no selection when there is none. Lines
         /// and columns are 1-based and the end is exclusive, as the IDE reports them.
         /// </summary>
-        SelectionContext GetSelectionContext()
+        private SelectionContext GetSelectionContext()
         {
             Document document = this.applicationObject.ActiveDocument;
             TextSelection selection = document != null ? document.Selection as TextSelection : null;
@@ -481,7 +481,7 @@ namespace Telerik.JustCode
         /// Creates the container of the solution-open parts over the startup container, and points
         /// the service container at it.
         /// </summary>
-        void OnSolutionOpened()
+        private void OnSolutionOpened()
         {
             if (this.solutionContainer != null)
             {
@@ -501,7 +501,7 @@ namespace Telerik.JustCode
         /// When a solution opens: with automatic sync on, syncs the product's settings with the cloud, and with
         /// the automatic download of the IDE's settings on, downloads them if their cloud copy has changed.
         /// </summary>
-        void SyncSettingsAutomatically()
+        private void SyncSettingsAutomatically()
         {
             CloudSync.IAutomaticSettingsSyncService automaticSettingsSyncService = this.serviceContainer.AutomaticSettingsSyncService;
             CloudSyncSettings cloudSyncSettings = this.serviceContainer.SettingsService.Get<CloudSyncSettings>();
@@ -544,7 +544,7 @@ namespace Telerik.JustCode
         /// Creates the find results of the solution, shown in the package's find-results tool window,
         /// and hands it to the solution's parts.
         /// </summary>
-        void CreateFindResults()
+        private void CreateFindResults()
         {
             try
             {
@@ -566,7 +566,7 @@ namespace Telerik.JustCode
         /// Initializes the UI modules and has the engine hand its data to them by the data's type.
         /// A module that cannot be created is logged and left out.
         /// </summary>
-        void StartUIModules()
+        private void StartUIModules()
         {
             var dataHandler = new UIModuleDataHandler();
             foreach (Lazy<IUIModule> export in this.solutionContainer.GetExports<IUIModule>())
@@ -588,7 +588,7 @@ namespace Telerik.JustCode
         /// <summary>
         /// Shows or hides the status bar strip of the solution's parts, when the IDE version has one.
         /// </summary>
-        void ShowProgressBar(bool show)
+        private void ShowProgressBar(bool show)
         {
             Try(() =>
             {
@@ -604,7 +604,7 @@ namespace Telerik.JustCode
             });
         }
 
-        void OnSolutionClosed()
+        private void OnSolutionClosed()
         {
             if (this.solutionContainer == null)
             {
@@ -634,7 +634,7 @@ namespace Telerik.JustCode
             this.solutionContainer = null;
         }
 
-        void ReleaseParts()
+        private void ReleaseParts()
         {
             Try(() =>
             {
@@ -674,7 +674,7 @@ namespace Telerik.JustCode
             });
         }
 
-        static void Try(Action action)
+        private static void Try(Action action)
         {
             try
             {
@@ -686,7 +686,7 @@ namespace Telerik.JustCode
             }
         }
 
-        void Raise(EventHandler handler)
+        private void Raise(EventHandler handler)
         {
             if (handler != null)
             {

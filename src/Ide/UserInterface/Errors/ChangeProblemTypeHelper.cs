@@ -17,11 +17,11 @@ namespace Telerik.JustCode.UserInterface.Errors
     /// </summary>
     public class ChangeProblemTypeHelper
     {
-        readonly CodeMarker codeMarker;
-        readonly IApplicationService applicationService;
-        readonly ISettingsService settingsService;
-        readonly ICodeMarkerService codeMarkerService;
-        readonly IAutomaticSettingsSyncService automaticSettingsSyncService;
+        private readonly CodeMarker codeMarker;
+        private readonly IApplicationService applicationService;
+        private readonly ISettingsService settingsService;
+        private readonly ICodeMarkerService codeMarkerService;
+        private readonly IAutomaticSettingsSyncService automaticSettingsSyncService;
 
         public ChangeProblemTypeHelper(CodeMarker codeMarker, IApplicationService applicationService, ISettingsService settingsService, ICodeMarkerService codeMarkerService, IAutomaticSettingsSyncService automaticSettingsSyncService)
         {
