@@ -26,9 +26,9 @@ namespace Tests.Editor
             var quickFixes = new QuickFixesUI { UnderliningsManager = container.GetExportedValue<IUnderliningsManager>(), EditorService = editor, ErrorService = new ProgressBarServiceTests.Markers() };
             module.Initialize();
 
-            module.HandleData(Data(CodeMarkerAppearance.Warning, 2, 3), null);
-            module.HandleData(Data(CodeMarkerAppearance.Warning, 5, ProgressBarServiceTests.Markers.IgnoredLine), null);
-            module.HandleData(Data(CodeMarkerAppearance.CyclomaticComplexity, 3), null);
+            module.HandleData(ProgressBarServiceTests.Data(File.Path, CodeMarkerAppearance.Warning, 2, 3), null);
+            module.HandleData(ProgressBarServiceTests.Data(File.Path, CodeMarkerAppearance.Warning, 5, ProgressBarServiceTests.Markers.IgnoredLine), null);
+            module.HandleData(ProgressBarServiceTests.Data(File.Path, CodeMarkerAppearance.CyclomaticComplexity, 3), null);
 
             Assert.Equal(new Location(5, 1), FixAt(quickFixes, editor, new Location(5, 8)));
             Assert.Equal(new Location(3, 8), FixAt(quickFixes, editor, new Location(3, 8)));
@@ -40,11 +40,6 @@ namespace Tests.Editor
             editor.Caret = caret;
             quickFixes.FixError();
             return editor.Caret;
-        }
-
-        static CodeMarkersData Data(CodeMarkerAppearance appearance, params int[] lines)
-        {
-            return new CodeMarkersData(File, appearance, lines.Select(line => new CodeMarker(File, new CodeSpan(line, 1, line, 5), "group", appearance)).ToList());
         }
     }
 }

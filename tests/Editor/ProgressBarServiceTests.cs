@@ -68,7 +68,7 @@ namespace Tests.Editor
             Assert.Equal(4, new ErrorListViewModel(manager, new Markers(), gotoManager, null, null).Problems.Count);
         }
 
-        static CodeMarkersData Data(string file, CodeMarkerAppearance appearance, params int[] lines)
+        internal static CodeMarkersData Data(string file, CodeMarkerAppearance appearance, params int[] lines)
         {
             var path = new FilePath(file);
             return new CodeMarkersData(path, appearance, lines.Select(line => new CodeMarker(path, new CodeSpan(line, 1, line, 2), "group", appearance)).ToList());
