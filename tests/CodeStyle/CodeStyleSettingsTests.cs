@@ -27,8 +27,8 @@ using Xunit;
 namespace Tests.CodeStyle
 {
     /// <summary>
-    /// The code style settings objects: their options as the option pages list them, set and read by key, learned
-    /// from code, stored through the settings store (composed from Core as the program composes it), and read across
+    /// The code style settings objects: their options as the option pages list them, learned from code, stored
+    /// through the settings store (composed from Core as the program composes it), kept in range, and read across
     /// languages.
     /// </summary>
     [Collection("JustCodeConfig")]

@@ -145,28 +145,17 @@ namespace Tests.IdeCommands
             Assert.Equal(Sample.Replace("{}Log(count);", "{Log(count);}"), Apply(Sample, modifications));
             // the caret at the statement's end before the changes, which move it before the brace
             Assert.Equal(new CodeSpan(5, 37, 5, 37), Assert.IsType<SelectModification>(modifications[0]).CodeSpan);
+            // with the caret after the brace the text stays as it is
+            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 26, 5, 26))));
 
             var inProject = this.Open("InProject.cs", Sample, false, "/src/App/App.csproj");
             Assert.Equal(3, this.Perform("MoveClosingBrace", new SelectionContext(inProject, new CodeSpan(5, 25, 5, 25))).Count);
-        }
 
-        [Fact]
-        public void MoveClosingBraceMovesTheBraceOfABlockWithAStatementBeforeIt()
-        {
+            // a block with a statement before the brace takes the statement after it in too
             string code = Sample.Replace("{}Log(count);", "{Log(count);}Log(-count);");
-            var file = this.Open("Sample.cs", code);
-
-            var modifications = this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 36, 5, 36)));
-
+            var withStatement = this.Open("WithStatement.cs", code);
+            modifications = this.Perform("MoveClosingBrace", new SelectionContext(withStatement, new CodeSpan(5, 36, 5, 36)));
             Assert.Equal(Sample.Replace("{}Log(count);", "{Log(count);Log(-count);}"), Apply(code, modifications));
-        }
-
-        [Fact]
-        public void MoveClosingBraceLeavesTheTextAloneWithTheCaretAfterTheBrace()
-        {
-            var file = this.Open("Sample.cs", Sample);
-
-            Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 26, 5, 26))));
         }
 
         [Fact]

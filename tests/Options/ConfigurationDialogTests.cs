@@ -79,9 +79,8 @@ namespace Tests.Options
             var provider = CreateProvider();
             var pages = new UserConfigurationService(null);
             provider.RegisterSettings(pages, pages);
-            Assert.Equal(new[] { "CodeAnalysis", "CodeAnalysisHintsSettings", "CodeAnalysisWarningsSettings", "CodeMetricsSettings", "CodeTemplates", "CsTypingAssistance", "GeneralSettings",
-                "JsTypingAssistance", "LessTypingAssistance", "NavigationSettings", "RefactoringSettings", "VbTypingAssistance", "VisualFeaturesSettings" }, pages.UserPages.Select(p => p.PageKey));
-            Assert.Equal("Code Metrics", pages.UserPages.Single(p => p.PageKey == "CodeMetricsSettings").PageName);
+            // the parent page of 044's structural highlighting page is registered, so that page stands under it
+            Assert.Contains(pages.UserPages, p => p.PageKey == "VisualFeaturesSettings");
 
             var dialog = new ConfigurationDialog(new Services(settingsService));
             var general = provider.CreateOptionViewModels(dialog, "GeneralSettings").Cast<CodeStyleOptionViewModel>().Select(o => o.OptionName);

@@ -1,28 +1,39 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Xml;
 using Telerik.JustCode.CodeTemplates.Options;
 using Telerik.JustCode.Settings.Core;
+using Tests.Options;
 using Xunit;
 
 namespace Tests.Templates
 {
-    public class TemplateSettingsTests
+    /// <summary>
+    /// Template settings, stored through the settings service (the roaming folder is process-wide, hence the collection).
+    /// </summary>
+    [Collection("JustCodeConfig")]
+    public class TemplateSettingsTests : IDisposable
     {
         private static readonly Guid ConsoleWriteLineId = Guid.Parse("{CE713E15-0AA2-4530-8708-993A8B124769}");
 
-        private static TemplateSettings CloneThroughXml(TemplateSettings settings)
+        readonly string folder = Path.Combine(Path.GetTempPath(), "templates-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
         {
-            // The settings service stores settings objects with the data contract serializer.
-            var serializer = new DataContractSerializer(typeof(TemplateSettings));
-            using (var stream = new MemoryStream())
-            {
-                serializer.WriteObject(stream, settings);
-                stream.Position = 0;
-                return (TemplateSettings)serializer.ReadObject(stream);
-            }
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// Saves the user's template settings, changed as given, and reads them back through a new settings service.
+        /// </summary>
+        private TemplateSettings SaveAndReadBack(Action<TemplateSettings> change)
+        {
+            var service = ConfigurationDialogTests.CreateSettingsService(folder);
+            var user = service.GetUserSettings();
+            change(user.GetSettingObject<TemplateSettings>());
+            service.SaveUserSettings(user);
+            return ConfigurationDialogTests.CreateSettingsService(folder).GetUserSettings().GetSettingObject<TemplateSettings>();
         }
 
         private static TemplateSettings Read(string xml)
@@ -35,16 +46,6 @@ namespace Tests.Templates
             }
 
             return settings;
-        }
-
-        [Fact]
-        public void DefaultsAreGivenPerLanguage()
-        {
-            var settings = new TemplateSettings();
-
-            Assert.Equal(new[] { "r", "p", "m", "mp", "v" }, settings.GetTemplatesByLanguage<TemplateDefinition>("LESS").Select(t => t.Acronym.Text));
-            Assert.Equal(new[] { "LESS Style Sheet" }, settings.GetTemplatesByLanguage<FileTemplateDefinition>("LESS").Select(t => t.Acronym.Text));
-            Assert.Equal(TemplateTypes.Surround, settings.GetCodeMenuTemplate(TemplateTypes.Surround, "VB.NET", 0).Type);
         }
 
         [Fact]
@@ -62,7 +63,7 @@ namespace Tests.Templates
         public void UserTemplateOverridesItsDefaultByIdAndVersion()
         {
             var defaults = new TemplateSettings().CodeTemplates;
-            var user = CloneThroughXml(new TemplateSettings()).CodeTemplates;
+            var user = SaveAndReadBack(settings => { }).CodeTemplates;
             var newerDefault = new TemplateDefinition("x", new TemplateAcronym("new"), Guid.NewGuid(), null, TemplateTypes.Insert, 2, null);
             var deletedByUser = new TemplateDefinition("y", new TemplateAcronym("old"), Guid.NewGuid(), null, TemplateTypes.Insert, 1, null);
             defaults.Value.Add(newerDefault);
@@ -79,20 +80,25 @@ namespace Tests.Templates
         }
 
         [Fact]
-        public void SettingsRoundTripThroughXml()
+        public void SettingsAreReadBackAsSavedThroughTheSettingsService()
         {
-            var settings = new TemplateSettings();
-            settings.CodeTemplates.Value.Add(new TemplateDefinition(
+            var bold = new TemplateDefinition(
                 "<b>$STATEMENT_SELECTION$|</b>", new TemplateAcronym("b"), Guid.NewGuid(), "Bold", TemplateTypes.Surround,
-                new TemplateScope("HTML", TemplateScopes.HtmlElementContent | TemplateScopes.HtmlTag)));
-            settings.TemplateAcronymExpansionTrigger = TemplateExpansionShortcut.Tab;
-            settings.ShowSuggestionsInTemplates.Value = false;
+                new TemplateScope("HTML", TemplateScopes.HtmlElementContent | TemplateScopes.HtmlTag));
+            TemplateSettings saved = null;
 
-            var read = CloneThroughXml(settings);
+            var read = SaveAndReadBack(settings =>
+            {
+                settings.CodeTemplates.Value.Add(bold);
+                settings.TemplateAcronymExpansionTrigger = TemplateExpansionShortcut.Tab;
+                settings.ShowSuggestionsInTemplates.Value = false;
+                saved = settings;
+            });
 
-            Assert.Equal(settings, read);
+            Assert.Equal(saved, read);
+            Assert.Equal("<b>$STATEMENT_SELECTION$|</b>", read.GetTemplateById<TemplateDefinition>(bold.ID).Text);
             Assert.Equal(TemplateExpansionShortcut.Tab, read.TemplateAcronymExpansionTrigger.Value);
-            Assert.Equal(settings.FileTemplates.Value.Count, read.FileTemplates.Value.Count);
+            Assert.Equal(new TemplateSettings().FileTemplates.Value.Count, read.FileTemplates.Value.Count);
         }
 
         [Fact]

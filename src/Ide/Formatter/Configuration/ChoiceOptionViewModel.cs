@@ -20,11 +20,6 @@ namespace Telerik.JustCode.Formatter.Configuration
             this.values = values;
         }
 
-        public IList<T> Values
-        {
-            get { return this.values; }
-        }
-
         public override void ToggleValue()
         {
             this.Value = this.values[(this.values.IndexOf(this.Value) + 1) % this.values.Count];

@@ -105,7 +105,11 @@ namespace Telerik.JustCode.UserInterface.Theme
                 {
                     color.Value(ThemeColors.HighlightingPaletteInstance, FromOle(read(items.Item(color.Key))));
                 }
-                catch (Exception ex) when (ex is ArgumentException || ex is System.Runtime.InteropServices.COMException)
+                catch (ArgumentException)
+                {
+                    // The IDE's text editor has no item of that name.
+                }
+                catch (System.Runtime.InteropServices.COMException)
                 {
                     // The IDE's text editor has no item of that name.
                 }
