@@ -434,9 +434,15 @@ describe(""Calculator"", function () {
         [Fact]
         public void ANamespaceNamedAgainstItsPolicyGetsAMarker()
         {
-            var markers = this.Analyze<CodeMarkersData>("Demo.cs", "namespace Demo.lower_case\n{\n}\n").Single(m => m.Appearance.IsWarning()).Markers;
+            // each part of a dotted name names a namespace, and the fix renames the part
+            this.editor.SelectedFix = 0;
+            var markers = this.Analyze<CodeMarkersData>("Demo.cs", "namespace Demo.lower_case\n{\n}\nnamespace demo.Good.Fine\n{\n}\n",
+                file => this.engine.PerformCommandAndWait("QuickFixes", new SelectionContext(file, new CodeSpan(4, 12, 4, 12)), null)).Single(m => m.Appearance.IsWarning()).Markers;
 
-            Assert.Equal(new CodeSpan(1, 16, 1, 26), Assert.Single(markers).CodeSpan);
+            Assert.Equal(new[] { new CodeSpan(1, 16, 1, 26), new CodeSpan(4, 11, 4, 15) }, markers.Select(m => m.CodeSpan));
+            var rename = this.editor.Received.OfType<ModificationsData>().SelectMany(m => m.Modifications).Cast<ReplaceTextRegionModification>().Single();
+            Assert.Equal(new CodeSpan(4, 11, 4, 15), rename.CodeSpan);
+            Assert.Equal("Demo", rename.Text);
         }
     }
 }

@@ -135,6 +135,8 @@ margin:0 -1px;
         public void LessOperationsInAValueOfSeveralPartsAreSpaced()
         {
             Assert.Equal("a { padding: @pad * 2 @pad + 1px; }", this.Format("a { padding: @pad*2 @pad+1px; }", LanguageNames.Less));
+            // in a list separated by commas and in mixin arguments
+            Assert.Equal("a { box-shadow: @a * 2 0 red, 0 @b + 1 blue; .m(@a * 2;@b + 1); }", this.Format("a { box-shadow: @a*2 0 red, 0 @b+1 blue; .m(@a*2;@b+1); }", LanguageNames.Less));
         }
     }
 }

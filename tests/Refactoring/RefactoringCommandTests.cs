@@ -96,6 +96,20 @@ class Members
     {
         return ""me: "" + this;
     }
+
+    static List<T> Kept<T>(IEnumerable<T> source, Func<T, bool> keep) where T : IComparable<T>
+    {
+        var result = source.Where(keep).ToList();
+        result.Reverse();
+        return result;
+    }
+
+    void Assigned(int a, int b)
+    {
+        int total;
+        total = a + b;
+        Console.WriteLine(total);
+    }
 }
 ";
 
@@ -216,6 +230,11 @@ class Members
         return c;
     }
 "), result);
+
+            // a variable the statements only assign is not passed in
+            result = this.Perform(Members, "ExtractMethod", new CodeSpan(52, 9, 52, 23));
+            Assert.Contains("total = NewMethod(a, b);", result);
+            Assert.Contains("private int NewMethod(int a, int b)\n    {\n        int total;\n        total = a + b;\n        return total;\n    }", result);
         }
 
         [Fact]
@@ -316,6 +335,11 @@ class Numbers
 
             Assert.Contains("return NewMethod<T>(first);", result);
             Assert.Contains("private static T NewMethod<T>(T first)", result);
+
+            // statements whose variables' types are made of the type parameter, which keeps its constraint
+            result = this.Perform(Members, "ExtractMethod", new CodeSpan(44, 9, 45, 26));
+            Assert.Contains("List<T> result = NewMethod<T>(source, keep);", result);
+            Assert.Contains("private static List<T> NewMethod<T>(IEnumerable<T> source, Func<T, bool> keep)\n        where T : IComparable<T>\n    {", result);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp.Syntax;
 using Telerik.JustCode.CodeStyleSettings;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
@@ -72,7 +73,7 @@ namespace Telerik.JustCode.NamingConventions
             var tree = context.GetTree(file);
             var model = context.GetModel(tree);
             var found = new List<KeyValuePair<CodeMarker, string>>();
-            var declared = tree.GetRoot().DescendantNodes().Select(node => model.GetDeclaredSymbol(node)).Where(s => s != null && !s.IsImplicitlyDeclared).Distinct(SymbolEqualityComparer.Default);
+            var declared = tree.GetRoot().DescendantNodes().Select(node => Declared(model, node)).Where(s => s != null && !s.IsImplicitlyDeclared).Distinct(SymbolEqualityComparer.Default);
             foreach (var symbol in declared)
             {
                 var location = symbol.Locations.FirstOrDefault(l => l.SourceTree == tree);
@@ -187,6 +188,14 @@ namespace Telerik.JustCode.NamingConventions
                 : null;
         }
 
+        /// <summary>
+        /// The symbol the node declares; each part of a dotted namespace name declares a namespace.
+        /// </summary>
+        private static ISymbol Declared(SemanticModel model, SyntaxNode node)
+        {
+            return model.GetDeclaredSymbol(node) ?? (node.Parent is QualifiedNameSyntax && node.Ancestors().SkipWhile(a => a is QualifiedNameSyntax).First() is BaseNamespaceDeclarationSyntax ? model.GetSymbolInfo(node).Symbol : null);
+        }
+
         private static bool DerivesFrom(INamedTypeSymbol type, string baseName)
         {
             for (var current = type.BaseType; current != null; current = current.BaseType)
@@ -245,7 +254,7 @@ namespace Telerik.JustCode.NamingConventions
             var context = typeSystem.GetSemanticContext(file);
             var tree = context.GetTree(file);
             var start = context.GetPosition(tree, declaration.StartLocation);
-            var symbol = tree.GetRoot().DescendantNodes().Select(node => context.GetModel(tree).GetDeclaredSymbol(node))
+            var symbol = tree.GetRoot().DescendantNodes().Select(node => Declared(context.GetModel(tree), node))
                 .FirstOrDefault(s => s != null && s.Locations.Any(l => l.SourceTree == tree && l.SourceSpan.Start == start));
             if (symbol == null)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis.CSharp.Syntax;
 using Telerik.JustCode.CommonLanguageModel;
 
 namespace Telerik.JustCode.LanguageFrontend.CSharp
@@ -131,7 +132,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         public IMethodDeclaration Method(IDocComment docComment, IAttributes attributes, IModifiers modifiers, ITypeName typeName, IIdentifier identifier, ITypeParameters typeParameters, IParameters parameters, IBlock body)
         {
             var method = new CSConstruct(
-                c => Code(docComment) + Code(attributes) + (modifiers.Text.Length > 0 ? modifiers.Text + " " : string.Empty) + typeName.Text + " " + identifier.Name + Code(typeParameters) + parameters.Text + "\n" + body.Text,
+                c => Code(docComment) + Code(attributes) + (modifiers.Text.Length > 0 ? modifiers.Text + " " : string.Empty) + typeName.Text + " " + identifier.Name + Code(typeParameters) + parameters.Text + Constraints(typeParameters) + "\n" + body.Text,
                 typeof(IMethodDeclaration), typeof(IMemberDeclaration)) { typeName = typeName };
             method.Identifier = identifier;
             return method;
@@ -245,6 +246,16 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         public IVariableDeclaration Variable(ITypeName typeName, IExpression initExpression)
         {
             return this.Variable(typeName, this.None<IIdentifier>(), initExpression);
+        }
+
+        /// <summary>
+        /// The where clauses that the method where new code is being put gives its type parameters of these names.
+        /// </summary>
+        private static string Constraints(ITypeParameters typeParameters)
+        {
+            var names = typeParameters.TypeParameters.Select(t => t.Text).ToList();
+            var method = CSType.place == null ? null : CSType.place.File.Root.FindToken(CSType.place.Start).Parent.AncestorsAndSelf().OfType<MethodDeclarationSyntax>().FirstOrDefault();
+            return method == null ? string.Empty : string.Concat(method.ConstraintClauses.Where(c => names.Contains(c.Name.Identifier.ValueText)).Select(c => " " + c));
         }
 
         private static string Code(IConstruct construct)

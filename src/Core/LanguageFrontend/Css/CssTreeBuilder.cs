@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Abstraction;
 using Telerik.JustCode.CommonLanguageModel.Core;
@@ -15,7 +16,9 @@ namespace Telerik.JustCode.LanguageFrontend.Css
     /// a page rule holds "@page", its selector (synthetic when absent) and "{" at index 2;
     /// a declaration holds its property, ":", the value (an assignment) and ";";
     /// a value is a comma expression of sequences of infix expressions of terms (functions,
-    /// parenthesized operations and tokens), each level present only when it holds more than one part.
+    /// parenthesized operations and tokens), each level present only when it holds more than one part;
+    /// the value of a declaration or of a mixin's parameter or argument is an assignment that holds the
+    /// values separated by spaces itself, and each value of its comma expression is an assignment too.
     /// </summary>
     internal class CssTreeBuilder
     {
@@ -662,8 +665,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         }
 
         /// <summary>
-        /// A declaration or a LESS variable: its name, ":", the value as an assignment (its values separated by spaces
-        /// are its children) and ";".
+        /// A declaration or a LESS variable: its name, ":", the value as an assignment and ";".
         /// </summary>
         private void Declaration(Node parent, int tag, int end)
         {
@@ -677,8 +679,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             var part = this.List(0);
             if (part != null)
             {
-                // values separated by spaces are the assignment's own parts, as the operator spacing reads them
-                foreach (var expression in part.Tag == CssTags.SequenceExpression ? part.Children : new List<CssValuePart> { part })
+                foreach (var expression in Assignment(part).Children)
                 {
                     this.Emit(value, expression);
                 }
@@ -739,12 +740,12 @@ namespace Telerik.JustCode.LanguageFrontend.Css
                     var parameter = this.Open(node, CssTags.MixinParameterExpression);
                     this.Leaf(parameter);
                     this.Leaf(parameter);
-                    this.EmitValue(parameter, this.Sequence(StopComma | StopParen | StopSemicolon));
+                    this.EmitAssignment(parameter, this.Sequence(StopComma | StopParen | StopSemicolon));
                     this.Close(parameter, parameterFirst);
                 }
                 else
                 {
-                    this.EmitValue(node, this.Sequence(StopComma | StopParen | StopSemicolon));
+                    this.EmitAssignment(node, this.Sequence(StopComma | StopParen | StopSemicolon));
                 }
 
                 tag = this.TagAt(this.pos);
@@ -847,6 +848,29 @@ namespace Telerik.JustCode.LanguageFrontend.Css
             {
                 this.Emit(parent, part);
             }
+        }
+
+        private void EmitAssignment(Node parent, CssValuePart part)
+        {
+            if (part != null)
+            {
+                this.Emit(parent, Assignment(part));
+            }
+        }
+
+        /// <summary>
+        /// The value as an assignment, as the operator spacing reads it: its parts are the values separated by spaces,
+        /// or the list separated by commas with each of its values an assignment, so each operation is right under one.
+        /// </summary>
+        private static CssValuePart Assignment(CssValuePart part)
+        {
+            if (part.Tag == CssTags.CommaExpression)
+            {
+                part = new CssValuePart { Tag = part.Tag, First = part.First, Last = part.Last, Children = part.Children.Select(c => c.Tag == CssTags.Comma ? c : Assignment(c)).ToList() };
+            }
+
+            var parts = part.Tag == CssTags.SequenceExpression ? part.Children : new List<CssValuePart> { part };
+            return new CssValuePart { Tag = CssTags.Assignment, First = part.First, Last = part.Last, Children = parts };
         }
 
         private bool IsStop(int tag, int stops)

@@ -161,18 +161,21 @@ namespace Telerik.JustCode.Refactoring
                     types.Add(typeName.Type);
                 }
             }
-            foreach (var varAccess in construct.AllChilds<IVariableAccess>())
+            // the variables' types, and the element types and type arguments they are made of
+            var variableTypes = construct.AllChilds<IVariableAccess>().Select(x => x.Type).ToList();
+            for (int i = 0; i < variableTypes.Count; i++)
             {
                 IType type;
-                if (varAccess.Type.Is<IArrayType>())
+                if (variableTypes[i].Is<IArrayType>())
                 {
-                    type = varAccess.Type.As<IArrayType>().ElementType;
+                    type = variableTypes[i].As<IArrayType>().ElementType;
                 }
                 else
                 {
-                    type = varAccess.Type;
+                    type = variableTypes[i];
                 }
 
+                variableTypes.AddRange(type.As<IDeclaredType>().TypeArguments);
                 if (type.Is<IMethodTypeParameterType>() && !types.Contains(type))
                 {
                     types.Add(type);

@@ -107,6 +107,7 @@ namespace Telerik.JustCode.Refactoring
             {
                 string nameForTheReturned = string.Empty;
                 IExpression replacementSubExpression = null;
+                IStatement declaration = null;
                 IVariableDeclaration remainingVariable = null;
 
                 if (this.parameters.Count(p => p.IsRef) == 1 || variableRemain)
@@ -127,6 +128,12 @@ namespace Telerik.JustCode.Refactoring
                         type = parameter.TypeName.Type;
                         nameForTheReturned = parameter.Identifier.Name;
                         replacementSubExpression = this.language.VariableAccess(this.language.Identifier(nameForTheReturned));
+                        if (!this.statementSequence.AllChilds<IVariableAccess>().Any(x => x.IsReadAccessed() && this.language.AreNamesEqual(x.Identifier.Name, nameForTheReturned)))
+                        {
+                            // one the selection only assigns is not passed in; the new method declares it
+                            this.parameters.Remove(parameter);
+                            declaration = this.language.Variable(parameter.TypeName, this.language.Identifier(nameForTheReturned), this.language.None<IExpression>());
+                        }
                     }
                 }
                 else
@@ -140,7 +147,7 @@ namespace Telerik.JustCode.Refactoring
 
                 if (returnVariable)
                 {
-                    this.PrepareTheStatementsWhenWeReturnValue(this.statementSequence, methodInvocation, nameForTheReturned, variableRemain, remainingVariable, replacementSubExpression, out replaceStatement, out modifiedStatements);
+                    this.PrepareTheStatementsWhenWeReturnValue(this.statementSequence, methodInvocation, nameForTheReturned, variableRemain, remainingVariable, replacementSubExpression, declaration, out replaceStatement, out modifiedStatements);
                 }
                 else
                 {
@@ -188,7 +195,7 @@ namespace Telerik.JustCode.Refactoring
             replaceStatement = language.ExpressionStatement(methodInvocation);
         }
 
-        private void PrepareTheStatementsWhenWeReturnValue(IStatementSequence originalStmts, IMethodInvocation invocation, string nameForTheReturn, bool variableRemain, IVariableDeclaration remainingVariable, IExpression replacementSubExpression, out IStatement replaceStatement, out IStatementSequence newStmts)
+        private void PrepareTheStatementsWhenWeReturnValue(IStatementSequence originalStmts, IMethodInvocation invocation, string nameForTheReturn, bool variableRemain, IVariableDeclaration remainingVariable, IExpression replacementSubExpression, IStatement declaration, out IStatement replaceStatement, out IStatementSequence newStmts)
         {
             if (variableRemain)
             {
@@ -204,6 +211,11 @@ namespace Telerik.JustCode.Refactoring
             Func<IStatementSequence> getModifiedCodeSnippet = () =>
                                                                 {
                                                                     originalStmts.Append(true, true, this.language.ReturnStatement(this.language.VariableAccess(this.language.Identifier(nameForTheReturn))));
+                                                                    if (declaration != null)
+                                                                    {
+                                                                        originalStmts.Prepend(true, true, declaration);
+                                                                    }
+
                                                                     return originalStmts;
                                                                 };
             newStmts = originalStmts.FileModel.CreateModifiedTextualCopy<IStatementSequence>(getModifiedCodeSnippet);
