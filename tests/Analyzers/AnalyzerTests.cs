@@ -334,18 +334,10 @@ describe(""Calculator"", function () {
 ";
 
         [Fact]
-        public void CyclomaticComplexityCountsEachBranchOfAMember()
+        public void CyclomaticComplexityCountsEachBranchOfAMemberAndIsMarkedOnItsNameOrKeyword()
         {
-            var markers = this.Analyze<CodeMarkersData>("Branching.cs", Branching).Single(m => m.Appearance.Equals(CodeMarkerAppearance.CyclomaticComplexity)).Markers;
-
-            Assert.Equal(new[] { "3:9-3:14 4", "18:9-18:14 1" }, markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn + " " + m.AppearanceData));
-            Assert.All(markers, m => Assert.Equal(CodeMarkerAppearance.CyclomaticComplexity.Name, m.Appearance.Name));
-        }
-
-        [Fact]
-        public void ComplexityMarkersOfExplicitImplementationsOperatorsAndIndexersAreOnTheNameOrKeyword()
-        {
-            var markers = this.Analyze<CodeMarkersData>("Vec.cs",
+            // explicit implementations, operators and indexers after the class, from line 20 on
+            var markers = this.Analyze<CodeMarkersData>("Branching.cs", Branching +
 @"struct Vec : System.IDisposable
 {
     void System.IDisposable.Dispose() { }
@@ -355,7 +347,9 @@ describe(""Calculator"", function () {
 }
 ").Single(m => m.Appearance.Equals(CodeMarkerAppearance.CyclomaticComplexity)).Markers;
 
-            Assert.Equal(new[] { "3:29-3:36", "4:23-4:31", "5:16-5:20", "6:16-6:20" }, markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn));
+            Assert.Equal(new[] { "3:9-3:14 4", "18:9-18:14 1", "22:29-22:36 1", "23:23-23:31 1", "24:16-24:20 1", "25:16-25:20 1" },
+                markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn + " " + m.AppearanceData));
+            Assert.All(markers, m => Assert.Equal(CodeMarkerAppearance.CyclomaticComplexity.Name, m.Appearance.Name));
         }
 
         [Fact]
@@ -387,62 +381,41 @@ describe(""Calculator"", function () {
         }
 
         [Fact]
-        public void AFieldNamedAgainstItsPolicyGetsAMarkerWhoseFixRenamesIt()
+        public void NamesAgainstTheirPolicyGetMarkersWhoseFixRenamesThem()
         {
+            // a field, a local constant (the constant variables' policy) and each part of a dotted namespace name
             this.editor.SelectedFix = 0;
             var markers = this.Analyze<CodeMarkersData>("Account.cs",
-@"class Account
+@"namespace Bank.lower_case
 {
-    private int Balance;
-    private int count;
-
-    public void Deposit(int amount)
+    class Account
     {
-        Balance += amount;
-        count++;
+        private int Balance;
+        private int count;
+
+        public void Deposit(int amount)
+        {
+            const int MaxItems = 4;
+            const int maxItems = 3;
+            Balance += amount + MaxItems + maxItems;
+            count++;
+        }
     }
 }
-", file => this.engine.PerformCommandAndWait("QuickFixes", new SelectionContext(file, new CodeSpan(3, 19, 3, 19)), null));
+namespace demo.Good.Fine
+{
+}
+", file =>
+            {
+                this.engine.PerformCommandAndWait("QuickFixes", new SelectionContext(file, new CodeSpan(5, 23, 5, 23)), null);
+                this.engine.PerformCommandAndWait("QuickFixes", new SelectionContext(file, new CodeSpan(17, 12, 17, 12)), null);
+            }).Single(m => m.Appearance.IsWarning()).Markers;
 
-            var marker = Assert.Single(markers.Single(m => m.Appearance.IsWarning()).Markers);
-            Assert.Equal(new CodeSpan(3, 17, 3, 24), marker.CodeSpan);
-
-            var fix = Assert.Single(Assert.Single(this.editor.Received.OfType<QuickFixesData>()).Fixes);
-            Assert.Equal("Rename to </C>balance<//C>", fix.Key);
+            Assert.Equal(new[] { "1:16-1:26", "5:21-5:28", "11:23-11:31", "17:11-17:15" },
+                markers.Select(m => m.CodeSpan.StartLine + ":" + m.CodeSpan.StartColumn + "-" + m.CodeSpan.EndLine + ":" + m.CodeSpan.EndColumn).OrderBy(m => int.Parse(m.Split(':')[0])));
+            Assert.Equal(new[] { "Rename to </C>balance<//C>", "Rename to </C>Demo<//C>" }, this.editor.Received.OfType<QuickFixesData>().Select(q => Assert.Single(q.Fixes).Key));
             var renames = this.editor.Received.OfType<ModificationsData>().SelectMany(m => m.Modifications).Cast<ReplaceTextRegionModification>();
-            Assert.Equal(new[] { "8:9-8:16 balance", "3:17-3:24 balance" }, renames.Select(r => r.CodeSpan.StartLine + ":" + r.CodeSpan.StartColumn + "-" + r.CodeSpan.EndLine + ":" + r.CodeSpan.EndColumn + " " + r.Text));
-        }
-
-        [Fact]
-        public void LocalConstantsAreCheckedAgainstTheConstantVariablesPolicy()
-        {
-            var markers = this.Analyze<CodeMarkersData>("Limits.cs",
-@"class Limits
-{
-    int Total()
-    {
-        const int MaxItems = 4;
-        const int maxItems = 3;
-        return MaxItems + maxItems;
-    }
-}
-").Single(m => m.Appearance.IsWarning()).Markers;
-
-            Assert.Equal(new CodeSpan(6, 19, 6, 27), Assert.Single(markers).CodeSpan);
-        }
-
-        [Fact]
-        public void ANamespaceNamedAgainstItsPolicyGetsAMarker()
-        {
-            // each part of a dotted name names a namespace, and the fix renames the part
-            this.editor.SelectedFix = 0;
-            var markers = this.Analyze<CodeMarkersData>("Demo.cs", "namespace Demo.lower_case\n{\n}\nnamespace demo.Good.Fine\n{\n}\n",
-                file => this.engine.PerformCommandAndWait("QuickFixes", new SelectionContext(file, new CodeSpan(4, 12, 4, 12)), null)).Single(m => m.Appearance.IsWarning()).Markers;
-
-            Assert.Equal(new[] { new CodeSpan(1, 16, 1, 26), new CodeSpan(4, 11, 4, 15) }, markers.Select(m => m.CodeSpan));
-            var rename = this.editor.Received.OfType<ModificationsData>().SelectMany(m => m.Modifications).Cast<ReplaceTextRegionModification>().Single();
-            Assert.Equal(new CodeSpan(4, 11, 4, 15), rename.CodeSpan);
-            Assert.Equal("Demo", rename.Text);
+            Assert.Equal(new[] { "12:13-12:20 balance", "5:21-5:28 balance", "17:11-17:15 Demo" }, renames.Select(r => r.CodeSpan.StartLine + ":" + r.CodeSpan.StartColumn + "-" + r.CodeSpan.EndLine + ":" + r.CodeSpan.EndColumn + " " + r.Text));
         }
     }
 }

@@ -238,7 +238,7 @@ class Members
         }
 
         [Fact]
-        public void ExtractingAnExpressionMakesAStaticMethodThatReturnsItAndCallsItInItsPlace()
+        public void ExtractingAnExpressionMakesAMethodThatReturnsItStaticUnlessItUsesAnInstanceMemberOrThis()
         {
             string result = this.Perform(Calculator, "ExtractMethod", new CodeSpan(10, 16, 10, 21));
 
@@ -253,6 +253,11 @@ class Members
         return a * b;
     }
 "), result);
+            // an extension method call is a static member use
+            Assert.Contains("private static IEnumerable<int> NewMethod(int[] values)", this.Perform(Members, "ExtractMethod", new CodeSpan(11, 16, 11, 40)));
+            // an instance field alone, or this
+            Assert.Contains("private int NewMethod()\n    {\n        return count;", this.Perform(Members, "ExtractMethod", new CodeSpan(16, 16, 16, 21)));
+            Assert.Contains("private string NewMethod()\n    {\n        return \"me: \" + this;", this.Perform(Members, "ExtractMethod", new CodeSpan(39, 16, 39, 29)));
         }
 
         [Fact]
@@ -317,18 +322,6 @@ class Numbers
         }
 
         [Fact]
-        public void ExtractingAnExtensionMethodCallMakesAStaticMethod()
-        {
-            Assert.Contains("private static IEnumerable<int> NewMethod(int[] values)", this.Perform(Members, "ExtractMethod", new CodeSpan(11, 16, 11, 40)));
-        }
-
-        [Fact]
-        public void ExtractingAnInstanceFieldAloneMakesAnInstanceMethod()
-        {
-            Assert.Contains("private int NewMethod()\n    {\n        return count;", this.Perform(Members, "ExtractMethod", new CodeSpan(16, 16, 16, 21)));
-        }
-
-        [Fact]
         public void ExtractingAParameterOfAMethodTypeParameterAloneMakesAGenericMethod()
         {
             string result = this.Perform(Members, "ExtractMethod", new CodeSpan(21, 16, 21, 21));
@@ -355,12 +348,6 @@ class Numbers
         public void ExtractingAVariableWhoseTypeIsOfANamespaceNotInUseQualifiesTheParameterType()
         {
             Assert.Contains("NewMethod(System.Text.StringBuilder sb)", this.Perform(Members, "ExtractMethod", new CodeSpan(34, 16, 34, 29)));
-        }
-
-        [Fact]
-        public void ExtractingAnExpressionThatUsesThisMakesAnInstanceMethod()
-        {
-            Assert.Contains("private string NewMethod()\n    {\n        return \"me: \" + this;", this.Perform(Members, "ExtractMethod", new CodeSpan(39, 16, 39, 29)));
         }
 
         [Fact]
