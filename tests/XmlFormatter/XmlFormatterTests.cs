@@ -46,6 +46,21 @@ namespace Tests.XmlFormatter
                 "    </book>",
                 "</catalog>");
             Assert.Equal(expected, this.Format(Catalog, LanguageNames.Xml));
+
+            expected = Lines(
+                "<root>",
+                "    <c>",
+                "        <d/>tail",
+                "    </c>",
+                "    <e>only text</e>",
+                "</root>");
+            Assert.Equal(expected, this.Format("<root><c><d/>tail</c><e>only text</e></root>", LanguageNames.Xml));
+
+            var settings = new XmlCodeStyleSettings();
+            settings.General.ElementsPlainTextualContentFormattingOption = XmlElementFormatting.Separate;
+            Assert.Contains(Lines("        <title>", "            First", "        </title>"), this.Format(Catalog, LanguageNames.Xml, settings));
+            settings.General.ElementsPlainTextualContentFormattingOption = XmlElementFormatting.OneLine;
+            Assert.Equal("<e>text</e>", this.Format(Lines("<e>", "  text", "</e>"), LanguageNames.Xml, settings));
         }
 
         [Fact]
@@ -99,6 +114,21 @@ namespace Tests.XmlFormatter
         }
 
         [Fact]
+        public void PreservedContentStaysAsWrittenAndOnlyItsStartTagIsLaidOut()
+        {
+            string formatted = this.Format(Lines(
+                "<root><kept xml:space=\"preserve\">  a  <b/>  </kept><k2 xml:space=\"preserve\">   </k2><kept xml:space=\"preserve\">",
+                "first   line",
+                "<b>  bold  </b>   <i/>",
+                "last  </kept><outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer></root>"), LanguageNames.Xml);
+
+            Assert.Contains("<kept xml:space=\"preserve\">  a  <b/>  </kept>\n", formatted);
+            Assert.Contains("<k2 xml:space=\"preserve\">   </k2>\n", formatted);
+            Assert.Contains(Lines("    <kept xml:space=\"preserve\">", "first   line", "<b>  bold  </b>   <i/>", "last  </kept>"), formatted);
+            Assert.Contains("<outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer>\n", formatted);
+        }
+
+        [Fact]
         public void HtmlIsFormattedByItsOwnSettingsWithVoidElementsAndUnquotedValues()
         {
             var xml = new XmlCodeStyleSettings();
@@ -114,6 +144,7 @@ namespace Tests.XmlFormatter
                 "    </body>",
                 "</html>");
             Assert.Equal(expected, this.Format(text, LanguageNames.Html, xml, new HtmlCodeStyleSettings()));
+            Assert.Equal(Lines("<p>", "    Hello <b>world</b>", "</p>"), this.Format("<p>Hello <b>world</b></p>", LanguageNames.Html));
         }
 
         [Fact]
@@ -145,7 +176,9 @@ namespace Tests.XmlFormatter
             string expected = Lines(
                 "<root>",
                 "    <list>",
-                "        <item>one<item>two",
+                "        <item>",
+                "        one",
+                "        <item>two",
                 "    </list></extra>",
                 "    <last/>",
                 "</root>");

@@ -12,13 +12,16 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// types, elements and empty elements. Inside a tag white space is no node. The parser accepts any text: a tag
     /// left open is closed, without end tag, where its parent ends, and an end tag that closes nothing is text.
     /// HTML also has void elements (no end tag), raw-text elements (script, style), unquoted attribute values,
-    /// attributes without value and names that match without regard to case.
+    /// attributes without value and names that match without regard to case. The content of an element with
+    /// xml:space="preserve" (in HTML also pre and textarea) is text as written, like that of a raw-text element.
     /// </summary>
     internal class XmlTreeBuilder
     {
         private static readonly string[] VoidElements = { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr" };
 
         private static readonly string[] RawTextElements = { "script", "style" };
+
+        private static readonly string[] PreservedElements = { "pre", "textarea" };
 
         class OpenElement
         {
@@ -126,12 +129,76 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         }
 
         /// <summary>
-        /// Text between markup: one white space node with its leading and trailing white space, as the formatter reads it.
+        /// Text between markup: its leading and trailing white space are nodes of their own.
         /// </summary>
         private void CharData(Node container, int start, int end)
         {
-            this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, end));
+            int textStart = start;
+            while (textStart < end && char.IsWhiteSpace(this.text[textStart]))
+            {
+                textStart++;
+            }
+
+            int textEnd = end;
+            while (textEnd > textStart && char.IsWhiteSpace(this.text[textEnd - 1]))
+            {
+                textEnd--;
+            }
+
+            if (textStart > start)
+            {
+                this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, textStart));
+            }
+
+            if (textEnd > textStart)
+            {
+                this.tree.AddNode(container, XmlTags.Text, this.Span(textStart, textEnd));
+                if (end > textEnd)
+                {
+                    this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(textEnd, end));
+                }
+            }
+
             this.position = end;
+        }
+
+        /// <summary>
+        /// The content of an element that preserves its white space: one text as written, markup in it included, since
+        /// the formatter lays out every element and white space node it finds. Only a line break that opens the content
+        /// and the last one with the end tag's indentation are white space, when both are there: the formatter places
+        /// the end tag by the lines the content starts and ends on.
+        /// </summary>
+        private void PreservedText(Node container, int start, int end)
+        {
+            int open = start;
+            while (open < end && char.IsWhiteSpace(this.text[open]) && this.text[open] != '\n')
+            {
+                open++;
+            }
+
+            int close = end;
+            while (close > start && char.IsWhiteSpace(this.text[close - 1]) && this.text[close - 1] != '\n')
+            {
+                close--;
+            }
+
+            this.position = end;
+            if (open == end || this.text[open] != '\n' || this.text[close - 1] != '\n')
+            {
+                this.tree.AddNode(container, XmlTags.Text, this.Span(start, end));
+                return;
+            }
+
+            close -= close - 2 >= start && this.text[close - 2] == '\r' ? 2 : 1;
+            if (close <= open + 1)
+            {
+                this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, end));
+                return;
+            }
+
+            this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, open + 1));
+            this.tree.AddNode(container, XmlTags.Text, this.Span(open + 1, close));
+            this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(close, end));
         }
 
         #endregion
@@ -192,16 +259,27 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             element.Content = this.tree.AddNode(element.Element, XmlTags.Content, this.Span(tagEnd, tagEnd));
             this.open.Add(element);
 
+            bool preserve = this.language.IsHtmlLanguage && PreservedElements.Contains(name, StringComparer.OrdinalIgnoreCase);
+            foreach (var attribute in attributes.Where(candidate => candidate.ValueStart >= 0 && this.text.Substring(candidate.NameStart, candidate.NameEnd - candidate.NameStart) == "xml:space"))
+            {
+                preserve = this.text.Substring(attribute.ValueStart, attribute.ValueEnd - attribute.ValueStart).Trim('"', '\'') == "preserve";
+            }
+
             if (this.language.IsHtmlLanguage && VoidElements.Contains(name, StringComparer.OrdinalIgnoreCase))
             {
                 this.CloseWithoutEndTag();
             }
-            else if (this.language.IsHtmlLanguage && RawTextElements.Contains(name, StringComparer.OrdinalIgnoreCase))
+            else if (preserve || (this.language.IsHtmlLanguage && RawTextElements.Contains(name, StringComparer.OrdinalIgnoreCase)))
             {
-                int end = this.text.IndexOf("</" + name, tagEnd, StringComparison.OrdinalIgnoreCase);
-                if (end != tagEnd)
+                int end = this.text.IndexOf("</" + name, tagEnd, this.language.IsHtmlLanguage ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+                end = end < 0 ? this.text.Length : end;
+                if (end != tagEnd && preserve)
                 {
-                    this.CharData(element.Content, tagEnd, end < 0 ? this.text.Length : end);
+                    this.PreservedText(element.Content, tagEnd, end);
+                }
+                else if (end != tagEnd)
+                {
+                    this.CharData(element.Content, tagEnd, end);
                 }
             }
         }
