@@ -324,11 +324,11 @@ namespace Telerik.JustCode.Formatter.Xml
         public override void FixCodeSpan(ref CodeSpan codeSpan, Node node)
         {
             // check the start line
-            if (codeSpan.LinesCount > 1)
+            if (codeSpan.LinesCount > 1 || codeSpan.StartColumn > 1)
             {
-                // start line whitespace check
+                // start line whitespace check: the line belongs to the node only when the node begins it
                 string lineContent = this.maintainer.GetLineContent(codeSpan.StartLine);
-                if (codeSpan.StartColumn > lineContent.Length)
+                if (codeSpan.StartColumn > lineContent.Length || lineContent.Substring(0, codeSpan.StartColumn - 1).Trim().Length > 0)
                 {
                     codeSpan.StartLine++;
                     codeSpan.StartColumn = 1;

@@ -122,10 +122,11 @@ namespace Tests.XmlFormatter
                 "<b>  bold  </b>   <i/>",
                 "last  </kept><outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer></root>"), LanguageNames.Xml);
 
-            Assert.Contains("<kept xml:space=\"preserve\">  a  <b/>  </kept>\n", formatted);
-            Assert.Contains("<k2 xml:space=\"preserve\">   </k2>\n", formatted);
+            // each start tag that begins a line is indented under root
+            Assert.Contains("\n    <kept xml:space=\"preserve\">  a  <b/>  </kept>\n", formatted);
+            Assert.Contains("\n    <k2 xml:space=\"preserve\">   </k2>\n", formatted);
             Assert.Contains(Lines("    <kept xml:space=\"preserve\">", "first   line", "<b>  bold  </b>   <i/>", "last  </kept>"), formatted);
-            Assert.Contains("<outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer>\n", formatted);
+            Assert.Contains("\n    <outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer>\n", formatted);
         }
 
         [Fact]
