@@ -153,9 +153,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
 
             var calculatedOffset = openParanthesisIndentation - firstChildIndentation;
 
-            var parameterList = ast.GetParentNode(openParanthesis);
-
-            var firstParameter = ast.GetChildNodes(parameterList).FirstOrDefault(child => ast.GetSyntaxTag(child) == SyntaxTag.FORMAL_PARAMETER);
+            var firstParameter = ast.GetRightSisterNode(openParanthesis);
 
             var firstParameterNode = maintainer.GetFirstNodeOnLine(ast, firstParameter);
             if (firstParameterNode != firstParameter)

@@ -76,7 +76,7 @@ for(int i=0;i<a;i++){count+=i;}
         }
 
         [Fact]
-        public void BracesOfBlocksOnTheSameLineWhenTheSettingSaysSo()
+        public void BracesOfMethodsAndBlocksFollowTheirOwnSettings()
         {
             string text =
 @"class Sample
@@ -89,11 +89,52 @@ for(int i=0;i<a;i++){count+=i;}
         }
     }
 }";
-            var settings = new CSharpCodeStyleSettings();
-            settings.BracePositionSettings.BlocksBracePosition = BracePosition.SameLine;
+            var blocks = new CSharpCodeStyleSettings();
+            blocks.BracePositionSettings.BlocksBracePosition = BracePosition.SameLine;
+            var methods = new CSharpCodeStyleSettings();
+            methods.BracePositionSettings.MethodBracePosition = BracePosition.SameLine;
+            methods.SpacesSettings.MethodBodySpaceBeforeOpenBrace = false;
 
-            Assert.Contains("    void Run(bool a) {\n        if (a) {\n            Run(false);\n        }\n    }", this.Format(text, settings));
-            Assert.Contains("        if (a)\n        {\n", this.Format(text));
+            Assert.Contains("    void Run(bool a)\n    {\n        if (a) {\n            Run(false);\n        }\n    }", this.Format(text, blocks));
+            Assert.Contains("    void Run(bool a){\n        if (a)\n        {\n", this.Format(text, methods));
+        }
+
+        [Fact]
+        public void ContinuationLinesOfCallsAndParameterListsAlignWhenTheSettingsSaySo()
+        {
+            string aligned =
+@"class Sample
+{
+    void Show(string first,
+              string second)
+    {
+        Show(""first"",
+             ""second"");
+    }
+}".Replace("\r\n", "\n");
+            string text = aligned.Replace("\n              string", "\nstring").Replace("\n             \"second", "\n\"second");
+
+            // With wrapping on, the lines are joined before they are indented and the wrap style lays out the ones it breaks again.
+            var settings = new CSharpCodeStyleSettings();
+            settings.WrappingSettings.EnableCodeWrapping = false;
+            Assert.Equal(aligned, this.Format(text, settings));
+
+            settings.Indentation.ArgumentIndent = false;
+            settings.Indentation.ParameterIndent = false;
+            string indented = this.Format(text, settings);
+            Assert.Contains("    void Show(string first,\n        string second)", indented);
+            Assert.Contains("        Show(\"first\",\n            \"second\");", indented);
+        }
+
+        [Fact]
+        public void ConstructorInitializerGoesOnItsOwnLineWhenTheSettingSaysSo()
+        {
+            string text = "class Sample : Base\n{\n    Sample(int value)\n: base(value)\n    {\n    }\n}";
+            var settings = new CSharpCodeStyleSettings();
+            settings.NewLines.ConstructorInitializerOnNewLine = true;
+
+            Assert.Equal(text.Replace("\n: base", "\n        : base"), this.Format(text, settings));
+            Assert.Equal(text.Replace("\n: base", " : base"), this.Format(text));
         }
 
         [Fact]

@@ -18,8 +18,6 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int DotToken = CSTags.Dot;
 
-        public const int FORMAL_PARAMETER = CSTags.Parameter;
-
         public const int FixedHeaderStatement = CSTags.FixedStatement;
 
         public const int ForEachKeyword = CSTags.ForEachKeyword;
