@@ -21,9 +21,9 @@ namespace Telerik.JustCode.CodeMetrics
     [Export(typeof(IEngineModule))]
     public class CyclomaticComplexityAnalyzer : IAnalyzerModule
     {
-        private static readonly int[] Members = { CSTags.Method, CSTags.Constructor, CSTags.StaticConstructor, CSTags.Destructor, CSTags.Operator, CSTags.ConversionOperator, CSTags.Property, CSTags.Indexer };
+        private static readonly int[] members = { CSTags.Method, CSTags.Constructor, CSTags.StaticConstructor, CSTags.Destructor, CSTags.Operator, CSTags.ConversionOperator, CSTags.Property, CSTags.Indexer };
 
-        private static readonly int[] Branches =
+        private static readonly int[] branches =
         {
             CSTags.IfStatement, CSTags.WhileStatement, CSTags.DoStatement, CSTags.ForStatement, CSTags.ForEachStatement, CSTags.CaseLabel,
             CSTags.CatchClause, CSTags.ConditionalPart, CSTags.QuestionQuestion, CSTags.AmpersandAmpersand, CSTags.BarBar
@@ -55,7 +55,7 @@ namespace Telerik.JustCode.CodeMetrics
                 return;
             }
 
-            foreach (var member in ast.Where(node => Members.Contains(ast.GetSyntaxTag(node))))
+            foreach (var member in ast.Where(node => members.Contains(ast.GetSyntaxTag(node))))
             {
                 var keyword = ast.GetChildNodes(member).FirstOrDefault(child => ast.GetSyntaxTag(child) == CSTags.OperatorKeyword || ast.GetSyntaxTag(child) == CSTags.ThisKeyword);
                 var name = keyword != Node.None ? keyword : ast.GetChildNodes(member).LastOrDefault(child => ast.IsIdentifierNode(child) || ast.GetSyntaxTag(child) == CSTags.QualifiedName);
@@ -88,8 +88,8 @@ namespace Telerik.JustCode.CodeMetrics
 
         private static int Complexity(SyntaxTree ast, Node node)
         {
-            int branches = ast.GetChildNodes(node).Sum(child => Complexity(ast, child) - 1);
-            return 1 + branches + (!ast.IsSyntheticNode(node) && Branches.Contains(ast.GetSyntaxTag(node)) ? 1 : 0);
+            int childBranches = ast.GetChildNodes(node).Sum(child => Complexity(ast, child) - 1);
+            return 1 + childBranches + (!ast.IsSyntheticNode(node) && branches.Contains(ast.GetSyntaxTag(node)) ? 1 : 0);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Telerik.JustCode.Services
             }
         }
 
-        ClientSideLogService()
+        private ClientSideLogService()
         {
             // For example, process id 4120 gives the prefix "Client (4120): ".
             messagePrefix = "Client (" + Process.GetCurrentProcess().Id + "): ";

@@ -9,7 +9,7 @@ namespace Telerik.JustCode.EngineContextCommands
     {
         public static readonly NavigateSubMenu Instance = new NavigateSubMenu();
 
-        NavigateSubMenu()
+        private NavigateSubMenu()
         {
         }
     }

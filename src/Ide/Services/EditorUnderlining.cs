@@ -44,7 +44,7 @@ namespace Telerik.JustCode.Services
         /// </summary>
         public UnderliningCodeSpanTracker CodeSpanTracker { get; set; }
 
-        CodeMarker CodeMarker
+        private CodeMarker CodeMarker
         {
             get { return this.Obj as CodeMarker; }
         }

@@ -15,7 +15,7 @@ namespace Telerik.JustCode.Services
         private const uint MapVirtualKeyToChar = 2;
         private const uint DeadKeyFlag = 0x80000000;
 
-        private static readonly Key[] SpecialKeys = { Key.LeftShift, Key.RightShift, Key.LeftCtrl, Key.RightCtrl, Key.LeftAlt, Key.RightAlt, Key.LWin, Key.RWin };
+        private static readonly Key[] specialKeys = { Key.LeftShift, Key.RightShift, Key.LeftCtrl, Key.RightCtrl, Key.LeftAlt, Key.RightAlt, Key.LWin, Key.RWin };
 
         /// <summary>
         /// The character that the key types now; '\0' when it types none.
@@ -44,7 +44,7 @@ namespace Telerik.JustCode.Services
 
         public static List<Key> GetPressedSpecialKeys()
         {
-            return SpecialKeys.Where(Keyboard.IsKeyDown).ToList();
+            return specialKeys.Where(Keyboard.IsKeyDown).ToList();
         }
 
         /// <summary>

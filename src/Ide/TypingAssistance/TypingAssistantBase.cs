@@ -26,7 +26,7 @@ namespace Telerik.JustCode.TypingAssistance
     {
         protected const string SingleQuotePair = "''";
         private const string DoubleQuotePair = "\"\"";
-        private static readonly string[] BracketPairs = { "()", "[]", "{}" };
+        private static readonly string[] bracketPairs = { "()", "[]", "{}" };
         private const string ClosingCharacters = ")]};,";
 
         [Import]
@@ -135,7 +135,7 @@ namespace Telerik.JustCode.TypingAssistance
             }
 
             var pair = new CodeSpan(line, column - 1, line, column + 1);
-            bool emptyPair = BracketPairs.Contains(this.EditorService.GetEditorFileContent(file, pair));
+            bool emptyPair = bracketPairs.Contains(this.EditorService.GetEditorFileContent(file, pair));
             if (!emptyPair)
             {
                 using (TokenManager manager = this.CreateTokenManagerForSnapshot())

@@ -10,7 +10,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
     /// </summary>
     public class AllowedAcronymsCodeStyleOption : StringSettingsOption
     {
-        private static readonly char[] Separators = { ',', ';', ' ', '\t', '\r', '\n' };
+        private static readonly char[] separators = { ',', ';', ' ', '\t', '\r', '\n' };
 
         public AllowedAcronymsCodeStyleOption()
             : base(string.Empty)
@@ -21,7 +21,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
         {
             get
             {
-                return (this.Value ?? string.Empty).Split(Separators, StringSplitOptions.RemoveEmptyEntries).ToList();
+                return (this.Value ?? string.Empty).Split(separators, StringSplitOptions.RemoveEmptyEntries).ToList();
             }
         }
     }

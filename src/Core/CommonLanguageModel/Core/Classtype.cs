@@ -22,7 +22,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         {
         }
 
-        INamedTypeSymbol Type
+        private INamedTypeSymbol Type
         {
             get { return (INamedTypeSymbol)this.Symbol; }
         }

@@ -12,7 +12,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// </summary>
     public class Entity
     {
-        private static readonly SymbolDisplayFormat QualifiedName = new SymbolDisplayFormat(
+        private static readonly SymbolDisplayFormat qualifiedName = new SymbolDisplayFormat(
             SymbolDisplayGlobalNamespaceStyle.Omitted, SymbolDisplayTypeQualificationStyle.NameAndContainingTypesAndNamespaces);
 
         private readonly FileEntry script;
@@ -110,13 +110,13 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
 
         public string GetFullyQualifiedNameString()
         {
-            return this.script != null ? this.Name : this.Symbol.ToDisplayString(QualifiedName);
+            return this.script != null ? this.Name : this.Symbol.ToDisplayString(qualifiedName);
         }
 
         /// <summary>
         /// The element's name; a script file's name without its extension.
         /// </summary>
-        string Name
+        private string Name
         {
             get { return this.script != null ? System.IO.Path.GetFileNameWithoutExtension(this.script.GetFilePath().Path) : this.Symbol.Name; }
         }
@@ -172,7 +172,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         {
             if (type != null && type.TypeKind != TypeKind.Error)
             {
-                return new[] { type.OriginalDefinition.ToDisplayString(QualifiedName) };
+                return new[] { type.OriginalDefinition.ToDisplayString(qualifiedName) };
             }
 
             var names = written.Select(name => name.Replace("global::", string.Empty)).ToList();

@@ -16,7 +16,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         {
         }
 
-        IMethodSymbol Method
+        private IMethodSymbol Method
         {
             get { return this.Symbol as IMethodSymbol; }
         }

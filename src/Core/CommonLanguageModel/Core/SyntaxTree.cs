@@ -26,7 +26,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             public int Identifier;
         }
 
-        private static readonly List<int> NoChildren = new List<int>();
+        private static readonly List<int> noChildren = new List<int>();
 
         private readonly List<NodeData> nodes = new List<NodeData>();
         private readonly Model model;
@@ -40,8 +40,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             this.language = language;
 
             // index 0 stands for Node.None
-            this.nodes.Add(new NodeData { Children = NoChildren });
-            this.nodes.Add(new NodeData { Tag = rootTag, Span = rootSpan, Children = NoChildren });
+            this.nodes.Add(new NodeData { Children = noChildren });
+            this.nodes.Add(new NodeData { Tag = rootTag, Span = rootSpan, Children = noChildren });
         }
 
         #region Building
@@ -57,7 +57,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
             }
 
             var parentData = this.Data(parent);
-            if (parentData.Children == NoChildren)
+            if (parentData.Children == noChildren)
             {
                 parentData.Children = new List<int>();
                 this.nodes[parent.Handle] = parentData;
@@ -69,7 +69,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
                 Tag = tag,
                 Parent = parent.Handle,
                 IndexInParent = parentData.Children.Count,
-                Children = NoChildren,
+                Children = noChildren,
                 Span = span,
                 Kinds = kinds,
             });

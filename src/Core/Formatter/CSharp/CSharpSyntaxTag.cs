@@ -48,7 +48,7 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         private readonly int value;
 
-        CSharpSyntaxTag(int value)
+        private CSharpSyntaxTag(int value)
         {
             this.value = value;
         }

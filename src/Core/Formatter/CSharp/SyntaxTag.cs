@@ -56,7 +56,7 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         private readonly int value;
 
-        SyntaxTag(int value)
+        private SyntaxTag(int value)
         {
             this.value = value;
         }

@@ -18,7 +18,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         private readonly Dictionary<FilePath, SyntaxTree> trees = new Dictionary<FilePath, SyntaxTree>();
         private readonly Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry> entries = new Dictionary<SyntaxTree, Telerik.JustCode.CommonLanguageModel.Core.FileEntry>();
 
-        CSCodeModel(SolutionModel solutionModel)
+        private CSCodeModel(SolutionModel solutionModel)
         {
             this.solutionModel = solutionModel;
             foreach (var entry in solutionModel.Model.filespace.Entries.Where(e => e.Language is CSFileLanguage))

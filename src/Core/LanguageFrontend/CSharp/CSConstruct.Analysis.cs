@@ -20,7 +20,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// A comment of the file.
         /// </summary>
-        CSConstruct(CSFile file, SyntaxTrivia comment)
+        private CSConstruct(CSFile file, SyntaxTrivia comment)
         {
             this.exists = true;
             this.File = file;

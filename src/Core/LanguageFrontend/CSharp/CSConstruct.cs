@@ -81,7 +81,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// A declaration of a compiled assembly.
         /// </summary>
-        CSConstruct(CSCodeModel codeModel, ISymbol symbol)
+        private CSConstruct(CSCodeModel codeModel, ISymbol symbol)
         {
             this.exists = true;
             this.codeModel = codeModel;
@@ -137,7 +137,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         /// <summary>
         /// The node that stands for the construct in the text: the statement of a variable that it declares alone.
         /// </summary>
-        SyntaxNode EditNode
+        private SyntaxNode EditNode
         {
             get
             {
@@ -217,7 +217,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return this.Nodes.SelectMany(n => n.DescendantNodesAndSelf()).Select(this.File.Of).Where(c => c.Is<T>()).Select(c => c.As<T>()).ToList();
         }
 
-        IEnumerable<SyntaxNode> Nodes
+        private IEnumerable<SyntaxNode> Nodes
         {
             get { return this.statements ?? (this.File == null ? Enumerable.Empty<SyntaxNode>() : new[] { this.node }); }
         }

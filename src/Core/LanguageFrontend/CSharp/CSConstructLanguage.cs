@@ -14,7 +14,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     {
         public static readonly CSConstructLanguage Instance = new CSConstructLanguage();
 
-        private static readonly Modifiers[] ModifierOrder =
+        private static readonly Modifiers[] modifierOrder =
         {
             CommonLanguageModel.Modifiers.Public, CommonLanguageModel.Modifiers.Protected, CommonLanguageModel.Modifiers.Internal,
             CommonLanguageModel.Modifiers.Private, CommonLanguageModel.Modifiers.Static, CommonLanguageModel.Modifiers.Abstract,
@@ -62,7 +62,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         public IModifiers Modifiers(Modifiers modifiers)
         {
-            return new CSConstruct(c => string.Join(" ", ModifierOrder.Where(m => (modifiers & m) != 0).Select(m => m.ToString().ToLowerInvariant())), typeof(IModifiers));
+            return new CSConstruct(c => string.Join(" ", modifierOrder.Where(m => (modifiers & m) != 0).Select(m => m.ToString().ToLowerInvariant())), typeof(IModifiers));
         }
 
         public IMethodTypeParameter MethodTypeParameter(IIdentifier identifier)

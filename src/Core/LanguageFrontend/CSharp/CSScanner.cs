@@ -13,7 +13,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// </summary>
     public class CSScanner : RoslynTokenScanner
     {
-        private static readonly Dictionary<SyntaxKind, int> Numbers = new Dictionary<SyntaxKind, int>
+        private static readonly Dictionary<SyntaxKind, int> numbers = new Dictionary<SyntaxKind, int>
         {
             { SyntaxKind.IdentifierToken, 1 }, { SyntaxKind.StringLiteralToken, 2 }, { SyntaxKind.InterpolatedStringToken, 2 },
             { SyntaxKind.SingleLineRawStringLiteralToken, 2 }, { SyntaxKind.MultiLineRawStringLiteralToken, 2 },
@@ -54,7 +54,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
 
             int number;
-            return Numbers.TryGetValue(token.Kind(), out number) ? number : 0;
+            return numbers.TryGetValue(token.Kind(), out number) ? number : 0;
         }
 
         protected override bool IsIdentifier(SyntaxToken token)

@@ -18,11 +18,11 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
     /// </summary>
     internal class CSTreeBuilder : RoslynTreeBuilder
     {
-        private static readonly ILanguage CodeLanguage = new CSLanguage();
-        private static readonly ILanguage CommentsLanguage = new CSCommentsLanguage();
-        private static readonly ILanguage PreprocessorLanguage = new CSPreprocessorLanguage();
+        private static readonly ILanguage codeLanguage = new CSLanguage();
+        private static readonly ILanguage commentsLanguage = new CSCommentsLanguage();
+        private static readonly ILanguage preprocessorLanguage = new CSPreprocessorLanguage();
 
-        CSTreeBuilder(Model model, SourceText text)
+        private CSTreeBuilder(Model model, SourceText text)
             : base(model, text)
         {
         }
@@ -39,7 +39,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             var builder = new CSTreeBuilder(model, text);
             var whole = builder.Span(new TextSpan(0, text.Length));
 
-            builder.tree = new SyntaxTree(model, file, CodeLanguage, CSTags.CompilationUnit, whole);
+            builder.tree = new SyntaxTree(model, file, codeLanguage, CSTags.CompilationUnit, whole);
             var code = builder.tree;
             var rootNode = code.GetRootNode();
             foreach (var child in root.ChildNodesAndTokens())
@@ -52,8 +52,8 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
             builder.PlaceSyntheticNodes();
 
-            var comments = new SyntaxTree(model, file, CommentsLanguage, CSTags.CommentsRoot, whole);
-            var preprocessor = new SyntaxTree(model, file, PreprocessorLanguage, CSTags.PreprocessorRoot, whole);
+            var comments = new SyntaxTree(model, file, commentsLanguage, CSTags.CommentsRoot, whole);
+            var preprocessor = new SyntaxTree(model, file, preprocessorLanguage, CSTags.PreprocessorRoot, whole);
             builder.BuildTriviaTrees(root, comments, preprocessor);
 
             return new List<SyntaxTree> { code, comments, preprocessor };

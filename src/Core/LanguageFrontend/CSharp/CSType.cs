@@ -21,7 +21,7 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
 
         private readonly CSCodeModel codeModel;
 
-        CSType(ITypeSymbol symbol, CSCodeModel codeModel)
+        private CSType(ITypeSymbol symbol, CSCodeModel codeModel)
         {
             this.Symbol = symbol;
             this.codeModel = codeModel;

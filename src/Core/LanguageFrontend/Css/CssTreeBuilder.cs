@@ -34,7 +34,7 @@ namespace Telerik.JustCode.LanguageFrontend.Css
         private SyntaxTree tree;
         private int pos;
 
-        CssTreeBuilder(string text, bool less)
+        private CssTreeBuilder(string text, bool less)
         {
             this.text = text;
             this.less = less;

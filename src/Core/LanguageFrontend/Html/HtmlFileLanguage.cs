@@ -11,7 +11,7 @@ namespace Telerik.JustCode.LanguageFrontend.Html
     /// </summary>
     public class HtmlFileLanguage : FileLanguage
     {
-        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Html, true, false);
+        private static readonly XmlLanguage treeLanguage = new XmlLanguage(LanguageNames.Html, true, false);
 
         public HtmlFileLanguage(Model model)
             : base(model, LanguageNames.Html, ".html", ".htm")
@@ -20,7 +20,7 @@ namespace Telerik.JustCode.LanguageFrontend.Html
 
         public override List<SyntaxTree> Parse(FileEntry file, string content)
         {
-            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, TreeLanguage);
+            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, treeLanguage);
         }
     }
 }

@@ -20,10 +20,10 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
     /// </summary>
     internal class JSTreeBuilder
     {
-        private static readonly ILanguage CodeLanguage = new JavaScriptLanguage();
-        private static readonly ILanguage CommentsLanguage = new JavaScriptCommentsLanguage();
+        private static readonly ILanguage codeLanguage = new JavaScriptLanguage();
+        private static readonly ILanguage commentsLanguage = new JavaScriptCommentsLanguage();
 
-        private static readonly Dictionary<string, int> Punctuators = new Dictionary<string, int>
+        private static readonly Dictionary<string, int> punctuators = new Dictionary<string, int>
         {
             { ".", JSTags.Dot }, { ";", JSTags.Semicolon }, { ",", JSTags.Comma }, { "(", JSTags.OpenParenthesis },
             { ")", JSTags.CloseParenthesis }, { "{", JSTags.OpenBrace }, { "}", JSTags.CloseBrace }, { "...", JSTags.Ellipsis },
@@ -38,7 +38,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             { ">>", JSTags.RightShift },
         };
 
-        private static readonly Dictionary<string, int> Keywords = new Dictionary<string, int>
+        private static readonly Dictionary<string, int> keywords = new Dictionary<string, int>
         {
             { "if", JSTags.IfKeyword }, { "else", JSTags.ElseKeyword }, { "do", JSTags.DoKeyword }, { "while", JSTags.WhileKeyword },
             { "for", JSTags.ForKeyword }, { "in", JSTags.InKeyword }, { "switch", JSTags.SwitchKeyword }, { "case", JSTags.CaseKeyword },
@@ -55,7 +55,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         private SyntaxTree tree;
         private List<int> lineStartsList;
 
-        JSTreeBuilder(Model model, string content)
+        private JSTreeBuilder(Model model, string content)
         {
             this.model = model;
             this.content = content;
@@ -74,11 +74,11 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             }
 
             var whole = builder.Span(0, builder.content.Length);
-            builder.tree = new SyntaxTree(model, file, CodeLanguage, JSTags.CompilationUnit, whole);
+            builder.tree = new SyntaxTree(model, file, codeLanguage, JSTags.CompilationUnit, whole);
             var code = builder.tree;
             builder.Fill(code.GetRootNode(), program.Start, program.End, program.ChildNodes);
 
-            var commentsTree = new SyntaxTree(model, file, CommentsLanguage, JSTags.CommentsRoot, whole);
+            var commentsTree = new SyntaxTree(model, file, commentsLanguage, JSTags.CommentsRoot, whole);
             foreach (var comment in builder.comments)
             {
                 int tag = comment.Kind == CommentKind.Line ? JSTags.LineComment : JSTags.BlockComment;
@@ -135,7 +135,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         private KeyValuePair<int, int> Location(int offset)
         {
             int line = 1, lineStart = 0;
-            int index = this.lineStarts.BinarySearch(offset);
+            int index = this.LineStarts.BinarySearch(offset);
             if (index < 0)
             {
                 index = ~index - 1;
@@ -144,7 +144,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             if (index >= 0)
             {
                 line = index + 2;
-                lineStart = this.lineStarts[index];
+                lineStart = this.LineStarts[index];
             }
 
             return new KeyValuePair<int, int>(line, offset - lineStart + 1);
@@ -153,7 +153,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
         /// <summary>
         /// The offsets where the lines after the first start.
         /// </summary>
-        List<int> lineStarts
+        private List<int> LineStarts
         {
             get
             {
@@ -263,7 +263,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             }
             else if (token.Kind == TokenKind.Punctuator)
             {
-                if (!Punctuators.TryGetValue(text, out tag))
+                if (!punctuators.TryGetValue(text, out tag))
                 {
                     tag = text.Length > 1 && text.EndsWith("=") ? JSTags.CompoundAssign : JSTags.OtherToken;
                 }
@@ -271,7 +271,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
             else if (token.Kind == TokenKind.Keyword)
             {
                 kinds = NodeKinds.Keyword;
-                if (!Keywords.TryGetValue(text, out tag))
+                if (!keywords.TryGetValue(text, out tag))
                 {
                     tag = JSTags.OtherKeyword;
                 }

@@ -14,13 +14,13 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
     {
         private const int OtherToken = 1000;
 
-        private static readonly Dictionary<string, int> Keywords = new Dictionary<string, int>
+        private static readonly Dictionary<string, int> keywords = new Dictionary<string, int>
         {
             { "do", 54 }, { "if", 55 }, { "for", 56 }, { "try", 59 }, { "else", 63 }, { "catch", 71 }, { "while", 80 },
             { "switch", 87 }, { "finally", 92 }, { "function", 97 }, { "with", 106 }, { "in", 114 },
         };
 
-        private static readonly Dictionary<char, int> Punctuators = new Dictionary<char, int>
+        private static readonly Dictionary<char, int> punctuators = new Dictionary<char, int>
         {
             { '{', 8 }, { '}', 9 }, { '[', 10 }, { ']', 11 }, { '(', 12 }, { ')', 13 }, { ';', 14 }, { '=', 17 }, { ':', 26 },
         };
@@ -107,7 +107,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
                     }
 
                     string name = text.Substring(start, i - start);
-                    if (!Keywords.TryGetValue(name, out token))
+                    if (!keywords.TryGetValue(name, out token))
                     {
                         token = 1;
                         if (this.space != null)
@@ -119,7 +119,7 @@ namespace Telerik.JustCode.LanguageFrontend.JavaScript
                 else
                 {
                     i++;
-                    if (!Punctuators.TryGetValue(c, out token) || (c == '=' && i < text.Length && Operators.IndexOf(text[i]) >= 0))
+                    if (!punctuators.TryGetValue(c, out token) || (c == '=' && i < text.Length && Operators.IndexOf(text[i]) >= 0))
                     {
                         token = OtherToken + c;
                     }

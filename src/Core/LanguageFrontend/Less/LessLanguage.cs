@@ -18,7 +18,7 @@ namespace Telerik.JustCode.LanguageFrontend.Less
             this.CodeMarkerGroupDefinition = codeMarkerGroupDefinition as ICodeMarkerGroupDefinition;
         }
 
-        ICodeMarkerGroupDefinition CodeMarkerGroupDefinition { get; set; }
+        private ICodeMarkerGroupDefinition CodeMarkerGroupDefinition { get; set; }
 
         public string GetNameString()
         {

@@ -12,7 +12,7 @@ namespace Telerik.JustCode.LanguageFrontend.Less
         public const int Comment = OtherToken + '/';
         private const int OtherToken = 1000;
         private const string Punctuators = "}[]{;()";
-        private static readonly int[] PunctuatorTokens = { 64, 65, 70, 76, 77, 78, 79 };
+        private static readonly int[] punctuatorTokens = { 64, 65, 70, 76, 77, 78, 79 };
 
         private string text;
         private int position;
@@ -80,7 +80,7 @@ namespace Telerik.JustCode.LanguageFrontend.Less
             else
             {
                 int index = Punctuators.IndexOf(c);
-                token = index >= 0 ? PunctuatorTokens[index] : OtherToken + c;
+                token = index >= 0 ? punctuatorTokens[index] : OtherToken + c;
             }
 
             this.position = end = i;

@@ -15,13 +15,13 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
     /// </summary>
     internal class RazorTreeBuilder
     {
-        private static readonly ILanguage Language = new RazorLanguage();
+        private static readonly ILanguage language = new RazorLanguage();
 
         private readonly string text;
         private readonly List<int> lineStarts = new List<int> { 0 };
         private SyntaxTree tree;
 
-        RazorTreeBuilder(string text)
+        private RazorTreeBuilder(string text)
         {
             this.text = text;
             for (int i = 0; i < text.Length; i++)
@@ -36,7 +36,7 @@ namespace Telerik.JustCode.LanguageFrontend.Razor
         public static SyntaxTree Parse(Model model, FileEntry file, string content)
         {
             var builder = new RazorTreeBuilder(content ?? string.Empty);
-            builder.tree = new SyntaxTree(model, file, Language, RazorSyntaxTag.DOCUMENT, builder.Span(0, builder.text.Length));
+            builder.tree = new SyntaxTree(model, file, language, RazorSyntaxTag.DOCUMENT, builder.Span(0, builder.text.Length));
             builder.Markup(builder.tree.GetRootNode(), 0, builder.text.Length);
             return builder.tree;
         }

@@ -19,7 +19,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             Normal
         }
 
-        private static readonly Dictionary<SyntaxKind, int> Numbers = new Dictionary<SyntaxKind, int>
+        private static readonly Dictionary<SyntaxKind, int> numbers = new Dictionary<SyntaxKind, int>
         {
             { SyntaxKind.IdentifierToken, 1 }, { SyntaxKind.StringLiteralToken, 2 }, { SyntaxKind.CharacterLiteralToken, 3 },
             { SyntaxKind.IntegerLiteralToken, 4 }, { SyntaxKind.FloatingLiteralToken, 6 }, { SyntaxKind.DecimalLiteralToken, 6 },
@@ -57,7 +57,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
         protected override int Number(SyntaxToken token)
         {
             int number;
-            return Numbers.TryGetValue(token.Kind(), out number) ? number : 0;
+            return numbers.TryGetValue(token.Kind(), out number) ? number : 0;
         }
 
         protected override bool IsIdentifier(SyntaxToken token)

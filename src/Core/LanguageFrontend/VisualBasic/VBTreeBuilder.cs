@@ -20,11 +20,11 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
     /// </summary>
     internal class VBTreeBuilder : RoslynTreeBuilder
     {
-        private static readonly ILanguage CodeLanguage = new VBLanguage();
-        private static readonly ILanguage CommentsLanguage = new VBCommentsLanguage();
-        private static readonly ILanguage PreprocessorLanguage = new VBPreprocessorLanguage();
+        private static readonly ILanguage codeLanguage = new VBLanguage();
+        private static readonly ILanguage commentsLanguage = new VBCommentsLanguage();
+        private static readonly ILanguage preprocessorLanguage = new VBPreprocessorLanguage();
 
-        VBTreeBuilder(Model model, SourceText text)
+        private VBTreeBuilder(Model model, SourceText text)
             : base(model, text)
         {
         }
@@ -40,7 +40,7 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
             var builder = new VBTreeBuilder(model, text);
             var whole = builder.Span(new TextSpan(0, text.Length));
 
-            builder.tree = new SyntaxTree(model, file, CodeLanguage, VBTags.CompilationUnit, whole);
+            builder.tree = new SyntaxTree(model, file, codeLanguage, VBTags.CompilationUnit, whole);
             var code = builder.tree;
             foreach (var child in root.ChildNodesAndTokens())
             {
@@ -52,8 +52,8 @@ namespace Telerik.JustCode.LanguageFrontend.VisualBasic
 
             builder.PlaceSyntheticNodes();
 
-            var comments = new SyntaxTree(model, file, CommentsLanguage, VBTags.TriviaRoot, whole);
-            var preprocessor = new SyntaxTree(model, file, PreprocessorLanguage, VBTags.TriviaRoot, whole);
+            var comments = new SyntaxTree(model, file, commentsLanguage, VBTags.TriviaRoot, whole);
+            var preprocessor = new SyntaxTree(model, file, preprocessorLanguage, VBTags.TriviaRoot, whole);
             builder.BuildTriviaTrees(root, comments, preprocessor);
 
             return new List<SyntaxTree> { code, comments, preprocessor };

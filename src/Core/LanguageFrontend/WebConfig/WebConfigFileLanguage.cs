@@ -11,7 +11,7 @@ namespace Telerik.JustCode.LanguageFrontend.WebConfig
     /// </summary>
     public class WebConfigFileLanguage : FileLanguage
     {
-        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.WebConfig, false, false);
+        private static readonly XmlLanguage treeLanguage = new XmlLanguage(LanguageNames.WebConfig, false, false);
 
         public WebConfigFileLanguage(Model model)
             : base(model, FileLanguageNames.WebConfig, "web.config")
@@ -20,7 +20,7 @@ namespace Telerik.JustCode.LanguageFrontend.WebConfig
 
         public override List<SyntaxTree> Parse(FileEntry file, string content)
         {
-            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, TreeLanguage);
+            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, treeLanguage);
         }
     }
 }

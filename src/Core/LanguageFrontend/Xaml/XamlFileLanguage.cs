@@ -11,7 +11,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xaml
     /// </summary>
     public class XamlFileLanguage : FileLanguage
     {
-        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Xml, false, true);
+        private static readonly XmlLanguage treeLanguage = new XmlLanguage(LanguageNames.Xml, false, true);
 
         public XamlFileLanguage(Model model)
             : base(model, FileLanguageNames.Xaml, ".xaml")
@@ -20,7 +20,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xaml
 
         public override List<SyntaxTree> Parse(FileEntry file, string content)
         {
-            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, TreeLanguage);
+            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, treeLanguage);
         }
     }
 }

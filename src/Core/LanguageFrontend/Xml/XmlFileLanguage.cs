@@ -10,7 +10,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// </summary>
     public class XmlFileLanguage : FileLanguage
     {
-        private static readonly XmlLanguage TreeLanguage = new XmlLanguage(LanguageNames.Xml, false, false);
+        private static readonly XmlLanguage treeLanguage = new XmlLanguage(LanguageNames.Xml, false, false);
 
         public XmlFileLanguage(Model model)
             : base(model, LanguageNames.Xml, ".xml", ".config", ".xsd", ".xslt")
@@ -19,7 +19,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         public override List<SyntaxTree> Parse(FileEntry file, string content)
         {
-            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, TreeLanguage);
+            return XmlTreeBuilder.Parse(this.Model ?? file.Model, file, content, treeLanguage);
         }
     }
 }

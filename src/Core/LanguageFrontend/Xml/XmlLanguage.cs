@@ -7,7 +7,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// </summary>
     public class XmlLanguage : ILanguage
     {
-        private static readonly XmlSyntax Syntax = new XmlSyntax();
+        private static readonly XmlSyntax syntax = new XmlSyntax();
 
         private readonly string name;
 
@@ -32,7 +32,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         public XmlSyntax GetSyntax()
         {
-            return Syntax;
+            return syntax;
         }
     }
 }

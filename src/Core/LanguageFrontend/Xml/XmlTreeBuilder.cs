@@ -17,11 +17,11 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// </summary>
     internal class XmlTreeBuilder
     {
-        private static readonly string[] VoidElements = { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr" };
+        private static readonly string[] voidElements = { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr" };
 
-        private static readonly string[] RawTextElements = { "script", "style" };
+        private static readonly string[] rawTextElements = { "script", "style" };
 
-        private static readonly string[] PreservedElements = { "pre", "textarea" };
+        private static readonly string[] preservedElements = { "pre", "textarea" };
 
         class OpenElement
         {
@@ -49,7 +49,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         private SyntaxTree tree;
         private int position;
 
-        XmlTreeBuilder(Model model, string text, XmlLanguage language)
+        private XmlTreeBuilder(Model model, string text, XmlLanguage language)
         {
             this.model = model;
             this.text = text;
@@ -259,17 +259,17 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             element.Content = this.tree.AddNode(element.Element, XmlTags.Content, this.Span(tagEnd, tagEnd));
             this.open.Add(element);
 
-            bool preserve = this.language.IsHtmlLanguage && PreservedElements.Contains(name, StringComparer.OrdinalIgnoreCase);
+            bool preserve = this.language.IsHtmlLanguage && preservedElements.Contains(name, StringComparer.OrdinalIgnoreCase);
             foreach (var attribute in attributes.Where(candidate => candidate.ValueStart >= 0 && this.text.Substring(candidate.NameStart, candidate.NameEnd - candidate.NameStart) == "xml:space"))
             {
                 preserve = this.text.Substring(attribute.ValueStart, attribute.ValueEnd - attribute.ValueStart).Trim('"', '\'') == "preserve";
             }
 
-            if (this.language.IsHtmlLanguage && VoidElements.Contains(name, StringComparer.OrdinalIgnoreCase))
+            if (this.language.IsHtmlLanguage && voidElements.Contains(name, StringComparer.OrdinalIgnoreCase))
             {
                 this.CloseWithoutEndTag();
             }
-            else if (preserve || (this.language.IsHtmlLanguage && RawTextElements.Contains(name, StringComparer.OrdinalIgnoreCase)))
+            else if (preserve || (this.language.IsHtmlLanguage && rawTextElements.Contains(name, StringComparer.OrdinalIgnoreCase)))
             {
                 int end = this.text.IndexOf("</" + name, tagEnd, this.language.IsHtmlLanguage ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
                 end = end < 0 ? this.text.Length : end;

@@ -19,7 +19,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
     /// </summary>
     public class FindResultsLightweightCollection : INotifyPropertyChanged
     {
-        private static readonly LambdaSortDescription<SourceEntityNode> ByPosition = new LambdaSortDescription<SourceEntityNode>(ComparePositions);
+        private static readonly LambdaSortDescription<SourceEntityNode> byPosition = new LambdaSortDescription<SourceEntityNode>(ComparePositions);
 
         private readonly ObservableCollection<SourceEntityNode> source;
         private LightweightCollectionViewGroup<SourceEntityNode> root;
@@ -129,7 +129,7 @@ namespace Telerik.JustCode.ComponentModel.Collections
 
         private void Regroup()
         {
-            this.root = new LightweightCollectionViewGroup<SourceEntityNode>(string.Empty, this.GroupDescriptions.Count == 0, ByPosition);
+            this.root = new LightweightCollectionViewGroup<SourceEntityNode>(string.Empty, this.GroupDescriptions.Count == 0, byPosition);
             foreach (SourceEntityNode node in this.source)
             {
                 this.Add(node);

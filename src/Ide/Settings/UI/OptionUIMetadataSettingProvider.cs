@@ -27,7 +27,7 @@ namespace Telerik.JustCode.Settings.UI
     public class OptionUIMetadataSettingProvider : ISettingDescriptorsProvider
     {
         private const BindingFlags MemberFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        private static readonly Regex ColorPattern = new Regex("^#([0-9A-Fa-f]{6}|[0-9A-Fa-f]{8})$");
+        private static readonly Regex colorPattern = new Regex("^#([0-9A-Fa-f]{6}|[0-9A-Fa-f]{8})$");
 
         [ImportMany]
         public IEnumerable<IUserSettingsObject> UserSettingsObjects { get; set; }
@@ -141,7 +141,7 @@ namespace Telerik.JustCode.Settings.UI
             var text = option as ISettingsOption<string>;
             if (text != null)
             {
-                if (text.Value != null && ColorPattern.IsMatch(text.Value))
+                if (text.Value != null && colorPattern.IsMatch(text.Value))
                 {
                     return new ColorOptionViewModel(metadata, text, configurationDialog);
                 }

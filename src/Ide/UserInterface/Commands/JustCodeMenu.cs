@@ -9,7 +9,7 @@ namespace Telerik.JustCode.UserInterface.Commands
     {
         public static readonly JustCodeMenu Instance = new JustCodeMenu();
 
-        JustCodeMenu()
+        private JustCodeMenu()
         {
         }
     }

@@ -9,7 +9,7 @@ namespace Telerik.JustCode.UserInterface.Commands
     {
         public static readonly JustCodeToolbar Instance = new JustCodeToolbar();
 
-        JustCodeToolbar()
+        private JustCodeToolbar()
         {
         }
     }

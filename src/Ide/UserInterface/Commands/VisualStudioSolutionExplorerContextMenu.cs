@@ -9,7 +9,7 @@ namespace Telerik.JustCode.UserInterface.Commands
     {
         public static readonly VisualStudioSolutionExplorerContextMenu Instance = new VisualStudioSolutionExplorerContextMenu();
 
-        VisualStudioSolutionExplorerContextMenu()
+        private VisualStudioSolutionExplorerContextMenu()
         {
         }
     }

@@ -9,7 +9,7 @@ namespace Telerik.JustCode.UserInterface.Commands
     {
         public static readonly WindowsSubMenu Instance = new WindowsSubMenu();
 
-        WindowsSubMenu()
+        private WindowsSubMenu()
         {
         }
     }

@@ -9,7 +9,7 @@ namespace Telerik.JustCode.UserInterface.VisualAids
     {
         public static readonly VisualAidMenu Instance = new VisualAidMenu();
 
-        VisualAidMenu()
+        private VisualAidMenu()
         {
         }
     }

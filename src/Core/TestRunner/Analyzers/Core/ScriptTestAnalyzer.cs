@@ -14,7 +14,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core
     /// </summary>
     public abstract class ScriptTestAnalyzer : IAdvancedUnitTestAnalyzer
     {
-        private static readonly Regex Reference = new Regex(@"^\s*///\s*<reference\s+path\s*=\s*[""']([^""']+)[""']");
+        private static readonly Regex reference = new Regex(@"^\s*///\s*<reference\s+path\s*=\s*[""']([^""']+)[""']");
 
         protected ScriptTestAnalyzer(string uniqueRunnerIdentifier)
         {
@@ -63,7 +63,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core
             try
             {
                 var tree = trees.FirstOrDefault(t => t.GetLanguage().GetNameString() == LanguageNames.JavaScript);
-                var references = file.GetLineContents().Select(line => Reference.Match(line)).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
+                var references = file.GetLineContents().Select(line => reference.Match(line)).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
                 return tree == null ? Enumerable.Empty<TestMethodData>() : this.FindTests(new Script(tree, classtype, references)).ToList();
             }
             finally

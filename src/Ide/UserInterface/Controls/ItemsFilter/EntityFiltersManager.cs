@@ -14,7 +14,7 @@ namespace Telerik.JustCode.UserInterface.Controls.ItemsFilter
     /// </summary>
     public class EntityFiltersManager<T> : IDisposable where T : SourceEntity
     {
-        private static readonly TimeSpan Delay = TimeSpan.FromMilliseconds(300);
+        private static readonly TimeSpan delay = TimeSpan.FromMilliseconds(300);
 
         private readonly ItemsFilterViewModel<T> filtersViewModel;
         private readonly IEditorService editorService;
@@ -26,7 +26,7 @@ namespace Telerik.JustCode.UserInterface.Controls.ItemsFilter
             this.filtersViewModel = filtersViewModel;
             this.editorService = editorService;
             this.applyFilter = applyFilter;
-            this.timer = new DispatcherTimer { Interval = Delay };
+            this.timer = new DispatcherTimer { Interval = delay };
             this.timer.Tick += this.TimerTick;
             this.filtersViewModel.FilterChanged += this.FilterChanged;
         }

@@ -19,7 +19,7 @@ namespace Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization
     [Export(typeof(IEngineModule))]
     public class CodeColorizationAnalyzer : IAnalyzerModule
     {
-        private static readonly int[] AtRules = { CssTags.AtRule, CssTags.MediaRule, CssTags.PageRule, CssTags.FontFaceRule, CssTags.KeyFramesRule };
+        private static readonly int[] atRules = { CssTags.AtRule, CssTags.MediaRule, CssTags.PageRule, CssTags.FontFaceRule, CssTags.KeyFramesRule };
 
         private List<CodeColorizationCodeSpan> spans;
 
@@ -89,7 +89,7 @@ namespace Telerik.BlackDragon.Client.CodeAnalysis.CodeColorization
             switch (ast.GetSyntaxTag(token))
             {
                 case CssTags.AtKeyword:
-                    return first && AtRules.Contains(parentTag) ? "CssKeyword" : "LessVariable";
+                    return first && atRules.Contains(parentTag) ? "CssKeyword" : "LessVariable";
                 case CssTags.Important:
                     return "CssImportant";
                 case CssTags.String:

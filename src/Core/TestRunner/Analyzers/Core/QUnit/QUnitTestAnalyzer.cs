@@ -13,7 +13,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core.QUnit
     [Export(typeof(IUnitTestAnalyzer))]
     public class QUnitTestAnalyzer : ScriptTestAnalyzer
     {
-        private static readonly string[] Tests = { "test", "asyncTest", "QUnit.test", "QUnit.asyncTest", "QUnit.skip" };
+        private static readonly string[] tests = { "test", "asyncTest", "QUnit.test", "QUnit.asyncTest", "QUnit.skip" };
 
         public QUnitTestAnalyzer()
             : base("QUnit")
@@ -32,7 +32,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core.QUnit
                 {
                     module = name;
                 }
-                else if (name != null && Tests.Contains(callee))
+                else if (name != null && tests.Contains(callee))
                 {
                     var data = this.Create<QUnitTestMethodData>(script, call, module, name, callee == "QUnit.skip");
                     data.ExactTestName = name;
