@@ -15,7 +15,7 @@ namespace Telerik.JustCode.TypingAssistance
 {
     [PartMetadata("JustCodeCreationTimeMetadata", 2)]
     [Export(typeof(IUIModule))]
-    public class TypingAssistanceUI : IUIModule
+    public class TypingAssistanceUI : IUIModule, IDisposable
     {
         [Import]
         public IEditorService EditorService { get; set; }
@@ -55,6 +55,14 @@ namespace Telerik.JustCode.TypingAssistance
             this.EditorService.SysKeyDownEvent += this.EditorService_SysKeyDown;
             this.EditorService.FileModified += this.EditorServiceFileModified;
             this.ContextHandler.ContextChanged += this.ContextHandlerContextChanged;
+        }
+
+        public void Dispose()
+        {
+            this.EditorService.KeyDownEvent -= this.EditorService_KeyDownEvent;
+            this.EditorService.SysKeyDownEvent -= this.EditorService_SysKeyDown;
+            this.EditorService.FileModified -= this.EditorServiceFileModified;
+            this.ContextHandler.ContextChanged -= this.ContextHandlerContextChanged;
         }
 
         protected virtual void ExecuteKeyHandler(Action insertChar)

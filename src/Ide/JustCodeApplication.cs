@@ -7,7 +7,8 @@
  * solution open, and while a solution is open a child container holds the solution-open parts. It
  * gives the UI thread helper the exported adapter, takes the settings and application-state
  * services from the composition, creates the engine (in the analysis server program when the
- * 64-bit analysis setting asks for it, else in this process), and maps the command ids of the
+ * 64-bit analysis setting asks for it, else in this process) with the IDE's tab and indent options
+ * (VSOptionsProvider, read anew when the IDE's editor settings change), and maps the command ids of the
  * package's command group to the exported commands of the IDE side and of the engine. It has every
  * exported options-page provider register its pages with the user configuration service (the
  * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
@@ -64,11 +65,13 @@ namespace Telerik.JustCode
         private readonly JustCodeStateManager stateManager = new JustCodeStateManager();
         private readonly Dictionary<VSUniqueGuidId, ICommandDefinition> engineCommands = new Dictionary<VSUniqueGuidId, ICommandDefinition>();
         private readonly JustCodeCommandMap commands = new JustCodeCommandMap(CommandSet);
+        private readonly HashSet<IUIModule> startupModules = new HashSet<IUIModule>();
 
         private Package package;
         private DTE applicationObject;
         private FindResultsToolWindowHelper findResults;
         private EngineSolutionConnection engineSolution;
+        private TextEditorSettingsEvents textEditorSettingsEvents;
 
         // Kept in a field: the automation object raises events only while its event object lives.
         private SolutionEvents solutionEvents;
@@ -307,6 +310,9 @@ namespace Telerik.JustCode
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
             this.engine = CreateEngine(engineServicesFactory, settingsService);
+            var optionsProvider = new VSOptionsProvider((page, name) => this.applicationObject.get_Properties("TextEditor", page).Item(name).Value);
+            this.engine.SetOptionsProvider(optionsProvider);
+            Try(() => this.textEditorSettingsEvents = new TextEditorSettingsEvents(() => this.engine.VSFormatterSettingsChanged(optionsProvider.ReadOptions())));
             if (!(this.engine is AnalysisServerEngine))
             {
                 // The remote engine hears the settings service itself.
@@ -344,6 +350,16 @@ namespace Telerik.JustCode
                 {
                     // The IDE does not know the command (its command table was not installed).
                 }
+            }
+
+            // The startup container's UI modules live across solutions: they are initialized once.
+            foreach (Lazy<IUIModule> export in this.startupContainer.GetExports<IUIModule>())
+            {
+                Try(() =>
+                {
+                    export.Value.Initialize();
+                    this.startupModules.Add(export.Value);
+                });
             }
 
             this.solutionEvents = this.applicationObject.Events.SolutionEvents;
@@ -524,7 +540,7 @@ namespace Telerik.JustCode
             try
             {
                 this.engineSolution = new EngineSolutionConnection(this.engine, this.solutionContainer.GetExportedValue<IEditorService>(),
-                    this.serviceContainer.SettingsService, this.applicationObject.Solution.FullName);
+                    this.serviceContainer.SettingsService, this.solutionContainer.GetExportedValue<ISolutionService>(), this.applicationObject.Solution.FullName);
             }
             catch (Exception ex)
             {
@@ -563,8 +579,8 @@ namespace Telerik.JustCode
         }
 
         /// <summary>
-        /// Initializes the UI modules and has the engine hand its data to them by the data's type.
-        /// A module that cannot be created is logged and left out.
+        /// Initializes the solution's UI modules and has the engine hand its data to them and to the startup
+        /// container's modules by the data's type. A module that cannot be created is logged and left out.
         /// </summary>
         private void StartUIModules()
         {
@@ -573,7 +589,11 @@ namespace Telerik.JustCode
             {
                 try
                 {
-                    export.Value.Initialize();
+                    if (!this.startupModules.Contains(export.Value))
+                    {
+                        export.Value.Initialize();
+                    }
+
                     dataHandler.AddDataHandler(export.Value);
                 }
                 catch (Exception ex)
@@ -632,10 +652,25 @@ namespace Telerik.JustCode
             this.serviceContainer.ExportProvider = this.startupContainer;
             this.solutionContainer.Dispose();
             this.solutionContainer = null;
+
+            // The underlinings of the closed solution's UI modules go with them.
+            IUnderliningsManager underlinings = this.startupContainer.GetExportedValue<IUnderliningsManager>();
+            foreach (UnderliningGroup group in underlinings.GetFilePaths().SelectMany(file => underlinings.FileGetAllUnderlinings(file).Keys).Distinct().ToList())
+            {
+                underlinings.ClearAllUnderlininigs(group);
+            }
         }
 
         private void ReleaseParts()
         {
+            Try(() =>
+            {
+                if (this.textEditorSettingsEvents != null)
+                {
+                    this.textEditorSettingsEvents.Dispose();
+                    this.textEditorSettingsEvents = null;
+                }
+            });
             Try(() =>
             {
                 if (this.engine != null)
@@ -666,6 +701,7 @@ namespace Telerik.JustCode
             {
                 this.engineCommands.Clear();
                 this.commands.Clear();
+                this.startupModules.Clear();
                 if (this.startupContainer != null)
                 {
                     this.startupContainer.Dispose();

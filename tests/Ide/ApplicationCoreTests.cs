@@ -87,6 +87,23 @@ namespace Tests.Ide
         }
 
         [Fact]
+        public void TheEngineFormatsWithTheTabsOfTheIdesTextEditorSettingsAsTheyChange()
+        {
+            var ide = new Dictionary<string, object> { { "CSharp.TabSize", 4 }, { "CSharp.IndentSize", 2 }, { "CSharp.InsertTabs", true } };
+            var options = new VSOptionsProvider((page, name) => ide[page + "." + name]);
+            this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("ApplicationCoreTests", this.settings);
+            this.engine.SetOptionsProvider(options);
+            var formatting = new FormattingService(this.engine);
+            const string Code = "class A\n{\nvoid M()\n{\nint a;\n}\n}\n";
+
+            Assert.Equal("class A\n{\n  void M()\n  {\n\tint a;\n  }\n}\n", formatting.PreviewFormat(Code, "C#", null).Replace("\r\n", "\n"));
+
+            ide["CSharp.InsertTabs"] = false;
+            this.engine.VSFormatterSettingsChanged(options.ReadOptions());
+            Assert.Equal("class A\n{\n  void M()\n  {\n    int a;\n  }\n}\n", formatting.PreviewFormat(Code, "C#", null).Replace("\r\n", "\n"));
+        }
+
+        [Fact]
         public void AnEngineCommandsChangesAndSelectionAreAppliedToTheEditor()
         {
             var file = this.Open("A.cs", string.Empty, "class A\n{\n    void M(int a)\n    {\n        if (a > 0) {|}M(a);\n    }\n}\n");
@@ -152,7 +169,7 @@ namespace Tests.Ide
 
             this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("ApplicationCoreTests", this.settings);
             this.engine.SetDataHandler(this.dataHandler);
-            new EngineSolutionConnection(this.engine, this.editor, this.settings, this.folder);
+            new EngineSolutionConnection(this.engine, this.editor, this.settings, new Solution(), this.folder);
             return this.editor.FilePath;
         }
 

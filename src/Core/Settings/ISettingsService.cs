@@ -25,6 +25,16 @@ namespace Telerik.JustCode.Settings
 
         void EngineSolutionOpened(string slnPath);
 
+        /// <summary>
+        /// The open solution's file was renamed (full paths): its settings files are renamed with it.
+        /// </summary>
+        void OnSolutionRenamed(string oldName, string newName);
+
+        /// <summary>
+        /// A project's file was renamed (full paths): its settings file is renamed with it.
+        /// </summary>
+        void OnProjectRenamed(string oldName, string newName);
+
         IUserSettings GetUserSettings();
 
         IEnumerable<OptionUIInfo> GetModifiedSettingsUIInfo(IUserSettings modified);

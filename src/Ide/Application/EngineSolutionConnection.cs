@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
+using Telerik.JustCode.UserInterface.SolutionActions;
 
 namespace Telerik.JustCode.Application
 {
@@ -12,20 +15,24 @@ namespace Telerik.JustCode.Application
     /// The IDE's part toward the engine while a solution is open. Made when the solution opens, it tells the
     /// settings service and the engine of the solution, and registers the files open in the editors with the
     /// engine, then those the IDE opens and closes. It is the engine's open-file interface: the text of an open
-    /// file is its editor's, its version the one the editor service follows. Disposed when the solution
-    /// closes, it closes the solution in the engine and the settings service.
+    /// file is its editor's, its version the one the editor service follows. It passes the IDE's renames on: the
+    /// settings service renames the settings files of a renamed solution or project, and the engine takes a renamed
+    /// open file under its new path. Disposed when the solution closes, it closes the solution in the engine and the
+    /// settings service.
     /// </summary>
     internal class EngineSolutionConnection : IOpenFileInterface, IDisposable
     {
         private readonly IToolEngine engine;
         private readonly IEditorService editorService;
         private readonly ISettingsService settingsService;
+        private readonly ISolutionService solutionService;
 
-        public EngineSolutionConnection(IToolEngine engine, IEditorService editorService, ISettingsService settingsService, string solutionFullName)
+        public EngineSolutionConnection(IToolEngine engine, IEditorService editorService, ISettingsService settingsService, ISolutionService solutionService, string solutionFullName)
         {
             this.engine = engine;
             this.editorService = editorService;
             this.settingsService = settingsService;
+            this.solutionService = solutionService;
 
             settingsService.EngineSolutionOpened(solutionFullName);
             engine.SetOpenFileInterface(this);
@@ -37,6 +44,7 @@ namespace Telerik.JustCode.Application
 
             editorService.FileOpened += this.FileOpened;
             editorService.FileClosed += this.FileClosed;
+            solutionService.SolutionModified += this.SolutionModified;
         }
 
         public void FillSnapshot(FilePath path, out string content, out long version)
@@ -60,6 +68,7 @@ namespace Telerik.JustCode.Application
         {
             this.editorService.FileOpened -= this.FileOpened;
             this.editorService.FileClosed -= this.FileClosed;
+            this.solutionService.SolutionModified -= this.SolutionModified;
             this.engine.OpenSolution(new EngineSolution(), false, false);
             this.settingsService.EngineSolutionOpened(null);
         }
@@ -72,6 +81,31 @@ namespace Telerik.JustCode.Application
         private void FileClosed(object sender, FilePathEventArgs e)
         {
             this.engine.UnregisterOpenFile(e.FilePath);
+        }
+
+        private void SolutionModified(List<ISolutionAction> actions, bool shouldReopenSolution)
+        {
+            foreach (SolutionRenamedAction solution in actions.OfType<SolutionRenamedAction>())
+            {
+                this.settingsService.OnSolutionRenamed(solution.FullName, solution.NewFullName);
+            }
+
+            foreach (ProjectRenamedAction project in actions.OfType<ProjectRenamedAction>())
+            {
+                this.settingsService.OnProjectRenamed(project.FullName, project.NewFullName);
+            }
+
+            foreach (ItemRenamedAction item in actions.OfType<ItemRenamedAction>())
+            {
+                for (int i = 0; i < item.NewNames.Count; i++)
+                {
+                    FilePath renamed = this.editorService.GetOpenFilePaths().FirstOrDefault(file => string.Equals(file.Path, item.NewNames[i], StringComparison.OrdinalIgnoreCase));
+                    if (!renamed.IsNone)
+                    {
+                        this.engine.ReregisterOpenFile(new FilePath(item.OldNames[i], renamed.ProjectFullName), renamed);
+                    }
+                }
+            }
         }
     }
 }

@@ -216,6 +216,17 @@ namespace Telerik.JustCode.Services
 
         private void DocumentClosing(Document document)
         {
+            OpenFile openFile;
+            lock (this.openFiles)
+            {
+                this.openFiles.TryGetValue(GetFilePath(document), out openFile);
+            }
+
+            if (openFile != null)
+            {
+                openFile.OnClosed();
+            }
+
             var handler = this.FileClosed;
             if (handler != null)
             {
@@ -232,7 +243,8 @@ namespace Telerik.JustCode.Services
                 this.openFiles.TryGetValue(filePath, out openFile);
             }
 
-            if (openFile != null)
+            // The version moves with each change of the editor's buffer once the file's buffer is registered.
+            if (openFile != null && openFile.Buffer == null)
             {
                 openFile.OnModified();
             }

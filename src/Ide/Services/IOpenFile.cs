@@ -30,7 +30,7 @@ namespace Telerik.JustCode.Services
 
         /// <summary>
         /// Registers the text buffer of an editor view of the file, unless another one is registered; tells whether
-        /// it is the file's buffer now.
+        /// it is the file's buffer now. Each change of its text raises Version.
         /// </summary>
         bool TryRegisterBuffer(ITextBuffer buffer);
 

@@ -41,14 +41,33 @@ namespace Telerik.JustCode.Services
         /// </summary>
         public bool IsMetadataFile { get; set; }
 
+        /// <summary>
+        /// A buffer of the file's document is registered unless one is; each change of its text raises the version,
+        /// until the file's editor closes.
+        /// </summary>
         public bool TryRegisterBuffer(ITextBuffer buffer)
         {
-            if (this.Buffer == null)
+            ITextDocument document;
+            if (this.Buffer == null && buffer.Properties.TryGetProperty(typeof(ITextDocument), out document)
+                && string.Equals(document.FilePath, this.PhisicalPath, StringComparison.OrdinalIgnoreCase))
             {
                 this.Buffer = buffer;
+                buffer.Changed += this.BufferChanged;
             }
 
             return this.Buffer == buffer;
+        }
+
+        /// <summary>
+        /// The file's editor closed: the buffer of its next editor is registered anew, and the version goes on.
+        /// </summary>
+        public void OnClosed()
+        {
+            if (this.Buffer != null)
+            {
+                this.Buffer.Changed -= this.BufferChanged;
+                this.Buffer = null;
+            }
         }
 
         public IOpenFileView GetActiveView()
@@ -81,6 +100,7 @@ namespace Telerik.JustCode.Services
                     this.views[textView] = view;
                     if (view.View != null)
                     {
+                        this.TryRegisterBuffer(view.View.TextBuffer);
                         view.View.Closed += (sender, e) => this.CloseView(textView);
                     }
                 }
@@ -108,6 +128,11 @@ namespace Telerik.JustCode.Services
         public long Version
         {
             get { return Interlocked.Read(ref this.version); }
+        }
+
+        private void BufferChanged(object sender, TextContentChangedEventArgs e)
+        {
+            this.OnModified();
         }
 
         public void OnModified()

@@ -9,8 +9,8 @@ using Telerik.JustCode.UserInterface.SolutionActions;
 namespace Telerik.JustCode.Services
 {
     /// <summary>
-    /// The changes of the open solution from the IDE's automation events: closing, projects removed
-    /// or renamed, project items removed or renamed.
+    /// The changes of the open solution from the IDE's automation events: closing, the solution renamed,
+    /// projects removed or renamed, project items removed or renamed.
     /// </summary>
     [Export(typeof(ISolutionService))]
     public class SolutionService : ISolutionService
@@ -26,17 +26,20 @@ namespace Telerik.JustCode.Services
             this.applicationObject = applicationObject;
             this.solutionEvents = applicationObject.Events.SolutionEvents;
             this.solutionEvents.AfterClosing += this.AfterClosing;
+            this.solutionEvents.Renamed += oldName => this.Modified(new SolutionRenamedAction { FullName = oldName, NewFullName = this.SolutionFullName });
             this.solutionEvents.ProjectRemoved += project => this.Modified(new ProjectRemovedAction { FullName = project.FullName });
             this.solutionEvents.ProjectRenamed += (project, oldName) => this.Modified(new ProjectRenamedAction
             {
-                FullName = Path.Combine(Path.GetDirectoryName(project.FullName), oldName + Path.GetExtension(project.FullName))
+                FullName = Path.Combine(Path.GetDirectoryName(project.FullName), oldName + Path.GetExtension(project.FullName)),
+                NewFullName = project.FullName
             });
 
             this.projectItemsEvents = ((Events2)applicationObject.Events).ProjectItemsEvents;
             this.projectItemsEvents.ItemRemoved += item => this.Modified(new ItemRemovedAction { Items = new List<string> { item.FileNames[1] } });
             this.projectItemsEvents.ItemRenamed += (item, oldName) => this.Modified(new ItemRenamedAction
             {
-                OldNames = new List<string> { Path.Combine(Path.GetDirectoryName(item.FileNames[1]), oldName) }
+                OldNames = new List<string> { Path.Combine(Path.GetDirectoryName(item.FileNames[1]), oldName) },
+                NewNames = new List<string> { item.FileNames[1] }
             });
         }
 
