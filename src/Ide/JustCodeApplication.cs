@@ -12,10 +12,9 @@
  * exported options-page provider register its pages with the user configuration service (the
  * engine side's settings sync service gives way to the IDE side's, which asks for the terms of
  * service in a dialog). While a solution is open, the engine hands its data for the user interface
- * to the UI modules, the engine has the solution and the files open in the editors (EngineSolutionConnection),
- * and the status bar strip of the solution's parts shows. Every change of the settings reaches the
- * engine (UserSettingsChanged). The package routes every IDE command to PerformCommand and
- * QueryCommandStatus.
+ * to the UI modules, the engine has the solution and the files open in the editors and hears each change
+ * of the settings (EngineSolutionConnection), and the status bar strip of the solution's parts shows.
+ * The package routes every IDE command to PerformCommand and QueryCommandStatus.
  * OnVSClosing stops the application: it shuts the engine down, saves the application state and
  * releases the parts.
  */
@@ -78,7 +77,6 @@ namespace Telerik.JustCode
         private CompositionContainer solutionContainer;
         private CompositionServiceContainer serviceContainer;
         private IApplicationStateService applicationStateService;
-        private ISettingsService settingsService;
         private IToolEngine engine;
 
         JustCodeApplication()
@@ -307,12 +305,6 @@ namespace Telerik.JustCode
 
             IEngineServicesFactory engineServicesFactory = InProcessEngineServicesFactory.Instance;
             this.engine = CreateEngine(engineServicesFactory, settingsService);
-            if (!(this.engine is AnalysisServerEngine))
-            {
-                // The remote engine hears the settings service itself.
-                this.settingsService = settingsService;
-                settingsService.SettingsChanged += this.SettingsChanged;
-            }
 
             var batch = new CompositionBatch();
             batch.AddExportedValue<IEngineServicesFactory>(engineServicesFactory);
@@ -532,14 +524,6 @@ namespace Telerik.JustCode
             }
         }
 
-        private void SettingsChanged(object sender, SettingsChangedEventArgs e)
-        {
-            if (this.engine != null)
-            {
-                this.engine.UserSettingsChanged();
-            }
-        }
-
         /// <summary>
         /// Creates the find results of the solution, shown in the package's find-results tool window,
         /// and hands it to the solution's parts.
@@ -642,14 +626,6 @@ namespace Telerik.JustCode
                 {
                     this.engine.Shutdown(false, true);
                     this.engine = null;
-                }
-            });
-            Try(() =>
-            {
-                if (this.settingsService != null)
-                {
-                    this.settingsService.SettingsChanged -= this.SettingsChanged;
-                    this.settingsService = null;
                 }
             });
             Try(() =>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Threading;
 using System.Threading.Tasks;
 using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.CodeAnalysisService.Common;
@@ -13,8 +14,10 @@ using Telerik.JustCode.Common;
 using Telerik.JustCode.Common.Logging;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
+using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.Formatter;
+using Telerik.JustCode.Integration.JustMock;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings.Implementation;
@@ -38,6 +41,7 @@ namespace Tests.AnalysisServer
         class Editor : IOpenFileInterface, IEngineDataHandler<IEngineData>, IVSOptionsProvider
         {
             public readonly Dictionary<FilePath, string> Texts = new Dictionary<FilePath, string>();
+            public readonly List<string> Changes = new List<string>();
 
             public void FillSnapshot(FilePath path, out string content, out long version)
             {
@@ -50,8 +54,32 @@ namespace Tests.AnalysisServer
                 return 1;
             }
 
+            /// <summary>
+            /// Answers as the arrange mock dialog (every member checked) and the quick-fix menu (the first fix) do,
+            /// and keeps the texts of the changes.
+            /// </summary>
             public void HandleData(IEngineData data, Action<IContinuableEngineData> continueInEngine)
             {
+                var arrange = data as ArrangeMockData;
+                var fixes = data as QuickFixesData;
+                var modifications = data as ModificationsData;
+                if (arrange != null)
+                {
+                    arrange.Members.ForEach(member => member.ShouldArrange = true);
+                    continueInEngine(arrange);
+                }
+                else if (fixes != null && fixes.Fixes.Count > 0)
+                {
+                    fixes.SelectedFix = 0;
+                    continueInEngine(fixes);
+                }
+                else if (modifications != null)
+                {
+                    lock (this.Changes)
+                    {
+                        this.Changes.AddRange(modifications.Modifications.OfType<ReplaceTextRegionModification>().Select(m => m.Text));
+                    }
+                }
             }
 
             public VSFormatterOptions GetVSFormatterOptions()
@@ -66,7 +94,8 @@ namespace Tests.AnalysisServer
 
         /// <summary>
         /// The server's end of the callback channel: what the server's operation context hands the
-        /// service, forwarding each call to the IDE side's callback object.
+        /// service, forwarding each call to the IDE side's callback object, the data as the channel's
+        /// serializer copies it.
         /// </summary>
         class CallbackChannel : IEngineServiceCallback, IContextChannel
         {
@@ -77,7 +106,17 @@ namespace Tests.AnalysisServer
                 this.callback = callback;
             }
 
-            public void HandleData(IEngineData data) { this.callback.HandleData(data); }
+            public void HandleData(IEngineData data)
+            {
+                var serializer = new CheckedNetDataContractSerializer();
+                using (var stream = new MemoryStream())
+                {
+                    serializer.WriteObject(stream, data);
+                    stream.Position = 0;
+                    this.callback.HandleData((IEngineData)serializer.ReadObject(stream));
+                }
+            }
+
             public VSFormatterOptions GetVSFormatterOptions() { return this.callback.GetVSFormatterOptions(); }
             public void FillSnapshot(FilePath path, out string content, out long version) { this.callback.FillSnapshot(path, out content, out version); }
             public long GetVersion(FilePath path) { return this.callback.GetVersion(path); }
@@ -189,6 +228,42 @@ namespace Tests.AnalysisServer
             }
 
             Assert.Contains("analyze " + path + ": " + text, RecordingAnalyzer.Events);
+        }
+
+        [Fact]
+        public void TheArrangeMockAnswerAndTheChosenQuickFixReachTheirCommandsOnTheServer()
+        {
+            File.WriteAllText(Path.Combine(this.folder, "Mock.cs"), "namespace Telerik.JustMock { public static class Mock { } }");
+            var file = new FilePath(Path.Combine(this.folder, "A.cs"));
+            this.editor.Texts[file] = "interface IRepository\n{\n    void Save();\n}\n\nclass A\n{\n    private int Count;\n\n    void M()\n    {\n        IRepository repository;\n    }\n}\n";
+            File.WriteAllText(file.Path, this.editor.Texts[file]);
+            this.client.OpenSolution(new EngineSolution(this.folder), false, false);
+            this.client.RegisterOpenFile(file);
+
+            this.client.PerformCommand("ArrangeMock", new SelectionContext(file, new CodeSpan(12, 21, 12, 21)));
+            Assert.Contains("Mock.Arrange(() => repository.Save()).DoNothing();", this.WaitForChange("Mock.Arrange"));
+            this.client.PerformCommand("QuickFixes", new SelectionContext(file, new CodeSpan(8, 19, 8, 19)));
+            Assert.Equal("count", this.WaitForChange("count"));
+        }
+
+        /// <summary>
+        /// The first change the editor got whose text holds the part; null when none came within a minute.
+        /// </summary>
+        string WaitForChange(string part)
+        {
+            for (var end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(100))
+            {
+                lock (this.editor.Changes)
+                {
+                    string change = this.editor.Changes.FirstOrDefault(text => text.Contains(part));
+                    if (change != null)
+                    {
+                        return change;
+                    }
+                }
+            }
+
+            return null;
         }
 
         [Fact]

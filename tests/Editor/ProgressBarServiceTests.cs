@@ -51,6 +51,7 @@ namespace Tests.Editor
         public void TheErrorListShowsTheUnignoredErrorsAndWarningsOfItsFilterAndGoesToOne()
         {
             var container = new CompositionContainer(new TypeCatalog(typeof(UnderliningsManager), typeof(CodeMarkersUI)));
+            container.ComposeExportedValue<ICodeMarkerService>(new Markers());
             var manager = container.GetExportedValue<IUnderliningsManager>();
             var module = (CodeMarkersUI)container.GetExportedValues<IUIModule>().Single();
             module.HandleData(Data("/b.cs", CodeMarkerAppearance.Warning, 3), null);

@@ -19,6 +19,7 @@ using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.Integration.JustMock;
 using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.QuickFixesUI;
 using Telerik.JustCode.Refactoring;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
@@ -100,11 +101,49 @@ namespace Tests.Ide
         public void AnArrangeMockAnswerGivenOnTheUIThreadGivesTheArrangeStatements()
         {
             File.WriteAllText(Path.Combine(this.folder, "Mock.cs"), "namespace Telerik.JustMock { public static class Mock { } }");
-            var file = this.Open("A.cs", string.Empty, "interface IRepository\n{\n    void Save();\n}\n\nclass A\n{\n    void M()\n    {\n        IRepository |repository;\n    }\n}\n", new ArrangeEveryMember());
+            // saved, then a member typed in the editor; the folder scan holds the saved copy of the same path
+            string saved = "interface IRepository\n{\n    void Save();\n}\n\nclass A\n{\n    void M()\n    {\n        IRepository |repository;\n    }\n}\n";
+            var file = this.Open("A.cs", saved.Replace("|", string.Empty), saved.Replace("Save();", "Save();\n    void Load();"), new ArrangeEveryMember());
 
             this.engine.PerformCommandAndWait("ArrangeMock", new SelectionContext(file, new CodeSpan(this.editor.Caret, this.editor.Caret)), null);
 
-            Assert.Contains("        Mock.Arrange(() => repository.Save()).DoNothing();\n", this.editor.Text);
+            Assert.Equal(new[] { "        Mock.Arrange(() => repository.Load()).DoNothing();", "        Mock.Arrange(() => repository.Save()).DoNothing();" }, this.editor.Text.Split('\n').Where(line => line.Contains("Mock.Arrange")));
+        }
+
+        [Fact]
+        public void ASavedSettingsChangeReachesTheEngineWhichAnalyzesTheOpenFileAgain()
+        {
+            var underlinings = new UnderliningsManager();
+            var colours = new SyntaxColorizationUI { UnderliningsManager = underlinings };
+            colours.Initialize();
+            var caret = new SelectionContext(this.Open("A.cs", string.Empty, "class A\n{\n    void M()\n    {\n        M();|\n    }\n}\n", colours), new CodeSpan(this.editor.Caret, this.editor.Caret));
+            this.engine.RequestContext(caret);
+            this.WaitForEngine();
+            IUserSettings user = this.settings.GetUserSettings();
+            user.GetSettingObject<VisualAnalyzerSettings>().ColorIdentifiers.Value = true;
+            this.settings.SaveUserSettings(user);
+
+            // the file has not changed: only a recheck of the engine analyzes it again
+            this.engine.RequestContext(caret);
+            this.WaitForEngine();
+            Assert.Equal(new[] { new CodeSpan(5, 9, 5, 10) }, underlinings.GetUnderlinings(this.editor.FilePath, (f, u) => u.Kind == EditorUnderliningKind.MethodIdentifier).Select(u => u.CodeSpan));
+        }
+
+        [Fact]
+        public void TheQuickFixesOfASelectionTheIdeAsksAboutComeAndTheChosenOneIsApplied()
+        {
+            var context = new SelectionContextCommandAvailabilityHandler();
+            var quickFixes = new QuickFixesUI { ErrorService = new ProgressBarServiceTests.Markers(), ContextHandler = context };
+            var file = this.Open("A.cs", string.Empty, "class A\n{\n    private int Co|unt;\n\n    void M()\n    {\n        Count++;\n    }\n}\n", quickFixes);
+            context.Engine = this.engine;
+            quickFixes.Engine = this.engine;
+
+            context.RequestContext(new SelectionContext(file, new CodeSpan(this.editor.Caret, this.editor.Caret)));
+            this.WaitForEngine();
+            quickFixes.ApplyFix(0);
+            this.WaitForEngine();
+
+            Assert.Equal("class A\n{\n    private int count;\n\n    void M()\n    {\n        count++;\n    }\n}\n", this.editor.Text);
         }
 
         [Fact]
@@ -130,6 +169,14 @@ namespace Tests.Ide
             ISettingsService settings = new CompositionContainer(new AssemblyCatalog(typeof(SettingsService).Assembly)).GetExportedValue<ISettingsService>();
             settings.EngineSolutionOpened(solution.SolutionFullName);
             return new CodeMarkerService(settings, solution) { CodeMarkerGroupDefinitions = new List<ICodeMarkerGroupDefinition>() };
+        }
+
+        /// <summary>
+        /// Waits until the engine has done what it was asked before (a command that applies nowhere).
+        /// </summary>
+        void WaitForEngine()
+        {
+            this.engine.PerformCommandAndWait("ExpandSelection", new SelectionContext(), null);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.Engine;
@@ -12,7 +13,8 @@ namespace Telerik.JustCode.Application
     /// The IDE's part toward the engine while a solution is open. Made when the solution opens, it tells the
     /// settings service and the engine of the solution, and registers the files open in the editors with the
     /// engine, then those the IDE opens and closes. It is the engine's open-file interface: the text of an open
-    /// file is its editor's, its version the one the editor service follows. Disposed when the solution
+    /// file is its editor's, its version the one the editor service follows. Each change of the settings reaches
+    /// the in-process engine (the remote engine hears the settings service itself). Disposed when the solution
     /// closes, it closes the solution in the engine and the settings service.
     /// </summary>
     internal class EngineSolutionConnection : IOpenFileInterface, IDisposable
@@ -37,6 +39,10 @@ namespace Telerik.JustCode.Application
 
             editorService.FileOpened += this.FileOpened;
             editorService.FileClosed += this.FileClosed;
+            if (!(engine is AnalysisServerEngine))
+            {
+                settingsService.SettingsChanged += this.SettingsChanged;
+            }
         }
 
         public void FillSnapshot(FilePath path, out string content, out long version)
@@ -60,6 +66,7 @@ namespace Telerik.JustCode.Application
         {
             this.editorService.FileOpened -= this.FileOpened;
             this.editorService.FileClosed -= this.FileClosed;
+            this.settingsService.SettingsChanged -= this.SettingsChanged;
             this.engine.OpenSolution(new EngineSolution(), false, false);
             this.settingsService.EngineSolutionOpened(null);
         }
@@ -72,6 +79,11 @@ namespace Telerik.JustCode.Application
         private void FileClosed(object sender, FilePathEventArgs e)
         {
             this.engine.UnregisterOpenFile(e.FilePath);
+        }
+
+        private void SettingsChanged(object sender, SettingsChangedEventArgs e)
+        {
+            this.engine.UserSettingsChanged();
         }
     }
 }

@@ -11,7 +11,8 @@ namespace Telerik.JustCode.UserInterface
     /// <summary>
     /// Receives the engine's code markers and keeps them in the editor's underlinings: one underlining group
     /// per appearance, whose underlinings in a file each data replaces. Complexity and colour hint markers
-    /// become the underlinings that carry their appearance data.
+    /// become the underlinings that carry their appearance data; errors and warnings that the user ignores
+    /// are left out.
     /// </summary>
     [Export(typeof(IUIModule))]
     [PartMetadata("JustCodeCreationTimeMetadata", JustCodeCreationTime.AfterUserSettings)]
@@ -21,6 +22,9 @@ namespace Telerik.JustCode.UserInterface
 
         [Import]
         public IUnderliningsManager UnderliningsManager { get; set; }
+
+        [Import]
+        public ICodeMarkerService CodeMarkerService { get; set; }
 
         public void Initialize()
         {
@@ -35,7 +39,8 @@ namespace Telerik.JustCode.UserInterface
                 this.groups.Add(data.Appearance.Name, group);
             }
 
-            this.UnderliningsManager.SetUnderlininigs(data.FilePath, group, data.Markers.Select(CreateUnderlining).ToArray());
+            var shown = data.Markers.Where(marker => !marker.Appearance.IsErrorOrWarning() || !this.CodeMarkerService.IsIgnoredMarker(marker));
+            this.UnderliningsManager.SetUnderlininigs(data.FilePath, group, shown.Select(CreateUnderlining).ToArray());
         }
 
         private static EditorUnderlining CreateUnderlining(CodeMarker marker)

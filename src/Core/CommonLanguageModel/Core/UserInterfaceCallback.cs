@@ -7,7 +7,7 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
     /// Hands the data of the engine's modules to the data handler the host registered. Data that
     /// the user interface may answer (IContinuableEngineData) can be sent with a continuation; the
     /// answer comes back through Continue, at most once unless the data may be sent repeatedly, and
-    /// after the command ended only when the data allows it.
+    /// after another command started only when the data allows it.
     /// </summary>
     public class UserInterfaceCallback
     {
@@ -73,7 +73,8 @@ namespace Telerik.JustCode.CommonLanguageModel.Core
         }
 
         /// <summary>
-        /// Drops the continuations whose data may not be answered after the command ended.
+        /// Drops the continuations whose data may not be answered after its command, as the next command
+        /// starts: an answer across the analysis server arrives after its command ended.
         /// </summary>
         public void CommandCompleted()
         {

@@ -6,12 +6,14 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
     /// <summary>
     /// The quick fixes that the engine offers for a selection of a file: each fix's text with the
     /// marker it fixes, and the markers at the selection. The user interface answers with the same
-    /// data, the chosen fix's index set, to have the engine apply that fix.
+    /// data, the chosen fix's index set, to have the engine apply that fix. The user chooses a fix after
+    /// the command that found the fixes has ended; a copy across the analysis server is the same data.
     /// </summary>
     [DataContract]
-    public class QuickFixesData : IEngineData, IContinuableEngineData
+    public class QuickFixesData : ContinuableEngineDataBase
     {
         public QuickFixesData(FilePath filePath, CodeSpan selection, List<KeyValuePair<string, CodeMarker>> fixes, List<CodeMarker> markers)
+            : base(false, true)
         {
             this.FilePath = filePath;
             this.Selection = selection;
@@ -37,18 +39,5 @@ namespace Telerik.JustCode.CommonLanguageModel.Data
         /// </summary>
         [DataMember]
         public int SelectedFix { get; set; }
-
-        /// <summary>
-        /// The user chooses a fix after the command that found the fixes has ended.
-        /// </summary>
-        public bool CanBeSendAfterCommand
-        {
-            get { return true; }
-        }
-
-        public bool CanBeSendRepeatedly
-        {
-            get { return false; }
-        }
     }
 }

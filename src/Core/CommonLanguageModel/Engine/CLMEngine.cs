@@ -472,22 +472,16 @@ namespace Telerik.JustCode.CommonLanguageModel.Engine
             }
 
             this.model.stopcallback.Reset();
-            try
+            this.model.userinterface.CommandCompleted();
+            var solutionModel = new SolutionModel(this.model, this.modules) { CommandData = data, ProjectFiles = this.solutionFiles };
+            if (command.CanExecute(solutionModel, context))
             {
-                var solutionModel = new SolutionModel(this.model, this.modules) { CommandData = data, ProjectFiles = this.solutionFiles };
-                if (command.CanExecute(solutionModel, context))
-                {
-                    command.Execute(solutionModel, context);
-                    solutionModel.SendModifications();
-                    this.Count("CommandsPerformed");
-                }
+                command.Execute(solutionModel, context);
+                solutionModel.SendModifications();
+                this.Count("CommandsPerformed");
+            }
 
-                return solutionModel.CommandResult;
-            }
-            finally
-            {
-                this.model.userinterface.CommandCompleted();
-            }
+            return solutionModel.CommandResult;
         }
 
         #endregion

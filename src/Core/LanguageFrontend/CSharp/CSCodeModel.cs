@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -21,9 +22,16 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         CSCodeModel(SolutionModel solutionModel)
         {
             this.solutionModel = solutionModel;
-            foreach (var entry in solutionModel.Model.filespace.Entries.Where(e => e.Language is CSFileLanguage))
+            // each path once: an open file that the IDE registered with its project before the folder scan's copy
+            var paths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var entry in solutionModel.Model.filespace.Entries.Where(e => e.Language is CSFileLanguage).OrderBy(e => string.IsNullOrEmpty(e.GetFilePath().ProjectFullName)))
             {
                 string path = entry.GetFilePath().Path;
+                if (!paths.Add(path))
+                {
+                    continue;
+                }
+
                 string text = entry.Version >= 0 ? entry.Content : (System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path) : string.Empty);
                 var tree = CSharpSyntaxTree.ParseText(text, path: path);
                 this.trees[entry.GetFilePath()] = tree;
