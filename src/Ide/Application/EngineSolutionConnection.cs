@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Telerik.JustCode.CodeAnalysisService.Client;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.Engine;
@@ -15,10 +16,11 @@ namespace Telerik.JustCode.Application
     /// The IDE's part toward the engine while a solution is open. Made when the solution opens, it tells the
     /// settings service and the engine of the solution, and registers the files open in the editors with the
     /// engine, then those the IDE opens and closes. It is the engine's open-file interface: the text of an open
-    /// file is its editor's, its version the one the editor service follows. It passes the IDE's renames on: the
-    /// settings service renames the settings files of a renamed solution or project, and the engine takes a renamed
-    /// open file under its new path. Disposed when the solution closes, it closes the solution in the engine and the
-    /// settings service.
+    /// file is its editor's, its version the one the editor service follows. Each change of the settings reaches
+    /// the in-process engine (the remote engine hears the settings service itself). It passes the IDE's renames on:
+    /// the settings service renames the settings files of a renamed solution or project, and the engine takes a
+    /// renamed open file under its new path. Disposed when the solution closes, it closes the solution in the engine
+    /// and the settings service.
     /// </summary>
     internal class EngineSolutionConnection : IOpenFileInterface, IDisposable
     {
@@ -45,6 +47,10 @@ namespace Telerik.JustCode.Application
             editorService.FileOpened += this.FileOpened;
             editorService.FileClosed += this.FileClosed;
             solutionService.SolutionModified += this.SolutionModified;
+            if (!(engine is AnalysisServerEngine))
+            {
+                settingsService.SettingsChanged += this.SettingsChanged;
+            }
         }
 
         public void FillSnapshot(FilePath path, out string content, out long version)
@@ -69,6 +75,7 @@ namespace Telerik.JustCode.Application
             this.editorService.FileOpened -= this.FileOpened;
             this.editorService.FileClosed -= this.FileClosed;
             this.solutionService.SolutionModified -= this.SolutionModified;
+            this.settingsService.SettingsChanged -= this.SettingsChanged;
             this.engine.OpenSolution(new EngineSolution(), false, false);
             this.settingsService.EngineSolutionOpened(null);
         }
@@ -106,6 +113,11 @@ namespace Telerik.JustCode.Application
                     }
                 }
             }
+        }
+
+        private void SettingsChanged(object sender, SettingsChangedEventArgs e)
+        {
+            this.engine.UserSettingsChanged();
         }
     }
 }
