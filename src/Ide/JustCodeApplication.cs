@@ -55,7 +55,7 @@ namespace Telerik.JustCode
         /// The command group of the package's commands, as the command table (Menus.vsct)
         /// declares it; the command ids within it are the commands' VSCommandId.
         /// </summary>
-        private static readonly Guid CommandSet = new Guid("a21c6e6c-f9ac-40e1-bb5b-0042c1041f67");
+        private static readonly Guid commandSet = new Guid("a21c6e6c-f9ac-40e1-bb5b-0042c1041f67");
 
         private const string EngineName = "Engine";
 
@@ -63,7 +63,7 @@ namespace Telerik.JustCode
 
         private readonly JustCodeStateManager stateManager = new JustCodeStateManager();
         private readonly Dictionary<VSUniqueGuidId, ICommandDefinition> engineCommands = new Dictionary<VSUniqueGuidId, ICommandDefinition>();
-        private readonly JustCodeCommandMap commands = new JustCodeCommandMap(CommandSet);
+        private readonly JustCodeCommandMap commands = new JustCodeCommandMap(commandSet);
         private readonly HashSet<IUIModule> startupModules = new HashSet<IUIModule>();
 
         private Package package;
@@ -82,7 +82,7 @@ namespace Telerik.JustCode
         private IApplicationStateService applicationStateService;
         private IToolEngine engine;
 
-        JustCodeApplication()
+        private JustCodeApplication()
         {
         }
 
@@ -336,9 +336,13 @@ namespace Telerik.JustCode
             {
                 try
                 {
-                    command.CachedBindings = (object[])this.applicationObject.Commands.Item(CommandSet.ToString("B"), command.VSCommandId).Bindings;
+                    command.CachedBindings = (object[])this.applicationObject.Commands.Item(commandSet.ToString("B"), command.VSCommandId).Bindings;
                 }
-                catch (Exception ex) when (ex is ArgumentException || ex is System.Runtime.InteropServices.COMException)
+                catch (ArgumentException)
+                {
+                    // The IDE does not know the command (its command table was not installed).
+                }
+                catch (System.Runtime.InteropServices.COMException)
                 {
                     // The IDE does not know the command (its command table was not installed).
                 }
@@ -419,7 +423,7 @@ namespace Telerik.JustCode
                     ICommandDefinition definition = export.Value;
                     if (definition.VSCommandId >= 0)
                     {
-                        this.engineCommands[new VSUniqueGuidId(CommandSet, definition.VSCommandId)] = definition;
+                        this.engineCommands[new VSUniqueGuidId(commandSet, definition.VSCommandId)] = definition;
                     }
                 }
                 catch (CompositionException ex)
@@ -455,10 +459,14 @@ namespace Telerik.JustCode
                 {
                     if (ideBindings.Length > 0)
                     {
-                        this.applicationObject.Commands.Item(CommandSet.ToString("B"), pair.Key).Bindings = ideBindings;
+                        this.applicationObject.Commands.Item(commandSet.ToString("B"), pair.Key).Bindings = ideBindings;
                     }
                 }
-                catch (Exception ex) when (ex is ArgumentException || ex is System.Runtime.InteropServices.COMException)
+                catch (ArgumentException)
+                {
+                    // The IDE does not know the command (its command table was not installed).
+                }
+                catch (System.Runtime.InteropServices.COMException)
                 {
                     // The IDE does not know the command (its command table was not installed).
                 }

@@ -24,7 +24,11 @@ namespace Telerik.JustCode.Common
             {
                 return project.FullName;
             }
-            catch (Exception ex) when (ex is System.Runtime.InteropServices.COMException || ex is NotImplementedException)
+            catch (System.Runtime.InteropServices.COMException)
+            {
+                return null;
+            }
+            catch (NotImplementedException)
             {
                 return null;
             }

@@ -43,7 +43,12 @@ namespace Telerik.JustCode.Services
 #pragma warning restore 618
                 channelFactory.Close();
             }
-            catch (Exception ex) when (ex is CommunicationException || ex is TimeoutException)
+            catch (CommunicationException)
+            {
+                channelFactory.Abort();
+                return new AuthenticationResult(AuthenticationResultEnum.Offline, null);
+            }
+            catch (TimeoutException)
             {
                 channelFactory.Abort();
                 return new AuthenticationResult(AuthenticationResultEnum.Offline, null);
