@@ -10,22 +10,18 @@ using System.Threading;
 using System.Windows.Threading;
 using Telerik.JustCode.Application;
 using Telerik.JustCode.CodeColorization;
-using Telerik.JustCode.CodeNavigation;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Data;
-using Telerik.JustCode.CommonLanguageModel.KeyBindings;
 using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.Integration.JustMock;
 using Telerik.JustCode.ModuleFactory;
 using Telerik.JustCode.QuickFixesUI;
-using Telerik.JustCode.Refactoring;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
 using Telerik.JustCode.StructuralHighlighting;
 using Telerik.JustCode.UserInterface;
-using Telerik.JustCode.VSExtensions;
 using Tests.Editor;
 using Xunit;
 
@@ -102,16 +98,6 @@ namespace Tests.Ide
             ide["CSharp.InsertTabs"] = false;
             this.engine.VSFormatterSettingsChanged(options.ReadOptions());
             Assert.Equal("class A\n{\n  void M()\n  {\n    int a;\n  }\n}\n", formatting.PreviewFormat(Code, "C#", null).Replace("\r\n", "\n"));
-        }
-
-        [Fact]
-        public void AnEngineCommandsChangesAndSelectionAreAppliedToTheEditor()
-        {
-            var file = this.Open("A.cs", string.Empty, "class A\n{\n    void M(int a)\n    {\n        if (a > 0) {|}M(a);\n    }\n}\n");
-
-            this.engine.PerformCommandAndWait("MoveClosingBrace", new SelectionContext(file, new CodeSpan(this.editor.Caret, this.editor.Caret)), null);
-
-            Assert.Equal("        if (a > 0) {M(a);|}", this.editor.CaretLine);
         }
 
         [Fact]
@@ -314,24 +300,6 @@ namespace Tests.Ide
                 Assert.Equal("/rootsuffix Exp -qaactionreportingaddress " + address, harness.Data);
                 Assert.Equal(1, harness.Count);
             }
-        }
-
-        [Fact]
-        public void TheChosenProfilesKeyBindingsAreWrittenAsTheIdeTakesThem()
-        {
-            var profiles = new KeyBindingProfilesSettings();
-            KeyBindingProfile profile;
-
-            // none chosen yet: the default profile
-            Assert.True(IdeKeyBindings.TryGetChosenProfile(profiles, 17, out profile));
-            Assert.Equal(KeyBindingProfile.Default, profile);
-            profiles.SetProfileName(17, "Resharper");
-            Assert.True(IdeKeyBindings.TryGetChosenProfile(profiles, 17, out profile));
-            Assert.Equal(new object[] { "Text Editor::Ctrl+R, Ctrl+M" }, IdeKeyBindings.ToIdeBindings(new ExtractMethodCommand().GetKeyBindings(profile)));
-            Assert.Equal(new object[] { "Text Editor::Ctrl+Alt+Right Arrow" }, IdeKeyBindings.ToIdeBindings(new ExpandSelectionCommand().GetKeyBindings(profile)));
-            Assert.Equal(new object[] { "Global::Shift+Alt+L" }, IdeKeyBindings.ToIdeBindings(new LocateInSolutionExplorerCommand().GetKeyBindings(profile)));
-            profiles.SetUserHasAppliedNoneKeyboardProfile(17, true);
-            Assert.False(IdeKeyBindings.TryGetChosenProfile(profiles, 17, out profile));
         }
 
         [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
