@@ -36,7 +36,8 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
             bracePositionFormatters.Add(CSharpSyntaxTags.ANONYMOUS_METHOD_EXPR, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new AnonymousMethodBracePositionProvider(), new AspectFormatterInteropHelper(this)));
             bracePositionFormatters.Add(CSharpSyntaxTags.CONSTRUCTOR_DECL, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new MethodBracePositionProvider(), new AspectFormatterInteropHelper(this)));
             bracePositionFormatters.Add(CSharpSyntaxTags.DESTRUCTOR_DECL, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new MethodBracePositionProvider(), new AspectFormatterInteropHelper(this)));
-            bracePositionFormatters.Add(213, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new MethodBracePositionProvider(), new AspectFormatterInteropHelper(this)));
+            bracePositionFormatters.Add(CSharpSyntaxTags.METHOD_DECL, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new MethodBracePositionProvider(), new AspectFormatterInteropHelper(this)));
+            bracePositionFormatters.Add(CSharpSyntaxTags.STATIC_CONSTRUCTOR_DECL, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new MethodBracePositionProvider(), new AspectFormatterInteropHelper(this)));
             bracePositionFormatters.Add(CSharpSyntaxTags.IMPLICIT_LAMBDA_EXPR, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new ImplicitLambdaBracePositionProvider(), new AspectFormatterInteropHelper(this)));
             bracePositionFormatters.Add(CSharpSyntaxTags.EXPLICIT_LAMBDA_EXPR, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new ExplicitLambdaBracePositionProvider(), new AspectFormatterInteropHelper(this)));
             bracePositionFormatters.Add(CSharpSyntaxTags.CASE_LABEL, new BracePositionAspectFormatter<CSharpCodeStyleSettings>(new CaseAndDefaultLabelBracePositionProvider(), new AspectFormatterInteropHelper(this)));
@@ -48,7 +49,8 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
 
             spacingFormatters.Add(CSharpSyntaxTags.CONSTRUCTOR_DECL, new SpacingAspectFormatter<CSharpCodeStyleSettings>(new MethodBodySpacesProvider(), new CSharpSpacesHelper()));
             spacingFormatters.Add(CSharpSyntaxTags.DESTRUCTOR_DECL, new SpacingAspectFormatter<CSharpCodeStyleSettings>(new MethodBodySpacesProvider(), new CSharpSpacesHelper()));
-            spacingFormatters.Add(213, new SpacingAspectFormatter<CSharpCodeStyleSettings>(new MethodBodySpacesProvider(), new CSharpSpacesHelper()));
+            spacingFormatters.Add(CSharpSyntaxTags.METHOD_DECL, new SpacingAspectFormatter<CSharpCodeStyleSettings>(new MethodBodySpacesProvider(), new CSharpSpacesHelper()));
+            spacingFormatters.Add(CSharpSyntaxTags.STATIC_CONSTRUCTOR_DECL, new SpacingAspectFormatter<CSharpCodeStyleSettings>(new MethodBodySpacesProvider(), new CSharpSpacesHelper()));
             spacingFormatters.Add(CSharpSyntaxTags.NAMESPACE_DECL, new SpacingAspectFormatter<CSharpCodeStyleSettings>(new NamespaceBodySpacesProvider(), new CSharpSpacesHelper()));
             spacingFormatters.Add(CSharpSyntaxTags.TYPE_BODY, new SpacingAspectFormatter<CSharpCodeStyleSettings>(new TypeSpacesProvider(), new CSharpSpacesHelper()));
 

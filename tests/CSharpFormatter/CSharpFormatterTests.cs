@@ -81,6 +81,10 @@ for(int i=0;i<a;i++){count+=i;}
             string text =
 @"class Sample
 {
+    static Sample()
+    {
+    }
+
     void Run(bool a)
     {
         if (a)
@@ -95,8 +99,12 @@ for(int i=0;i<a;i++){count+=i;}
             methods.BracePositionSettings.MethodBracePosition = BracePosition.SameLine;
             methods.SpacesSettings.MethodBodySpaceBeforeOpenBrace = false;
 
-            Assert.Contains("    void Run(bool a)\n    {\n        if (a) {\n            Run(false);\n        }\n    }", this.Format(text, blocks));
-            Assert.Contains("    void Run(bool a){\n        if (a)\n        {\n", this.Format(text, methods));
+            string blocksFormatted = this.Format(text, blocks);
+            string methodsFormatted = this.Format(text, methods);
+            Assert.Contains("    static Sample()\n    {\n    }", blocksFormatted);
+            Assert.Contains("    void Run(bool a)\n    {\n        if (a) {\n            Run(false);\n        }\n    }", blocksFormatted);
+            Assert.Contains("    static Sample(){\n    }", methodsFormatted);
+            Assert.Contains("    void Run(bool a){\n        if (a)\n        {\n", methodsFormatted);
         }
 
         [Fact]

@@ -8,6 +8,8 @@ using Telerik.JustCode.CommonLanguageModel.Data;
 using Telerik.JustCode.CommonLanguageModel.Data.Modifications;
 using Telerik.JustCode.Engine;
 using Telerik.JustCode.ModuleFactory;
+using Telerik.JustCode.UserInterface;
+using Tests.Editor;
 using Xunit;
 
 namespace Tests.IdeCommands
@@ -143,8 +145,12 @@ namespace Tests.IdeCommands
             var modifications = this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 25, 5, 25)));
 
             Assert.Equal(Sample.Replace("{}Log(count);", "{Log(count);}"), Apply(Sample, modifications));
-            // the caret at the statement's end before the changes, which move it before the brace
+            // the caret at the statement's end before the changes, which move it before the brace in the editor
             Assert.Equal(new CodeSpan(5, 37, 5, 37), Assert.IsType<SelectModification>(modifications[0]).CodeSpan);
+            var editorText = new TypingAssistanceTests.EditorText();
+            editorText.Set(Sample.Replace("{}Log", "{|}Log"));
+            new EditorModificationsUI { EditorService = editorText }.HandleData(new ModificationsData(modifications, new List<string>()), null);
+            Assert.Equal("        if (count > 0) {Log(count);|}", editorText.CaretLine);
             // with the caret after the brace the text stays as it is
             Assert.Empty(this.Perform("MoveClosingBrace", new SelectionContext(file, new CodeSpan(5, 26, 5, 26))));
 

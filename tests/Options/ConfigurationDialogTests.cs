@@ -10,6 +10,7 @@ using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
 using Telerik.JustCode.Settings.UI;
+using Telerik.JustCode.StructuralHighlighting.Options;
 using Telerik.JustCode.Formatter.Configuration;
 using Telerik.JustCode.CodeTemplates.Options;
 using Telerik.JustCode.UserInterface.Configuration;
@@ -79,8 +80,10 @@ namespace Tests.Options
             var provider = CreateProvider();
             var pages = new UserConfigurationService(null);
             provider.RegisterSettings(pages, pages);
+            new StructuralHighlightingSettingDescriptorsProvider().RegisterSettings(pages, pages);
             // the parent page of 044's structural highlighting page is registered, so that page stands under it
-            Assert.Contains(pages.UserPages, p => p.PageKey == "VisualFeaturesSettings");
+            string parent = pages.UserPages.Last().ParentPageKey;
+            Assert.Contains(pages.UserPages, p => p.PageKey == parent);
 
             var dialog = new ConfigurationDialog(new Services(settingsService));
             var general = provider.CreateOptionViewModels(dialog, "GeneralSettings").Cast<CodeStyleOptionViewModel>().Select(o => o.OptionName);

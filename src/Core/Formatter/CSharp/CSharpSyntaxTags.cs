@@ -63,6 +63,10 @@ namespace Telerik.JustCode.Formatter.CSharp
 
         public const int DESTRUCTOR_DECL = CSTags.Destructor;
 
+        public const int METHOD_DECL = CSTags.Method;
+
+        public const int STATIC_CONSTRUCTOR_DECL = CSTags.StaticConstructor;
+
         public const int BLOCK = CSTags.Block;
 
         public const int CASE_LABEL = CSTags.CaseLabel;
