@@ -110,6 +110,26 @@ class Members
         total = a + b;
         Console.WriteLine(total);
     }
+
+    static void Both<T, U>(T a, U b) where T : IEquatable<U>
+    {
+        Console.WriteLine(a);
+    }
+
+    static int Some(int a)
+    {
+        int total = 5;
+        if (a > 0) total = a;
+        return total;
+    }
+
+    static int Two(int a, int b)
+    {
+        int lo, hi;
+        lo = a;
+        hi = b;
+        return lo + hi;
+    }
 }
 ";
 
@@ -235,6 +255,16 @@ class Members
             result = this.Perform(Members, "ExtractMethod", new CodeSpan(52, 9, 52, 23));
             Assert.Contains("total = NewMethod(a, b);", result);
             Assert.Contains("private int NewMethod(int a, int b)\n    {\n        int total;\n        total = a + b;\n        return total;\n    }", result);
+
+            // one they assign on some paths only keeps its value on the others
+            result = this.Perform(Members, "ExtractMethod", new CodeSpan(64, 9, 64, 30));
+            Assert.Contains("total = NewMethod(a, total);", result);
+            Assert.Contains("private static int NewMethod(int a, int total)\n    {\n        if (a > 0)", result);
+
+            // others they assign on every path without reading the value before are passed by out
+            result = this.Perform(Members, "ExtractMethod", new CodeSpan(71, 9, 72, 16));
+            Assert.Contains("NewMethod(a, b, out lo, out hi);", result);
+            Assert.Contains("private static void NewMethod(int a, int b, out int lo, out int hi)", result);
         }
 
         [Fact]
@@ -322,7 +352,7 @@ class Numbers
         }
 
         [Fact]
-        public void ExtractingAParameterOfAMethodTypeParameterAloneMakesAGenericMethod()
+        public void ExtractingCodeOfMethodTypeParametersMakesAGenericMethodWithTheWhereClausesThatNameNoOtherTypeParameter()
         {
             string result = this.Perform(Members, "ExtractMethod", new CodeSpan(21, 16, 21, 21));
 
@@ -333,6 +363,9 @@ class Numbers
             result = this.Perform(Members, "ExtractMethod", new CodeSpan(44, 9, 45, 26));
             Assert.Contains("List<T> result = NewMethod<T>(source, keep);", result);
             Assert.Contains("private static List<T> NewMethod<T>(IEnumerable<T> source, Func<T, bool> keep)\n        where T : IComparable<T>\n    {", result);
+
+            // a where clause that names a type parameter the new method does not take is not copied
+            Assert.Contains("private static void NewMethod<T>(T a)\n    {", this.Perform(Members, "ExtractMethod", new CodeSpan(58, 9, 58, 30)));
         }
 
         [Fact]

@@ -5,7 +5,7 @@ using Telerik.JustCode.LanguageFrontend.CSharp;
 namespace Telerik.JustCode.CommonLanguageModel.Extensions
 {
     /// <summary>
-    /// Where control goes in a run of statements, from the data-flow analysis of the C# compiler.
+    /// Where control goes in a run of statements, and the variables it assigns, from the data-flow analysis of the C# compiler.
     /// </summary>
     public static class ControlFlowAnalyzer
     {
@@ -25,6 +25,14 @@ namespace Telerik.JustCode.CommonLanguageModel.Extensions
         public static Dictionary<IStatement, IStatement> GetLeavingJumps(IStatementSequence statementSequence)
         {
             return ((CSConstruct)statementSequence).LeavingJumps().ToDictionary(s => s, s => s);
+        }
+
+        /// <summary>
+        /// The names of the variables that the sequence assigns on every path without reading the value they had before it.
+        /// </summary>
+        public static IEnumerable<string> GetVariablesAssignedWithoutValueFlowingIn(IStatementSequence statementSequence)
+        {
+            return ((CSConstruct)statementSequence).AssignedWithoutValueFlowingIn();
         }
     }
 }

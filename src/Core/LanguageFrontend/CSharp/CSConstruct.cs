@@ -592,6 +592,15 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             return jumps.Distinct().Select(j => (IStatement)this.File.Of(j)).ToList();
         }
 
+        /// <summary>
+        /// The names of the variables that the run assigns on every path without reading the value they had before it.
+        /// </summary>
+        public IEnumerable<string> AssignedWithoutValueFlowingIn()
+        {
+            var flow = this.File.Semantic.AnalyzeDataFlow(this.statements[0], this.statements[this.statements.Count - 1]);
+            return flow.Succeeded ? flow.AlwaysAssigned.Except(flow.DataFlowsIn).Select(s => s.Name).ToList() : new List<string>();
+        }
+
         public static bool DoAllCodePathsReturn(CSConstruct first, CSConstruct last)
         {
             var flow = first.File.Semantic.AnalyzeControlFlow((StatementSyntax)first.EditNode, (StatementSyntax)last.EditNode);

@@ -109,6 +109,7 @@ namespace Telerik.JustCode.Refactoring
                 IExpression replacementSubExpression = null;
                 IStatement declaration = null;
                 IVariableDeclaration remainingVariable = null;
+                var assigned = ControlFlowAnalyzer.GetVariablesAssignedWithoutValueFlowingIn(this.statementSequence);
 
                 if (this.parameters.Count(p => p.IsRef) == 1 || variableRemain)
                 {
@@ -128,9 +129,9 @@ namespace Telerik.JustCode.Refactoring
                         type = parameter.TypeName.Type;
                         nameForTheReturned = parameter.Identifier.Name;
                         replacementSubExpression = this.language.VariableAccess(this.language.Identifier(nameForTheReturned));
-                        if (!this.statementSequence.AllChilds<IVariableAccess>().Any(x => x.IsReadAccessed() && this.language.AreNamesEqual(x.Identifier.Name, nameForTheReturned)))
+                        if (assigned.Contains(nameForTheReturned))
                         {
-                            // one the selection only assigns is not passed in; the new method declares it
+                            // one the selection assigns on every path without reading its earlier value is not passed in; the new method declares it
                             this.parameters.Remove(parameter);
                             declaration = this.language.Variable(parameter.TypeName, this.language.Identifier(nameForTheReturned), this.language.None<IExpression>());
                         }
@@ -141,6 +142,8 @@ namespace Telerik.JustCode.Refactoring
                     type = this.enclosingMember.VoidTypeAtThisLocation();
                 }
 
+                // the others it assigns on every path without reading their earlier value are passed by out
+                this.parameters = this.parameters.Select(p => p.IsRef && assigned.Contains(p.Identifier.Name) ? this.language.Parameter(false, true, false, p.TypeName, p.Identifier, this.language.None<IExpression>()) : p).ToList();
                 this.PrepareTheVariableDeclarationsThatShouldRemain(this.language, this.variablesThatShouldRemain, variableDeclarations, this.parameters);
 
                 var methodInvocation = this.GetMethodInvocation(this.NewMethodName, this.GetArguments(this.parameters), this.typeArguments);
