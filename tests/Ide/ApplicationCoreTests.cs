@@ -22,6 +22,7 @@ using Telerik.JustCode.Services;
 using Telerik.JustCode.Settings;
 using Telerik.JustCode.StructuralHighlighting;
 using Telerik.JustCode.UserInterface;
+using Telerik.JustCode.UserInterface.SolutionActions;
 using Tests.Editor;
 using Xunit;
 
@@ -38,6 +39,7 @@ namespace Tests.Ide
         readonly string folder = Path.Combine(Path.GetTempPath(), "ApplicationCoreTests-" + Guid.NewGuid().ToString("N"));
         readonly TypingAssistanceTests.EditorText editor = new TypingAssistanceTests.EditorText();
         readonly UIModuleDataHandler dataHandler = new UIModuleDataHandler();
+        readonly Solution solution = new Solution();
         readonly ISettingsService settings;
         IToolEngine engine;
 
@@ -111,6 +113,29 @@ namespace Tests.Ide
             this.engine.PerformCommandAndWait("ArrangeMock", new SelectionContext(file, new CodeSpan(this.editor.Caret, this.editor.Caret)), null);
 
             Assert.Equal(new[] { "        Mock.Arrange(() => repository.Load()).DoNothing();", "        Mock.Arrange(() => repository.Save()).DoNothing();" }, this.editor.Text.Split('\n').Where(line => line.Contains("Mock.Arrange")));
+        }
+
+        [Fact]
+        public void AfterAnItemRenameAndAProjectRenameTheNextCommandOnTheOpenFileTakesEffect()
+        {
+            File.WriteAllText(Path.Combine(this.folder, "Mock.cs"), "namespace Telerik.JustMock { public static class Mock { } }");
+            string text = "interface IRepository\n{\n    void Save();\n}\n\nclass A\n{\n    void M()\n    {\n        IRepository |repository;\n    }\n}\n";
+            var file = this.Open("A.cs", text.Replace("|", string.Empty), text, new ArrangeEveryMember());
+            var caret = new CodeSpan(this.editor.Caret, this.editor.Caret);
+            string renamed = Path.Combine(this.folder, "B.cs");
+            File.Move(file.Path, renamed);
+
+            this.editor.FilePath = new FilePath(renamed, file.ProjectFullName);
+            this.solution.Modified(new ItemRenamedAction { OldNames = new List<string> { file.Path }, NewNames = new List<string> { renamed } });
+            this.engine.PerformCommandAndWait("ArrangeMock", new SelectionContext(this.editor.FilePath, caret), null);
+            Assert.Single(this.editor.Text.Split('\n'), line => line.Contains("Mock.Arrange"));
+
+            // a member added in the editor since
+            this.editor.Set(this.editor.Text.Replace("Save();", "Save();\n    void Load();").Replace(" repository =", " |repository ="));
+            this.editor.FilePath = new FilePath(renamed, Path.Combine(this.folder, "Renamed.csproj"));
+            this.solution.Modified(new ProjectRenamedAction { FullName = file.ProjectFullName, NewFullName = this.editor.FilePath.ProjectFullName });
+            this.engine.PerformCommandAndWait("ArrangeMock", new SelectionContext(this.editor.FilePath, new CodeSpan(this.editor.Caret, this.editor.Caret)), null);
+            Assert.Contains("        Mock.Arrange(() => repository.Load()).DoNothing();", this.editor.Text.Split('\n'));
         }
 
         [Fact]
@@ -202,7 +227,7 @@ namespace Tests.Ide
 
             this.engine = InProcessEngineServicesFactory.Instance.CreateEngine("ApplicationCoreTests", this.settings);
             this.engine.SetDataHandler(this.dataHandler);
-            new EngineSolutionConnection(this.engine, this.editor, this.settings, new Solution(), this.folder);
+            new EngineSolutionConnection(this.engine, this.editor, this.settings, this.solution, this.folder);
             return this.editor.FilePath;
         }
 
@@ -252,7 +277,9 @@ namespace Tests.Ide
         {
             public event Action SolutionClosed { add { } remove { } }
 
-            public event Action<List<Telerik.JustCode.UserInterface.SolutionActions.ISolutionAction>, bool> SolutionModified { add { } remove { } }
+            public event Action<List<ISolutionAction>, bool> SolutionModified;
+
+            public void Modified(ISolutionAction action) { this.SolutionModified(new List<ISolutionAction> { action }, false); }
 
             public string SolutionFullName { get; set; }
 

@@ -18,9 +18,10 @@ namespace Telerik.JustCode.Application
     /// engine, then those the IDE opens and closes. It is the engine's open-file interface: the text of an open
     /// file is its editor's, its version the one the editor service follows. Each change of the settings reaches
     /// the in-process engine (the remote engine hears the settings service itself). It passes the IDE's renames on:
-    /// the settings service renames the settings files of a renamed solution or project, and the engine takes a
-    /// renamed open file under its new path. Disposed when the solution closes, it closes the solution in the engine
-    /// and the settings service.
+    /// the settings service renames the settings files of a renamed solution or project, the engine opens a renamed
+    /// solution under its new path, and takes a renamed open file, or an open file of a renamed project, under its new
+    /// path and project. Disposed when the solution closes, it closes the solution in the engine and the settings
+    /// service.
     /// </summary>
     internal class EngineSolutionConnection : IOpenFileInterface, IDisposable
     {
@@ -95,11 +96,16 @@ namespace Telerik.JustCode.Application
             foreach (SolutionRenamedAction solution in actions.OfType<SolutionRenamedAction>())
             {
                 this.settingsService.OnSolutionRenamed(solution.FullName, solution.NewFullName);
+                this.engine.OpenSolution(new EngineSolution(solution.NewFullName), false, false);
             }
 
             foreach (ProjectRenamedAction project in actions.OfType<ProjectRenamedAction>())
             {
                 this.settingsService.OnProjectRenamed(project.FullName, project.NewFullName);
+                foreach (FilePath renamed in this.editorService.GetOpenFilePaths().Where(file => string.Equals(file.ProjectFullName, project.NewFullName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    this.engine.ReregisterOpenFile(new FilePath(renamed.Path, project.FullName), renamed);
+                }
             }
 
             foreach (ItemRenamedAction item in actions.OfType<ItemRenamedAction>())

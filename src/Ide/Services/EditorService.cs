@@ -6,6 +6,7 @@ using EnvDTE;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Telerik.JustCode.CommonLanguageModel;
+using Telerik.JustCode.UserInterface.SolutionActions;
 
 namespace Telerik.JustCode.Services
 {
@@ -23,7 +24,7 @@ namespace Telerik.JustCode.Services
         private readonly Dictionary<FilePath, OpenFile> openFiles = new Dictionary<FilePath, OpenFile>();
 
         [ImportingConstructor]
-        public EditorService(DTE applicationObject)
+        public EditorService(DTE applicationObject, ISolutionService solutionService)
         {
             this.applicationObject = applicationObject;
             this.textEditorEvents = applicationObject.Events.TextEditorEvents;
@@ -31,6 +32,7 @@ namespace Telerik.JustCode.Services
             this.documentEvents = applicationObject.Events.get_DocumentEvents(null);
             this.documentEvents.DocumentOpened += this.DocumentOpened;
             this.documentEvents.DocumentClosing += this.DocumentClosing;
+            solutionService.SolutionModified += this.SolutionModified;
         }
 
         /// <summary>
@@ -231,6 +233,40 @@ namespace Telerik.JustCode.Services
             if (handler != null)
             {
                 handler(this, new FilePathEventArgs(GetFilePath(document)));
+            }
+        }
+
+        /// <summary>
+        /// The open file of a renamed item or project stays the one open file, with its views, under its new path and
+        /// project.
+        /// </summary>
+        private void SolutionModified(List<ISolutionAction> actions, bool shouldReopenSolution)
+        {
+            lock (this.openFiles)
+            {
+                foreach (OpenFile openFile in this.openFiles.Values.ToList())
+                {
+                    string path = openFile.FilePath.Path;
+                    string projectFullName = openFile.FilePath.ProjectFullName;
+                    foreach (ItemRenamedAction item in actions.OfType<ItemRenamedAction>())
+                    {
+                        int index = item.OldNames.FindIndex(name => string.Equals(name, path, StringComparison.OrdinalIgnoreCase));
+                        path = index >= 0 ? item.NewNames[index] : path;
+                    }
+
+                    foreach (ProjectRenamedAction project in actions.OfType<ProjectRenamedAction>())
+                    {
+                        projectFullName = string.Equals(project.FullName, projectFullName, StringComparison.OrdinalIgnoreCase) ? project.NewFullName : projectFullName;
+                    }
+
+                    var filePath = new FilePath(path, projectFullName);
+                    if (filePath != openFile.FilePath)
+                    {
+                        this.openFiles.Remove(openFile.FilePath);
+                        this.openFiles[filePath] = openFile;
+                        openFile.FilePath = filePath;
+                    }
+                }
             }
         }
 

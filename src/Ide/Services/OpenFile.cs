@@ -27,7 +27,7 @@ namespace Telerik.JustCode.Services
 
         public event EventHandler OpenFileModified;
 
-        public FilePath FilePath { get; private set; }
+        public FilePath FilePath { get; internal set; }
 
         public ITextBuffer Buffer { get; private set; }
 
