@@ -107,26 +107,33 @@ namespace Tests.XmlFormatter
         }
 
         [Fact]
-        public void TextOfAPreservedElementKeepsItsLeadingAndTrailingSpaces()
-        {
-            Assert.Contains("<kept xml:space=\"preserve\">  two  spaces  </kept>", this.Format("<root><kept xml:space=\"preserve\">  two  spaces  </kept></root>", LanguageNames.Xml));
-            Assert.Contains("<pre>  two  spaces  </pre>", this.Format("<div><pre>  two  spaces  </pre></div>", LanguageNames.Html));
-        }
-
-        [Fact]
         public void PreservedContentStaysAsWrittenAndOnlyItsStartTagIsLaidOut()
         {
             string formatted = this.Format(Lines(
                 "<root><kept xml:space=\"preserve\">  a  <b/>  </kept><k2 xml:space=\"preserve\">   </k2><kept xml:space=\"preserve\">",
                 "first   line",
                 "<b>  bold  </b>   <i/>",
-                "last  </kept><outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer></root>"), LanguageNames.Xml);
+                "last  </kept><outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer>",
+                "<kept xml:space=\"preserve\">  a  <kept>inner</kept>  tail  </kept><k xml:space=\"preserve\"> <kx>1</kx>  b  </k><kept xml:space=\"preserve\">   ",
+                "  a",
+                "</kept></root>"), LanguageNames.Xml);
 
             // each start tag that begins a line is indented under root
             Assert.Contains("\n    <kept xml:space=\"preserve\">  a  <b/>  </kept>\n", formatted);
             Assert.Contains("\n    <k2 xml:space=\"preserve\">   </k2>\n", formatted);
             Assert.Contains(Lines("    <kept xml:space=\"preserve\">", "first   line", "<b>  bold  </b>   <i/>", "last  </kept>"), formatted);
             Assert.Contains("\n    <outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer>\n", formatted);
+
+            // the content ends at its own end tag, not at a nested one of the same name nor at one whose name begins with
+            // its name, and the white space that opens it stays
+            Assert.Contains("\n    <kept xml:space=\"preserve\">  a  <kept>inner</kept>  tail  </kept>\n", formatted);
+            Assert.Contains("\n    <k xml:space=\"preserve\"> <kx>1</kx>  b  </k>\n", formatted);
+            Assert.Contains(Lines("    <kept xml:space=\"preserve\">   ", "  a", ""), formatted);
+
+            // in HTML pre and textarea are one text too: the spaces within a line and the line breaks stay
+            formatted = this.Format(Lines("<div><pre>  two  spaces  </pre>", "<textarea>", "  first", "</textarea></div>"), LanguageNames.Html);
+            Assert.Contains("<pre>  two  spaces  </pre>", formatted);
+            Assert.Contains(Lines("    <textarea>", "        first", "    </textarea>"), formatted);
         }
 
         [Fact]

@@ -164,9 +164,11 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         /// <summary>
         /// The content of an element that preserves its white space: one text as written, markup in it included, since
-        /// the formatter lays out every element and white space node it finds. Only a line break that opens the content
-        /// and the last one with the end tag's indentation are white space, when both are there: the formatter places
-        /// the end tag by the lines the content starts and ends on.
+        /// the formatter lays out every element and every node of white space alone that it finds. Where the first line
+        /// of the content is blank and its end tag begins a line, the content is one white space node, which the
+        /// formatter reads as text with the white space around it: it changes nothing in it and indents the end tag like
+        /// the start tag. Only content of white space alone over more than one line break has its first line break and
+        /// its last one with the end tag's indentation as white space of their own, and the lines between as text.
         /// </summary>
         private void PreservedText(Node container, int start, int end)
         {
@@ -190,7 +192,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             }
 
             close -= close - 2 >= start && this.text[close - 2] == '\r' ? 2 : 1;
-            if (close <= open + 1)
+            if (close <= open + 1 || this.text.Substring(open, close - open).Trim().Length > 0)
             {
                 this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, end));
                 return;
@@ -199,6 +201,38 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(start, open + 1));
             this.tree.AddNode(container, XmlTags.Text, this.Span(open + 1, close));
             this.tree.AddNode(container, XmlTags.WhiteSpace, this.Span(close, end));
+        }
+
+        /// <summary>
+        /// Where the content of an element that preserves its white space ends: at its own end tag, with nested start tags
+        /// of the same name counted; a name ends where the parser ends it.
+        /// </summary>
+        private int PreservedEnd(string name, int start)
+        {
+            var comparison = this.language.IsHtmlLanguage ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            int nested = 0;
+            for (int index = this.text.IndexOf('<', start); index >= 0; index = this.text.IndexOf('<', index + 1))
+            {
+                bool endTag = index + 1 < this.text.Length && this.text[index + 1] == '/';
+                int nameEnd = index + (endTag ? 2 : 1) + name.Length;
+                if (nameEnd > this.text.Length || string.Compare(this.text, nameEnd - name.Length, name, 0, name.Length, comparison) != 0
+                    || (nameEnd < this.text.Length && !this.IsNameEnd(nameEnd)))
+                {
+                    continue;
+                }
+
+                if (!endTag)
+                {
+                    int close = this.text.IndexOf('>', nameEnd);
+                    nested += close < 0 || this.text[close - 1] != '/' ? 1 : 0;
+                }
+                else if (nested-- == 0)
+                {
+                    return index;
+                }
+            }
+
+            return -1;
         }
 
         #endregion
@@ -271,7 +305,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             }
             else if (preserve || (this.language.IsHtmlLanguage && rawTextElements.Contains(name, StringComparer.OrdinalIgnoreCase)))
             {
-                int end = this.text.IndexOf("</" + name, tagEnd, this.language.IsHtmlLanguage ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+                int end = preserve ? this.PreservedEnd(name, tagEnd) : this.text.IndexOf("</" + name, tagEnd, StringComparison.OrdinalIgnoreCase);
                 end = end < 0 ? this.text.Length : end;
                 if (end != tagEnd && preserve)
                 {
