@@ -353,7 +353,7 @@ namespace Telerik.JustCode.Formatter.Xml
                         }
                     }
 
-                    if (codeSpan.LinesCount > 1 && codeSpan.EndColumn <= columnMinus)
+                    if (codeSpan.LinesCount > 1 && codeSpan.EndColumn <= columnMinus && !this.ShouldPreserveSpaces(this.ast, node))
                     {
                         codeSpan.EndLine--;
                         lineContent = this.maintainer.GetLineContent(codeSpan.EndLine);

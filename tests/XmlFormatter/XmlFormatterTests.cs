@@ -98,7 +98,7 @@ namespace Tests.XmlFormatter
                 "    <code xml:space=\"preserve\">",
                 "  keep   this",
                 "      as it is",
-                "    </code>",
+                "</code>",
                 "    <other>",
                 "        moved",
                 "    </other>",
@@ -125,10 +125,10 @@ namespace Tests.XmlFormatter
             Assert.Contains("\n    <outer xml:space=\"preserve\"><inner xml:space=\"default\">  x  </inner>   <z/></outer>\n", formatted);
 
             // the content ends at its own end tag, not at a nested one of the same name nor at one whose name begins with
-            // its name, and the white space that opens it stays
+            // its name, and the white space that opens and closes it stays
             Assert.Contains("\n    <kept xml:space=\"preserve\">  a  <kept>inner</kept>  tail  </kept>\n", formatted);
             Assert.Contains("\n    <k xml:space=\"preserve\"> <kx>1</kx>  b  </k>\n", formatted);
-            Assert.Contains(Lines("    <kept xml:space=\"preserve\">   ", "  a", ""), formatted);
+            Assert.Contains(Lines("    <kept xml:space=\"preserve\">   ", "  a", "</kept>"), formatted);
 
             // in HTML pre and textarea are one text too: the spaces within a line and the line breaks stay
             formatted = this.Format(Lines("<div><pre>  two  spaces  </pre>", "<textarea>", "  first", "</textarea></div>"), LanguageNames.Html);
