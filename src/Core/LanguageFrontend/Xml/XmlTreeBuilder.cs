@@ -166,8 +166,9 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         /// The content of an element that preserves its white space: one text as written, markup in it included, since
         /// the formatter lays out every element and every node of white space alone that it finds. Where the first line
         /// of the content is blank and its end tag begins a line, the content is one white space node, which the
-        /// formatter reads as text with the white space around it, and changes nothing in it. Only content of white space alone over more than one line break has its first line break and
-        /// its last one with the end tag's indentation as white space of their own, and the lines between as text.
+        /// formatter reads as text with the white space around it, and changes nothing in it. Only content of white space
+        /// alone over more than one line break has its first line break and its last one with the end tag's indentation
+        /// as white space of their own, and the lines between as text.
         /// </summary>
         private void PreservedText(Node container, int start, int end)
         {
