@@ -264,7 +264,7 @@ class Members
             // others they assign on every path without reading the value before are passed by out
             result = this.Perform(Members, "ExtractMethod", new CodeSpan(71, 9, 72, 16));
             Assert.Contains("NewMethod(a, b, out lo, out hi);", result);
-            Assert.Contains("private static void NewMethod(int a, int b, out int lo, out int hi)", result);
+            Assert.Contains("private static void NewMethod(int a, int b, out int lo, out int hi)\n    {\n        lo = a;", result);
         }
 
         [Fact]
@@ -352,7 +352,7 @@ class Numbers
         }
 
         [Fact]
-        public void ExtractingCodeOfMethodTypeParametersMakesAGenericMethodWithTheWhereClausesThatNameNoOtherTypeParameter()
+        public void ExtractingCodeOfMethodTypeParametersMakesAGenericMethodOfThemAndOfThoseTheirWhereClausesName()
         {
             string result = this.Perform(Members, "ExtractMethod", new CodeSpan(21, 16, 21, 21));
 
@@ -364,8 +364,10 @@ class Numbers
             Assert.Contains("List<T> result = NewMethod<T>(source, keep);", result);
             Assert.Contains("private static List<T> NewMethod<T>(IEnumerable<T> source, Func<T, bool> keep)\n        where T : IComparable<T>\n    {", result);
 
-            // a where clause that names a type parameter the new method does not take is not copied
-            Assert.Contains("private static void NewMethod<T>(T a)\n    {", this.Perform(Members, "ExtractMethod", new CodeSpan(58, 9, 58, 30)));
+            // a type parameter that a where clause names is taken too
+            result = this.Perform(Members, "ExtractMethod", new CodeSpan(58, 9, 58, 30));
+            Assert.Contains("NewMethod<T, U>(a);", result);
+            Assert.Contains("private static void NewMethod<T, U>(T a)\n        where T : IEquatable<U>\n    {", result);
         }
 
         [Fact]

@@ -249,15 +249,13 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         }
 
         /// <summary>
-        /// The where clauses that the method where new code is being put gives its type parameters of these names,
-        /// but for those that name another of its type parameters.
+        /// The where clauses that the method where new code is being put gives its type parameters of these names.
         /// </summary>
         private static string Constraints(ITypeParameters typeParameters)
         {
             var names = typeParameters.TypeParameters.Select(t => t.Text).ToList();
             var method = CSType.place == null ? null : CSType.place.File.Root.FindToken(CSType.place.Start).Parent.AncestorsAndSelf().OfType<MethodDeclarationSyntax>().FirstOrDefault();
-            Func<IdentifierNameSyntax, bool> isOther = i => !names.Contains(i.Identifier.ValueText) && method.TypeParameterList.Parameters.Any(p => p.Identifier.ValueText == i.Identifier.ValueText);
-            return method == null ? string.Empty : string.Concat(method.ConstraintClauses.Where(c => names.Contains(c.Name.Identifier.ValueText) && !c.Constraints.SelectMany(k => k.DescendantNodes()).OfType<IdentifierNameSyntax>().Any(isOther)).Select(c => " " + c));
+            return method == null ? string.Empty : string.Concat(method.ConstraintClauses.Where(c => names.Contains(c.Name.Identifier.ValueText)).Select(c => " " + c));
         }
 
         private static string Code(IConstruct construct)

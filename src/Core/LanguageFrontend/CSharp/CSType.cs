@@ -149,6 +149,15 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
             }
         }
 
+        public IEnumerable<IType> ConstraintTypes
+        {
+            get
+            {
+                var parameter = this.Symbol as ITypeParameterSymbol;
+                return parameter == null ? Enumerable.Empty<IType>() : parameter.ConstraintTypes.Select(t => (IType)Of(t, this.codeModel)).ToList();
+            }
+        }
+
         /// <summary>
         /// The members of the type's declaration and of its super types, each with the type (in the
         /// declaration's type parameters) that declares it.

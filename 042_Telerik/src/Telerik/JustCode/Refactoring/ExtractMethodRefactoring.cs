@@ -161,8 +161,10 @@ namespace Telerik.JustCode.Refactoring
                     types.Add(typeName.Type);
                 }
             }
-            // the variables' types, and the element types and type arguments they are made of
+            // the variables' types, and the element types and type arguments they are made of, and those
+            // that the where clauses of the type parameters name
             var variableTypes = construct.AllChilds<IVariableAccess>().Select(x => x.Type).ToList();
+            variableTypes.AddRange(types.SelectMany(t => t.As<IMethodTypeParameterType>().ConstraintTypes));
             for (int i = 0; i < variableTypes.Count; i++)
             {
                 IType type;
@@ -179,9 +181,12 @@ namespace Telerik.JustCode.Refactoring
                 if (type.Is<IMethodTypeParameterType>() && !types.Contains(type))
                 {
                     types.Add(type);
+                    variableTypes.AddRange(type.As<IMethodTypeParameterType>().ConstraintTypes);
                 }
             }
-            return types;
+            // in the order the method declares them
+            var declared = construct.EnclosingMember().As<IMethodDeclaration>().TypeParameters.TypeParameters.Select(p => p.Type).ToList();
+            return types.OrderBy(t => declared.IndexOf(t)).ToList();
         }
 
         protected IMethodInvocation GetMethodInvocation(string methodName, IEnumerable<IArgument> arguments, IEnumerable<ITypeName> typeArguments)

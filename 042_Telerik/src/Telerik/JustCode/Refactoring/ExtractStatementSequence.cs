@@ -154,7 +154,8 @@ namespace Telerik.JustCode.Refactoring
                 }
                 else
                 {
-                    this.PrepareTheStatementsWhenWeDoNotReturnValue(this.statementSequence, methodInvocation, this.variablesThatShouldRemain, this.parameters, out replaceStatement, out modifiedStatements);
+                    // those it assigns on every path keep the caller's value until it does: no default assignment first
+                    this.PrepareTheStatementsWhenWeDoNotReturnValue(this.statementSequence, methodInvocation, this.variablesThatShouldRemain, this.parameters.Where(p => !assigned.Contains(p.Identifier.Name)).ToList(), out replaceStatement, out modifiedStatements);
                 }
             }
 
