@@ -130,10 +130,17 @@ namespace Tests.XmlFormatter
             Assert.Contains("\n    <k xml:space=\"preserve\"> <kx>1</kx>  b  </k>\n", formatted);
             Assert.Contains(Lines("    <kept xml:space=\"preserve\">   ", "  a", "</kept>"), formatted);
 
+            // a start tag of its name in a comment is no nested one, and what follows the content is laid out
+            Assert.Equal(Lines("<root>", "    <k xml:space=\"preserve\">a  <!-- <k> -->  b  </k>", "    <n>", "        <m/>", "    </n>", "</root>"),
+                this.Format("<root><k xml:space=\"preserve\">a  <!-- <k> -->  b  </k><n><m/></n></root>", LanguageNames.Xml));
+
             // in HTML pre and textarea are one text too: the spaces within a line and the line breaks stay
             formatted = this.Format(Lines("<div><pre>  two  spaces  </pre>", "<textarea>", "  first", "</textarea></div>"), LanguageNames.Html);
             Assert.Contains("<pre>  two  spaces  </pre>", formatted);
             Assert.Contains(Lines("    <textarea>", "        first", "    </textarea>"), formatted);
+            // HTML reads no markup in a textarea: its content ends at the first end tag of its name
+            Assert.Equal(Lines("<div>", "    <textarea>a <textarea> b</textarea>", "    <p>after</p>", "</div>"),
+                this.Format("<div><textarea>a <textarea> b</textarea><p>after</p></div>", LanguageNames.Html));
         }
 
         [Fact]

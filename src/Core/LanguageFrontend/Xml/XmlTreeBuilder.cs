@@ -13,13 +13,17 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
     /// left open is closed, without end tag, where its parent ends, and an end tag that closes nothing is text.
     /// HTML also has void elements (no end tag), raw-text elements (script, style), unquoted attribute values,
     /// attributes without value and names that match without regard to case. The content of an element with
-    /// xml:space="preserve" (in HTML also pre and textarea) is text as written, like that of a raw-text element.
+    /// xml:space="preserve" (in HTML also pre and textarea) is text as written, like that of a raw-text element; that of
+    /// a textarea ends, like it, at the first end tag of its name.
     /// </summary>
     internal class XmlTreeBuilder
     {
         private static readonly string[] voidElements = { "area", "base", "br", "col", "embed", "hr", "img", "input", "link", "meta", "param", "source", "track", "wbr" };
 
-        private static readonly string[] rawTextElements = { "script", "style" };
+        /// <summary>
+        /// The elements whose content HTML reads as text up to the first end tag of their name: the raw-text elements and textarea.
+        /// </summary>
+        private static readonly string[] rawTextElements = { "script", "style", "textarea" };
 
         private static readonly string[] preservedElements = { "pre", "textarea" };
 
@@ -81,21 +85,11 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             while (this.position < this.text.Length)
             {
                 Node container = this.open.Count > 0 ? this.open[this.open.Count - 1].Content : this.tree.GetRootNode();
-                if (this.At("<!--"))
+                string terminator;
+                int tag = this.MarkupAt(out terminator);
+                if (terminator != null)
                 {
-                    this.Markup(container, XmlTags.Comment, "-->");
-                }
-                else if (this.At("<![CDATA["))
-                {
-                    this.Markup(container, XmlTags.CData, "]]>");
-                }
-                else if (this.At("<?"))
-                {
-                    this.Markup(container, XmlTags.ProcessingInstruction, "?>");
-                }
-                else if (this.At("<!"))
-                {
-                    this.Markup(container, XmlTags.DocumentType, ">");
+                    this.Markup(container, tag, terminator);
                 }
                 else if (this.At("</") && this.IsNameStart(this.position + 2))
                 {
@@ -120,12 +114,27 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         #region Content
 
+        /// <summary>
+        /// The markup other than a tag that begins at the position (comment, CDATA section, processing instruction or
+        /// document type): its tag, with the text that ends it; none where no such markup begins.
+        /// </summary>
+        private int MarkupAt(out string terminator)
+        {
+            terminator = this.At("<!--") ? "-->" : this.At("<![CDATA[") ? "]]>" : this.At("<?") ? "?>" : this.At("<!") ? ">" : null;
+            return this.At("<!--") ? XmlTags.Comment : this.At("<![CDATA[") ? XmlTags.CData : this.At("<?") ? XmlTags.ProcessingInstruction : XmlTags.DocumentType;
+        }
+
         private void Markup(Node container, int tag, string terminator)
         {
+            int start = this.position;
+            this.SkipMarkup(terminator);
+            this.tree.AddNode(container, tag, this.Span(start, this.position));
+        }
+
+        private void SkipMarkup(string terminator)
+        {
             int end = this.text.IndexOf(terminator, this.position + 2, StringComparison.Ordinal);
-            end = end < 0 ? this.text.Length : end + terminator.Length;
-            this.tree.AddNode(container, tag, this.Span(this.position, end));
-            this.position = end;
+            this.position = end < 0 ? this.text.Length : end + terminator.Length;
         }
 
         /// <summary>
@@ -205,34 +214,50 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
         /// <summary>
         /// Where the content of an element that preserves its white space ends: at its own end tag, with nested start tags
-        /// of the same name counted; a name ends where the parser ends it.
+        /// of the same name counted, the markup read as the parser reads it (comments, CDATA sections, processing
+        /// instructions and document types skipped whole, a start tag ended at its close outside quoted values).
         /// </summary>
         private int PreservedEnd(string name, int start)
         {
             var comparison = this.language.IsHtmlLanguage ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            int resume = this.position;
             int nested = 0;
-            for (int index = this.text.IndexOf('<', start); index >= 0; index = this.text.IndexOf('<', index + 1))
+            int end = -1;
+            for (this.position = this.text.IndexOf('<', start); end < 0 && this.position >= 0; this.position = this.text.IndexOf('<', this.position))
             {
-                bool endTag = index + 1 < this.text.Length && this.text[index + 1] == '/';
-                int nameEnd = index + (endTag ? 2 : 1) + name.Length;
-                if (nameEnd > this.text.Length || string.Compare(this.text, nameEnd - name.Length, name, 0, name.Length, comparison) != 0
-                    || (nameEnd < this.text.Length && !this.IsNameEnd(nameEnd)))
+                int index = this.position;
+                string terminator;
+                this.MarkupAt(out terminator);
+                if (terminator != null)
                 {
+                    this.SkipMarkup(terminator);
                     continue;
                 }
 
-                if (!endTag)
+                bool endTag = this.At("</") && this.IsNameStart(index + 2);
+                if (!endTag && !this.IsNameStart(index + 1))
                 {
-                    int close = this.text.IndexOf('>', nameEnd);
-                    nested += close < 0 || this.text[close - 1] != '/' ? 1 : 0;
+                    this.position++;
+                    continue;
                 }
-                else if (nested-- == 0)
+
+                this.position += endTag ? 2 : 1;
+                int nameStart = this.position;
+                bool same = string.Equals(this.text.Substring(nameStart, this.ReadName() - nameStart), name, comparison);
+                if (endTag)
                 {
-                    return index;
+                    end = same && nested-- == 0 ? index : -1;
+                }
+                else
+                {
+                    bool empty;
+                    this.ReadAttributes(new List<Attribute>(), out empty);
+                    nested += same && !empty ? 1 : 0;
                 }
             }
 
-            return -1;
+            this.position = resume;
+            return end;
         }
 
         #endregion
@@ -245,33 +270,8 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             int nameStart = this.position;
             int nameEnd = this.ReadName();
             var attributes = new List<Attribute>();
-            int close = -1;
-            bool empty = false;
-            while (true)
-            {
-                this.SkipWhiteSpace();
-                if (this.position >= this.text.Length || this.text[this.position] == '<')
-                {
-                    break;
-                }
-
-                if (this.At(">") || this.At("/>"))
-                {
-                    close = this.position;
-                    empty = this.At("/>");
-                    this.position += empty ? 2 : 1;
-                    break;
-                }
-
-                if (this.IsNameEnd(this.position))
-                {
-                    this.position++;
-                    continue;
-                }
-
-                attributes.Add(this.ReadAttribute());
-            }
-
+            bool empty;
+            int close = this.ReadAttributes(attributes, out empty);
             int tagEnd = this.position;
             if (empty)
             {
@@ -294,6 +294,7 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             this.open.Add(element);
 
             bool preserve = this.language.IsHtmlLanguage && preservedElements.Contains(name, StringComparer.OrdinalIgnoreCase);
+            bool rawText = this.language.IsHtmlLanguage && rawTextElements.Contains(name, StringComparer.OrdinalIgnoreCase);
             foreach (var attribute in attributes.Where(candidate => candidate.ValueStart >= 0 && this.text.Substring(candidate.NameStart, candidate.NameEnd - candidate.NameStart) == "xml:space"))
             {
                 preserve = this.text.Substring(attribute.ValueStart, attribute.ValueEnd - attribute.ValueStart).Trim('"', '\'') == "preserve";
@@ -303,9 +304,9 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
             {
                 this.CloseWithoutEndTag();
             }
-            else if (preserve || (this.language.IsHtmlLanguage && rawTextElements.Contains(name, StringComparer.OrdinalIgnoreCase)))
+            else if (preserve || rawText)
             {
-                int end = preserve ? this.PreservedEnd(name, tagEnd) : this.text.IndexOf("</" + name, tagEnd, StringComparison.OrdinalIgnoreCase);
+                int end = rawText ? this.text.IndexOf("</" + name, tagEnd, StringComparison.OrdinalIgnoreCase) : this.PreservedEnd(name, tagEnd);
                 end = end < 0 ? this.text.Length : end;
                 if (end != tagEnd && preserve)
                 {
@@ -315,6 +316,39 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
                 {
                     this.CharData(element.Content, tagEnd, end);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Reads the attributes of a start tag from after its name up to its close, and past the close: the close's
+        /// position, or -1 where the tag has none.
+        /// </summary>
+        private int ReadAttributes(List<Attribute> attributes, out bool empty)
+        {
+            empty = false;
+            while (true)
+            {
+                this.SkipWhiteSpace();
+                if (this.position >= this.text.Length || this.text[this.position] == '<')
+                {
+                    return -1;
+                }
+
+                if (this.At(">") || this.At("/>"))
+                {
+                    int close = this.position;
+                    empty = this.At("/>");
+                    this.position += empty ? 2 : 1;
+                    return close;
+                }
+
+                if (this.IsNameEnd(this.position))
+                {
+                    this.position++;
+                    continue;
+                }
+
+                attributes.Add(this.ReadAttribute());
             }
         }
 
