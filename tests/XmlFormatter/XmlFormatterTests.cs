@@ -141,6 +141,9 @@ namespace Tests.XmlFormatter
             // HTML reads no markup in a textarea: its content ends at the first end tag of its name
             Assert.Equal(Lines("<div>", "    <textarea>a <textarea> b</textarea>", "    <p>after</p>", "</div>"),
                 this.Format("<div><textarea>a <textarea> b</textarea><p>after</p></div>", LanguageNames.Html));
+            // nor in a script inside a pre
+            Assert.Equal(Lines("<div>", "    <pre><script>\"<!--\"</script></pre>", "    <p>a</p>", "</div>"),
+                this.Format("<div><pre><script>\"<!--\"</script></pre><p>a</p></div>", LanguageNames.Html));
         }
 
         [Fact]

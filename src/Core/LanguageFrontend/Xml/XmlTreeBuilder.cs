@@ -215,7 +215,8 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
         /// <summary>
         /// Where the content of an element that preserves its white space ends: at its own end tag, with nested start tags
         /// of the same name counted, the markup read as the parser reads it (comments, CDATA sections, processing
-        /// instructions and document types skipped whole, a start tag ended at its close outside quoted values).
+        /// instructions and document types skipped whole, a start tag ended at its close outside quoted values; in HTML
+        /// the text of a script, style or textarea read up to its first end tag of its name).
         /// </summary>
         private int PreservedEnd(string name, int start)
         {
@@ -243,7 +244,8 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
 
                 this.position += endTag ? 2 : 1;
                 int nameStart = this.position;
-                bool same = string.Equals(this.text.Substring(nameStart, this.ReadName() - nameStart), name, comparison);
+                string tag = this.text.Substring(nameStart, this.ReadName() - nameStart);
+                bool same = string.Equals(tag, name, comparison);
                 if (endTag)
                 {
                     end = same && nested-- == 0 ? index : -1;
@@ -253,6 +255,11 @@ namespace Telerik.JustCode.LanguageFrontend.Xml
                     bool empty;
                     this.ReadAttributes(new List<Attribute>(), out empty);
                     nested += same && !empty ? 1 : 0;
+                    if (!empty && this.language.IsHtmlLanguage && rawTextElements.Contains(tag, StringComparer.OrdinalIgnoreCase))
+                    {
+                        int rawEnd = this.text.IndexOf("</" + tag, this.position, StringComparison.OrdinalIgnoreCase);
+                        this.position = rawEnd < 0 ? this.text.Length : rawEnd;
+                    }
                 }
             }
 
