@@ -108,6 +108,24 @@ for(int i=0;i<a;i++){count+=i;}
         }
 
         [Fact]
+        public void CommentsBetweenTokensWhoseLineBreakChangesAreKept()
+        {
+            // the line break goes after the comment, and the token after it at its statement's column
+            string formatted = this.Format(
+                "class A\n{\n    void M(int a)\n    {\n        if (a > 1) /* d */ {\n            M(1);\n        }\n" +
+                "        try { M(2); } /* t */ catch (System.Exception) { }\n        do /* e */ { M(3); } while (a < 0);\n    }\n}");
+            Assert.Contains("        if (a > 1) /* d */\n        {\n", formatted);
+            Assert.Contains("        } /* t */\n        catch (System.Exception)\n", formatted);
+            Assert.Contains("        do /* e */\n        {\n", formatted);
+
+            // nothing joins across a comment
+            var settings = new CSharpCodeStyleSettings();
+            settings.BracePositionSettings.MethodBracePosition = BracePosition.EndOfLine;
+            string text = "class B\n{\n    void Run() // why\n    {\n        Run();\n    }\n}";
+            Assert.Equal(text, this.Format(text, settings));
+        }
+
+        [Fact]
         public void ContinuationLinesOfCallsAndParameterListsAlignWhenTheSettingsSaySo()
         {
             string aligned =

@@ -133,6 +133,13 @@ total(list, config.size);";
         }
 
         [Fact]
+        public void ElseAndCatchAreNotJoinedToTheBraceAcrossAComment()
+        {
+            string text = "function f(a) {\n    if (a) {\n        f(1);\n    } // then\n    else {\n        f(2);\n    }\n    try {\n    } /* t */\n    catch (e) {\n    }\n}";
+            Assert.Equal(text, this.Format(text));
+        }
+
+        [Fact]
         public void ACompoundAssignmentIsSpacedAsAnInfixOperator()
         {
             Assert.Equal("r *= 2;", this.Format("r*=2;"));

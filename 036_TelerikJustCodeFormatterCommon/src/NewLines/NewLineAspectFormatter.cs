@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Telerik.JustCode.CommonLanguageModel;
 using Telerik.JustCode.CommonLanguageModel.Core;
+using Telerik.JustCode.Formatter.Common.Wrapping;
 using Telerik.JustCode.Settings;
 
 namespace Telerik.JustCode.Formatter.Common.NewLines
@@ -115,7 +116,7 @@ namespace Telerik.JustCode.Formatter.Common.NewLines
                     else if (!isNodeOnTheSameLine.Value)
                     {
                         Node nodeToWrapp = this.GetNodeTNewLine(element, operationContext);
-                        if (operationContext.Ast.DoesTextuallyExist(nodeToWrapp, false))
+                        if (operationContext.Ast.DoesTextuallyExist(nodeToWrapp, false) && WrappingProviderHelper<TSettings>.HasOnlyWhitespacesBetweenNodes(operationContext.Ast, operationContext.ModificationsMaintainer, nodeToWrapp, element))
                         {
                             string content = newLinesProvider.ShouldSpaceNodeOnSameLine(element, operationContext) ? " " : string.Empty;
                             operationContext.ModificationsMaintainer.ReplaceText(

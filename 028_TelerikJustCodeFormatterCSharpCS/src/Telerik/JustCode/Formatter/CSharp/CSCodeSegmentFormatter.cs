@@ -289,7 +289,10 @@ namespace Telerik.JustCode.Formatter.CSharp
                 {
                     if (maintainer.GetEndLine(ast, node1) == maintainer.GetStartLine(ast, node2) && formatter.IsNodeInCodeSpans(node2))
                     {
-                        maintainer.ReplaceText(maintainer.GetEndLine(ast, node1), maintainer.GetEndColumn(ast, node1), maintainer.GetEndLine(ast, node1), maintainer.GetStartColumn(ast, node2), Environment.NewLine);
+                        // The line break goes after a comment that stands between the nodes.
+                        int column = maintainer.GetEndColumn(ast, node1);
+                        column += maintainer.GetContent(maintainer.GetEndLine(ast, node1), column, maintainer.GetEndLine(ast, node1), maintainer.GetStartColumn(ast, node2)).TrimEnd().Length;
+                        maintainer.ReplaceText(maintainer.GetEndLine(ast, node1), column, maintainer.GetEndLine(ast, node1), maintainer.GetStartColumn(ast, node2), Environment.NewLine);
                         int line = maintainer.GetEndLine(ast, node1);
                         this.formatter.AddLines(line, 1);
                         return;
@@ -297,7 +300,7 @@ namespace Telerik.JustCode.Formatter.CSharp
 
                     this.EnsureZeroEmptyRowBetweenNodes(ast, maintainer, node1, node2);
                 }
-                else if (maintainer.GetEndLine(ast, node1) != maintainer.GetStartLine(ast, node2))
+                else if (maintainer.GetEndLine(ast, node1) != maintainer.GetStartLine(ast, node2) && this.OnlyWhiteSpacesBetweenNodes(ast, node1, node2, maintainer))
                 {
                     maintainer.ReplaceText(maintainer.GetEndLine(ast, node1), maintainer.GetEndColumn(ast, node1), maintainer.GetStartLine(ast, node2), maintainer.GetStartColumn(ast, node2), string.Empty);
                     int line = maintainer.GetEndLine(ast, node1);
@@ -322,7 +325,7 @@ namespace Telerik.JustCode.Formatter.CSharp
             {
                 int node1EndLine = maintainer.GetEndLine(ast, node1);
                 int node2StartLine = maintainer.GetStartLine(ast, node2);
-                if (node1EndLine != node2StartLine)
+                if (node1EndLine != node2StartLine && this.OnlyWhiteSpacesBetweenNodes(ast, node1, node2, maintainer))
                 {
                     maintainer.ReplaceText(node1EndLine, maintainer.GetEndColumn(ast, node1), node2StartLine, maintainer.GetStartColumn(ast, node2), string.Empty);
                     int line = maintainer.GetEndLine(ast, node1);
