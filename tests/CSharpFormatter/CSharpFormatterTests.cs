@@ -117,11 +117,19 @@ for(int i=0;i<a;i++){count+=i;}
             Assert.Contains("        if (a > 1) /* d */\n        {\n", formatted);
             Assert.Contains("        } /* t */\n        catch (System.Exception)\n", formatted);
             Assert.Contains("        do /* e */\n        {\n", formatted);
+            formatted = this.Format("class G\n{\n    void M() /* c */ {\n        M();\n    }\n}");
+            Assert.Contains("    void M() /* c */\n    {\n", formatted);
 
             // nothing joins across a comment
             var settings = new CSharpCodeStyleSettings();
             settings.BracePositionSettings.MethodBracePosition = BracePosition.EndOfLine;
             string text = "class B\n{\n    void Run() // why\n    {\n        Run();\n    }\n}";
+            Assert.Equal(text, this.Format(text, settings));
+
+            // an end-of-line brace is joined after a block comment, not after a line comment that ends in */
+            settings = new CSharpCodeStyleSettings();
+            settings.BracePositionSettings.BlocksBracePosition = BracePosition.EndOfLine;
+            text = "class C\n{\n    void M(bool a)\n    {\n        if (a) /* c */ {\n            M(a);\n        }\n        while (a) // a*/\n        {\n            M(a);\n        }\n    }\n}";
             Assert.Equal(text, this.Format(text, settings));
         }
 

@@ -137,6 +137,9 @@ total(list, config.size);";
         {
             string text = "function f(a) {\n    if (a) {\n        f(1);\n    } // then\n    else {\n        f(2);\n    }\n    try {\n    } /* t */\n    catch (e) {\n    }\n}";
             Assert.Equal(text, this.Format(text));
+
+            // a comment after a brace that an earlier line's join moved up
+            Assert.Contains("var h = function () /* m */ {", this.Format("var g = function (a)\n{\n    return 1;\n};\nvar h = function () /* m */ {\n    return 2;\n};"));
         }
 
         [Fact]

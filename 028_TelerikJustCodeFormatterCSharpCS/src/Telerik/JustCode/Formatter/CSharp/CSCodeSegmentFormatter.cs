@@ -332,6 +332,21 @@ namespace Telerik.JustCode.Formatter.CSharp
                     this.formatter.AddLines(line, -1);
                     return true;
                 }
+
+                if (node1EndLine != node2StartLine)
+                {
+                    // After a block comment that ends the text between the nodes, only the white space after it is joined.
+                    string between = maintainer.GetContent(node1EndLine, maintainer.GetEndColumn(ast, node1), node2StartLine, maintainer.GetStartColumn(ast, node2));
+                    int commentEnd = EndOfBlockComment(between);
+                    if (commentEnd > 0 && between.IndexOf('\n', commentEnd) >= 0)
+                    {
+                        int commentLine = node1EndLine + between.Substring(0, commentEnd).Split('\n').Length - 1;
+                        int commentColumn = commentLine == node1EndLine ? maintainer.GetEndColumn(ast, node1) + commentEnd : commentEnd - between.LastIndexOf('\n', commentEnd - 1);
+                        maintainer.ReplaceText(commentLine, commentColumn, node2StartLine, maintainer.GetStartColumn(ast, node2), " ");
+                        this.formatter.AddLines(commentLine, -1);
+                        return true;
+                    }
+                }
             }
 
             return false;
@@ -409,10 +424,14 @@ namespace Telerik.JustCode.Formatter.CSharp
                     if (!node1IsNotInAst && !node2IsNotInAst)
                     {
                         string nodesContent = maintainer.GetContent(startLine, startCol, endLine, endCol);
+
+                        // The line break goes after a block comment that ends the text between the nodes.
+                        int commentEnd = Math.Max(0, EndOfBlockComment(nodesContent));
+                        startCol += commentEnd;
                         endCol = startCol;
                         if (!string.IsNullOrEmpty(nodesContent))
                         {
-                            for (int i = 0; i < nodesContent.Length; i++)
+                            for (int i = commentEnd; i < nodesContent.Length; i++)
                             {
                                 if (nodesContent[i] == ' ' || nodesContent[i] == '\t')
                                 {
@@ -431,6 +450,39 @@ namespace Telerik.JustCode.Formatter.CSharp
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// The index after the block comment that ends the text between two tokens, or -1 where the text
+        /// holds anything but white space and comments, or does not end with a block comment.
+        /// </summary>
+        private static int EndOfBlockComment(string text)
+        {
+            int end = -1;
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (char.IsWhiteSpace(text[i]))
+                {
+                    continue;
+                }
+
+                if (i + 1 >= text.Length || text[i] != '/' || (text[i + 1] != '/' && text[i + 1] != '*'))
+                {
+                    return -1;
+                }
+
+                bool lineComment = text[i + 1] == '/';
+                int close = lineComment ? text.IndexOf('\n', i) : text.IndexOf("*/", i + 2, StringComparison.Ordinal);
+                if (close < 0)
+                {
+                    return -1;
+                }
+
+                i = lineComment ? close : close + 1;
+                end = lineComment ? -1 : close + 2;
+            }
+
+            return end;
         }
 
         protected internal void EnsureOnlyOneSpaceBetweenChildrenNodes(SyntaxTree ast, FormatModificationsMaintainer maintainer, Node node)

@@ -272,8 +272,8 @@ namespace Telerik.JustCode.Formatter.JavaScript
 
         private bool OnlyWhiteSpacesBetweenNodes(SyntaxTree ast, Node node1, Node node2, FormatModificationsMaintainer maintainer)
         {
-            Location endLocation = ast.GetEndLocation(node1);
-            Location startLocation = ast.GetStartLocation(node2);
+            Location endLocation = maintainer.GetEndLocation(ast, node1);
+            Location startLocation = maintainer.GetStartLocation(ast, node2);
 
             if (endLocation == startLocation)
             {
