@@ -407,6 +407,10 @@ class Numbers
                 "        IRepository repository = Mock.Create<IRepository>();\n" +
                 "        Mock.Arrange(() => repository.Count(Arg.AnyString)).Returns(0);\n" +
                 "        Mock.Arrange(() => repository.Save()).DoNothing();\n"), result);
+
+            // the comment that ends the declaration's line stays on it
+            result = this.Perform(Service.Replace("IRepository repository;", "IRepository repository; // the mock"), "ArrangeMock", new CodeSpan(14, 22, 14, 22));
+            Assert.Contains("        IRepository repository = Mock.Create<IRepository>(); // the mock\n        Mock.Arrange(() => repository.Count(Arg.AnyString)).Returns(0);\n", result);
         }
     }
 }

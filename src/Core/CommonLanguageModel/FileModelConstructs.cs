@@ -85,6 +85,14 @@ namespace Telerik.JustCode.CommonLanguageModel
         }
 
         /// <summary>
+        /// Whether the changes go to a textual copy of a construct (CreateModifiedTextualCopy), which ends at its end.
+        /// </summary>
+        internal bool IsMakingTextualCopy
+        {
+            get { return this.recording != null; }
+        }
+
+        /// <summary>
         /// Replaces the text between the positions of the file's text as the command found it.
         /// </summary>
         internal void Edit(int start, int end, string text, bool append)

@@ -271,7 +271,27 @@ namespace Telerik.JustCode.LanguageFrontend.CSharp
         public void Append(bool format, bool onNewLine, IConstruct construct)
         {
             string separator = this.File.NewLine + (this.Is<IMemberDeclaration>() ? this.File.NewLine : string.Empty);
-            this.FileModel.Edit(this.End, this.End, separator + this.File.Indentation(this.Start) + this.Insertable(construct), true);
+            this.FileModel.Edit(this.AppendAt, this.AppendAt, separator + this.File.Indentation(this.Start) + this.Insertable(construct), true);
+        }
+
+        /// <summary>
+        /// Where code appended to the construct goes: after the comment that ends the construct's line
+        /// (its last token's trailing trivia, up to the line's end), else, and in a textual copy, at its end.
+        /// </summary>
+        private int AppendAt
+        {
+            get
+            {
+                if (this.FileModel.IsMakingTextualCopy)
+                {
+                    return this.End;
+                }
+
+                var token = this.File.Root.FindToken(Math.Max(0, this.End - 1));
+                var comment = token.TrailingTrivia.LastOrDefault(t => t.IsKind(SyntaxKind.SingleLineCommentTrivia) || t.IsKind(SyntaxKind.MultiLineCommentTrivia));
+                bool lineEnds = token.TrailingTrivia.Any(t => t.IsKind(SyntaxKind.EndOfLineTrivia)) || token.GetNextToken().RawKind == 0;
+                return token.Span.End == this.End && comment.RawKind != 0 && lineEnds ? comment.Span.End : this.End;
+            }
         }
 
         public void Prepend(bool format, bool onNewLine, IConstruct construct)
