@@ -131,6 +131,15 @@ for(int i=0;i<a;i++){count+=i;}
             settings.BracePositionSettings.BlocksBracePosition = BracePosition.EndOfLine;
             text = "class C\n{\n    void M(bool a)\n    {\n        if (a) /* c */ {\n            M(a);\n        }\n        while (a) // a*/\n        {\n            M(a);\n        }\n    }\n}";
             Assert.Equal(text, this.Format(text, settings));
+
+            // with simple blocks on one line, a comment after a block's { or on its own line keeps its place, and a second format changes nothing
+            settings = new CSharpCodeStyleSettings();
+            settings.BracePositionSettings.FormatSimpleBlocksOnSingleLine = true;
+            text = "class C\n{\n    void M(bool a)\n    {\n        if (a)\n        {\n            /* t */ T(a);\n        }\n    }\n\n    void T(bool a)\n    { }\n}";
+            Assert.Equal(text, this.Format(text.Replace("(a)\n        {\n            /* t */ T(a);\n        }", "(a) { /* t */ T(a); }").Replace("    { }", "    {\n    }"), settings));
+            Assert.Equal(text, this.Format(text, settings));
+            text = "class C\n{\n    void M(bool a)\n    {\n        if (a)\n        {\n            /* c */\n        }\n    }\n}";
+            Assert.Equal(text, this.Format(text, settings));
         }
 
         [Fact]

@@ -333,9 +333,9 @@ namespace Telerik.JustCode.Formatter.CSharp
                     return true;
                 }
 
-                if (node1EndLine != node2StartLine)
+                if (node1EndLine != node2StartLine && ast.GetSyntaxTag(node2) == SyntaxTag.OpenBrace)
                 {
-                    // After a block comment that ends the text between the nodes, only the white space after it is joined.
+                    // After a block comment that ends the text before a brace, only the white space after it is joined.
                     string between = maintainer.GetContent(node1EndLine, maintainer.GetEndColumn(ast, node1), node2StartLine, maintainer.GetStartColumn(ast, node2));
                     int commentEnd = EndOfBlockComment(between);
                     if (commentEnd > 0 && between.IndexOf('\n', commentEnd) >= 0)
@@ -425,8 +425,9 @@ namespace Telerik.JustCode.Formatter.CSharp
                     {
                         string nodesContent = maintainer.GetContent(startLine, startCol, endLine, endCol);
 
-                        // The line break goes after a block comment that ends the text between the nodes.
-                        int commentEnd = Math.Max(0, EndOfBlockComment(nodesContent));
+                        // The line break before a brace goes after a block comment that ends the text between the nodes.
+                        int node2Tag = ast.GetSyntaxTag(node2);
+                        int commentEnd = node2Tag == SyntaxTag.OpenBrace || node2Tag == SyntaxTag.CloseBrace ? Math.Max(0, EndOfBlockComment(nodesContent)) : 0;
                         startCol += commentEnd;
                         endCol = startCol;
                         if (!string.IsNullOrEmpty(nodesContent))
