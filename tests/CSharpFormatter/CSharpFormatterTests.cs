@@ -140,6 +140,10 @@ for(int i=0;i<a;i++){count+=i;}
             Assert.Equal(text, this.Format(text, settings));
             text = "class C\n{\n    void M(bool a)\n    {\n        if (a)\n        {\n            /* c */\n        }\n    }\n}";
             Assert.Equal(text, this.Format(text, settings));
+
+            // a block whose statement has a comment above it is not simple
+            text = "class C\n{\n    void M(bool a)\n    {\n        if (a)\n        {\n            // why\n            M(a);\n        }\n    }\n}";
+            Assert.Equal(text, this.Format(text, settings));
         }
 
         [Fact]

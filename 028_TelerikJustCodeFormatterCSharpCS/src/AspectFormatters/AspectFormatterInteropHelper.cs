@@ -107,8 +107,11 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectFormat
 						bool leftComments = operationContext.ModificationsMaintainer.HasCommentsAroundNode(statement,
 						                                                                                   CommentPositionWithRespectToCodeNode
 						                                                                                   	.Left);
+						bool topComments = operationContext.ModificationsMaintainer.HasCommentsAroundNode(statement,
+						                                                                                  CommentPositionWithRespectToCodeNode
+						                                                                                  	.Top);
 
-						return !leftComments;
+						return !leftComments && !topComments;
 					}
 				}
 
