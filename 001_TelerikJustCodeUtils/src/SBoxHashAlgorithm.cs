@@ -5,7 +5,7 @@ namespace Telerik.JustCode.Utils
 {
     public class SBoxHashAlgorithm : HashAlgorithm
     {
-        private ulong hashValue;
+        private ulong hashValue = SBoxHash.INITIAL_VALUE;
 
         public override void Initialize()
         {
