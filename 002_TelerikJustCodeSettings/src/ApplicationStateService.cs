@@ -97,11 +97,11 @@ namespace Telerik.JustCode.Settings
                 lock (objLock)
                 {
                     updateApplicationState = false;
+                    Logger.LogVerbose("Before pulse in application state");
+                    waitHandle.Set();
+                    waitHandle.Reset();
+                    Logger.LogVerbose("After pulse in application state");
                 }
-                Logger.LogVerbose("Before pulse in application state");
-                waitHandle.Set();
-                waitHandle.Reset();
-                Logger.LogVerbose("After pulse in application state");
             }
         }
 
@@ -382,6 +382,7 @@ namespace Telerik.JustCode.Settings
             if (applicationStateMutex != null && waitHandle != null)
             {
                 waitHandle.Dispose();
+                applicationStateMutex.Dispose();
             }
         }
 
