@@ -158,23 +158,29 @@ namespace Telerik.JustCode.Settings
         public IUserSettings GetSettingsFromStream(System.IO.Stream stream)
         {
             var tempPath = TempFileHelper.GetTempFile();
-            Logger.LogVerbose("WritingRaw");
-            using (FileStream fs = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
+            try
             {
-                byte[] buffer = new byte[BufferSize];
-                int count;
-                while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+                Logger.LogVerbose("WritingRaw");
+                using (FileStream fs = new FileStream(tempPath, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
-                    fs.Write(buffer, 0, count);
+                    byte[] buffer = new byte[BufferSize];
+                    int count;
+                    while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        fs.Write(buffer, 0, count);
+                    }
                 }
+
+                Logger.LogVerbose("FinishedWritingRaw");
+
+                var userSettings = LoadUserSettings(tempPath, this.settingTypes);
+
+                return userSettings;
             }
-
-            Logger.LogVerbose("FinishedWritingRaw");
-
-            var userSettings = LoadUserSettings(tempPath, this.settingTypes);
-
-            File.Delete(tempPath);
-            return userSettings;
+            finally
+            {
+                File.Delete(tempPath);
+            }
         }
 
         public Stream ReadRawUserSettings()
@@ -394,7 +400,7 @@ namespace Telerik.JustCode.Settings
         {
             if (File.Exists(filePath) && (File.GetAttributes(filePath) & FileAttributes.Hidden) == 0)
             {
-                File.SetAttributes(filePath, FileAttributes.Hidden);
+                File.SetAttributes(filePath, File.GetAttributes(filePath) | FileAttributes.Hidden);
             }
         }
 
@@ -891,7 +897,7 @@ namespace Telerik.JustCode.Settings
 
             if ((attributes & FileAttributes.ReadOnly) != 0)
             {
-                File.SetAttributes(filePath, (attributes & FileAttributes.Archive) & ~FileAttributes.ReadOnly);
+                File.SetAttributes(filePath, (attributes | FileAttributes.Archive) & ~FileAttributes.ReadOnly);
             }
         }
 
