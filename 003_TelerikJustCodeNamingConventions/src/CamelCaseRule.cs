@@ -48,8 +48,6 @@ namespace Telerik.JustCode.NamingConventions
             bool isLowerCase = true; 
             bool isFirstFoundLetter = false;  // This variable saves if the first found letter was upper case.
             bool verifyRest = true;
-            // save the start index
-            int saveStart = startIndex;
             char closingEscapeCharacter = '\0';
 
             // Catch [ AND @ as an escape characters
@@ -66,6 +64,8 @@ namespace Telerik.JustCode.NamingConventions
                 startIndex++;
             }
 
+            int skipStart = startIndex;
+
             // This is used to skip the special characters in the name
             while (startIndex < endIndex && (!char.IsLetterOrDigit(name[startIndex])))
             {
@@ -77,7 +77,7 @@ namespace Telerik.JustCode.NamingConventions
             // If whole string is escape character or dot then return string.
             if (startIndex == endIndex)
             {
-                correctName.Append(name.Substring(saveStart, endIndex - saveStart));
+                correctName.Append(name.Substring(skipStart, endIndex - skipStart));
                 return true;
             }
 
@@ -95,6 +95,7 @@ namespace Telerik.JustCode.NamingConventions
             }
             else
             {
+                correctName.Append(name[startIndex]);
                 isLowerCase = false;
             }
 
