@@ -38,8 +38,6 @@ namespace Telerik.JustCode.NamingConventions
             bool isUpperCase = true;
             bool isFirstFoundLetter = true;  // This variable saves if the first found letter was upper case.
 
-            //save the start index
-            int saveStart = startIndex; 
             char closingEscapeCharacter = '\0';
 
             if (IsOpeningEscapeCharacter(name[startIndex]))
@@ -55,6 +53,8 @@ namespace Telerik.JustCode.NamingConventions
                 startIndex++;
             }
 
+            int skipStart = startIndex;
+
             //This is used to skip the special characters in the name
             while (startIndex < endIndex && (!Char.IsLetterOrDigit(name[startIndex])))
             {
@@ -66,7 +66,7 @@ namespace Telerik.JustCode.NamingConventions
             //If whole string is escape character or dot then return string.
             if (startIndex == endIndex)
             {
-                correctName.Append(name.Substring(saveStart, endIndex - saveStart));
+                correctName.Append(name.Substring(skipStart, endIndex - skipStart));
 
                 return true;
             }
@@ -83,6 +83,7 @@ namespace Telerik.JustCode.NamingConventions
             }
             else
             {
+                correctName.Append(name[startIndex]);
                 isUpperCase = false;
             }
 
