@@ -61,8 +61,6 @@ namespace Telerik.JustCode.NamingConventions
         protected override bool IsCaseCorrect(string name, int startIndex, int endIndex, StringBuilder correctName, IEnumerable<string> allowedAcronyms)
         {
             bool isUpperCase = true;
-            //save index of start character before the escaping character handling
-            int previousStartIndex = startIndex;
 
             char closingEscapeChar = '\0';
 
@@ -81,6 +79,8 @@ namespace Telerik.JustCode.NamingConventions
                 startIndex++;
             }
 
+            int skipStart = startIndex;
+
             // Skipping the special characters before the first letter
             while (startIndex < endIndex && (!Char.IsLetterOrDigit(name[startIndex])))
             {
@@ -92,10 +92,12 @@ namespace Telerik.JustCode.NamingConventions
             // If whole string is Escaping character or '.', return correctName with start and end index
             if (startIndex == endIndex)
             {
-                correctName.Append(name.Substring(previousStartIndex, endIndex - previousStartIndex));
+                correctName.Append(name.Substring(skipStart, endIndex - skipStart));
 
                 return true;
             }
+
+            int verifyFrom = startIndex + 1;
 
             // Writing first character in the correctName
             if (Char.IsUpper(name[startIndex]))
@@ -107,8 +109,13 @@ namespace Telerik.JustCode.NamingConventions
                 correctName.Append(char.ToUpper(name[startIndex]));
                 isUpperCase = false;
             }
+            else
+            {
+                // A digit: VerifyUnderscoreCase appends it as it does in the middle of a name
+                verifyFrom = startIndex;
+            }
 
-            bool containsOnly = this.VerifyUnderscoreCase(name, startIndex + 1, endIndex, correctName, !isUpperCase, closingEscapeChar);
+            bool containsOnly = this.VerifyUnderscoreCase(name, verifyFrom, endIndex, correctName, Char.IsLower(name[startIndex]), closingEscapeChar);
 
             return isUpperCase ? containsOnly : false;
         }
