@@ -193,6 +193,7 @@ namespace Telerik.JustCode.NamingConventions
         private void ProcessDot(string name, int i, StringBuilder correctName, AnalysisProgressData progressData)
         {
             correctName.Append(name[i]);
+            progressData.IsPreviousLowerCase = false;
             progressData.AddUnderscore = false;
             progressData.UpperLettersSequance = 0;
         }
