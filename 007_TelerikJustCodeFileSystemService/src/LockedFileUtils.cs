@@ -68,6 +68,7 @@ namespace Telerik.JustCode.FileSystemService
                 {
                     if (IsFileLockedException(e))
                     {
+                        lastError = e;
                         Thread.Sleep(CheckIntervalMs);
                     }
                     else
@@ -75,8 +76,9 @@ namespace Telerik.JustCode.FileSystemService
                         throw;
                     }
                 }
-                catch (System.UnauthorizedAccessException)
+                catch (System.UnauthorizedAccessException e)
                 {
+                    lastError = e;
                     Thread.Sleep(CheckIntervalMs);
                 }
             }
