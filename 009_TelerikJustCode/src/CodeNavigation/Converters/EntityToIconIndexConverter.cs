@@ -49,7 +49,7 @@ namespace Telerik.JustCode.CodeNavigation.Converters
         {
             // Example: a public class gives "Class" plus an empty suffix, so the returned path
             // ends in "Icons/Entity-Class.png".
-            return CreateResourcePath(GetEntityKindName(entity.Kind) + CreateEntityAccessModifier(entity));
+            return GetEntityKindName(entity.Kind) == null ? null : CreateResourcePath(GetEntityKindName(entity.Kind) + CreateEntityAccessModifier(entity));
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Telerik.JustCode.CodeNavigation.Converters
         {
             // Uses the same kind and suffix combination as the resource form, without the path
             // prefix, so both forms name the same image file.
-            return CreateIconName(GetEntityKindName(entity.Kind) + CreateEntityAccessModifier(entity));
+            return GetEntityKindName(entity.Kind) == null ? null : CreateIconName(GetEntityKindName(entity.Kind) + CreateEntityAccessModifier(entity));
         }
 
         /// <summary>
