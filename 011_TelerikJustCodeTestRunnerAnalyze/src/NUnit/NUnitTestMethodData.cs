@@ -146,7 +146,6 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core.NUnit
                 }
                 else if (arrayType != null)
                 {
-                    classType = (Classtype)arrayType.GetElementtype();
                     var arraytype = parameterType;
                     while (arraytype.IsArraytype())
                     {
@@ -159,6 +158,18 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core.NUnit
                         parameterTypeName += "]";
 
                         arraytype = ((Arraytype)arraytype).GetElementtype();
+                    }
+
+                    classType = arraytype as Classtype;
+                    var elementParameterizedType = arraytype as Parameterizedtype;
+                    if (classType == null && elementParameterizedType != null)
+                    {
+                        classType = elementParameterizedType.GetClasstype();
+                        parameterTypeName = (classType.GetParametertypeCount() == 0 ? string.Empty : string.Format("`{0}", classType.GetParametertypeCount())) + parameterTypeName;
+                    }
+                    else if (classType == null)
+                    {
+                        return arraytype.GetFullyQualifiedNameString() + parameterTypeName;
                     }
                 }
                 else
