@@ -100,7 +100,7 @@ namespace Telerik.JustCode.TestRunner.Analyzers.Core.QUnit
                 return true;
             }
 
-            return base.Equals(other) && OccurrenceOrder == other.OccurrenceOrder;
+            return this.Equals((object)other);
         }
 
         public override bool Equals(object obj)
