@@ -105,7 +105,7 @@ namespace Telerik.JustCode.TypingAssistance.TokenManagers
 		{
 			EnsureTokenList();
 
-			if (currentCommentTokenList.count <= 1)
+			if (currentCommentTokenList.count == 0)
 			{
 				return -1;
 			}
