@@ -71,6 +71,10 @@ namespace Telerik.JustCode.ModuleFactory.CompositionCache
 				// Deleting the unreadable file makes the next start miss and rebuild it. The
 				// fallback catalogs come only from assemblies scanned during this call.
 				this.DeleteCacheFileSafe(cacheFilePath);
+				if (compositionRelevantTypes.Count == 0) {
+					compositionRelevantTypes = this.GetCompositionRelevantTypes(this.GetAssemblies(assemblyCodebases));
+				}
+
 				var catalogs = new List<AssemblyCatalog>();
 				foreach (var assembly in compositionRelevantTypes.Keys) {
 					catalogs.Add(new AssemblyCatalog(assembly));
