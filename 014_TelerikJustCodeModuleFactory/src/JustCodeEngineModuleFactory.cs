@@ -114,7 +114,7 @@ namespace Telerik.JustCode.ModuleFactory
                         Logger.LogMessage(string.Format("{0} : {1}", loaderException.GetType().ToString(), loaderException.Message));
                     }
 
-                    throw ex;
+                    throw;
                 }
 
                 // Only reached when composition succeeded, so every module in the result is logged
@@ -297,10 +297,14 @@ namespace Telerik.JustCode.ModuleFactory
                 // own imports are then filled from the same catalog once, without later
                 // recomposition.
                 batch.AddExportedValue<Model>(model);
-                container.SatisfyImportsOnce(model);
             }
 
             container.Compose(batch);
+
+            if (model != null)
+            {
+                container.SatisfyImportsOnce(model);
+            }
         }
 
         /// <summary>
