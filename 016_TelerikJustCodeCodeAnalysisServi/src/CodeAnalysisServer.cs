@@ -179,6 +179,8 @@ namespace Telerik.JustCode.CodeAnalysisService.Server{
 					// The launching process must create this event first; otherwise OpenExisting
 					// throws, the outer catch logs the error, and Run returns without signalling
 					// readiness.
+					try
+					{
 					using (var wh = EventWaitHandle.OpenExisting("JustCode.Service.WaitHandle.Available" + engineOptions.AddressGuid))
 					{
 						wh.Set();
@@ -189,6 +191,14 @@ namespace Telerik.JustCode.CodeAnalysisService.Server{
 						Thread.Sleep(Timeout.Infinite);
 						Logger.LogSilently("After infinite sleep- should never be reached.");
 						Environment.Exit(-1);
+					}
+					catch
+					{
+						// Disposing the host below must not end the process before the error is logged.
+						serviceHost.Closed -= serviceHost_Closed;
+						serviceHost.Faulted -= serviceHost_Faulted;
+						throw;
+					}
 				}
 			}
 			catch (Exception e)
