@@ -25,7 +25,7 @@ namespace Telerik.JustCode.Formatter.Css.CssCodeSegmentFormatters.AspectProvider
         public override IEnumerable<Node> GetNewLineElements(Node segmentNode, FormatOperationContext<CssBasedLanguagesCodeStyleSettings> operationContext)
         {
             if (AspectFormatterInteropHelper.IsLessCodeStyleSettings(operationContext) &&
-                ((LearnableCodeStyleOption<bool>)((LessCodeStyleSettings)operationContext.Settings).NewLines.FormatVariableDeclarationInOneLineOption))
+                ((LearnableCodeStyleOption<bool>)((LessCodeStyleSettings)operationContext.Settings).NewLines.FormatOperationsInOneLineOption))
             {
                 return operationContext.Ast.GetChildNodes(segmentNode).Skip(1);
             }
