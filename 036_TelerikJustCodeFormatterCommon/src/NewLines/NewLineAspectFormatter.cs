@@ -119,6 +119,7 @@ namespace Telerik.JustCode.Formatter.Common.NewLines
                         if (operationContext.Ast.DoesTextuallyExist(nodeToWrapp, false) && WrappingProviderHelper<TSettings>.HasOnlyWhitespacesBetweenNodes(operationContext.Ast, operationContext.ModificationsMaintainer, nodeToWrapp, element))
                         {
                             string content = newLinesProvider.ShouldSpaceNodeOnSameLine(element, operationContext) ? " " : string.Empty;
+                            var removedLines = operationContext.ModificationsMaintainer.GetStartLine(operationContext.Ast, element) - operationContext.ModificationsMaintainer.GetEndLine(operationContext.Ast, nodeToWrapp);
                             operationContext.ModificationsMaintainer.ReplaceText(
                                 operationContext.ModificationsMaintainer.GetEndLine(operationContext.Ast, nodeToWrapp),
                                 operationContext.ModificationsMaintainer.GetEndColumn(operationContext.Ast, nodeToWrapp),
@@ -127,7 +128,7 @@ namespace Telerik.JustCode.Formatter.Common.NewLines
                                 content);
                             var line = operationContext.ModificationsMaintainer.GetEndLine(operationContext.Ast, nodeToWrapp);
 
-                            this.formatter.AddLines(line, -1);
+                            this.formatter.AddLines(line, -removedLines);
                         }
                     }
                 }

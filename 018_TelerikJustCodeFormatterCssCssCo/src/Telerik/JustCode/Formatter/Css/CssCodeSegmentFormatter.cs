@@ -76,10 +76,11 @@ namespace Telerik.JustCode.Formatter.Css
         {
             if (!ast.IsSyntheticNode(node1) && !ast.IsSyntheticNode(node2) && maintainer.GetEndLine(ast, node1) != maintainer.GetStartLine(ast, node2))
             {
+                var removedLines = maintainer.GetStartLine(ast, node2) - maintainer.GetEndLine(ast, node1);
                 maintainer.ReplaceText(maintainer.GetEndLine(ast, node1), maintainer.GetEndColumn(ast, node1), maintainer.GetStartLine(ast, node2), maintainer.GetStartColumn(ast, node2), String.Empty);
 
                 var line = maintainer.GetEndLine(ast, node1);
-                this.formatter.AddLines(line, -1);
+                this.formatter.AddLines(line, -removedLines);
 
                 return true;
             }

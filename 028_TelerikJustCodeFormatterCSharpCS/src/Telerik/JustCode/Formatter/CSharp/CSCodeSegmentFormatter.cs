@@ -302,9 +302,10 @@ namespace Telerik.JustCode.Formatter.CSharp
                 }
                 else if (maintainer.GetEndLine(ast, node1) != maintainer.GetStartLine(ast, node2) && this.OnlyWhiteSpacesBetweenNodes(ast, node1, node2, maintainer))
                 {
+                    int removedLines = maintainer.GetStartLine(ast, node2) - maintainer.GetEndLine(ast, node1);
                     maintainer.ReplaceText(maintainer.GetEndLine(ast, node1), maintainer.GetEndColumn(ast, node1), maintainer.GetStartLine(ast, node2), maintainer.GetStartColumn(ast, node2), string.Empty);
                     int line = maintainer.GetEndLine(ast, node1);
-                    this.formatter.AddLines(line, -1);
+                    this.formatter.AddLines(line, -removedLines);
                 }
             }
         }
@@ -329,7 +330,7 @@ namespace Telerik.JustCode.Formatter.CSharp
                 {
                     maintainer.ReplaceText(node1EndLine, maintainer.GetEndColumn(ast, node1), node2StartLine, maintainer.GetStartColumn(ast, node2), string.Empty);
                     int line = maintainer.GetEndLine(ast, node1);
-                    this.formatter.AddLines(line, -1);
+                    this.formatter.AddLines(line, -(node2StartLine - node1EndLine));
                     return true;
                 }
 
@@ -343,7 +344,7 @@ namespace Telerik.JustCode.Formatter.CSharp
                         int commentLine = node1EndLine + between.Substring(0, commentEnd).Split('\n').Length - 1;
                         int commentColumn = commentLine == node1EndLine ? maintainer.GetEndColumn(ast, node1) + commentEnd : commentEnd - between.LastIndexOf('\n', commentEnd - 1);
                         maintainer.ReplaceText(commentLine, commentColumn, node2StartLine, maintainer.GetStartColumn(ast, node2), " ");
-                        this.formatter.AddLines(commentLine, -1);
+                        this.formatter.AddLines(commentLine, -(node2StartLine - commentLine));
                         return true;
                     }
                 }

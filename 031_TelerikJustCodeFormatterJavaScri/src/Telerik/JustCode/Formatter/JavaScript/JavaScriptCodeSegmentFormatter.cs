@@ -318,6 +318,7 @@ namespace Telerik.JustCode.Formatter.JavaScript
                 }
                 else if (maintainer.GetEndLine(ast, node1) != maintainer.GetStartLine(ast, node2))
                 {
+                    int removedLines = maintainer.GetStartLine(ast, node2) - maintainer.GetEndLine(ast, node1);
                     maintainer.ReplaceText(maintainer.GetEndLine(ast, node1),
                                 maintainer.GetEndColumn(ast, node1),
                                 maintainer.GetStartLine(ast, node2),
@@ -325,7 +326,7 @@ namespace Telerik.JustCode.Formatter.JavaScript
                                 string.Empty);
 
                     int modificationLine = maintainer.GetEndLine(ast, node1);
-                    this.formatter.AddLines(modificationLine, -1);
+                    this.formatter.AddLines(modificationLine, -removedLines);
                 }
             }
         }
@@ -359,6 +360,7 @@ namespace Telerik.JustCode.Formatter.JavaScript
                 if ((maintainer.GetEndLine(ast, node1) != maintainer.GetStartLine(ast, node2)) && 
                     WrappingProviderHelper<JavaScriptCodeStyleSettings>.HasOnlyWhitespacesBetweenNodes(ast, maintainer, node1, node2))
                 {
+                    int removedLines = maintainer.GetStartLine(ast, node2) - maintainer.GetEndLine(ast, node1);
                     maintainer.ReplaceText(maintainer.GetEndLine(ast, node1),
                             maintainer.GetEndColumn(ast, node1),
                             maintainer.GetStartLine(ast, node2),
@@ -366,7 +368,7 @@ namespace Telerik.JustCode.Formatter.JavaScript
                             string.Empty);
 
                     int modificationLine = maintainer.GetEndLine(ast, node1);
-                    this.formatter.AddLines(modificationLine, -1);
+                    this.formatter.AddLines(modificationLine, -removedLines);
                     return true;
                 }
             }
