@@ -285,7 +285,7 @@ namespace Telerik.JustCode
         {
             // The as cast gives null instead of throwing, which is why callers check the result
             // for null.
-            return this.GetService<T1>() as T2;
+            return this.GetService(typeof(T1)) as T2;
         }
 
         #endregion Private Methods            
