@@ -26,6 +26,7 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 		
 		private IEngineService currentChannel = null;
 		private Process currentProcess = null;
+		private DuplexChannelFactory<IEngineService> currentChannelFactory = null;
 		
 		private IEngineService service;
 		private RemoteEngineCallback callback;
@@ -148,8 +149,11 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 					string addressUri = "net.pipe://localhost/JustCode/" + addressGuid;
 
 					Binding binding = EngineServiceBindingFactory.CreateBinding();
+					if (currentChannelFactory != null)
+						currentChannelFactory.Abort();
 					channelFactory = new DuplexChannelFactory<IEngineService>(callback, binding,
 					                                                       new EndpointAddress(addressUri));
+					currentChannelFactory = channelFactory;
 					NetDataContractOperationBehavior.ApplyNetDataContractSerializerOperationBehavior(channelFactory.Endpoint.Contract.Operations);
 					channelFactory.Endpoint.Behaviors.Add(new ErrorLoggingEndpointBehavior());
 
@@ -198,6 +202,8 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 
 		protected bool Use64BitAnalysisProcessIfPossible()
 		{
+			if (settingsService == null)
+				return false;
 			return (bool)settingsService.Get<Telerik.JustCode.CommonSettings.AnalysisSettings>().Use64BitAnalysisProcess;
 		}
 
@@ -684,7 +690,7 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 				
 				solution = null;
 				
-				if (waitForCompletion)
+				if (waitForCompletion && currentProcessCopy != null)
 				{
 					currentProcessCopy.WaitForExit();
 				}
@@ -709,7 +715,8 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 			{
 				RegisterOpenFile(openfile);
 			}
-			OpenSolution(solution, true, false);
+			if (solution != null)
+				OpenSolution(solution, true, false);
 			Resume();
 		}
 
@@ -930,6 +937,9 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 			{
 				lock (queueLock)
 				{
+					foreach (QueuedExecutable pending in queuedExecutables)
+						if (pending.wh != null)
+							pending.wh.Set();
 					queuedExecutables.Clear();
 					abortPendingExecutables = true;
 					Monitor.Pulse(queueLock);
@@ -960,7 +970,11 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 						lock(queueLock)
 						{
 							if(abortPendingExecutables)
-								break;
+							{
+								if (exec.wh != null)
+									exec.wh.Set();
+								continue;
+							}
 						}
 
 						try
@@ -975,6 +989,8 @@ namespace Telerik.JustCode.CodeAnalysisService.Client
 						}
 						catch(Exception ex)
 						{
+							if (exec.wh != null)
+								exec.wh.Set();
 							if (ex.IsCausedBy<TimeoutException>())
 							{
 								Logger.LogMessage("Service timeout on engine operation {0}", exec.operationName);
