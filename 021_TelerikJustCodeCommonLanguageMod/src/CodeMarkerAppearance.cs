@@ -101,6 +101,14 @@ namespace Telerik.JustCode.CommonLanguageModel
             // Ordinal, case-sensitive comparison, so "error" does not match Error.
             return this.Name.Equals(other.Name);
         }
+
+        /// <summary>
+        /// Returns a hash code based on the appearance name.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return this.Name.GetHashCode();
+        }
     }
 
     public static class CodeMarkerAppearanceExtensions
