@@ -48,11 +48,12 @@ namespace Telerik.JustCode.CommonLanguageModel
 
                 if (projectFullName != null && projectFullName.Length > 0)
                 {
-                    if (projectFullName[projectFullName.Length - 1] == '\\')
-                        projectFullName = projectFullName.Substring(0, projectFullName.Length - 1);
+                    var fullName = projectFullName;
+                    if (fullName[fullName.Length - 1] == '\\')
+                        fullName = fullName.Substring(0, fullName.Length - 1);
 
-                    var lastIndexOfBackslash = projectFullName.LastIndexOf('\\');
-                    projectName = lastIndexOfBackslash == -1 ? projectFullName : projectFullName.Substring(lastIndexOfBackslash + 1);
+                    var lastIndexOfBackslash = fullName.LastIndexOf('\\');
+                    projectName = lastIndexOfBackslash == -1 ? fullName : fullName.Substring(lastIndexOfBackslash + 1);
                     return projectName;
                 }
 
