@@ -23,7 +23,15 @@ namespace Telerik.JustCode.CodeAnalysisService.Common
 			var assemblies = AppDomain.CurrentDomain.GetAssemblies();
 			foreach (var asm in assemblies)
 			{
-				var types = asm.GetTypes();
+				Type[] types;
+				try
+				{
+					types = asm.GetTypes();
+				}
+				catch (ReflectionTypeLoadException ex)
+				{
+					types = ex.Types.Where(t => t != null).ToArray();
+				}
 				foreach (var type in types)
 				{
 					//ignore .Net types and .Net transactions types
