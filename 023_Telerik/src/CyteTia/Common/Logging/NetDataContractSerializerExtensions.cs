@@ -14,7 +14,7 @@ namespace Telerik.JustCode.Common.Logging
 
             using (var memoryStream = new MemoryStream(serializedObject))
             {
-                serializer = new NetDataContractSerializer();
+                serializer = serializer ?? new NetDataContractSerializer();
                 return serializer.Deserialize(memoryStream);
             }
         }
@@ -30,7 +30,7 @@ namespace Telerik.JustCode.Common.Logging
 
             using (var memoryStream = new MemoryStream())
             {
-                serializer = new NetDataContractSerializer();
+                serializer = serializer ?? new NetDataContractSerializer();
 
                 serializer.Serialize(memoryStream, value);
 
