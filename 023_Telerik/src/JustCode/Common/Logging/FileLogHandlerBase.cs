@@ -101,7 +101,7 @@ namespace Telerik.JustCode.Common.Logging
             if (directoryLength >= maxDirectorySize)
             {
                 var sizeToFree = directoryLength;
-                foreach (var file in files)
+                foreach (var file in files.OrderBy(file => file.CreationTime))
                 {
                     if (sizeToFree < avarageDirectorySize)
                         break;
