@@ -78,20 +78,25 @@ namespace Telerik.JustCode.Common.Logging
                 {
                     // Cannot rely on the message, building new one here ourselves
 
-                    oomStringbuilder.Length = 0;
-                    if (message != null)
-                        oomStringbuilder.Append(message);
-                    oomStringbuilder.Append(" [Used memory before gc: ");
-                    oomStringbuilder.Append(GC.GetTotalMemory(false));
-                    oomStringbuilder.Append(", ");
+                    long usedMemoryBeforeGc = GC.GetTotalMemory(false);
                     
                     Gc();
                     
-                    oomStringbuilder.Append("used memory after gc: ");
-                    oomStringbuilder.Append(GC.GetTotalMemory(false));
-                    oomStringbuilder.Append("]");
-                    
-                    message = oomStringbuilder.ToString();                    
+                    long usedMemoryAfterGc = GC.GetTotalMemory(false);
+                    lock (oomStringbuilder)
+                    {
+                        oomStringbuilder.Length = 0;
+                        if (message != null)
+                            oomStringbuilder.Append(message);
+                        oomStringbuilder.Append(" [Used memory before gc: ");
+                        oomStringbuilder.Append(usedMemoryBeforeGc);
+                        oomStringbuilder.Append(", ");
+                        oomStringbuilder.Append("used memory after gc: ");
+                        oomStringbuilder.Append(usedMemoryAfterGc);
+                        oomStringbuilder.Append("]");
+                        
+                        message = oomStringbuilder.ToString();
+                    }
                 }
                 else if (ex is System.Threading.ThreadAbortException)
                 {
