@@ -12,6 +12,7 @@ namespace Telerik.JustCode.Common.Logging
 		}
 
 		protected LoggedErrorException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 	}
