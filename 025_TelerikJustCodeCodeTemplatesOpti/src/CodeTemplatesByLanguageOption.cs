@@ -48,6 +48,11 @@ namespace Telerik.JustCode.CodeTemplates.Options
 
             if (this.Language.Equals(((CodeTemplatesByLanguageOption)other).Language))
             {
+                if (this.Value == null || this.Value.Value == null || other.Value == null || other.Value.Value == null)
+                {
+                    return (this.Value == null || this.Value.Value == null) && (other.Value == null || other.Value.Value == null);
+                }
+
                 var thisLanguageTemplates = this.Value.Value.Where(x => x.Availability != null && x.Availability.Any(y => y.Language == Language)).ToList();
                 var otherLanguageTemplates = other.Value.Value.Where(x => x.Availability != null && x.Availability.Any(y => y.Language == Language)).ToList();
 
@@ -81,7 +86,7 @@ namespace Telerik.JustCode.CodeTemplates.Options
             int hashCode = 17;
 
             hashCode *= 23 + this.Language.GetHashCode();
-            hashCode *= 23 + (this.Value != null ? this.Value.GetHashCode() : 0);
+            hashCode *= 23 + (this.Value != null && this.Value.Value != null ? this.Value.Value.Count(x => x.Availability != null && x.Availability.Any(y => y.Language == Language)) : 0);
             return hashCode;
         }
     }
