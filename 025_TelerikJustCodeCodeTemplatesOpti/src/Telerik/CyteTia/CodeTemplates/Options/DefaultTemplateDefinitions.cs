@@ -484,7 +484,7 @@ namespace Telerik.JustCode.CodeTemplates.Options
                 new TemplateScope("VB.NET", TemplateScopes.TypeMember));
 
             yield return new TemplateDefinition(
-                "For $2=SUGGEST_INDEX_NAME()$ = 0 To $1=SELECT_VARIABLE([])$.Length" + Environment.NewLine +
+                "For $2=SUGGEST_INDEX_NAME()$ = 0 To $1=SELECT_VARIABLE([])$.Length - 1" + Environment.NewLine +
                 "|" + Environment.NewLine +
                 "Next",
                 new TemplateAcronym("fl"),
@@ -494,7 +494,7 @@ namespace Telerik.JustCode.CodeTemplates.Options
                 new TemplateScope("VB.NET", TemplateScopes.TypeMember));
 
             yield return new TemplateDefinition(
-                "For $2=SUGGEST_INDEX_NAME()$ = 0 To $1=SELECT_VARIABLE(System.Collections.ArrayList,System.Collections.IList,System.Collections.Generic.List,System.Collections.Generic.IList)$.Count" + Environment.NewLine +
+                "For $2=SUGGEST_INDEX_NAME()$ = 0 To $1=SELECT_VARIABLE(System.Collections.ArrayList,System.Collections.IList,System.Collections.Generic.List,System.Collections.Generic.IList)$.Count - 1" + Environment.NewLine +
                 "|" + Environment.NewLine +
                 "Next",
                 new TemplateAcronym("fc"),
@@ -504,7 +504,7 @@ namespace Telerik.JustCode.CodeTemplates.Options
                 new TemplateScope("VB.NET", TemplateScopes.TypeMember));
 
             yield return new TemplateDefinition(
-                "For $2=SUGGEST_INDEX_NAME()$ = 0 To $1=SELECT_VARIABLE(int,uint,short)$" + Environment.NewLine +
+                "For $2=SUGGEST_INDEX_NAME()$ = 0 To $1=SELECT_VARIABLE(int,uint,short)$ - 1" + Environment.NewLine +
                 "|" + Environment.NewLine +
                 "Next",
                 new TemplateAcronym("f"),
