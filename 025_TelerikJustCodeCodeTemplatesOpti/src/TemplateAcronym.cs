@@ -34,7 +34,7 @@ namespace Telerik.JustCode.CodeTemplates.Options
         return true;
       }
 
-      return this.Text.Equals(value.Text);
+      return string.Equals(this.Text, value.Text);
     }
 
     public override bool Equals(object obj)
