@@ -63,6 +63,12 @@ namespace Telerik.JustCode.CodeTemplates.Options
                 }
             }
 
+            if (reader.NodeType == XmlNodeType.Element && reader.IsEmptyElement)
+            {
+                reader.Read(); // Empty root element
+                return result;
+            }
+
             string elementName = typeof(T).Name;
             while (reader.NodeType != XmlNodeType.EndElement)
             {
