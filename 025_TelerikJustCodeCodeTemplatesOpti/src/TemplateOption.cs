@@ -80,13 +80,13 @@ namespace Telerik.JustCode.CodeTemplates.Options
                 return true;
             }
 
-            return this.GetType() == other.GetType() && this.Value.Count == other.Value.Count && !this.Value.Except(other.Value).Any();
+            return this.GetType() == other.GetType() && (this.Value == null || other.Value == null ? ReferenceEquals(this.Value, other.Value) : this.Value.Count == other.Value.Count && !this.Value.Except(other.Value).Any());
         }
 
         public override int GetHashCode()
         {
             var hashCode = 17;
-            hashCode = (hashCode * 23) + (this.Value != null ? this.Value.GetHashCode() : 0);
+            hashCode = (hashCode * 23) + (this.Value != null ? this.Value.Count : 0);
 
             return hashCode;
         }
