@@ -79,7 +79,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                     int firstLineArgumentColumn = ast.GetStartColumn(firstArgument);
                     int firstLineArgumentFirstNodeColumn = ast.GetStartColumn(firstArgumentFirstNodeOnLine);
                     Node lastArgument = ast.GetChildNode(node, childrenCount - 2);
-                    int lastArgumentEndLine = maintainer.GetStartLine(ast, lastArgument);
+                    int lastArgumentEndLine = ast.GetEndLine(lastArgument);
                     for (int i = invocationStartLine + 1; i <= lastArgumentEndLine; i++)
                     {
                         if (lineIndentations.ContainsKey(i))
