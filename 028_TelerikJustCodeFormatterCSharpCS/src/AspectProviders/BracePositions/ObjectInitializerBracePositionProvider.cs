@@ -279,7 +279,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
         {
             Node leftSisterNode = operationContext.Ast.GetLeftSisterNode(segmentNode);
 
-            if (operationContext.Ast.GetSyntaxTag(segmentNode) == AssignSyntaxTag)
+            if (operationContext.Ast.GetSyntaxTag(leftSisterNode) == AssignSyntaxTag)
                 return leftSisterNode;
 
             return Node.None;
