@@ -82,7 +82,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters.AspectProvid
             {
                 var lastChild = operationContext.Ast.GetLastChildNode(segmentNode);
 
-                if (lastChild != Node.None && operationContext.Ast.GetSyntaxTag(lastChild) == CSharpTags.TypeName)
+                if (lastChild != Node.None && operationContext.Ast.GetSyntaxTag(lastChild) == CSharpTags.CloseAngle)
                 {
                     return lastChild;
                 }

@@ -9,6 +9,8 @@ namespace Telerik.JustCode.Formatter.CSharp
     {
         public const int OpenAngle = CSTags.LessThan;
 
+        public const int CloseAngle = CSTags.GreaterThan;
+
         public const int Comma = CSTags.Comma;
 
         public const int UsingDirective = CSTags.UsingAliasDirective;
