@@ -66,7 +66,10 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                 int firstOperandEndLine = ast.GetEndLine(ast.GetChildNode(node, 0));
                 for (int i = firstOperandEndLine + 1; i <= endLine; ++i) //foreach line except first line
                 {
-                    learnAction(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > firstOperandColumn);
+                    if (lineIndentations.ContainsKey(i))
+                    {
+                        learnAction(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > firstOperandColumn);
+                    }
                 }
             }
         }

@@ -23,7 +23,10 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
             int endLine = maintainer.GetEndLine(ast, node);
             for (int i = startLine; i <= endLine; ++i)
             {
-                learnAction(this.CurrentSettings.Indentation.LabelLeftIndent, lineIndentations[i] > lineIndentations[startLine]);
+                if (lineIndentations.ContainsKey(i))
+                {
+                    learnAction(this.CurrentSettings.Indentation.LabelLeftIndent, lineIndentations[i] > lineIndentations[startLine]);
+                }
             }
         }
 

@@ -25,7 +25,10 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                 var exprStartCol = ast.GetStartColumn(firstExprNode);
                 for (int line = startLine + 1; line <= endLine; line++)
                 {
-                    learnAction(CurrentSettings.Indentation.NextLineIndent, lineIndentations[line] > exprStartCol);
+                    if (lineIndentations.ContainsKey(line))
+                    {
+                        learnAction(CurrentSettings.Indentation.NextLineIndent, lineIndentations[line] > exprStartCol);
+                    }
                 }
             }
         }

@@ -71,7 +71,10 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
 
                     for (int i = startLine + 1; i <= lastParameterEndLine; i++)
                     {
-                        learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > lineIndentations[startLine]);
+                        if (lineIndentations.ContainsKey(i))
+                        {
+                            learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > lineIndentations[startLine]);
+                        }
                     }
 
                     return;
@@ -86,7 +89,10 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
 
                 for (int i = startLine + 1; i <= lineOfLastChild; i++)
                 {
-                    learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > firstParameterIndentation);
+                    if (lineIndentations.ContainsKey(i))
+                    {
+                        learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > firstParameterIndentation);
+                    }
                 }
             }
         }

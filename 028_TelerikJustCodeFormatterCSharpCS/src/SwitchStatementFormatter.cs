@@ -140,7 +140,10 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                     // From the line after the case label up to the line before the next case label
                     for (int j = currentCaseLine + 1; j <= endOfBlock - 1; j++)
                     {
-                        learnAction(CurrentSettings.Indentation.CaseIndent, lineIndentations[j] > lineIndentations[currentCaseLine]);
+                        if (lineIndentations.ContainsKey(j))
+                        {
+                            learnAction(CurrentSettings.Indentation.CaseIndent, lineIndentations[j] > lineIndentations[currentCaseLine]);
+                        }
                     }
                 }
 
@@ -150,7 +153,10 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                 learnAction(CurrentSettings.Indentation.CaseLabelIndent, lineIndentations[lastCaseLine] > lineIndentations[blockStartLine]);
                 for (int i = lastCaseLine + 1; i <= endPosition; i++)
                 {
-                    learnAction(CurrentSettings.Indentation.CaseIndent, lineIndentations[i] > lineIndentations[lastCaseLine]);
+                    if (lineIndentations.ContainsKey(i))
+                    {
+                        learnAction(CurrentSettings.Indentation.CaseIndent, lineIndentations[i] > lineIndentations[lastCaseLine]);
+                    }
                 }
             }
         }

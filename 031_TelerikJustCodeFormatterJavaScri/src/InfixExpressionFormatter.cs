@@ -59,8 +59,11 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
                 var startLeftOperand = ast.GetEndLine(ast.GetChildNode(node, 0));
                 for (var i = startLeftOperand + 1; i <= endLine; i++)
                 {
-                    learnAction(CurrentSettings.Indentation.NextLineIndent,
-                        lineIndentations[i] > columnFirstNodeOnLine);
+                    if (lineIndentations.ContainsKey(i))
+                    {
+                        learnAction(CurrentSettings.Indentation.NextLineIndent,
+                            lineIndentations[i] > columnFirstNodeOnLine);
+                    }
                 }
             }
         }

@@ -22,8 +22,11 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
             var endLine = maintainer.GetEndLine(ast, node);
             for (var i = startLine; i <= endLine; i++)
             {
-                learnAction(CurrentSettings.Indentation.LabelLeftIndent,
-                    lineIndentations[i] > lineIndentations[startLine]);
+                if (lineIndentations.ContainsKey(i))
+                {
+                    learnAction(CurrentSettings.Indentation.LabelLeftIndent,
+                        lineIndentations[i] > lineIndentations[startLine]);
+                }
             }
         }
 

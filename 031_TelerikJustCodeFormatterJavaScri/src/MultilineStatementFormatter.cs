@@ -24,7 +24,10 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
                 int ownerColumn = ast.GetStartColumn(firstNodeInLine);
                 for (int i = startLine + 1; i <= endLine; i++)
                 {
-                    learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > ownerColumn);
+                    if (lineIndentations.ContainsKey(i))
+                    {
+                        learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > ownerColumn);
+                    }
                 }
             }
         }

@@ -39,11 +39,14 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
                 if (ast.GetEndLine(ast.GetChildNode(node, 0)) != ast.GetStartLine(ast.GetChildNode(node, 1)))
                 {
                     Node last = ast.GetChildNode(node, count - 2);
-                    int endLine = ast.GetStartLine(last);
+                    int endLine = ast.GetEndLine(last);
 
                     for (int i = firstLine + 1; i <= endLine; i++)
                     {
-                        learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > lineIndentations[firstLine]);
+                        if (lineIndentations.ContainsKey(i))
+                        {
+                            learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > lineIndentations[firstLine]);
+                        }
                     }
                 }
                 else
@@ -56,7 +59,10 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
                     int lastLine = maintainer.GetStartLine(ast, last);
                     for (int i = firstLine + 1; i <= lastLine; i++)
                     {
-                        learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > ownerColumn);
+                        if (lineIndentations.ContainsKey(i))
+                        {
+                            learnAction.Invoke(this.CurrentSettings.Indentation.NextLineIndent, lineIndentations[i] > ownerColumn);
+                        }
                     }
                 }
             }

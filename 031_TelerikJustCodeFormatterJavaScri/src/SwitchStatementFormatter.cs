@@ -125,7 +125,10 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
 
                     for (int j = startLine + 1; j <= startLineNext - 1; j++)
                     {
-                        learnAction.Invoke(CurrentSettings.Indentation.CaseIndent, lineIndentations[j] > lineIndentations[startLine]);
+                        if (lineIndentations.ContainsKey(j))
+                        {
+                            learnAction.Invoke(CurrentSettings.Indentation.CaseIndent, lineIndentations[j] > lineIndentations[startLine]);
+                        }
                     }
                 }
 
@@ -135,7 +138,10 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
 
                 for (int j = lastCaseLine + 1; j <= line2; j++)
                 {
-                    learnAction.Invoke(CurrentSettings.Indentation.CaseIndent, lineIndentations[j] > lineIndentations[lastCaseLine]);
+                    if (lineIndentations.ContainsKey(j))
+                    {
+                        learnAction.Invoke(CurrentSettings.Indentation.CaseIndent, lineIndentations[j] > lineIndentations[lastCaseLine]);
+                    }
                 }
             }
         }
