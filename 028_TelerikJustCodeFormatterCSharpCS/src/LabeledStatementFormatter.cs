@@ -21,7 +21,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
         {
             int startLine = maintainer.GetStartLine(ast, node);
             int endLine = maintainer.GetEndLine(ast, node);
-            for (int i = startLine; i <= endLine; ++i)
+            for (int i = startLine + 1; i <= endLine; ++i)
             {
                 if (lineIndentations.ContainsKey(i))
                 {
