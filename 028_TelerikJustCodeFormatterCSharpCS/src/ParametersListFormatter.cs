@@ -67,7 +67,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                 if (ast.GetEndLine(ast.GetChildNode(node, 0)) != ast.GetStartLine(ast.GetChildNode(node, 1)))
                 {
                     var lastParameter = ast.GetChildNode(node, numberOfChildren - 2);
-                    var lastParameterEndLine = ast.GetStartLine(lastParameter);
+                    var lastParameterEndLine = ast.GetEndLine(lastParameter);
 
                     for (int i = startLine + 1; i <= lastParameterEndLine; i++)
                     {
@@ -185,7 +185,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                 var leftSisterStartLocation = maintainer.GetStartLocation(ast, leftSister);
                 var leftSisterEndLocation = maintainer.GetEndLocation(ast, leftSister);
 
-                if (leftSisterStartLocation == leftSisterEndLocation || leftSisterStartLocation.Line > leftSisterEndLocation.Line)
+                if (leftSisterStartLocation == leftSisterEndLocation || leftSisterStartLocation.Line < leftSisterEndLocation.Line)
                 {
                     leftSister = ast.GetLeftSisterNode(leftSister);
                 }
