@@ -57,7 +57,7 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters
                 caseIndentationAdjustment = this.formatter.FormatOperationContext.IndentationsMaintainer.GetIndentationForLineFixed(startOfSwitchLine + 1);
                 var indentAmount = parentIndent + caseLabelIndentSize - caseIndentationAdjustment;
                 updateIndentationAtLine(startOfSwitchLine + 1, endOfSwitchLine, indentAmount);
-                parentIndent += indentAmount;
+                parentIndent += caseLabelIndentSize;
             }
 
             if (CurrentSettings.Indentation.CaseIndent.Value)
