@@ -516,7 +516,8 @@ namespace Telerik.JustCode.Formatter.CSharp
                 var nodeLocation = maintainer.GetStartLocation(ast, child);
                 if (lastNodeLocation.Line != nodeLocation.Line)
                 {
-                    return; //if nodes are not on the same line, we're not interested in the whitespaces between them
+                    lastNode = child;
+                    continue; //if nodes are not on the same line, we're not interested in the whitespaces between them
                 }
                 if (nodeLocation.Column - lastNodeLocation.Column > 1)
                 {
@@ -563,6 +564,8 @@ namespace Telerik.JustCode.Formatter.CSharp
                             maintainer.ReplaceText(maintainer.GetEndLine(ast, node1), maintainer.GetEndColumn(ast, node1), maintainer.GetEndLine(ast, node1), maintainer.GetEndColumn(ast, node1), Environment.NewLine);
                             this.formatter.AddLines(node1EndLine, 1);
                         }
+
+                        break;
                     }
                 }
 

@@ -521,6 +521,8 @@ namespace Telerik.JustCode.Formatter.JavaScript
 
                             this.formatter.AddLines(startLine, 1);
                         }
+
+                        break;
                     }
                 }
             }
