@@ -43,8 +43,8 @@ namespace Telerik.JustCode.Formatter.CSharp
 			if (this.Model != null)
 			{
 				var options = Model.optionscallback.GetVSFormatterOptions();
-				this.tabSize = options.JavaScriptTabSize;
-				this.keepTabs = options.JavaScriptKeepTabs;
+				this.tabSize = options.CSharpTabSize;
+				this.keepTabs = options.CSharpKeepTabs;
 			}
 		}
 
