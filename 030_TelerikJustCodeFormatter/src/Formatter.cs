@@ -129,7 +129,7 @@ namespace Telerik.JustCode.Formatter
                 ComputeFormatModifications(filePath, file, spans, ref fileContent, contentFileLanguage, out previewFileMaintainer, GetOverriddenSettings(settingsData), markMaintainer);
             }
 
-            fileContentLines = previewFileMaintainer == null ? GetLines(fileContent) : previewFileMaintainer.Lines;
+            fileContentLines = previewFileMaintainer == null ? (fileContent == null ? new List<string>(file.GetLineContents()) : GetLines(fileContent)) : previewFileMaintainer.Lines;
         }
 
         private List<IUserSettingsObject> GetOverriddenSettings(FormatterSettingsData data)
