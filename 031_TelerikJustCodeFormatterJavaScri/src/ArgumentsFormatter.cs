@@ -53,7 +53,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
                     int firstNodeOnArgumentNodeLineStartColumn = ast.GetStartColumn(firstArgumentNodeFirstNodeOnTheLine);
 
                     Node lastArgumentNode = ast.GetChildNode(node, childrenCount - 2);
-                    int lastArgumentNodeEndLine = maintainer.GetStartLine(ast, lastArgumentNode);
+                    int lastArgumentNodeEndLine = maintainer.GetEndLine(ast, lastArgumentNode);
 
                     for (int lineNumber = nodeStartLine + 1; lineNumber <= lastArgumentNodeEndLine; lineNumber++)
                     {
