@@ -58,7 +58,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
                 var expressionLine = maintainer.GetStartLine(ast, expression);
                 var expressionEndLine = maintainer.GetStartLine(ast, statement);
 
-                if (CurrentSettings.Indentation.NextLineIndent)
+                if (CurrentSettings.Indentation.NextLineIndent && expressionLine != nodeLine)
                 {
                     var expressionIndent = this.formatter.FormatOperationContext.IndentationsMaintainer.GetIndentationForLineFixed(expressionLine);
                     updateIndentation(expressionLine, expressionEndLine, nodeIndend + this.IndentationSize - expressionIndent);
