@@ -20,7 +20,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
         {
             var startLine = maintainer.GetStartLine(ast, node);
             var endLine = maintainer.GetEndLine(ast, node);
-            for (var i = startLine; i <= endLine; i++)
+            for (var i = startLine + 1; i <= endLine; i++)
             {
                 if (lineIndentations.ContainsKey(i))
                 {
