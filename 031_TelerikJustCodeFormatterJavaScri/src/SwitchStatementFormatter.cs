@@ -49,7 +49,7 @@ namespace Telerik.JustCode.Formatter.JavaScript.JavaScriptCodeSegmentFormatters
                 switchLineIndentation = this.formatter.FormatOperationContext.IndentationsMaintainer.GetIndentationForLineFixed(switchLine + 1);
                 int change = switchIndentation + indent - switchLineIndentation;
                 updateIndentation(switchLine + 1, line2, change);
-                switchIndentation += change;
+                switchIndentation += indent;
             }
 
             if (this.CurrentSettings.Indentation.CaseIndent.Value)
