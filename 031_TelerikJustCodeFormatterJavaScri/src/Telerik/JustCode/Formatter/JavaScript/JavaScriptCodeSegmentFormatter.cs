@@ -448,7 +448,7 @@ namespace Telerik.JustCode.Formatter.JavaScript
 
                 if (!(bool)this.CurrentSettings.General.AdjustSpaces || endLine != startLine)
                 {
-                    return;
+                    continue;
                 }
 
                 int endColumn = maintainer.GetEndColumn(ast, child);
