@@ -24,7 +24,7 @@ namespace Telerik.JustCode.CodeSytleSettingsUI.BlankLines
         }
 
         public static readonly DependencyProperty IsModifiedProperty =
-            DependencyProperty.Register("IsModified", typeof(bool), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(null));
+            DependencyProperty.Register("IsModified", typeof(bool), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(false));
 
         public bool IsModified
         {
@@ -33,7 +33,7 @@ namespace Telerik.JustCode.CodeSytleSettingsUI.BlankLines
         }
 
         public static readonly DependencyProperty MinBlankLinesAllowedProperty =
-            DependencyProperty.Register("MinBlankLinesAllowed", typeof(int), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(null));
+            DependencyProperty.Register("MinBlankLinesAllowed", typeof(int), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(default(int)));
 
         /// <summary>
         /// The lowest count is stored as given. This class does not clamp it or check it against
@@ -46,7 +46,7 @@ namespace Telerik.JustCode.CodeSytleSettingsUI.BlankLines
         }
 
         public static readonly DependencyProperty MaxBlankLinesAllowedProperty =
-            DependencyProperty.Register("MaxBlankLinesAllowed", typeof(int), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(null));
+            DependencyProperty.Register("MaxBlankLinesAllowed", typeof(int), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(default(int)));
 
         /// <summary>
         /// The highest count is stored as given, with no check that it is at least the lowest
@@ -59,7 +59,7 @@ namespace Telerik.JustCode.CodeSytleSettingsUI.BlankLines
         }
 
         public static readonly DependencyProperty BlankLinesChangeStepProperty =
-            DependencyProperty.Register("BlankLinesChangeStep", typeof(int), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(null));
+            DependencyProperty.Register("BlankLinesChangeStep", typeof(int), typeof(BlankLinesCodeStyleOptionView), new PropertyMetadata(default(int)));
 
         /// <summary>
         /// The step is stored as given. Nothing here rejects zero or negative steps.
