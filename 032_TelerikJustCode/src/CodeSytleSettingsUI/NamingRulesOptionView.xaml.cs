@@ -122,7 +122,7 @@ namespace Telerik.JustCode.CodeSytleSettingsUI
                 if (parentRow != null)
                 {
                     var viewModel = parentRow.DataContext as NamingRulesCodeStyleOptionViewModel;
-                    AddSecondaryNamingPolicyClick(viewModel, currentRow);
+                    AddSecondaryNamingPolicyClick(viewModel, parentRow);
                 }
             }
         }
