@@ -96,10 +96,10 @@ namespace Telerik.JustCode.Formatter.Configuration
                         for (int i = 0; i < linesList.Count; i++)
                         {
                             var line = linesList[i];
-                            // Exactly that many characters are cut whether or not they are
-                            // whitespace, and lines no longer than the count are kept whole.
+                            // At most that many leading spaces and tabs are cut, and lines no
+                            // longer than the count are kept whole.
                             string lineToAppend = firstLineIndentation < line.Length ?
-                                line.Substring(firstLineIndentation) :
+                                line.Substring(Math.Min(firstLineIndentation, CalculateIndentation(line))) :
                                 line;
                             if (i < linesList.Count - 1)
                             {
