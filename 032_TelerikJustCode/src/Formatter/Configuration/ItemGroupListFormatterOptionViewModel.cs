@@ -151,6 +151,7 @@ namespace Telerik.JustCode.Formatter.Configuration
             ContextItems.Clear();
             if (SelectedItem == null)
             {
+                base.OnSelectedItemChanged();
                 return;
             }
 
