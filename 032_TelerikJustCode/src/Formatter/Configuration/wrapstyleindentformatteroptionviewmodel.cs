@@ -84,8 +84,9 @@ namespace Telerik.JustCode.Formatter.Configuration
             // Only the first format argument is used, giving the option name followed by
             // ".Indent".
             WrapIndentStyleOptionAutomationName = string.Format("{0}.Indent", OptionName, WrapIndentStyleOptionName);
-            // This handler is the only place in this class that assigns IsEnabled. It recomputes
+            // IsEnabled starts from the companion's current Value, and this handler recomputes
             // the state each time the companion raises Value.
+            this.IsEnabled = !wrapStyleFormatterViewModel.Value.HasFlag(WrapStyle.SingleLine);
             wrapStyleFormatterViewModel.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == "Value")
