@@ -54,7 +54,7 @@ namespace Telerik.JustCode.CommonSettings
                 return true;
             }
 
-            return this.GetType() == other.GetType() && this.Value.SequenceEqual(other.Value);
+            return this.GetType() == other.GetType() && (this.Value == null ? other.Value == null : other.Value != null && this.Value.SequenceEqual(other.Value));
         }
 
         public override int GetHashCode()
@@ -62,7 +62,13 @@ namespace Telerik.JustCode.CommonSettings
             unchecked
             {
                 var result = 17;
-                result = (result * 23) + ((Value != null) ? Value.GetHashCode() : 0);
+                if (Value != null)
+                {
+                    foreach (var item in Value)
+                    {
+                        result = (result * 23) + ((item != null) ? item.GetHashCode() : 0);
+                    }
+                }
                 return result;
             }
         }
