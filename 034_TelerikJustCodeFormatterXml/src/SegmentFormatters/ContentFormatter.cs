@@ -86,7 +86,13 @@ namespace Telerik.JustCode.Formatter.Xml.SegmentFormatters
                         }
                         else
                         {
-                            newContent = whitespaceContent.Substring(whitespaceContent.LastIndexOf(Environment.NewLine));
+                            var lastNewLineIndex = whitespaceContent.LastIndexOf('\n');
+                            if (lastNewLineIndex > 0 && whitespaceContent[lastNewLineIndex - 1] == '\r')
+                            {
+                                lastNewLineIndex--;
+                            }
+
+                            newContent = whitespaceContent.Substring(lastNewLineIndex);
 
                             if (newLines > 1)
                             {
