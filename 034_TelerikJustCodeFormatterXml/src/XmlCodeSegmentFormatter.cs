@@ -76,7 +76,7 @@ namespace Telerik.JustCode.Formatter.Xml
                 if (end.Line != start.Line)
                 {
                     modificationsMaintainer.ReplaceText(end, start, " ");
-                    this.formatter.AddLines(end.Line, -1);
+                    this.formatter.AddLines(end.Line, -(start.Line - end.Line));
                     return true;
                 }
             }
