@@ -712,7 +712,7 @@ namespace Telerik.JustCode.Formatter.Common
 
 				string identStr = CreateIndentationString(indentation, tabSize, keepTabs);
 				sb.Append(identStr);
-				sb.AppendLine(lines[i].TrimStart('\t'));
+				sb.AppendLine(lines[i].TrimStart(' ', '\t'));
 			}
 			return sb.ToString();
 		}
