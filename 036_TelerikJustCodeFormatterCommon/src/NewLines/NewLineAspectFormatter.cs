@@ -202,13 +202,13 @@ namespace Telerik.JustCode.Formatter.Common.NewLines
                     if (caretAfterNode.Line < caretStartLocation.Line)
                     {
                         operationContext.ModificationsMaintainer.RemoveText(caretAfterNode, caretStartLocation);
-                        this.formatter.AddLines(caretStartLocation.Line, caretStartLocation.Line - caretAfterNode.Line - 1);
+                        this.formatter.AddLines(caretStartLocation.Line, caretAfterNode.Line - caretStartLocation.Line);
                     }
 
                     if (caretEndLocation.Line < caretEndLocationToDelete.Line)
                     {
                         operationContext.ModificationsMaintainer.RemoveText(caretEndLocation, caretEndLocationToDelete);
-                        this.formatter.AddLines(caretEndLocationToDelete.Line, caretEndLocationToDelete.Line - caretEndLocation.Line - 1);
+                        this.formatter.AddLines(caretEndLocationToDelete.Line, caretEndLocation.Line - caretEndLocationToDelete.Line);
                     }
                 }
                 else
