@@ -47,7 +47,7 @@ namespace Telerik.JustCode.Formatter.Common.NewLines
                         break;
                     }
 
-                    if (searchText[--pos] != '\r')
+                    if (--pos < 0 || searchText[pos] != '\r')
                     {
                         break;
                     }
@@ -103,7 +103,7 @@ namespace Telerik.JustCode.Formatter.Common.NewLines
                     {
                         break;
                     }
-                    if (searchText[++pos] != '\n')
+                    if (++pos >= searchText.Length || searchText[pos] != '\n')
                     {
                         break;
                     }
@@ -145,7 +145,7 @@ namespace Telerik.JustCode.Formatter.Common.NewLines
                 string lineContentAfter = operationContext.ModificationsMaintainer.GetContent(nodeCodeSpan.EndLine, nodeCodeSpan.EndColumn, nodeCodeSpan.EndLine, 9999);
                 string lineContentAfterTrimStart = lineContentAfter.TrimStart();
 
-                int emptySpanStartColumn = nodeCodeSpan.EndColumn + 1;
+                int emptySpanStartColumn = nodeCodeSpan.EndColumn;
                 if (lineContentAfterTrimStart != string.Empty)
                 {
                     return new CodeSpan(nodeCodeSpan.EndLine, emptySpanStartColumn, nodeCodeSpan.EndLine, emptySpanStartColumn + lineContentAfter.Length - lineContentAfterTrimStart.Length);
