@@ -94,7 +94,7 @@ namespace Telerik.JustCode.Integration.JustMock {
 				if (!typeToCast.Equals(variable.Type.As<IDeclaredType>().WithCanonicTypeArguments) && properties.IsCastToBaseClassRequired(method)) {
 					// For a generic declaring type, its type parameters are replaced by the
 					// arguments of the variable's type, so the cast names a closed type.
-					castType = variable.Language.TypeName(typeToCast.TypeArguments.Count() > 0 ? typeToCast.ReplaceParameterTypesIn(variable.Type) : typeToCast);
+					castType = variable.Language.TypeName(typeToCast.TypeArguments.Count() > 0 ? variable.Type.As<IClassType>().ReplaceParameterTypesIn(typeToCast) : typeToCast);
 				}
 
 				switch (method.MemeberKind) {
