@@ -435,6 +435,8 @@ namespace Telerik.JustCode.ComponentModel
             var newNodes = this.Group(itemsToRemove, false);
             this.RemoveEmptyNodesFromRoot(newNodes);
             this.RemoveItems(this.Nodes, newNodes);
+
+            this.InitializeNodes();
         }
 
         /// <summary>
