@@ -279,7 +279,6 @@ namespace Telerik.JustCode.CodeNavigation.Data
         public override int GetHashCode()
         {
             int hashCode = 17;
-            hashCode = hashCode * 23 + (this.regex != null ? this.regex.GetHashCode() : 0);
             hashCode = hashCode * 23 + (this.regexPattern != null ? this.regexPattern.GetHashCode() : 0);
             hashCode = hashCode * 23 + this.isCaseSensitive.GetHashCode();
             hashCode = hashCode * 23 + (this.name != null ? this.name.GetHashCode() : 0);
@@ -290,7 +289,7 @@ namespace Telerik.JustCode.CodeNavigation.Data
         }
 
         /// <summary>
-        /// Compares all settings and the cached regex but not ID, so two patterns with the same
+        /// Compares all settings but not the cached regex or ID, so two patterns with the same
         /// settings and different IDs are equal.
         /// </summary>
         public bool Equals(ToDoItemPattern value)
@@ -305,7 +304,7 @@ namespace Telerik.JustCode.CodeNavigation.Data
                 return true;
             }
 
-            return object.Equals(this.regex, value.regex) && object.Equals(this.regexPattern, value.regexPattern) && this.isCaseSensitive == value.isCaseSensitive && object.Equals(this.name, value.name) && this.searchInComments == value.searchInComments && this.searchInStrings == value.searchInStrings && this.searchInThrownExceptions == value.searchInThrownExceptions;
+            return object.Equals(this.regexPattern, value.regexPattern) && this.isCaseSensitive == value.isCaseSensitive && object.Equals(this.name, value.name) && this.searchInComments == value.searchInComments && this.searchInStrings == value.searchInStrings && this.searchInThrownExceptions == value.searchInThrownExceptions;
         }
 
         public override bool Equals(object obj)
