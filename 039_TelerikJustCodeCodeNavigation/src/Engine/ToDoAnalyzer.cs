@@ -404,7 +404,7 @@ namespace Telerik.JustCode.CodeNavigation.Engine
                 {
                     var filePath = fileEntry.GetFilePath();
 
-                    var filePathsToClear = from x in ToDoDataDictionary.Keys where x.Path == filePath.Path select x;
+                    var filePathsToClear = (from x in ToDoDataDictionary.Keys where x.Path == filePath.Path select x).ToList();
 
                     foreach (var f in filePathsToClear)
                     {
@@ -412,6 +412,7 @@ namespace Telerik.JustCode.CodeNavigation.Engine
                         if (entry.GetFilePath() != f)
                         {
                             this.SendToDoAnalysisData(f, new List<ToDoSourceEntity>());
+                            this.ToDoDataDictionary.Remove(f);
                         }
                     }
                 }
