@@ -22,6 +22,11 @@ namespace Telerik.JustCode.CodeNavigation.Options
         public void ReadXml(XmlReader reader)
         {
             this.Value = new List<ToDoItemPattern>();
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
             this.Value.Add(ReadItemPatternElement(reader));
             while (reader.ReadToFollowing("ToDoItemPattern"))
             {
@@ -92,7 +97,7 @@ namespace Telerik.JustCode.CodeNavigation.Options
             // Equal only when the other option has the same runtime type and holds the same
             // patterns in the same order, compared with each pattern's own equality.
             return GetType() == other.GetType()
-                && this.Value.SequenceEqual(other.Value);
+                && (this.Value == null ? other.Value == null : other.Value != null && this.Value.SequenceEqual(other.Value));
         }
 
         public override int GetHashCode()
@@ -100,7 +105,7 @@ namespace Telerik.JustCode.CodeNavigation.Options
             unchecked
             {
                 int hash = 17;
-                hash = hash * 23 + (Value != null ? Value.GetHashCode() : 0);
+                hash = hash * 23 + (Value != null ? Value.Count : 0);
                 return hash;
             }
         }
