@@ -41,6 +41,7 @@ namespace Telerik.JustCode.CodeNavigation.UI
         public void Configure(List<ToDoItemPattern> toDoItemPatterns, IApplicationStateService applicationStateService)
         {
             this.Filters.Clear();
+            this.ItemFilters.Clear();
             this.Filters.Add(this.allItemFilter);
 
             var checkedFilterCount = 0;
@@ -68,6 +69,12 @@ namespace Telerik.JustCode.CodeNavigation.UI
             {
                 this.isInternallyTriggered = true;
                 this.allItemFilter.IsSelected = null;
+                this.isInternallyTriggered = false;
+            }
+            else
+            {
+                this.isInternallyTriggered = true;
+                this.allItemFilter.IsSelected = true;
                 this.isInternallyTriggered = false;
             }
 
