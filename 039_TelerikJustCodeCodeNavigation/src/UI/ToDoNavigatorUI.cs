@@ -266,6 +266,7 @@ namespace Telerik.JustCode.CodeNavigation.UI
                 if (filter != null && !patternsOptions.Value.Contains(filter.Pattern))
                 {
                     filters.Remove(filter);
+                    viewModel.ItemFilters.Remove(filter);
                     i--;
                 }
             }
