@@ -459,7 +459,7 @@ namespace Telerik.JustCode.CloudSync.Options
                         this.BackupSettingsDownloadInProgress = false;
                     });
             }
-            else if (backupSettingsResult.CloudSyncResult == CloudSyncResult.SettingsNotFound)
+            else
             {
                 UIThreadHelper.Invoke(() =>
                 {
