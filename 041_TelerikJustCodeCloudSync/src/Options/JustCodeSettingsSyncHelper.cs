@@ -81,6 +81,7 @@ namespace Telerik.JustCode.CloudSync.Options
                         this.CancelSync(syncContext);
                         hostWindow.Close();
                     });
+                    return CloudSyncResult.Canceled;
                 }
 
                 UIThreadHelper.Invoke(() => this.ShowFinishedViewResult(syncResult.CloudSyncResult, hostWindow));
