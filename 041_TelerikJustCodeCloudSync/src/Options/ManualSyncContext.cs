@@ -186,14 +186,22 @@ namespace Telerik.JustCode.CloudSync.Options
                                                              this.navigator.GoBack();
                                                          } );
 
-            this.navigator.NavigateToPage( nextPage );
-
             // PushFrame runs a nested message loop, so the UI keeps working while this method
             // waits; it returns once Continue is set to false. The true argument also lets the
             // frame exit when the dispatcher asks all frames to exit.
-            this.dialogFrame = new DispatcherFrame( true );
+            bool canceled;
+            lock (sync)
+            {
+                this.dialogFrame = new DispatcherFrame( true );
+                canceled = this.IsCanceled;
+            }
 
-            Dispatcher.PushFrame( this.dialogFrame );
+            if ( !canceled )
+            {
+                this.navigator.NavigateToPage( nextPage );
+
+                Dispatcher.PushFrame( this.dialogFrame );
+            }
 
             // Null means the user left without logging in, or Cancel ended the frame. In both
             // cases the sync is marked canceled and the callback is told.
@@ -246,11 +254,19 @@ namespace Telerik.JustCode.CloudSync.Options
                 this.navigator.GoBack();
             } );
 
-            this.navigator.NavigateToPage( nextPage );
+            bool canceled;
+            lock (sync)
+            {
+                this.dialogFrame = new DispatcherFrame( true );
+                canceled = this.IsCanceled;
+            }
 
-            this.dialogFrame = new DispatcherFrame( true );
+            if ( !canceled )
+            {
+                this.navigator.NavigateToPage( nextPage );
 
-            Dispatcher.PushFrame( this.dialogFrame );
+                Dispatcher.PushFrame( this.dialogFrame );
+            }
 
             // A Canceled choice from the page is handled the same way as a Cancel call.
             if ( conflictResolution == ConflictResolution.Canceled )
