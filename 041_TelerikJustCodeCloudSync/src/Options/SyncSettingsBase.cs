@@ -77,7 +77,7 @@ namespace Telerik.JustCode.CloudSync.Options
                     })
                 );
 
-            return result;
+            return syncContext.IsCanceled ? CloudSyncResult.Canceled : result;
         }
 
         private void HostWindowSizeChanged(object sender, SizeChangedEventArgs e)
@@ -146,7 +146,7 @@ namespace Telerik.JustCode.CloudSync.Options
                             UIThreadHelper.Invoke(() => result = deleteBackupResult);
                         }));
 
-                return result;
+                return syncContext.IsCanceled ? CloudSyncResult.Canceled : result;
             }
 
             return CloudSyncResult.Canceled;
