@@ -81,16 +81,18 @@ namespace Telerik.JustCode.CloudSync.Options
         #endregion
         /// <summary>
         /// The helper runs first and records its result in application state. The status is then
-        /// rebuilt from that fresh state. The dictionaries are indexed directly, so an entry for
-        /// the current major version is expected to exist by now, or the lookup throws
-        /// KeyNotFoundException.
+        /// rebuilt from that fresh state. If no entry for the current major version exists yet,
+        /// for example after a sync that failed with an exception, StatusText keeps its previous value.
         /// </summary>
         protected override void SyncSettings(SyncAction syncAction)
         {
             vsSettingsSyncHelper.SyncSettings(syncAction);
             var sync = applicationStateService.Get<VisualStudioLastSyncStatusState>();
             int vsVersion = JCEnvironment.VisualStudioVersion.MajorVersion;
-            this.StatusText = string.Format(StatusTextTemplate, SyncUIHelper.GetSyncStatusText(sync.VsVersionToVsSettingsSyncResult[vsVersion], JCEnvironment.VisualStudioVersion.FriendlyName), sync.VsVersionToVsSyncOccurenceDate[vsVersion]);
+            if (sync.VsVersionToVsSettingsSyncResult.ContainsKey(vsVersion) && sync.VsVersionToVsSyncOccurenceDate.ContainsKey(vsVersion))
+            {
+                this.StatusText = string.Format(StatusTextTemplate, SyncUIHelper.GetSyncStatusText(sync.VsVersionToVsSettingsSyncResult[vsVersion], JCEnvironment.VisualStudioVersion.FriendlyName), sync.VsVersionToVsSyncOccurenceDate[vsVersion]);
+            }
         }
     }
 }
