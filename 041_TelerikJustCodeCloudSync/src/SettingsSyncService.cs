@@ -84,7 +84,9 @@ namespace Telerik.JustCode.CloudSync
                 if (privacyProtectionConfirmed)
                 {
                     channelFactory = this.CreateChannelFactory();
-                    return this.ContinueAcquiringBackupSettings(getBackupContext, channelFactory);
+                    GetBackupSettingsOperationResult backupSettingsResult = this.ContinueAcquiringBackupSettings(getBackupContext, channelFactory);
+                    channelFactory.Close();
+                    return backupSettingsResult;
                 }
                 else
                 {
