@@ -6,6 +6,7 @@
  * the answer it recorded. Only acceptance is saved back to application state.
  */
 using System;
+using System.Threading;
 using Telerik.JustCode.CommonSettings;
 using Telerik.JustCode.Common;
 using Telerik.JustCode.UserInterface.Dialogs;
@@ -50,10 +51,15 @@ namespace Telerik.JustCode.CloudSync
 				else
 				{
 					isDialogShown = true;
+					Monitor.Enter(operationLock);
 				}
 			}
 
-			lock (operationLock)
+			if (canceled)
+			{
+				Monitor.Enter(operationLock);
+			}
+			try
 			{
 				if (canceled)
 				{
@@ -72,10 +78,18 @@ namespace Telerik.JustCode.CloudSync
 					}
 				}
 			}
-
-			lock (stateLock)
+			finally
 			{
-				isDialogShown = false;
+				Monitor.Exit(operationLock);
+
+				// The caller that showed the dialog clears the flag, so a later call asks again.
+				if (!canceled)
+				{
+					lock (stateLock)
+					{
+						isDialogShown = false;
+					}
+				}
 			}
 
 			return lastConfirmationResult;
