@@ -6,6 +6,7 @@
  * and the last result are static, so all callers share them.
  */
 using System.Net;
+using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using Telerik.JustCode.Services;
@@ -64,10 +65,15 @@ namespace Telerik.JustCode.CloudSync
                 else
                 {
                     isDialogShown = true;
+                    Monitor.Enter(operationLock);
                 }
             }
 
-            lock (operationLock)
+            if (showNoDialog)
+            {
+                Monitor.Enter(operationLock);
+            }
+            try
             {
                 if (showNoDialog)
                 {
@@ -78,12 +84,19 @@ namespace Telerik.JustCode.CloudSync
                     UIThreadHelper.InvokeFunc(() => credentials = ContinueGetUserCredentials(applicationService, applicationStateService, authenticationService, previousLogonResult));
                 }
             }
-
-            // Every caller clears the flag on the way out, so a request made after all waiters
-            // finish shows a fresh dialog.
-            lock (stateLock)
+            finally
             {
-                isDialogShown = false;
+                Monitor.Exit(operationLock);
+
+                // The caller that showed the dialog clears the flag, so a request made after that
+                // shows a fresh dialog.
+                if (!showNoDialog)
+                {
+                    lock (stateLock)
+                    {
+                        isDialogShown = false;
+                    }
+                }
             }
             
             return credentials;
