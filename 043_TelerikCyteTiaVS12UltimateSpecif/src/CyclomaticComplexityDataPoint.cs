@@ -559,6 +559,7 @@ namespace Telerik.JustCode.VS12UltimateSpecificIntegration
                     }
                     
                     this.ClearResources(false);
+                    this.descriptor.SyntaxNodeContentsChanged -= this.OnNodeChanged;
                     this.descriptor = null;
                 }
             }
