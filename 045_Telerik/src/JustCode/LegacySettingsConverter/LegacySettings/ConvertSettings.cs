@@ -290,16 +290,16 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
             {
                 System.Xml.XmlDocument settingsXmlDocument = new System.Xml.XmlDocument();
                 settingsXmlDocument.Load(settingsFile.FullName);
-                // The first child node is treated as the root. A node without an attribute
+                // The document element is treated as the root. A node without an attribute
                 // collection gets MergeSettings true and Version "1.0".
-                if (settingsXmlDocument.ChildNodes[0].Attributes == null)
+                if (settingsXmlDocument.DocumentElement.Attributes == null)
                 {
                     MergeSettings = true;
                     this.Version = "1.0";
                 }
                 else
                 {
-                    System.Xml.XmlAttribute mergeAttribute = settingsXmlDocument.ChildNodes[0].Attributes["MergeSettings"];
+                    System.Xml.XmlAttribute mergeAttribute = settingsXmlDocument.DocumentElement.Attributes["MergeSettings"];
                     if (mergeAttribute == null)
                     {
                         MergeSettings = true;
@@ -319,7 +319,7 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
                         }
                     }
 
-                    System.Xml.XmlAttribute versionAttribute = settingsXmlDocument.ChildNodes[0].Attributes["Version"];
+                    System.Xml.XmlAttribute versionAttribute = settingsXmlDocument.DocumentElement.Attributes["Version"];
                     if (versionAttribute == null)
                     {
                         this.Version = "1.0";
@@ -331,7 +331,7 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
                 }
                 // The root starts with an empty category, so its direct entries have no category
                 // prefix.
-                LoadCategory(settingsXmlDocument.ChildNodes[0], string.Empty);
+                LoadCategory(settingsXmlDocument.DocumentElement, string.Empty);
             }
         }
 
@@ -429,7 +429,7 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
         /// </summary>
         private int GetSettingVersion(System.Xml.XmlNode settingNode)
         {
-            System.Xml.XmlAttribute attribute = settingNode.Attributes["version"];
+            System.Xml.XmlAttribute attribute = settingNode.Attributes == null ? null : settingNode.Attributes["version"];
             if (attribute != null)
             {
                 string attributeValue = attribute.Value;
