@@ -62,16 +62,16 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
             {
                 if (templates == null)
                 {
-                    this.CodeTemplates[language] = new TemplateDefinitionList<TemplateDefinition>();
                     templates = new TemplateDefinitionList<TemplateDefinition>();
+                    this.CodeTemplates[language] = templates;
                 }
             }
             else if (this.CodeTemplates.TryGetValue(otherLanguge, out templates))
             {
                 if (templates == null)
                 {
-                    this.CodeTemplates[otherLanguge] = new TemplateDefinitionList<TemplateDefinition>();
                     templates = new TemplateDefinitionList<TemplateDefinition>();
+                    this.CodeTemplates[otherLanguge] = templates;
                 }
             }
 
@@ -168,6 +168,11 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
         {
             foreach (string language in this.defaultTemplates.Keys)
             {
+                if (!setting.Value.CodeTemplates.ContainsKey(language) && !setting.Value.CodeTemplates.ContainsKey(language == "VB.NET" ? "VisualBasic.Net" : language))
+                {
+                    setting.Value.CodeTemplates[language] = new TemplateDefinitionList<TemplateDefinition>();
+                }
+
                 List<TemplateDefinition> settingTemplates = setting.Value.GetTemplates(language);
                 if (this.defaultTemplates[language] != null)
                 {
@@ -190,6 +195,11 @@ namespace Telerik.JustCode.LegacySettingsConverter.LegacySettings
 
         private void AddNewVBTemplatesFromDefault(Setting<TemplateOptions> setting)
         {
+            if (!setting.Value.CodeTemplates.ContainsKey("VB.NET") && !setting.Value.CodeTemplates.ContainsKey("VisualBasic.Net"))
+            {
+                setting.Value.CodeTemplates["VB.NET"] = new TemplateDefinitionList<TemplateDefinition>();
+            }
+
             List<TemplateDefinition> settingTemplates = setting.Value.GetTemplates("VB.NET");
             if (this.defaultTemplates["VB.NET"] != null)
             {
