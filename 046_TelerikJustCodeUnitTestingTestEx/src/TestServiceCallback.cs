@@ -21,6 +21,7 @@ namespace Telerik.JustCode.UnitTesting.TestExecutor
 
         public TestServiceCallback()
         {
+            CancelTokenSource = new CancellationTokenSource();
         }
 
         public void Release()
