@@ -88,7 +88,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General.BlankLines
             reader.Read();
             bool finished = false;
 
-            while (!finished && !reader.EOF)
+            while (!finished && !reader.EOF && reader.ReadState != ReadState.Error)
             {
                 try
                 {
