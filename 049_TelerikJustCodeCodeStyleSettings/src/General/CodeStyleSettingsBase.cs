@@ -91,6 +91,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
             foreach (var part in parts)
             {
                 o = currObject;
+                property = null;
                 field = o.GetType().GetField(part);
                 if(field != null)
                     currObject = field.GetValue(currObject);
