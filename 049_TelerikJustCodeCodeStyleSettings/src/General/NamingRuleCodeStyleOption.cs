@@ -34,7 +34,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
                 return 0;
             }
 
-            return Value.GetHashCode();
+            return Value.Count;
         }
 
         public bool Equals(ISettingsOption<List<NamingPolicy>> other)
@@ -49,7 +49,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
                 return true;
             }
 
-            return this.GetType() == other.GetType() && this.Value.SequenceEqual(other.Value);
+            return this.GetType() == other.GetType() && (this.Value == null ? other.Value == null : other.Value != null && this.Value.SequenceEqual(other.Value));
         }
 
         public override bool Equals(object obj)
@@ -84,7 +84,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
 
             Value = new List<NamingPolicy>();
             Value.Add(ReadPolicyElement(reader, isPrimary: true));
-            while (reader.ReadToFollowing("SecondaryPolicy"))
+            while (reader.ReadToNextSibling("SecondaryPolicy"))
             {
                 Value.Add(ReadPolicyElement(reader, false));
             }
