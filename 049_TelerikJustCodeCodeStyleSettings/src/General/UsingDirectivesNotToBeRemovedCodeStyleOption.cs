@@ -23,7 +23,13 @@ namespace Telerik.JustCode.CodeStyleSettings.General
                 return 0;
             }
 
-            return Value.GetHashCode();
+            int hash = Value.Count;
+            foreach (var item in Value)
+            {
+                hash = unchecked(hash + (item == null ? 0 : item.GetHashCode()));
+            }
+
+            return hash;
         }
 
         public override bool Equals(ISettingsOption<List<StringSettingsOption>> other)
