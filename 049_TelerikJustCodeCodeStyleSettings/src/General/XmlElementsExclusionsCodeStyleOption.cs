@@ -29,7 +29,7 @@ namespace Telerik.JustCode.CodeStyleSettings.General
                 return 0;
             }
 
-            return Value.GetHashCode();
+            return Value.Count;
         }
 
         public override bool Equals(ISettingsOption<List<StringSettingsOption>> other)
