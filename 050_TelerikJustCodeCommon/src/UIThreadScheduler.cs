@@ -33,12 +33,18 @@ namespace Telerik.JustCode.Common
 
 		protected override void QueueTask(Task task)
 		{
-			// Invoke blocks the queuing thread until the task has run; after ShutDown this path
-			// does not run the task.
+			// Invoke blocks the queuing thread until the task has run; after ShutDown Invoke
+			// does not run the task, so it is run on the queuing thread instead.
+			bool invoked = false;
 			UIThreadHelper.Invoke(() =>
 			{
+				invoked = true;
 				TryExecuteTask(task);
 			});
+			if (!invoked)
+			{
+				TryExecuteTask(task);
+			}
 		}
 
 		protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
