@@ -46,6 +46,11 @@ namespace Telerik.JustCode.VS10Integration.Editor
             this.codeCompletionDataHolder.Location = location;
             ICompletionSession completionSession = openFileViewVS10.CompletionBroker.TriggerCompletion(openFileViewVS10.View);
             this.codeCompletionDataHolder.CodeCompletionMenuEntries = null;
+            if (completionSession == null || completionSession.IsDismissed)
+            {
+                return;
+            }
+
             this.codeCompletionDataHolder.JustCodeCompletionShowing = true;
 
             completionSession.Committed += delegate
