@@ -130,7 +130,17 @@ namespace Telerik.JustCode.VS10Integration.Editor
             }
             else
             {
+                if (location.Line < 1 || location.Line > session.TextView.TextBuffer.CurrentSnapshot.LineCount)
+                {
+                    return session.TextView.TextBuffer.CurrentSnapshot.CreateTrackingSpan(new Microsoft.VisualStudio.Text.Span(caretPosition, 0), SpanTrackingMode.EdgeInclusive);
+                }
+
                 int trackingStart = session.TextView.TextBuffer.CurrentSnapshot.GetLineFromLineNumber(location.Line - 1).Start.Position + location.Column - 1;
+                if (trackingStart > caretPosition)
+                {
+                    trackingStart = caretPosition;
+                }
+
                 return session.TextView.TextBuffer.CurrentSnapshot.CreateTrackingSpan(new Microsoft.VisualStudio.Text.Span(trackingStart, caretPosition - trackingStart), SpanTrackingMode.EdgeInclusive);
             }
         }
