@@ -50,7 +50,11 @@ namespace Telerik.JustCode.VS10Integration.Editor
             return null;
         }
 
-        private void CleanOlderSnapshots(long version)
+        /// <summary>
+        /// Drops the snapshots of versions older than the given one, the oldest that an underlining
+        /// of the file still refers to.
+        /// </summary>
+        public void CleanOlderSnapshots(long version)
         {
             var toClean = new List<long>();
             foreach (long key in openFileVersionToTextSnapshot.Keys)

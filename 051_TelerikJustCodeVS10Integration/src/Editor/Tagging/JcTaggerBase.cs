@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Telerik.JustCode.BaseClassLibraryExtensions;
 using Telerik.JustCode.Common;
 using Microsoft.VisualStudio.Text;
@@ -247,6 +248,12 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging
         protected IEnumerable<EditorUnderlining> GetUnderlinings(Func<FilePath, EditorUnderlining, bool> filter)
         {
             var underlininngs = underliningsManager.GetUnderlinings(openFile.FilePath, filter);
+            var versioned = underliningsManager.GetUnderlinings(openFile.FilePath, (file, underlining) => underlining.FileVersion.HasValue && underlining.FileVersion.Value > 0);
+            if (versionMatcher != null && versioned != null && versioned.Any())
+            {
+                versionMatcher.CleanOlderSnapshots(versioned.Min(underlining => underlining.FileVersion.Value));
+            }
+
             return underlininngs;
         }
 
