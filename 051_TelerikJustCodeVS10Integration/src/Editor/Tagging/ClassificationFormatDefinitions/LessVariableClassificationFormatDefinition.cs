@@ -12,7 +12,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging.ClassificationFormatDe
 {
     [Export(typeof(EditorFormatDefinition))]
     [Name("JustCode Less Variable")]
-    [ClassificationType(ClassificationTypeNames = Name)]
+    [ClassificationType(ClassificationTypeNames = LessVariableClassificationFormatDefinition.Name)]
     [UserVisible(true)]    
     [Order(After = "Formal Language Priority", Before = "MarkerPlaceHolder")]
     internal sealed class LessVariableClassificationFormatDefinition : ClassificationFormatDefinition
