@@ -165,6 +165,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging
                 this.textDocument.FileActionOccurred -= this.TextDocumentFileActionOccurred;
             }
 
+            this.cachedFilePath = null;
             this.editorService = null;
             this.settingsService = null;
             this.versionMatcher = null;
