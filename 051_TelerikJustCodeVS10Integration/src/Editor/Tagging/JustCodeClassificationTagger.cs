@@ -132,6 +132,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging
 			allTags.Dispose();
 			allTags = null;
 			agregator.BatchedTagsChanged-=AgregatorBatchedTagsChanged;
+			agregator.Dispose();
 			agregator = null;
 			base.CleanResources();
 		}
