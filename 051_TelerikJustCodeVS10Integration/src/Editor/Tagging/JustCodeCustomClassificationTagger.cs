@@ -106,10 +106,12 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging
         {
             if (string.Equals(e.FilePath.Path, this.GetFilePath(), StringComparison.OrdinalIgnoreCase) && this.initialized && this.tagProviders != null)
             {
+                var changedSpans = new HashSet<SnapshotSpan>(spans.Select(s => s.TranslateTo(textBuffer.CurrentSnapshot, SpanTrackingMode.EdgeExclusive)));
                 RefreshAllTags();
-                if (spans.Count != 0)
+                changedSpans.UnionWith(spans);
+                if (changedSpans.Count != 0)
                 {
-                    OnTagsChanged(spans);
+                    OnTagsChanged(changedSpans);
                 }
             }
         }
