@@ -85,6 +85,7 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging.QuickInfoProvider
         public void Dispose()
         {
             this.disposed = true;
+            this.aggregator.Dispose();
         }
     }
 }
