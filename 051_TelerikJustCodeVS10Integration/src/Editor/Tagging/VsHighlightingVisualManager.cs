@@ -68,7 +68,8 @@ namespace Telerik.JustCode.VS10Integration.Editor.Tagging
             {
                 try
                 {
-                    this.RedrawAdornments(e.NewOrReformattedSpans);
+                    this.adornmentLayer.RemoveAllAdornments();
+                    this.RedrawAdornments(new NormalizedSnapshotSpanCollection(new SnapshotSpan(textView.TextSnapshot, 0, textView.TextSnapshot.Length)));
                 }
                 catch (System.Exception ex)
                 {
