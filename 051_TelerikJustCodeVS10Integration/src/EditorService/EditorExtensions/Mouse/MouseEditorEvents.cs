@@ -94,8 +94,15 @@ namespace Telerik.JustCode.VS10Integration.EditorService.EditorExtensions.Mouse
                 }
             }
             
-            column++;
-            line++;
+            if (column != int.MaxValue)
+            {
+                column++;
+            }
+
+            if (line != int.MaxValue)
+            {
+                line++;
+            }
 
             return new Location(line, column);
         }
