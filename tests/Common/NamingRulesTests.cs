@@ -25,5 +25,20 @@ namespace Tests.Common
             Assert.False(result.Matches);
             Assert.Equal("m_myValue", result.CorrectName);
         }
+
+        [Fact]
+        public void DigitAfterPrefixAndEscapeOnlyNamesAreKeptInTheSuggestion()
+        {
+            Assert.Equal("m_1Value", new CamelCaseRule().Verify("m_1Value", "m_", "").CorrectName);
+            Assert.Equal("m_1Value", new PascalCaseRule().Verify("m_1Value", "m_", "").CorrectName);
+            Assert.Equal("m_1value", new SentenceUnderscoreRule().Verify("m_1Value", "m_", "").CorrectName);
+            Assert.Equal("Ab", new SentenceUnderscoreRule().Verify("_AB", "", "").CorrectName);
+            Assert.Equal("a.b", new LowerCaseUnderscoreRule().Verify("a.B", "", "").CorrectName);
+
+            foreach (var rule in new NamingRuleBase[] { new CamelCaseRule(), new PascalCaseRule(), new SentenceUnderscoreRule() })
+            {
+                Assert.Equal("@", rule.Verify("@", "", "").CorrectName);
+            }
+        }
     }
 }
