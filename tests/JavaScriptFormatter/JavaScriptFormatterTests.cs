@@ -178,6 +178,15 @@ default:
         stop();
 }");
             Assert.True(indented.Indentation.CaseLabelIndent.Value);
+
+            var spaced = this.Learn(
+@"switch (a) {
+    case 1:
+        run();
+
+        break;
+}");
+            Assert.True(spaced.Indentation.CaseIndent.Value);
         }
 
         /// <summary>
