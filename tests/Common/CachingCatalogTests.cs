@@ -36,6 +36,17 @@ namespace Tests.Common
                 Assert.Contains("PascalCase", rules);
                 Assert.DoesNotContain("CamelCase", rules);
             }
+
+            // A cache file that cannot be read is deleted, and the assemblies are scanned again.
+            var lines = File.ReadAllLines(cacheFile);
+            lines[0] = "file:///nowhere.dll";
+            File.WriteAllLines(cacheFile, lines);
+
+            using (var catalog = new CachingAssemblyAggregateCatalog(cacheDir, assembly))
+            using (var container = new CompositionContainer(catalog))
+            {
+                Assert.Contains("CamelCase", container.GetExportedValues<INamingConventionRuleDefinition>().Select(r => r.RuleIdentifier));
+            }
         }
     }
 }
