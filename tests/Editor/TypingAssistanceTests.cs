@@ -142,6 +142,11 @@ namespace Tests.Editor
                 Assert.True(cs.AllParanthesisesMatchSkippingParanthesisWithIndex(2));
             }
 
+            using (var cs = new CSTokenManager(File, "// only\nF();"))
+            {
+                Assert.Equal(0, cs.FindCommentTokenIndexAt(new Location(1, 4)));
+            }
+
             using (var vb = new VBTokenManager(File, "Sub M()\n    F(\"a\", {1, 2})\nEnd Sub"))
             {
                 int closingBrace = vb.FindLastTokenIndexOnLine(vb.ClosingBraceToken, new Location(2, 20));
