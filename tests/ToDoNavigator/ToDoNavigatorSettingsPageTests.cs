@@ -56,5 +56,21 @@ namespace Tests.ToDoNavigator
             Assert.Equal(new[] { "New ToDo1", "New New ToDo1" }, saved.Skip(defaults).Select(p => p.Name));
             Assert.All(saved.Skip(defaults), p => Assert.Equal("REVIEW", p.RegexPattern));
         }
+
+        [Fact]
+        public void AnEmptyListOfPatternsIsReadBackEmpty()
+        {
+            var dialog = new ConfigurationDialog(new ConfigurationDialogTests.Services(settingsService));
+            var page = new ToDoNavigatorSettingsViewModel(dialog);
+            while (page.ToDoItemPatterns.Count > 0)
+            {
+                page.SelectedItem = page.ToDoItemPatterns.First();
+                page.DeleteCommand.Execute(null);
+            }
+            dialog.SaveSettings(AfterSaveAction.None);
+
+            var saved = ConfigurationDialogTests.CreateSettingsService(folder).GetUserSettings().GetSettingObject<ToDoItemPatternSettings>();
+            Assert.Empty(saved.ToDoItemPatterns.Value);
+        }
     }
 }
