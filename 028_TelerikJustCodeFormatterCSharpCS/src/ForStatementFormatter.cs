@@ -76,8 +76,8 @@ namespace Telerik.JustCode.Formatter.CSharp.CSCodeSegmentFormatters {
                 var end2 = maintainer.GetEndLine(ast, iterationsExprNode);
                 if (!ast.IsBlockNode(statementNode) && end2 != statementStart) {
                     var statementEnd = maintainer.GetEndLine(ast, statementNode);
-                    var statementEndIndent = formatter.FormatOperationContext.IndentationsMaintainer.GetIndentationForLineFixed(statementStart);
-                    updateIndentation(statementStart, statementEnd, startLine + IndentationSize - statementEndIndent);
+                    var statementStartIndent = formatter.FormatOperationContext.IndentationsMaintainer.GetIndentationForLineFixed(statementStart);
+                    updateIndentation(statementStart, statementEnd, startLine + IndentationSize - statementStartIndent);
                 }
             }
             base.Indent(ast, maintainer, node, updateIndentation);
