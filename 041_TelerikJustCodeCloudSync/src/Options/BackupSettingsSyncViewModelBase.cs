@@ -449,7 +449,7 @@ namespace Telerik.JustCode.CloudSync.Options
         {
             GetBackupSettingsOperationResult backupSettingsResult = this.settingsSyncService.GetBackupSettings(getBackupContext);
             // The list and flags are bound to the UI, so results are applied through
-            // UIThreadHelper. SettingsNotFound only ends the download state and leaves the list
+            // UIThreadHelper. Any other result only ends the download state and leaves the list
             // empty.
             if (backupSettingsResult.CloudSyncResult == CloudSyncResult.BackupSettingsDownloaded)
             {
