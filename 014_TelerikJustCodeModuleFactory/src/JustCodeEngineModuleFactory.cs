@@ -293,9 +293,7 @@ namespace Telerik.JustCode.ModuleFactory
             // With a null model the batch stays empty and no imports are filled on a model.
             if (model != null)
             {
-                // The model is exported so that parts importing Model receive this instance. Its
-                // own imports are then filled from the same catalog once, without later
-                // recomposition.
+                // The model is exported so that parts importing Model receive this instance.
                 batch.AddExportedValue<Model>(model);
             }
 
@@ -303,6 +301,8 @@ namespace Telerik.JustCode.ModuleFactory
 
             if (model != null)
             {
+                // Its own imports are filled from the same catalog once the batch is composed,
+                // without later recomposition.
                 container.SatisfyImportsOnce(model);
             }
         }

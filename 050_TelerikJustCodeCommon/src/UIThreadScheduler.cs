@@ -1,6 +1,7 @@
 /*
- * A task scheduler that runs tasks on the user-interface thread through UIThreadHelper. It is
- * exposed as UIThreadHelper.UIThreadScheduler.
+ * A task scheduler that runs tasks on the user-interface thread through UIThreadHelper; after
+ * ShutDown, queued tasks run on the queuing thread instead. It is exposed as
+ * UIThreadHelper.UIThreadScheduler.
  */
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -262,7 +262,7 @@ namespace Telerik.JustCode.ModuleFactory.CompositionCache
 		}
 
 		/// <summary>
-		/// Called only on a cache miss, to obtain the assemblies to scan.
+		/// Called on a cache miss, or when the cache file cannot be read, to obtain the assemblies to scan.
 		/// </summary>
 		protected abstract IEnumerable<Assembly> GetAssemblies(IEnumerable<string> assemblyCodebases);
 

@@ -57,8 +57,9 @@ namespace Telerik.JustCode.CodeNavigation.UI
             }
 
             // For example, with three patterns of which two are checked, the count is 2, which is
-            // below 3, so the all entry becomes null; with none checked it becomes false. The flag
-            // stops DeselectAllFilters from running in the false case.
+            // below 3, so the all entry becomes null; with none checked it becomes false, and with
+            // all checked it becomes true. The flag stops DeselectAllFilters from running in the
+            // false case.
             if (checkedFilterCount == 0)
             {
                 this.isInternallyTriggered = true;

@@ -1,10 +1,11 @@
 /*
  * Supplies a running sync with what it needs from the user during a manual sync: which settings
  * and backup to use, a logon when credentials are needed, and a choice when conflicts are found. A
- * request that arrives off the UI thread is run again on the UI thread. There the context shows a
- * page in the wait dialog and blocks inside a nested dispatcher frame until the page's callback or
- * Cancel ends the frame. A null logon or a Canceled resolution marks the context as canceled and
- * runs the cancel callback. Cancel may come from another thread and runs under a lock.
+ * request that arrives off the UI thread is run again on the UI thread. There, unless the sync is
+ * already canceled, the context shows a page in the wait dialog and blocks inside a nested
+ * dispatcher frame until the page's callback or Cancel ends the frame. A null logon or a Canceled
+ * resolution marks the context as canceled and runs the cancel callback. Cancel may come from
+ * another thread and runs under a lock.
  */
 using System;
 using System.Net;
@@ -36,7 +37,7 @@ namespace Telerik.JustCode.CloudSync.Options
         private readonly object settingsForUpload;
         /// <summary>
         /// The frame of the page now waiting for input; Cancel ends it so the blocked call returns.
-        /// A new frame replaces it each time a page is shown.
+        /// A new frame replaces it on each request.
         /// </summary>
         private DispatcherFrame dialogFrame;
 
@@ -203,8 +204,8 @@ namespace Telerik.JustCode.CloudSync.Options
                 Dispatcher.PushFrame( this.dialogFrame );
             }
 
-            // Null means the user left without logging in, or Cancel ended the frame. In both
-            // cases the sync is marked canceled and the callback is told.
+            // Null means the user left without logging in, or Cancel ended the frame or came before
+            // the page was shown. In all cases the sync is marked canceled and the callback is told.
             if ( credentials == null )
             {
                 this.IsCanceled = true;
@@ -229,8 +230,8 @@ namespace Telerik.JustCode.CloudSync.Options
 
         public ConflictResolution GetConflictResolution()
         {
-            // Starts as Canceled, so that if Cancel ends the frame before a choice is made, the
-            // method reports a cancellation.
+            // Starts as Canceled, so that if Cancel ends the frame before a choice is made, or comes
+            // before the page is shown, the method reports a cancellation.
             ConflictResolution conflictResolution = ConflictResolution.Canceled;
 
             if ( !UIThreadHelper.CheckAccess() )

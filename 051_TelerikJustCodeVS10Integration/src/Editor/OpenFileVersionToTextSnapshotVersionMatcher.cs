@@ -38,7 +38,7 @@ namespace Telerik.JustCode.VS10Integration.Editor
 
         /// <summary>
         /// Returns null for a version that was never recorded, such as one reached before this
-        /// matcher subscribed.
+        /// matcher subscribed, or one already dropped by CleanOlderSnapshots.
         /// </summary>
         public ITextSnapshot GetSnapshotForVersion(long openFileVersion)
         {

@@ -2,9 +2,10 @@
  * Turns a tagged sample of code into the text shown in the preview pane. FormatPreviewText is the
  * entry point: it checks the tag with ShouldFormatPreviewText, sends tagged text to the formatting
  * service, then passes the result to ExtractTextForPreview. ExtractTextForPreview keeps only the
- * lines between the start and end markers. It then removes the first kept line's indentation from
- * every kept line, using CalculateIndentation to count it. Text without the tag is shown exactly
- * as written, and a missing service or an empty result both produce the same fixed message.
+ * lines between the start and end markers. It then removes up to the first kept line's
+ * indentation, leading spaces and tabs only, from every kept line, using CalculateIndentation to
+ * count it. Text without the tag is shown exactly as written, and a missing service or an empty
+ * result both produce the same fixed message.
  */
 using System;
 using System.Linq;

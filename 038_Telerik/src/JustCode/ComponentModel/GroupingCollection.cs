@@ -3,8 +3,8 @@
  * filtered, grouped level by level and optionally sorted by display text. Setting the filter or
  * group descriptors rebuilds the whole tree from the flat list. AddRange and RemoveRange instead
  * group only the changed entities and merge that partial tree into the live one, matching nodes by
- * equality. After a rebuild or an add, the root nodes are initialized and the visible leaf count
- * and filtered flag are recomputed and raised as property changes.
+ * equality. After a rebuild, an add or a remove, the root nodes are initialized and the visible
+ * leaf count and filtered flag are recomputed and raised as property changes.
  */
 namespace Telerik.JustCode.ComponentModel
 {
