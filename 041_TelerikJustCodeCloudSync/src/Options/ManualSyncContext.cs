@@ -187,22 +187,7 @@ namespace Telerik.JustCode.CloudSync.Options
                                                              this.navigator.GoBack();
                                                          } );
 
-            // PushFrame runs a nested message loop, so the UI keeps working while this method
-            // waits; it returns once Continue is set to false. The true argument also lets the
-            // frame exit when the dispatcher asks all frames to exit.
-            bool canceled;
-            lock (sync)
-            {
-                this.dialogFrame = new DispatcherFrame( true );
-                canceled = this.IsCanceled;
-            }
-
-            if ( !canceled )
-            {
-                this.navigator.NavigateToPage( nextPage );
-
-                Dispatcher.PushFrame( this.dialogFrame );
-            }
+            this.ShowPageAndWait( nextPage );
 
             // Null means the user left without logging in, or Cancel ended the frame or came before
             // the page was shown. In all cases the sync is marked canceled and the callback is told.
@@ -217,6 +202,31 @@ namespace Telerik.JustCode.CloudSync.Options
             }
 
             return credentials;
+        }
+
+        /// <summary>
+        /// Shows the page and waits in a new frame until its callback or Cancel ends the frame.
+        /// The frame is created under the lock that Cancel takes, so a sync canceled before that
+        /// shows no page.
+        /// </summary>
+        private void ShowPageAndWait( System.Windows.Controls.Page page )
+        {
+            // PushFrame runs a nested message loop, so the UI keeps working while this method
+            // waits; it returns once Continue is set to false. The true argument also lets the
+            // frame exit when the dispatcher asks all frames to exit.
+            bool canceled;
+            lock (sync)
+            {
+                this.dialogFrame = new DispatcherFrame( true );
+                canceled = this.IsCanceled;
+            }
+
+            if ( !canceled )
+            {
+                this.navigator.NavigateToPage( page );
+
+                Dispatcher.PushFrame( this.dialogFrame );
+            }
         }
 
         public System.Version GetJustCodeVersion()
@@ -255,19 +265,7 @@ namespace Telerik.JustCode.CloudSync.Options
                 this.navigator.GoBack();
             } );
 
-            bool canceled;
-            lock (sync)
-            {
-                this.dialogFrame = new DispatcherFrame( true );
-                canceled = this.IsCanceled;
-            }
-
-            if ( !canceled )
-            {
-                this.navigator.NavigateToPage( nextPage );
-
-                Dispatcher.PushFrame( this.dialogFrame );
-            }
+            this.ShowPageAndWait( nextPage );
 
             // A Canceled choice from the page is handled the same way as a Cancel call.
             if ( conflictResolution == ConflictResolution.Canceled )
