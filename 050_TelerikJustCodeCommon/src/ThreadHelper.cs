@@ -91,33 +91,35 @@ namespace Telerik.JustCode.Common
 
 		public static TResult InvokeFunc<TResult>(Func<TResult> func)
 		{
-			// The result is null after ShutDown or when the delegate threw, and then default(TResult)
-			// is returned, since unboxing null into a value-type TResult would throw.
-			object result = Invoke(func);
-			return result == null ? default(TResult) : (TResult)result;
+			return ResultOrDefault<TResult>(Invoke(func));
 		}
 
 		public static TResult InvokeFunc<T, TResult>(Func<T, TResult> func, T arg)
 		{
-			object result = Invoke(func, arg);
-			return result == null ? default(TResult) : (TResult)result;
+			return ResultOrDefault<TResult>(Invoke(func, arg));
 		}
 
 		public static TResult InvokeFunc<T1, T2, TResult>(Func<T1, T2, TResult> func, T1 arg1, T2 arg2)
 		{
-			object result = Invoke(func, arg1, arg2);
-			return result == null ? default(TResult) : (TResult)result;
+			return ResultOrDefault<TResult>(Invoke(func, arg1, arg2));
 		}
 
 		public static TResult InvokeFunc<T1, T2, T3, TResult>(Func<T1, T2, T3, TResult> func, T1 arg1, T2 arg2, T3 arg3)
 		{
-			object result = Invoke(func, arg1, arg2, arg3);
-			return result == null ? default(TResult) : (TResult)result;
+			return ResultOrDefault<TResult>(Invoke(func, arg1, arg2, arg3));
 		}
 
 		public static TResult InvokeFunc<T1, T2, T3, T4, TResult>(Func<T1, T2, T3, T4, TResult> func, T1 arg1, T2 arg2, T3 arg3, T4 arg4)
 		{
-			object result = Invoke(func, arg1, arg2, arg3, arg4);
+			return ResultOrDefault<TResult>(Invoke(func, arg1, arg2, arg3, arg4));
+		}
+
+		/// <summary>
+		/// The result is null after ShutDown or when the delegate threw, and then default(TResult)
+		/// is returned, since unboxing null into a value-type TResult would throw.
+		/// </summary>
+		static TResult ResultOrDefault<TResult>(object result)
+		{
 			return result == null ? default(TResult) : (TResult)result;
 		}
 
