@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Telerik.JustCode.CodeAnalysisService.Client;
@@ -244,6 +246,25 @@ namespace Tests.AnalysisServer
             Assert.Contains("Mock.Arrange(() => repository.Save()).DoNothing();", this.WaitForChange("Mock.Arrange"));
             this.client.PerformCommand("QuickFixes", new SelectionContext(file, new CodeSpan(8, 19, 8, 19)));
             Assert.Equal("count", this.WaitForChange("count"));
+        }
+
+        [Fact]
+        public void TheChannelReadsTheTypesOfTheEngineMessagesOnly()
+        {
+            var serializer = new CheckedNetDataContractSerializer();
+            Func<object, object> copy = graph =>
+            {
+                using (var stream = new MemoryStream())
+                {
+                    serializer.WriteObject(stream, graph);
+                    stream.Position = 0;
+                    return serializer.ReadObject(stream);
+                }
+            };
+            var versions = new Dictionary<FilePath, long> { { new FilePath(Path.Combine(this.folder, "A.cs")), 2 } };
+
+            Assert.Equal(versions, copy(versions));
+            Assert.Throws<SerializationException>(() => copy(new StringBuilder("text")));
         }
 
         /// <summary>

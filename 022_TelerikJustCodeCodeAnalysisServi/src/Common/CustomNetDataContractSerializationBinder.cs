@@ -16,6 +16,12 @@ namespace Telerik.JustCode.CodeAnalysisService.Common
 		Dictionary<string, Assembly> cachedAssemblies = new Dictionary<string, Assembly>();
 		Dictionary<string, Type> cachedTypes = new Dictionary<string, Type>();
 
+		/// <summary>
+		/// The framework's types that the engine's messages carry beside the primitives, the enums and the
+		/// generic collections.
+		/// </summary>
+		static readonly HashSet<Type> allowedFrameworkTypes = new HashSet<Type> { typeof(object), typeof(string), typeof(decimal), typeof(DateTime), typeof(DateTimeOffset), typeof(TimeSpan), typeof(Guid), typeof(Version), typeof(Nullable<>) };
+
 		public CustomNetDataContractSerializationBinder()
 		{ }
 
@@ -49,6 +55,10 @@ namespace Telerik.JustCode.CodeAnalysisService.Common
 					return cachedBoundType;
 				}
 				Type boundType = GetType(assemblyName, typeName);
+				if (boundType != null && !IsAllowedType(boundType))
+				{
+					throw new SerializationException("CustomNetDataContractSerializationBinder: type not allowed - assembly: " + assemblyName + " type: " + typeName);
+				}
 
 				cachedTypes.Add(cacheKey, boundType);
 
@@ -56,9 +66,30 @@ namespace Telerik.JustCode.CodeAnalysisService.Common
 			}
 			catch (Exception ex)
 			{
+				if (ex is SerializationException)
+				{
+					throw;
+				}
 				Logger.LogException(ex, "CustomNetDataContractSerializationBinder: type resolution failed - assembly: " + assemblyName + " type: " + typeName);
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// Only the types of the engine's messages are bound: those of this assembly, the framework's
+		/// simple values and enums, and arrays and generic collections of them.
+		/// </summary>
+		private static bool IsAllowedType(Type type)
+		{
+			if (type.IsArray)
+			{
+				return IsAllowedType(type.GetElementType());
+			}
+
+			Type definition = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
+			bool allowed = definition.Assembly == typeof(CustomNetDataContractSerializationBinder).Assembly || definition.IsPrimitive || definition.IsEnum
+				|| allowedFrameworkTypes.Contains(definition) || definition.Namespace == "System.Collections.Generic";
+			return allowed && type.GetGenericArguments().All(IsAllowedType);
 		}
 
 		private Type GetType(string assemblyName, string typeName)
