@@ -120,9 +120,9 @@ namespace Telerik.JustCode.Formatter.Common
 
 		protected void CorrectCodeSpans(List<CodeSpan> spans)
 		{
-			for (int i = 0; i < this.spans.Count; i++)
+			for (int i = 0; i < spans.Count; i++)
 			{
-				CodeSpan span = this.spans[i];
+				CodeSpan span = spans[i];
 
 				string firstLineCodeSpan = this.maintainer.GetLineContent(span.StartLine);
 				string lastLineCodeSpan = this.maintainer.GetLineContent(span.EndLine);
@@ -146,7 +146,7 @@ namespace Telerik.JustCode.Formatter.Common
 				{
 					span.StartColumn = endColumn;
 					span.EndColumn = lastLineSpanLength;
-					this.spans[i] = span;
+					spans[i] = span;
 				}
 			}
 		}
