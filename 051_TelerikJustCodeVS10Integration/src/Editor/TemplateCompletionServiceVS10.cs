@@ -62,16 +62,17 @@ namespace Telerik.JustCode.VS10Integration.Editor
                 return;
             }
 
-            // Entries and location are stored before the session is triggered, so they are already
-            // set while it runs.
-            this.CompletionMenuEntries = completionMenuEntries;
-            this.TemplateCompletionLocation = location;
             // check if intellisense is already active
             if (openFileViewVS10.CompletionBroker.IsCompletionActive(openFileViewVS10.View))
             {
                 // make sure we dismiss it, otherwise our custom completion sources will not be called.
                 openFileViewVS10.CompletionBroker.DismissAllSessions(openFileViewVS10.View);
             }
+
+            // Entries and location are stored after an open session is dismissed, whose dismissal
+            // clears them, and before the new session is triggered, so they are set while it runs.
+            this.CompletionMenuEntries = completionMenuEntries;
+            this.TemplateCompletionLocation = location;
 
             // trigger Intellisense.
             var completionSession = openFileViewVS10.CompletionBroker.TriggerCompletion(openFileViewVS10.View);
