@@ -110,13 +110,7 @@ namespace Tests.AnalysisServer
 
             public void HandleData(IEngineData data)
             {
-                var serializer = new CheckedNetDataContractSerializer();
-                using (var stream = new MemoryStream())
-                {
-                    serializer.WriteObject(stream, data);
-                    stream.Position = 0;
-                    this.callback.HandleData((IEngineData)serializer.ReadObject(stream));
-                }
+                this.callback.HandleData((IEngineData)CopyThroughTheChannel(data));
             }
 
             public VSFormatterOptions GetVSFormatterOptions() { return this.callback.GetVSFormatterOptions(); }
@@ -204,6 +198,20 @@ namespace Tests.AnalysisServer
             try { Directory.Delete(this.folder, true); } catch (IOException) { }
         }
 
+        /// <summary>
+        /// The data as the channel's serializer copies it from one side to the other.
+        /// </summary>
+        static object CopyThroughTheChannel(object graph)
+        {
+            var serializer = new CheckedNetDataContractSerializer();
+            using (var stream = new MemoryStream())
+            {
+                serializer.WriteObject(stream, graph);
+                stream.Position = 0;
+                return serializer.ReadObject(stream);
+            }
+        }
+
         static FieldInfo PrivateField(string name)
         {
             return typeof(RemoteEngine).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
@@ -251,20 +259,10 @@ namespace Tests.AnalysisServer
         [Fact]
         public void TheChannelReadsTheTypesOfTheEngineMessagesOnly()
         {
-            var serializer = new CheckedNetDataContractSerializer();
-            Func<object, object> copy = graph =>
-            {
-                using (var stream = new MemoryStream())
-                {
-                    serializer.WriteObject(stream, graph);
-                    stream.Position = 0;
-                    return serializer.ReadObject(stream);
-                }
-            };
             var versions = new Dictionary<FilePath, long> { { new FilePath(Path.Combine(this.folder, "A.cs")), 2 } };
 
-            Assert.Equal(versions, copy(versions));
-            Assert.Throws<SerializationException>(() => copy(new StringBuilder("text")));
+            Assert.Equal(versions, CopyThroughTheChannel(versions));
+            Assert.Throws<SerializationException>(() => CopyThroughTheChannel(new StringBuilder("text")));
         }
 
         /// <summary>
